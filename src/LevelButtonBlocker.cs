@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LevelButtonBlocker : MonoBehaviour 
+{
+	public void SetBlocker 
+	(
+		int i
+	)
+	{
+	}
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using ParkingGame.Vehicles;
+
+/// <summary>
+/// Scene singleton found lazily by search, so Instance is null when no MineManager exists in the
+/// scene.
+/// </summary>
+public class MineManager : MonoBehaviour
+{	
+	#region Singleton
+	private static MineManager _instance;
+	public static MineManager Instance
+	{
+		get
+		{
+			if(_instance == null)
+			{
+				_instance = FindObjectOfType(typeof(MineManager)) as MineManager;	
+			}
+			return _instance;
+		}
+
+	}
+
+	void Awake()
+	{
+	}
+	#endregion //Singleton
+	#region Core Methods
+	/// <summary>
+	/// Currently only logs an error; no force is applied to the target.
+	/// </summary>
+	public void Explode(Vector3 explosionPosition, Rigidbody target, float explosionForceMultiplier, 
+        float explosionRadius, float upwardsModifier)
+    {
+        Debug.LogError("Mine Manager is disable. Removed NcEffects. Ask Renladex:)");
+    }
+	#endregion //Core Methods
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using ParkingGame;
+using ParkingGame.Event;
+
+namespace ParkingGame.Levels
+{
+    /// <summary>
+    /// Base for obstacles the car can hit; subclasses override ReactToCollision.
+    /// </summary>
+    public class Obstacle : LevelElement
+    {
+        public float collisionPenalty;
+
+        public virtual void ReactToCollision(Collision collision)
+        {
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using ParkingGame.Levels;
+using UnityEngine;
+
+/// <summary>
+/// Plays an idle animation by setting the Animator bool named for animationType; the type is saved
+/// with the level as an int.
+/// </summary>
+public class StaticHumanAnimatorController : LevelElement
+{
+    public humanAnimationType animationType;
+
+    public Animator humanAnimator;
+
+    protected override void Awake()
+    {
+        // Applies the inspector value; loaded parameters apply it again in
+        // ElementParametersLoaded.
+        setProperAnimation();
+    }
+
+    protected override void ElementParametersLoaded()
+    {
+        if (elementParameters != null)
+        {
+            // Expects the int written by ElementParametersSaving under the same key.
+            animationType = (humanAnimationType)elementParameters["animationType"];
+
+            setProperAnimation();
+        }
+    }
+
+    protected override void ElementParametersSaving()
+    {
+        if (elementParameters == null)
+        {
+            // Created here so an element that never loaded parameters can still save.
+            elementParameters = new Dictionary<object, object>();
+        }
+        elementParameters["animationType"] = (int)animationType;
+    }
+
+    public void setBool(string parameter, bool value)
+    {
+        humanAnimator.SetBool(parameter, value);
+    }
+    public void setInt(string parameter, int value)
+    {
+        humanAnimator.SetInteger(parameter, value);
+    }
+    /// <summary>
+    /// Takes an int, so only whole numbers reach the float parameter.
+    /// </summary>
+    public void setFloat(string parameter, int value)
+    {
+        humanAnimator.SetFloat(parameter, value);
+    }
+    public void setProperAnimation()
+    {
+        // Only sets the chosen bool true and clears none. A type without a case sets nothing.
+        switch (animationType)
+        {
+            case humanAnimationType.none:
+                setBool("default", true);
+                break;
+            case humanAnimationType.cheering:
+                setBool("cheering", true);
+                break;
+            case humanAnimationType.waving:
+                setBool("waving", true);
+                break;
+            case humanAnimationType.phone:
+                setBool("phone", true);
+                break;
+            case humanAnimationType.sitting:
+                setBool("sitting", true);
+                break;
+            case humanAnimationType.talking:
+                setBool("talking", true);
+                break;
+            case humanAnimationType.selling:
+                setBool("selling", true);
+                break;
+            case humanAnimationType.dodge:
+                setBool("dodge", true);
+                break;
+            case humanAnimationType.walk:
+                setBool("walk", true);
+                break;
+            case humanAnimationType.run:
+                setBool("run", true);
+                break;
+        }
+    }
+}
