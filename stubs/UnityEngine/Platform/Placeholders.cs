@@ -1,0 +1,4 @@
+// Placeholder, to be replaced by the full stand-ins.
+namespace UnityEngine
+{
+}

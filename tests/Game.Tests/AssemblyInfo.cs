@@ -1,0 +1,4 @@
+using Xunit;
+
+// The game keeps singletons in statics: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
