@@ -1,13 +1,12 @@
 using System;
 using System.Collections;
 using ParkingGame.Gameplay;
-using ParkingGame.Utils;
 using PluginAgents;
 using UnityEngine;
 
 /// <summary>
-/// Ad helper. Touch blocking and the end-of-level ad decision are handled here, and most show and
-/// query calls are empty or return false.
+/// Ad helper over the plugin: shows video and fullscreen ads and raises their outcomes. The
+/// end-of-level ad decision is handled here.
 /// </summary>
 public class AdManager {
 	public static event Action VideoAdWatchingSuccess;
@@ -64,6 +63,11 @@ public class AdManager {
 	static readonly AdManager instance;
 
 	/// <summary>
+	/// Set while a level is played, so no fullscreen ad interrupts it.
+	/// </summary>
+	static bool adsBlocked;
+
+	/// <summary>
 	/// The static constructor creates the single instance once, before first use of the type.
 	/// </summary>
 	static AdManager()
@@ -77,11 +81,17 @@ public class AdManager {
 
 	public static void InitStatic()
 	{
-		return;
+		instance.initStatic();
 	}
 
 	private void initStatic()
 	{
+		PluginManager.VideoWatchedWithSuccessEvent += HandleVideoWatchedWithSuccessEvent;
+		PluginManager.VideoWatchingCaneceledEvent += HandleVideoWatchingCaneceledEvent;
+		PluginManager.FailWhileWathchingVideoEvent += HandleFailWhileWathchingVideoEvent;
+		PluginManager.EndOfAdEvent += HandleEndOfAdEvent;
+		PluginManager.AdFailEvent += HandleAdFailEvent;
+		init();
 	}
 
 	public static void Init()
@@ -90,10 +100,16 @@ public class AdManager {
 
 	void init()
 	{
+		GameManager.InstanceInit += InitGameManager;
 	}
 
+	/// <summary>
+	/// Each level scene has its own GameManager, so the level handlers are attached to every new one.
+	/// </summary>
 	void InitGameManager()
 	{
+		GameManager.Instance.LevelLoaded += HandleLevelLoaded;
+		GameManager.Instance.GameFinished += HandleGameFinished;
 	}
 		
 	void HandleEnableAllTouches()
@@ -137,22 +153,27 @@ public class AdManager {
 
 	void HandleVideoWatchingCaneceledEvent()
 	{
+		OnVideoAdWatchingCancel();
 	}
 
 	void HandleFailWhileWathchingVideoEvent()
 	{
+		OnVideAdWatchingFailure();
 	}
 
 	void HandleVideoWatchedWithSuccessEvent(int value)
 	{
+		OnVideAdWatchingSuccess();
 	}
 
 	void HandleEndOfAdEvent()
 	{
+		OnFullscreenAdEnded();
 	}
 
 	void HandleAdFailEvent()
 	{
+		OnFullscreenAdFailure();
 	}
 
 	void HandleBackFromBackground()
@@ -165,9 +186,12 @@ public class AdManager {
 		return false;
 	}
 
+	/// <summary>
+	/// Fullscreen ads are shown only online, outside of play and without an ad-blocking purchase.
+	/// </summary>
 	public static bool ShowAdsCheck()
 	{
-		return false;
+		return !adsBlocked && HasInternet() && !IsAdBlockingInappPurchased();
 	}
 
 	static bool IsAdBlockingInappPurchased()
@@ -186,19 +210,17 @@ public class AdManager {
 	
 	public static void BlockAllAds()
 	{
-
-
+		adsBlocked = true;
 	}
 	
 	public static void UnblockAllAds()
 	{
-
-
+		adsBlocked = false;
 	}
 	
 	static bool HasInternet()
 	{
-		return false;
+		return Application.internetReachability != NetworkReachability.NotReachable;
 	}
 
 	public static void ShowMoreGames()
@@ -212,19 +234,28 @@ public class AdManager {
 
 	public static void ShowFullScreen()
 	{
+		ShowFullScreen(FullScreenVariant.DEFAULT.ToString());
 	}
 
 	public static void ShowFullScreen(string variant)
 	{
+		ShowFullScreen(variant, false);
 	}
 
+	/// <summary>
+	/// alwaysShow skips ShowAdsCheck.
+	/// </summary>
 	public static void ShowFullScreen(string variant, bool alwaysShow)
 	{
+		if (alwaysShow || ShowAdsCheck())
+		{
+			PluginManager.ShowFullScreenAd(variant);
+		}
 	}
 
 	public static void ShowCachedFullScreenAdWithVariant(string variant)
 	{
-
+		ShowFullScreen(variant);
 	}
 
 
@@ -238,9 +269,13 @@ public class AdManager {
 
 	}
 
+	/// <summary>
+	/// The outcome comes later through VideoAdWatchingSuccess, VideoAdWatchingCancel or
+	/// VideoAdWatchingFailure.
+	/// </summary>
 	public static void ShowVideoAd(string variant)
 	{
-
+		PluginManager.ShowVideoAd(variant);
 	}
 	
 	public static void ShowBanner()

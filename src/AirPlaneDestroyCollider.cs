@@ -5,5 +5,5 @@ using UnityEngine;
 /// </summary>
 public class AirPlaneDestroyCollider : MonoBehaviour
 {
-    public ColliderTypes colliderType;
+    public AirDestroyColliderType colliderType;
 }

@@ -319,7 +319,7 @@ public class AudioManager : MonoBehaviour
     {
         // Cycles last through 1..Length-1, never touching the music source 0. With 4 sources:
         // 1→2→3→1.
-        last = (last + 1) % (sources.Length - 1) + 1;
+        last = last % (sources.Length - 1) + 1;
     }
 
     /// <summary>

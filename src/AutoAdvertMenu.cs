@@ -45,12 +45,36 @@ public class AutoAdvertMenu : MonoBehaviour
     private IEnumerator delayCoroutine;
     private float lastAdShow;
 
+    /// <summary>
+    /// Runs only in the enabled game modes; the interval starts with the first game start.
+    /// </summary>
     void Start ()
     {
+        if (System.Array.IndexOf(enabledGameModes, Settings.GameSettings.Instance.levelSettings.GameMode) < 0)
+            return;
+
+        GameManager.Instance.GameStarted += StartRunning;
+        GameManager.Instance.GameStarted += HandleGameStarted;
+        MenuManager.Instance.MenuClosed += HandleMenuClosed;
+        IAP.StoreManager.Instance.InAppPurchuaseStarted += HandleInAppPurchuaseStarted;
+        IAP.StoreManager.Instance.InAppPurchuaseFail += HandleInAppPurchuaseFail;
+        IAP.StoreManager.Instance.InAppPurchuaseSuccess += HandleInAppPurchuaseSuccess;
     }
 
     void OnDestroy()
     {
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.GameStarted -= StartRunning;
+            GameManager.Instance.GameStarted -= HandleGameStarted;
+        }
+        MenuManager.Instance.MenuClosed -= HandleMenuClosed;
+        IAP.StoreManager.Instance.InAppPurchuaseStarted -= HandleInAppPurchuaseStarted;
+        IAP.StoreManager.Instance.InAppPurchuaseFail -= HandleInAppPurchuaseFail;
+        IAP.StoreManager.Instance.InAppPurchuaseSuccess -= HandleInAppPurchuaseSuccess;
+        VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
+        VideoAdRequest.VideoAdCycleCanceled -= HandleVideoAdCycleCanceled;
+        VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCycleCompleted;
     }
 
     /// <summary>
@@ -189,6 +213,7 @@ public class AutoAdvertMenu : MonoBehaviour
         VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
         VideoAdRequest.VideoAdCycleCanceled -= HandleVideoAdCycleCanceled;
         VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCycleCompleted;
+        adInProgress = false;
 
         MenuManager.Instance.CloseMenu(autoAdvertPopupName);
     }
@@ -200,13 +225,14 @@ public class AutoAdvertMenu : MonoBehaviour
         VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
         VideoAdRequest.VideoAdCycleCanceled -= HandleVideoAdCycleCanceled;
         VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCycleCompleted;
+        adInProgress = false;
 
         MenuManager.Instance.CloseMenu(autoAdvertPopupName);
     }
 
     IEnumerator AdIntervalCounter()
     {
-        float lastAdShow = Time.time;
+        lastAdShow = Time.time;
         // Falls back to defaultIntervalSeconds, 300 by default.
         int timeInterval = PluginManagerUtil.GetRemoteParameterInt(RemoteParamName.FREE_DRIVE_AUTO_ADVERT_INTERVAL, defaultIntervalSeconds);
         intervalRunning = true;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ParkingGame.App;
 using ParkingGame.Gameplay;
 using System.Linq;
 
@@ -40,14 +39,33 @@ public class BackButtonHandler : MonoBehaviour
 
     private void Start()
     {
+        VideoAdRequest.VideoAdCycleStarted += VideoAdRequestEvent;
+        VideoAdRequest.VideoAdCycleCompleted += VideoAdSuccessEvent;
+        VideoAdRequest.VideoAdCycleCanceled += VideoAdCanceledEvent;
+        VideoAdRequest.VideoAdCycleFailed += VideoAdFailedEvent;
     }
 
     private void OnDestroy()
     {
+        VideoAdRequest.VideoAdCycleStarted -= VideoAdRequestEvent;
+        VideoAdRequest.VideoAdCycleCompleted -= VideoAdSuccessEvent;
+        VideoAdRequest.VideoAdCycleCanceled -= VideoAdCanceledEvent;
+        VideoAdRequest.VideoAdCycleFailed -= VideoAdFailedEvent;
     }
 
+    /// <summary>
+    /// Escape is the device back key, Menu its menu key.
+    /// </summary>
     private void Update()
     {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            HandleBackButton();
+        }
+        if (Input.GetKeyDown(KeyCode.Menu))
+        {
+            HandleMenuButton();
+        }
     }
 
     private void OnApplicationPause(bool pause)

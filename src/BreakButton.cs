@@ -24,6 +24,8 @@ public class BreakButton : MonoBehaviour {
 	}
 	
 	void Start () {
+		// Kept here because FindObjectOfType no longer finds the button once it is hidden.
+		instance = this;
 		oc = GetComponent<ObserverCollider>();
 		oc.TouchDown += new ObserverColliderTouchEventHandler (HandleTouchDown);
 

@@ -124,7 +124,7 @@ public class CarCameras : MonoBehaviour {
 			currentDistance = Mathf.Lerp(currentDistance, distance, 1f - Mathf.Exp(-distanceDamping * deltaTime));
 
 			Vector3 negativeDistance = new Vector3(0.0f, 0.0f, -currentDistance);
-			Vector3 position = rotation * negativeDistance  + targetPosition;
+			Vector3 position = rotation * negativeDistance  + targetPosition + targetOffset;
 
 			myTransform.rotation = rotation;
 			myTransform.position = position;

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using PayPalVerification;
-using UnityEngine.SocialPlatforms;
-using ex2D.Detail;
 
 /// <summary>
 /// Button whose ButtonUp is raised only when its conditions are met. Otherwise it tries to fulfil

@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
-using PluginManager;
-using PluginManager.Ads;
 using UnityEngine;
 using ParkingGame.Gameplay;
-using Settings = ParkingGame.Settings;
 using PluginAgents;
 
 /// <summary>
@@ -109,7 +106,7 @@ public class CrashHandling : MonoBehaviour
 
         GameManager.Instance.LevelLoaded += HandleLevelLoaded;
         GameManager.Instance.GameRestart += HandleLevelRestart;
-        GameManager.Instance.EndGameAnimation.AnimationStarted += HandleAnimationStarted;
+        GameManager.Instance.EndGameAnimationStarted += HandleAnimationStarted;
     }
 
     void OnDestroy()

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using IAP;
-using Analytics;
-using Localization;
-using Config;
 using Garage;
 
 /// <summary>

@@ -60,6 +60,7 @@ public class DisconnectCameraTargetCommand : MonoBehaviour
     private void HandleGameRestarted()
     {
         isConnected = true;
+        CameraSettingsManager.Instance.isInLockedState = false;
         button.buttonState = Button.ButtonState.Up;
     }
 

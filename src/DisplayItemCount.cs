@@ -42,8 +42,8 @@ public class DisplayItemCount : MonoBehaviour
         }
         set
         {
-            // Coroutines cannot run on an inactive object, so the value is only stored then and
-            // the label is left as it was.
+            // Coroutines cannot run on an inactive object, so then, as without animation, the
+            // label is set at once.
             if (enabled && animate && gameObject.activeInHierarchy)
             {
                 if (count < value)
@@ -57,6 +57,10 @@ public class DisplayItemCount : MonoBehaviour
                     StartCoroutine(AnimateBeatText(baseTextScale, Vector3.Scale(baseTextScale, new Vector3(1 / scaleFactor, 1 / scaleFactor, 1)), 0.15f, baseAnimationtime - 0.15f));
                 }
                 StartCoroutine(AnimationLerpText(count, value, baseAnimationtime));
+            }
+            else
+            {
+                SetLabelText(value.ToString());
             }
             count = value;
         }

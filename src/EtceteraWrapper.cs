@@ -2,11 +2,11 @@ using UnityEngine;
 
 
 /// <summary>
-/// Both methods are empty and do nothing when called.
+/// Shows and hides the native activity spinner of the Etcetera plugin.
 /// </summary>
 public static class EtceteraWrapper
 {
-    public static void ShowActivityView() { }
+    public static void ShowActivityView() { EtceteraBinding.showActivityView(); }
 
-    public static void HideActivityView() { }
+    public static void HideActivityView() { EtceteraBinding.hideActivityView(); }
 }

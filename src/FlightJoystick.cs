@@ -61,6 +61,10 @@ public class FlightJoystick : MonoBehaviour {
 	{
 		oc.TouchDown -= HandleTouchDown;
 		oc.TouchUp -= HandleTouchUp;
+		if (ParkingGame.Gameplay.GameManager.Instance != null) {
+			ParkingGame.Gameplay.GameManager.Instance.VehicleLoaded -= HandleVehicleLoaded;
+			ParkingGame.Gameplay.GameManager.Instance.GameFinished -= HandleGameFinished;
+		}
 	}
 
 	void Start ()
@@ -78,6 +82,8 @@ public class FlightJoystick : MonoBehaviour {
 		oc.TouchUp += HandleTouchUp;
 
 		FlightManager.Instance.InvertInput += HandleInvertInput;
+		ParkingGame.Gameplay.GameManager.Instance.VehicleLoaded += HandleVehicleLoaded;
+		ParkingGame.Gameplay.GameManager.Instance.GameFinished += HandleGameFinished;
 
 		// The helpers are created once; their names are how the axes are told apart.
 		if (inputHelpers == null) {

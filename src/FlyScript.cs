@@ -1,10 +1,7 @@
 using UnityEngine;
-using RTS;
-using ParkingGame.Gameplay.Pool;
 using System.Runtime.CompilerServices;
 using ParkingGame.Waypoints;
 using ParkingGame.Gameplay;
-using Tapjoy;
 
 public delegate void BreakButtonHandler();
 
@@ -125,8 +122,7 @@ public class FlyScript : MonoBehaviour
             WaypointManager.Instance.WaypointVisited -= HandleWaypointVisited;
         }
 
-        // This checks WaypointManager but then unsubscribes from GameManager.
-        if (WaypointManager.Instance != null)
+        if (GameManager.Instance != null)
         {
             GameManager.Instance.EndGameAnimationStarted -= HandleAnimationStarted;
             GameManager.Instance.GameStarted -= HandleGameStarted;

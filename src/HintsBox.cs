@@ -1,6 +1,5 @@
 using UnityEngine;
 using DataManagement;
-using GameUpdate;
 
 
 public class HintsBox : MonoBehaviour

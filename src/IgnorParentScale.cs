@@ -1,5 +1,4 @@
 using UnityEngine;
-using ParkingGame.RoadSystem;
 
 public class IgnorParentScale : MonoBehaviour {
 

@@ -37,8 +37,13 @@ public class InstalledAppsBase
     {
     }
 
+    /// <summary>
+    /// Asks the plugin once which of the listed apps are installed.
+    /// </summary>
     public void InitIDList()
     {
+        PluginManager.CheckAppsInstalledEvent += HandleCheckAppsInstalledEvent;
+        PluginManager.CheckAppsInstalled(idsToCheck);
     }
 
     /// <summary>

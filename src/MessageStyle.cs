@@ -18,7 +18,7 @@ public class MessageStyle {
         icon = MessageIcon.None;
     }
 
-    public MessageStyle(Color color, bool outline, MessageIcon icon) {
+    public MessageStyle(Color color, bool outline, MessageIcon icon = MessageIcon.None) {
         this.color = color;
         this.outline = outline;
         this.icon = icon;

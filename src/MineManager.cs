@@ -1,5 +1,4 @@
 using UnityEngine;
-using ParkingGame.Vehicles;
 
 /// <summary>
 /// Scene singleton found lazily by search, so Instance is null when no MineManager exists in the

@@ -34,6 +34,7 @@ public class MoveRecordingCommand : MonoBehaviour
         button.ButtonDown += HandleButtonDown;
         button.ButtonUp += HandleButtonUp;
         button.ButtonCancel += HandleButtonUp;
+        GameManager.Instance.GameRestart += handleGameRestarted;
         
         if (PlayWithDisableGUI && ApplicationInitialization.IsInitialized)
         {
@@ -57,6 +58,8 @@ public class MoveRecordingCommand : MonoBehaviour
             button.ButtonUp -= HandleButtonUp;
             button.ButtonCancel -= HandleButtonUp;
         }
+        if (GameManager.Instance != null)
+            GameManager.Instance.GameRestart -= handleGameRestarted;
     }
 
     void handleGameRestarted()

@@ -142,6 +142,7 @@ public class PointsManager : MonoBehaviour
 
         // Per-frame updates stay disabled until the wheels are found, because every slip getter
         // reads poweredWheels.
+        enabled = false;
         if(GameManager.Instance.IsLevelLoaded)
         {
             FindPoweredWheels();
@@ -150,7 +151,6 @@ public class PointsManager : MonoBehaviour
         {
             GameManager.Instance.LevelLoaded += FindPoweredWheels;
         }
-        enabled = false;
     }
 
     /// <summary>

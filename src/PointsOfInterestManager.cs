@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using ParkingGame.Gameplay;
-using ParkingGame.Audio;
 
 using UnityEngine;
 

@@ -87,7 +87,7 @@ public class SettingsLoader : MonoBehaviour
             xmlUtility.LoadSetting(carData, carDynamics);
         }
 
-        if (GameManager.Instance.Trailer != null && settingsDataTrailer != null)
+        if (GameManager.Instance.Trailer != null && trailerData != null)
         {
             CarDynamics trailerCarDinamics = GameManager.Instance.Trailer.GetComponent<CarDynamics>();
             xmlUtility.LoadSetting(trailerData, trailerCarDinamics);

@@ -9,21 +9,38 @@ public class ShowElementWithVideoAdAvailable : MonoBehaviour
 	{
 		// Stays hidden until SetState runs.
 		transform.gameObject.SetActive(false);
+
+		// Subscribed in Awake, since the hidden object gets no OnEnable until a state shows it.
+		VideoAdRequest.VideoAdAvailabilityChange += HandleVideoAdAvailabilityChange;
+		if (ApplicationInitialization.IsInitialized)
+			Init();
+		else
+			ApplicationInitialization.InitializedEvent += Init;
 	}
 
 	void OnEnable()
-	{}
+	{
+		if (ApplicationInitialization.IsInitialized)
+			SetState();
+	}
 	
 	void OnDestroy()
 	{
+		VideoAdRequest.VideoAdAvailabilityChange -= HandleVideoAdAvailabilityChange;
+		ApplicationInitialization.InitializedEvent -= Init;
 	}
 
 	void Init()
 	{
+		ApplicationInitialization.InitializedEvent -= Init;
+
+		SetState();
 	}
 
 	void HandleVideoAdAvailabilityChange(bool obj, VideoAdRequest.VideoAdVariant videoVariant)
 	{	
+		if (videoVariant == videoAdVariant)
+			SetState(obj);
 	}
 
 	bool DetermineState()

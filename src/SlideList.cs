@@ -1,4 +1,3 @@
-using ParkingGame.Navigation.Cameras;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -79,16 +78,16 @@ public class SlideList : StoringMonoBehaviour
         {
             if (movementBounds == ElementMovementBounds.ListBounds)
             {
-                if (value.x < sliderPositionMin)
+                if (value[intAlignment] < sliderPositionMin)
                 {
                     // Values past a bound become the bound times softBoundsLimit, so 1 stops at
                     // the bound and values above 1 allow overshoot. Both min and max are
                     // multiplied, so the sign of the bound decides which way the overshoot goes.
-                    value.x = sliderPositionMin * softBoundsLimit;
+                    value[intAlignment] = sliderPositionMin * softBoundsLimit;
                 }
-                else if (value.x > sliderPositionMax)
+                else if (value[intAlignment] > sliderPositionMax)
                 {
-                    value.x = sliderPositionMax * softBoundsLimit;
+                    value[intAlignment] = sliderPositionMax * softBoundsLimit;
                 }
             }
 

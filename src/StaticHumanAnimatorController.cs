@@ -14,6 +14,7 @@ public class StaticHumanAnimatorController : LevelElement
 
     protected override void Awake()
     {
+        base.Awake();
         // Applies the inspector value; loaded parameters apply it again in
         // ElementParametersLoaded.
         setProperAnimation();

@@ -81,7 +81,7 @@ public class TranslatePosition : MonoBehaviour
 			this.worldCam = CameraSettingsManager.Instance.CabCamera;
 			targetOffset = targetOffsetCabCam;
 		}
-		else if (cameraType == ParkingGame.Cameras.CameraType.Car)
+		else if (cameraType == ParkingGame.Cameras.CameraType.Outside)
 		{
 			this.worldCam = CameraSettingsManager.Instance.CarCamera.camera;
 			targetOffset = targetOffsetOutsideCam;

@@ -1,4 +1,3 @@
-using com.ootii.Messages;
 using IAP;
 using ParkingGame;
 using ParkingGame.Levels;
@@ -102,7 +101,7 @@ public class UnlockLevel : MonoBehaviour
 		VideoAdRequest.VideoAdCycleCanceled -= HandleVideoAdCycleCanceled;
 		VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
 		MenuManager.Instance.CloseMenu(menuName);
-		MenuManager.Instance.OpenMenu("VideoAdNotAvailableMenu", doNotAddInHistory: true);
+		MenuManager.Instance.OpenMenu("VideoAdNotAvailableMenu", true);
 	}
 
 	private void HandleVideoAdCycleCanceled(VideoAdRequest.VideoAdVariant videoAdVariant)
@@ -111,7 +110,7 @@ public class UnlockLevel : MonoBehaviour
 		VideoAdRequest.VideoAdCycleCanceled -= HandleVideoAdCycleCanceled;
 		VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
 		MenuManager.Instance.CloseMenu(menuName);
-		MenuManager.Instance.OpenMenu("VideoAdCanceledMenu", doNotAddInHistory: true);
+		MenuManager.Instance.OpenMenu("VideoAdCanceledMenu", true);
 	}
 
 	private void HandleVideoAdCycleCompleted(VideoAdRequest.VideoAdVariant videoAdVariant)
@@ -141,7 +140,7 @@ public class UnlockLevel : MonoBehaviour
 			// For level 7 this reads "UNLOCK MISSION 7 FOR".
 			missionName.text = unlockOneText + " " + levelID + " FOR";
 		}
-		MenuManager.Instance.OpenMenu("UnlockLevel", doNotAddInHistory: true);
+		MenuManager.Instance.OpenMenu("UnlockLevel", true);
 	}
 
 	public void ChangeInAppHAndlersAttachment(bool attachmentState)

@@ -10,6 +10,7 @@ using UnityEngine;
 public class Vehicle : MonoBehaviour
 {
     public UnityVehicleType vehicleType;
+    public SpeedLimit km_h = new SpeedLimit();
 
     readonly string placementTag = "TruckPlacement";
 

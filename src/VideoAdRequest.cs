@@ -123,8 +123,15 @@ public class VideoAdRequest
 		}
 	}
 
+	/// <summary>
+	/// Creates the request handler and announces the variants whose ads are ready at start-up.
+	/// </summary>
 	public static void InitVideoAds()
 	{
+		foreach (VideoAdVariant variant in Enum.GetValues(typeof(VideoAdVariant)))
+		{
+			Instance.updateAdAvailability(variant);
+		}
 	}
 
 	/// <summary>

@@ -221,7 +221,7 @@ namespace AnimationContainers
             transform.localScale = scale;
         }
 
-        public static IEnumerator ScaleToRealTime(Transform transform, Vector3 scale, float animationTime, Ease ease)
+        public static IEnumerator ScaleToRealTime(this Transform transform, Vector3 scale, float animationTime, Ease ease)
         {
             var startTime = Time.realtimeSinceStartup;
             var time = 0f;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DataManagement;
-using Tapjoy;
 
 namespace IAP
 {

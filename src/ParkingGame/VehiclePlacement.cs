@@ -48,9 +48,7 @@ namespace ParkingGame
 		}
 
 		private void HandleLevelLoaded() {
-			// Tests the prefab field, but the instance is dereferenced, so a level load before
-			// setup would throw.
-			if (stretchableArea != null) {
+			if (stretchableAreaInstance != null) {
 				stretchableAreaInstance.Enabled = false;
 			}
 		}

@@ -129,6 +129,8 @@ namespace PluginAgents
             // Lets the same level index trigger the end screen content again after any scene load,
             // such as a replay.
             lastLevelIndex = -1;
+            if (UnitySceneManager.SceneEquals(obj, UnitySceneManager.MenuSceneName))
+                TryImmediateLaunch();
         }
 
         private void HandleMenuOpened(MenuWindow obj)

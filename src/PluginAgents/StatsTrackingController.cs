@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PluginManager;
 using ParkingGame.Scoring;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;

@@ -1,6 +1,5 @@
 using System;
 using ParkingGame.GameConfiguration;
-using ParkingMultiplayer;
 using UnityEngine;
 
 namespace Settings

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using PluginManager.Core;
-using PluginManager.Core.Tools;
 using ParkingGame.Cameras;
 using ParkingGame.Gameplay;
 using ParkingGame.VehicleSettings;
@@ -139,7 +137,7 @@ namespace ParkingGame.IntroCameraAnimation
 
         void CrashHandling_Instance_ShouldGameEnd(CrashHandling.CrashHandlingResult obj)
         {
-            if (obj == CrashHandling.CrashHandlingResult.ContinueFromSave)
+            if (obj == CrashHandling.CrashHandlingResult.ContinueGame)
                 StopAllAnimations();
         }
 
@@ -326,9 +324,9 @@ namespace ParkingGame.IntroCameraAnimation
                     cam.targetOffset = offsetCur;
                 }
 
-                // The return ends only when all four channels, including the offset, have reached
-                // 1.
-                if (offsetTmp >= 1 && distanceTmp >= 1 && yawTmp >= 1 && pitchTmp >= 1)
+                // The return ends when all four channels have reached 1; a zero offset counts as
+                // done.
+                if ((offsetTmp >= 1 || cam.targetOffset == Vector3.zero) && distanceTmp >= 1 && yawTmp >= 1 && pitchTmp >= 1)
                     FinishBackToDefaultAnimation();
 
                 if (GameManager.Instance.IsPaused) yield return new WaitForEndOfFrame();
@@ -474,8 +472,8 @@ namespace ParkingGame.IntroCameraAnimation
         {
             if (_backToDefaultAnimationRunning)
             {
-                ResetCamera();
                 _backToDefaultAnimationRunning = false;
+                ResetCamera();
                 // Stopped by the same string name it was started with. StopCoroutine by name only
                 // matches coroutines started that way.
                 StopCoroutine("BackToDefaultAnimation");

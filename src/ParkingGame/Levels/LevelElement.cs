@@ -1,4 +1,4 @@
-using ParkingGame.Performance;
+using Performance;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using ParkingGame.UI;
 using Settings;
 using UnityEngine;
 
@@ -51,7 +50,7 @@ namespace ParkingGame.Levels
 
         private IEnumerator LoadLevelAdditiveAsync()
         {
-            LoadingIndicator.ShowActivityView();
+            EtceteraWrapper.ShowActivityView();
             // Lightmaps and unused assets are released before the new segment arrives, so the
             // previous scenery does not stay in memory alongside it.
             LightmapSettings.lightmaps = new LightmapData[0];
@@ -67,7 +66,7 @@ namespace ParkingGame.Levels
             loadingOperation = null;
             lastLoadedLevel = levelToLoad;
 
-            LoadingIndicator.HideActivityView();
+            EtceteraWrapper.HideActivityView();
         }
     }
 }

@@ -293,7 +293,7 @@ namespace ParkingGame.Levels
             CurrencyMenus.NothingBought -= HandleNothingBought;
             CurrencyMenus.SpecificGarageVehicleBought -= HandleSpecificGarageVehicleBought;
             CurrencyMenus.SpecificGarageVehicleBought -= HandleNothingBought;
-            ParkingGame.Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType =
+            Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType =
                 previousGarageVehicle;
             previousGarageVehicle = (VehicleType)(-1);
         }

@@ -132,7 +132,7 @@ namespace ParkingGame.Levels
             // The result is -1 when the current garage vehicle is not in VehicleTypesOrder.
             currentActiveElement = Array.IndexOf(
                 ShowCurrencyPopupAtEndScreen.VehicleTypesOrder,
-                ParkingGame.Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
+                Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
         }
 
         #region MonoBehaviour messages Methods

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ParkingGame;
-using ParkingGame.Event;
 
 namespace ParkingGame.Levels
 {

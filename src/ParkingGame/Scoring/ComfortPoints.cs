@@ -349,7 +349,7 @@ namespace ParkingGame.Scoring
         /// </summary>
         IEnumerator BusStopCutScene()
         {
-            if (CameraSettingsManager.Instance.CurrentCamType == CamerasType.OutSide)
+            if (CameraSettingsManager.Instance.CurrentCamType == Cameras.CameraType.Outside)
             {
                 CameraSettingsManager.Instance.SetCameraForBusStop();
             }
@@ -370,7 +370,7 @@ namespace ParkingGame.Scoring
             }
             else
             {
-                if (CameraSettingsManager.Instance.CurrentCamType == CamerasType.OutSide)
+                if (CameraSettingsManager.Instance.CurrentCamType == Cameras.CameraType.Outside)
                 {
                     CameraSettingsManager.Instance.ForceCameraPosition(CameraSettingsManager.Instance.LastOutsideCameraSettings);
                 }

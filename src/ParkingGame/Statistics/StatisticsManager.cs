@@ -113,6 +113,7 @@ namespace ParkingGame.Statistics
 
         public void SaveStatistics()
         {
+            IOUtils.CreateDirectoryInDataPath(directoryPath);
             SaveData(directoryPath+fileName, statistics);
         }
 

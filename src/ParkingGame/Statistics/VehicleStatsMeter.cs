@@ -23,6 +23,8 @@ namespace ParkingGame.Statistics
         private void Start()
         {
             CollisionCount = 0;
+            vehicle = GetComponent<Vehicle>();
+            vehicle.VehicleCollision += HandleVehicleCollision;
             // Registers only if a StatisticsManager exists when Start runs. A manager created
             // later never gets this meter.
             registerStatistics = StatisticsManager.Instance != null;

@@ -204,6 +204,10 @@ namespace ParkingGame.Story
         void HandleLevelLoaded()
         {
             LoadStoryData();
+            if (HasStartStory)
+            {
+                PlayDialog(DialogType.Start);
+            }
         }
         
         void LoadStoryData()

@@ -1,4 +1,3 @@
-using Parking.Scripts.Story;
 
 namespace ParkingGame.Story {
     public class StorySkipButtonCommand : ButtonCommand {

@@ -111,7 +111,8 @@ namespace ParkingGame.Traffic_v2
 
             if(trafficRoute != null)
             {
-                trafficRoute.CacheRoutes(TrafficGroups);
+                for (int i = 0; i < TrafficGroups.Count; i++)
+                    TrafficGroups[i].Disabled = trafficRoute.disabledGroups.Contains(TrafficGroups[i].GUID);
 
                 for (int i = 0; i < TrafficGroups.Count; i++)
                 {
@@ -400,10 +401,10 @@ namespace ParkingGame.Traffic_v2
                     if (GameManager.Instance.Vehicle != null &&
                         Vector3.SqrMagnitude(ActivePedestrians[i].PedestrianPosition - GameManager.Instance.Vehicle.transform.position) >= despawnDistance * despawnDistance || ActivePedestrians[i].Crashed)
                     {
-                        // A candidate leaves only when it is Visible and more than 3 units of
+                        // A candidate leaves only when it is not Visible and more than 3 units of
                         // ElapsedTime have passed since its InvisibleStartTime; otherwise it stays
                         // active and is checked again on a later pass.
-                        if(ActivePedestrians[i].Visible && GameManager.Instance.ElapsedTime - ActivePedestrians[i].InvisibleStartTime > 3)
+                        if(!ActivePedestrians[i].Visible && GameManager.Instance.ElapsedTime - ActivePedestrians[i].InvisibleStartTime > 3)
                         {
                             DisablePedestrian(ActivePedestrians[i], true);
                             // At most one pedestrian is returned to the pool per pass.

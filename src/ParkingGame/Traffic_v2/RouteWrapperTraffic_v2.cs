@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using ParkingGame.DriverPath.Pathfinding;
+using TrafficRouteEnums = ParkingGame.TrafficCommon;
 using UnityEngine;
-using Pathfinding;
 
 namespace ParkingGame.Traffic_v2
 {
@@ -103,7 +102,7 @@ namespace ParkingGame.Traffic_v2
                 // car where it is leaving.
                 point.crossing = oldCrossing;
 
-                if (lastConnection.transitionType == TrafficLineGroup.TransitionType.Direct)
+                if (lastConnection.transitionType == TransitionType.Direct)
                     return point;
 
                 // For a curved transition, a fresh point is returned with the curve control point

@@ -250,7 +250,7 @@ namespace ParkingGame.Traffic_v2 {
             RouteWrapper.lastCrossing = null;
 
             TriggeredStart = triggered;
-            triggered = false;
+            Triggered = false;
             Braking = false;
             CurrentSteeringAngle = 0;
             TargetVelocity = 0;
@@ -371,7 +371,7 @@ namespace ParkingGame.Traffic_v2 {
                                 position = TrafficUtils.Bezier2(Route[i].cachedGlobalPosition, Route[i + 1].cachedGlobalPosition, Route[i + 1].curvePoint1, delta - i);
                                 break;
                             case TransitionType.CurveBezier3:
-                                position = TrafficUtils.Bezier3(Route[i].cachedGlobalPosition, Route[i + 1].cachedGlobalPosition, Route[i].cachedGlobalPosition + Route[i + 1].curvePoint2, Route[i + 1].position + Route[i + 1].curvePoint1, delta - i);
+                                position = TrafficUtils.Bezier3(Route[i].cachedGlobalPosition, Route[i + 1].cachedGlobalPosition, Route[i].cachedGlobalPosition + Route[i + 1].curvePoint2, Route[i + 1].cachedGlobalPosition + Route[i + 1].curvePoint1, delta - i);
                                 break;
                         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ParkingGame.Gameplay;
 using ParkingGame.Scoring;
-using ParkingGame.Tutorials;
 using UnityEngine;
 
 namespace ParkingGame.Traffic_v2

@@ -362,7 +362,7 @@ namespace ParkingGame.Traffic_v2 {
 			// Returns null when the active cap is reached, the type has no pool, no idle instance
 			// is available and none was passed in, or the point or its route data is unusable.
 			if (activeTrafficCars.Count >= maxActiveCars || !_vehiclesInstances.ContainsKey((int)type) ||
-				(vehicle == null && _vehiclesInstances[(int)type].Count == 0 || (point == null || trafficRoute.routes[point.RouteId] == null || trafficRoute.routes[point.RouteId].groups.Count == 0 || trafficRoute.routes[point.RouteId].groups[0].points.Count < point.PointId))) {
+				(vehicle == null && _vehiclesInstances[(int)type].Count == 0 || (point == null || trafficRoute.routes[point.RouteId] == null || trafficRoute.routes[point.RouteId].groups.Count == 0 || trafficRoute.routes[point.RouteId].groups[0].points.Count <= point.PointId))) {
 				return null;
 			}
 			if (trafficRoute.routes[point.RouteId].groups[0].Disabled)
@@ -376,7 +376,7 @@ namespace ParkingGame.Traffic_v2 {
 			// When a looping vehicle is passed in, it is not in the idle list, so this Remove has
 			// no effect.
 			_vehiclesInstances[(int)type].Remove(tb);
-			activeTrafficCars.Add(tb);
+			if (!activeTrafficCars.Contains(tb)) activeTrafficCars.Add(tb);
 			RouteWrapperTraffic_v2 wrapper = tb.GetComponent<RouteWrapperTraffic_v2>();
 			// The route must be set up before Init and activation, so the car starts on its path.
 			wrapper.InitRoute(point, trafficRoute.routes[point.RouteId]);

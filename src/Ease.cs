@@ -1,0 +1,10 @@
+/// <summary>
+/// Easing curves of Equations.
+/// </summary>
+public enum Ease
+{
+	EaseInExpo,
+	EaseOutExpo,
+	EaseInElastic,
+	EaseOutElastic
+}

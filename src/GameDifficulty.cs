@@ -1,0 +1,7 @@
+public enum GameDifficulty
+{
+    Normal,
+    Kids,
+    Fun,
+    Baby
+}

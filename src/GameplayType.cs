@@ -1,0 +1,7 @@
+public enum GameplayType
+{
+    SinglePlayer,
+    Level,
+    AsyncMultiplayer,
+    AsyncMultiplayerTournament
+}

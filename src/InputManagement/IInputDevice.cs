@@ -1,0 +1,10 @@
+namespace InputManagement
+{
+	/// <summary>
+	/// An input device InputManager drives.
+	/// </summary>
+	public interface IInputDevice
+	{
+		void SetProfileState(ProfileState profileState);
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using DataManagement;
+
+namespace InputManagement
+{
+	/// <summary>
+	/// InputManager's settings asset, InputManagement/InputManagerSettings.
+	/// </summary>
+	public class InputManagerSettings : ScriptableObjectSettings
+	{
+		const string fileName = "InputManagerSettings";
+		const string fileSubdirectory = "InputManagement/";
+
+		[Serializable]
+		public class InControlSettings
+		{
+			public CustomInControlProfile[] customInControlProfiles = new CustomInControlProfile[0];
+		}
+
+		public InControlSettings inControlSettings = new InControlSettings();
+
+		public static InputManagerSettings LoadSettings()
+		{
+			return ScriptableObjectSettings.LoadSettingsResource<InputManagerSettings>(fileName, fileSubdirectory);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace InputManagement
+{
+	public enum InputMode
+	{
+		Everything
+	}
+}

@@ -1,0 +1,11 @@
+namespace InputManagement
+{
+	/// <summary>
+	/// Which input profile the devices use: menu navigation or driving.
+	/// </summary>
+	public enum ProfileState
+	{
+		Menu,
+		Gameplay
+	}
+}

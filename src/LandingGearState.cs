@@ -1,0 +1,5 @@
+public enum LandingGearState
+{
+    isHide,
+    isShow
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Keys of ParkingGame.Levels.LevelSettings.LevelParameters, by name.
+/// </summary>
+public enum LevelSettingsParameters
+{
+    DefaultTimeLimit
+}

@@ -1,0 +1,9 @@
+namespace ParkingGame.GameConfiguration
+{
+	public enum TimeFlow
+	{
+		Off,
+		Increase,
+		Decrease
+	}
+}

@@ -1,0 +1,9 @@
+namespace ParkingGame.GameConfiguration
+{
+	public class TimeSettings
+	{
+		public TimeFlow TimeFlow { get; set; }
+
+		public TimeoutBehaviour TimeoutBehaviour { get; set; }
+	}
+}

@@ -1,0 +1,4 @@
+namespace ParkingGame.Levels
+{
+	public delegate void ObjectStateChanged(IPersistentLevelObject sender, object state);
+}

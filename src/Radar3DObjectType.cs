@@ -1,0 +1,5 @@
+public enum Radar3DObjectType
+{
+    ENEMY,
+    TARGET
+}

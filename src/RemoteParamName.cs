@@ -1,0 +1,17 @@
+/// <summary>
+/// The names are the keys of the remote config parameters.
+/// </summary>
+public enum RemoteParamName
+{
+    CRASH_AD_POPUP_INTERVAL,
+    GAME_PROTECTION_POPUP_INTERVAL,
+    DISABLE_CURRENCY_CRASH_POPUP,
+    VIDEO_AD_CURRENCY_REWARD,
+    MORE_TIME_IAP_INCREASE,
+    GAME_MODE_BUTTONS_ORDER,
+    FREE_DRIVE_AUTO_ADVERT_INTERVAL,
+    FIRST_START_MENUS_SKIP,
+    END_GAME_AD_INTERVAL,
+    ENABLE_TIME_REWIND,
+    DISPLAY_BUILD_INFO
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Base whose Awake subclasses extend.
+/// </summary>
+public class StoringMonoBehaviour : MonoBehaviour
+{
+    protected virtual void Awake()
+    {
+    }
+}

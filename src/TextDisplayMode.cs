@@ -1,0 +1,6 @@
+public enum TextDisplayMode
+{
+    Default,
+    Lowercase,
+    Uppercase
+}
