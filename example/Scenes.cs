@@ -1,15 +1,321 @@
+using System;
+using ParkingGame.Gameplay;
+using ParkingGame.Levels;
+using ParkingGame.Waypoints;
 using UnityEngine;
 
 /// <summary>Scene builders: each creates a scene's objects from the project's classes and sets their inspector fields.</summary>
 public static partial class Scenes
 {
+    /// <summary>Vehicle prefab names: the config gives Vehicle0 to Vehicle9.</summary>
+    const int VehicleCount = 10;
+
+    const int VehicleLayer = 8, GuiLayer = 10;
+
     public static void RegisterAll()
     {
+        Layers();
         EngineHost.RegisterScene("loading", Loading);
+        EngineHost.RegisterScene("menu", Menu);
+        EngineHost.RegisterScene("common", Common);
+        EngineHost.RegisterScene("garage", () => { });
+        EngineHost.RegisterScene("empty", () => { });
+        EngineHost.RegisterScene("game", Game);
+        EngineHost.RegisterScene("game_city", City);
+        for (int i = 0; i < VehicleCount; i++)
+        {
+            string name = "Vehicle" + i;
+            EngineHost.RegisterPrefab("Prefabs/Vehicles/" + name, () => { GameObject vehicle = Vehicle(); vehicle.name = name; return vehicle; });
+        }
+        EngineHost.RegisterPrefab("Prefabs/Levels/ParkingPlace", ParkingPlace);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Waypoint", Waypoint);
+        EngineHost.RegisterPrefab("Prefabs/Particles/waypoint", () => Obj("waypoint", null, typeof(WaypointVisual)));
     }
+
+    /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles.</summary>
+    public static void Layers()
+    {
+        EngineHost.SetLayerName(VehicleLayer, "Vehicle");
+        EngineHost.SetLayerName(9, "IgnoreVehicleCollisions");
+        EngineHost.SetLayerName(GuiLayer, "GUI");
+        EngineHost.SetLayerName(11, "GUIInvisible");
+        EngineHost.SetLayerName(12, "Camera");
+        Physics.IgnoreLayerCollision(VehicleLayer, GuiLayer);
+    }
+
+    // ---- helpers ----
+
+    /// <summary>An object with the given components, under the parent if one is given.</summary>
+    public static GameObject Obj(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    /// <summary>An object with the component (and those it requires).</summary>
+    public static T Add<T>(string name, Transform parent = null) where T : Component
+    {
+        return Obj(name, parent, typeof(T)).GetComponent<T>();
+    }
+
+    /// <summary>A GUI object at a position in GUI units (pixels from the screen centre) with a touch box of the size, on the "GUI" layer.</summary>
+    public static T Gui<T>(string name, Transform parent, float x, float y, float width = 200f, float height = 80f) where T : Component
+    {
+        T component = Add<T>(name, parent);
+        component.gameObject.layer = GuiLayer;
+        component.transform.localPosition = new Vector3(x, y, 0f);
+        BoxCollider box = component.GetComponent<BoxCollider>() ?? component.gameObject.AddComponent<BoxCollider>();
+        box.size = new Vector3(width, height, 1f);
+        return component;
+    }
+
+    static MenuWindow Window(string name, bool isDefault = false)
+    {
+        MenuWindow menu = Add<MenuWindow>(name);
+        menu.isDefault = isDefault;
+        return menu;
+    }
+
+    /// <summary>The orthographic GUI camera: one unit is one pixel of the 1280x720 screen, the centre at 0,0.</summary>
+    static Camera GuiCamera(bool main)
+    {
+        Camera cam = Add<Camera>("GUICamera");
+        cam.gameObject.AddComponent<DragObserver>();
+        cam.orthographic = true;
+        cam.orthographicSize = 360f;
+        cam.transform.position = new Vector3(0f, 0f, -100f);
+        cam.gameObject.layer = GuiLayer;
+        if (main) cam.tag = "MainCamera";
+        return cam;
+    }
+
+    static exSpriteFont Font(string name, Transform parent)
+    {
+        return Add<exSpriteFont>(name, parent);
+    }
+
+    static GameObject Shape(GameObject go, Vector3 center, Vector3 size)
+    {
+        go.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(center, size) };
+        go.AddComponent<MeshRenderer>();
+        return go;
+    }
+
+    /// <summary>A GameObjectAnimation with nothing to animate (its arrays empty, as the inspector leaves them).</summary>
+    static GameObjectAnimation Animation(GameObject go)
+    {
+        GameObjectAnimation animation = go.AddComponent<GameObjectAnimation>();
+        animation.animationData = new AnimationData[0];
+        animation.sprites = new exSprite[0];
+        animation.spriteFonts = new exSpriteFont[0];
+        return animation;
+    }
+
+    // ---- scenes ----
 
     public static void Loading()
     {
-        new GameObject("LoadSceneAfterInit");
+        Add<LoadSceneAfterInit>("LoadSceneAfterInit");
+    }
+
+    /// <summary>Menus of both the menu and the game scene.</summary>
+    public static void Common()
+    {
+        Window("Loading");
+        Window("BackgroundMenu").windowType = MenuWindowType.PopupWindow;
+    }
+
+    /// <summary>The main menu with its Play button, and the level list of mission buttons.</summary>
+    public static void Menu()
+    {
+        GuiCamera(true);
+        Transform main = Window("MainMenu", true).transform;
+        Gui<OpenGameModeMenuOrSkipToLevelsMenu>("PlayButton", main, 0f, -200f);
+
+        Transform levels = Window("Levels").transform;
+        Obj("Separators", levels);
+        SlideList list = Gui<SlideList>("MissionList", levels, 0f, 0f, 1000f, 400f);
+        list.visibleArea = new Vector2(1000f, 400f);
+        list.elementMargin = 20f;
+        MissionListManager missions = list.gameObject.AddComponent<MissionListManager>();
+        missions.buttonPrefab = EngineHost.CreatePrefab(MissionButton).GetComponent<MissionButton>();
+    }
+
+    static GameObject MissionButton()
+    {
+        MissionButton button = Gui<MissionButton>("MissionButton", null, 0f, 0f, 180f, 300f);
+        button.gameObject.AddComponent<ListElement>().size = new Vector2(180f, 300f);
+        for (int i = 0; i < 3; i++)
+        {
+            button.stars[i] = Obj("Star" + (i + 1), button.transform);
+        }
+        Transform states = Obj("States", button.transform).transform;
+        foreach (LevelState state in Enum.GetValues(typeof(LevelState)))
+        {
+            button.stateParent[(int)state] = Obj(state.ToString(), states);
+            Font("Caption", button.stateParent[(int)state].transform);
+        }
+        button.levelNumber = Add<Label>("Number", button.transform);
+        button.tick = Add<exSprite>("Tick", button.transform).gameObject;
+        return button.gameObject;
+    }
+
+    /// <summary>The scenery "city": flat ground the wheels stand on, which the vehicle does not crash into.</summary>
+    public static void City()
+    {
+        BoxCollider ground = Add<BoxCollider>("Ground");
+        ground.gameObject.layer = LayerMask.NameToLayer("IgnoreVehicleCollisions");
+        ground.center = new Vector3(0f, -0.5f, 0f);
+        ground.size = new Vector3(1000f, 1f, 1000f);
+    }
+
+    /// <summary>What a level needs: its managers, the menus it opens, the end screen, the HUD and the driving controls.</summary>
+    public static void Game()
+    {
+        Add<GameManager>("GameManager");
+        AudioManager audio = Add<AudioManager>("AudioManager");
+        audio.gameObject.AddComponent<AudioSource>();
+        audio.gameObject.AddComponent<AudioSource>();
+        Add<CrashHandling>("CrashHandling");
+        Add<GameStateRecorder>("GameStateRecorder");
+        Add<WaypointManager>("WaypointManager");
+        Add<PointsOfInterestManager>("PointsOfInterestManager");
+        Add<PlayerInput>("PlayerInput");
+        Add<HideLoadingScreenDelay>("LoadingScreen");
+        Add<Camera>("MainCamera").tag = "MainCamera";
+
+        Camera gui = GuiCamera(false);
+        Transform hud = gui.transform;
+
+        MessageDisplayManager messages = Add<MessageDisplayManager>("MessageDisplayManager", hud);
+        messages.transform.localPosition = new Vector3(0f, 100f, 100f);
+        MessageLabel label = Obj("MessageLabel", messages.transform, typeof(exSpriteFont), typeof(Label), typeof(MessageLabel)).GetComponent<MessageLabel>();
+        label.icons = new[] { Add<exSprite>("WarningIcon", label.transform).gameObject };
+        Add<MessageManager>("MessageManager");
+
+        Gui<CloseMenuCommand>("ResumeButton", Window("PauseMenu").transform, 0f, 0f).menuName = "PauseMenu";
+        Window("EndGameMenu");
+        Window("CongratulationsMenu");
+        Add<PauseManager>("PauseManager");
+        EndScreen(hud);
+        Add<AddCurrencyRewardAtEndOfGame>("CurrencyReward");
+        ParkingIndicator(hud);
+        StarsBar(hud);
+        Throttle(hud);
+    }
+
+    static void EndScreen(Transform hud)
+    {
+        // Behind the HUD: a touch anywhere else on the end screen reaches it.
+        EndScreen end = Gui<EndScreen>("EndScreen", hud, 0f, 0f, 1280f, 720f);
+        end.transform.localPosition = new Vector3(0f, 0f, 500f);
+        end.gameObject.AddComponent<ObserverCollider>();
+        Transform t = end.transform;
+        end.timeFont = Font("Time", t);
+        end.timeScoreFont = Font("Score", t);
+        end.targetTime = Font("TargetTime", t);
+        end.personalBest = Font("PersonalBest", t);
+        end.worldRank = Font("WorldRank", t);
+        end.levelName = Font("LevelName", t);
+        end.poiResult = Font("PointsOfInterest", t);
+        end.stars = new EndScreen.Stars { star1 = Obj("Star1", t), star2 = Obj("Star2", t), star3 = Obj("Star3", t) };
+        end.failSign = Add<exSprite>("FailSign", t);
+        end.buttonsSuccess = Obj("ButtonsSuccess", t);
+        end.buttonsFailure = Obj("ButtonsFailure", t);
+        foreach (GameObject buttons in new[] { end.buttonsSuccess, end.buttonsFailure })
+        {
+            LoadLevelCommand restart = Gui<LoadLevelCommand>("RestartButton", buttons.transform, -300f, -250f);
+            restart.levelName = "game";
+            restart.transform.localPosition += Vector3.back;
+        }
+        end.elementsSuccess = Obj("ElementsSuccess", t);
+        end.elementsFailure = Obj("ElementsFailure", t);
+    }
+
+    static void ParkingIndicator(Transform hud)
+    {
+        ParkingIndicator indicator = Add<ParkingIndicator>("ParkingIndicator", hud);
+        indicator.transform.localPosition = new Vector3(0f, 250f, 0f);
+        indicator.precisionBar = Add<exSprite>("PrecisionBar", indicator.transform);
+        indicator.precisionBar.width = 300f;
+        indicator.requiredPrecisionIndicator = Obj("RequiredPrecision", indicator.transform).transform;
+        indicator.colorStart = Color.red;
+        indicator.colorFinish = Color.green;
+    }
+
+    static void StarsBar(Transform hud)
+    {
+        Transform panel = Obj("StarsBarPanel", hud).transform;
+        Font("CurrentModeValue", Obj("LevelText", Obj("LevelIndicator", panel).transform).transform);
+        StarsBar bar = Add<StarsBar>("StarsBar", panel);
+        bar.elapsedTime = Font("ElapsedTime", bar.transform);
+        bar.medalTime = Font("MedalTime", bar.transform);
+        bar.stars = new StarsBar.Star[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Transform star = Obj("Star" + (i + 1), bar.transform).transform;
+            bar.stars[i] = new StarsBar.Star
+            {
+                starAnimation = Animation(star.gameObject),
+                starOn = Obj("On", star),
+                starOff = Obj("Off", star)
+            };
+        }
+    }
+
+    /// <summary>The pedal lever: up from its rest point is throttle, down is brake.</summary>
+    static void Throttle(Transform hud)
+    {
+        AnalogBarController lever = Gui<AnalogBarController>("ThrottleLever", hud, 540f, -160f, 120f, 360f);
+        lever.gameObject.AddComponent<ObserverCollider>();
+        lever.leverTrans = Obj("Lever", lever.transform).transform;
+        lever.leverTrans_MAX = Obj("LeverMax", lever.transform).transform;
+        lever.leverTrans_MAX.localPosition = new Vector3(0f, 150f, 0f);
+        lever.barRedParent = Obj("BarRed", lever.transform).transform;
+        lever.barGreenParent = Obj("BarGreen", lever.transform).transform;
+    }
+
+    // ---- prefabs ----
+
+    /// <summary>
+    /// A car: an empty root with the car body (4 m long) on the "Vehicle" layer, its engine and four wheels;
+    /// the rear ones are driven, the front ones steer.
+    /// </summary>
+    static GameObject Vehicle()
+    {
+        GameObject root = Obj("Vehicle", null);
+        GameObject body = Shape(Obj("Car", root.transform, typeof(Car), typeof(Rigidbody), typeof(BoxCollider), typeof(Drivetrain), typeof(TouchScreenCarController), typeof(ParkingGame.Statistics.VehicleStatsMeter)),
+            new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, 4f));
+        body.layer = VehicleLayer;
+        body.GetComponent<Rigidbody>().mass = 1200f;
+        BoxCollider box = body.GetComponent<BoxCollider>();
+        box.center = new Vector3(0f, 1f, 0f);
+        box.size = new Vector3(2f, 1f, 4f);
+        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
+        {
+            Wheel wheel = Add<Wheel>("Wheel", body.transform);
+            wheel.gameObject.AddComponent<WheelCollider>();
+            wheel.gameObject.layer = body.layer;
+            wheel.transform.localPosition = p;
+            wheel.isPowered = p.z < 0f;
+            wheel.maxSteeringAngle = p.z > 0f ? 30f : 0f;
+        }
+        return root;
+    }
+
+    /// <summary>The parking place: its trigger is sized to the vehicle when it loads; parking in it precisely ends the level.</summary>
+    static GameObject ParkingPlace()
+    {
+        return Obj("ParkingPlace", null, typeof(LevelElement), typeof(VehicleVisualPlacement), typeof(PreciseParkingFinish));
+    }
+
+    static GameObject Waypoint()
+    {
+        BoxCollider box = Add<BoxCollider>("Waypoint");
+        box.isTrigger = true;
+        box.size = new Vector3(6f, 3f, 2f);
+        box.gameObject.AddComponent<Waypoint>();
+        return box.gameObject;
     }
 }

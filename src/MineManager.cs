@@ -27,12 +27,12 @@ public class MineManager : MonoBehaviour
 	#endregion //Singleton
 	#region Core Methods
 	/// <summary>
-	/// Currently only logs an error; no force is applied to the target.
+	/// Throws the target away from the mine: the multiplier scales the push by the target's mass.
 	/// </summary>
 	public void Explode(Vector3 explosionPosition, Rigidbody target, float explosionForceMultiplier, 
         float explosionRadius, float upwardsModifier)
     {
-        Debug.LogError("Mine Manager is disable. Removed NcEffects. Ask Renladex:)");
+        target.AddExplosionForce(explosionForceMultiplier * target.mass, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Impulse);
     }
 	#endregion //Core Methods
 }

@@ -44,8 +44,11 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
 		{
 			vehicleType = GetComponentInParent<GarageVehicleTypeID>().vehicleType;
 		}
-		// When there is no mapping, TryGetValue leaves iap as default(IAPItemID) rather than -1.
-		IAPStoreData.vehiclesToIAPsMap.TryGetValue(vehicleType, out iap);
+		// A vehicle with no purchase keeps iap at -1, so its card is never shown locked.
+		if (!IAPStoreData.vehiclesToIAPsMap.TryGetValue(vehicleType, out iap))
+		{
+			iap = (IAPItemID)(-1);
+		}
 		Refresh();
 		GameSettings.Instance.levelSettings.GameModeChanged += HandleGameModeChanged;
 		GameSettings.Instance.levelSettings.GameDifficultyChanged += HandleGameDifficultyChanged;

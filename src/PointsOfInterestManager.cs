@@ -72,6 +72,7 @@ public class PointsOfInterestManager : MonoBehaviour
 		Init();
 
 		UpdatePointsOfInterest();
+		POIAvalable = pointsCount > 0;
 	}
 
 	void HandleLevelPreloaded()

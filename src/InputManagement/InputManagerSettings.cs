@@ -1,4 +1,3 @@
-using System;
 using DataManagement;
 
 namespace InputManagement
@@ -10,12 +9,6 @@ namespace InputManagement
 	{
 		const string fileName = "InputManagerSettings";
 		const string fileSubdirectory = "InputManagement/";
-
-		[Serializable]
-		public class InControlSettings
-		{
-			public CustomInControlProfile[] customInControlProfiles = new CustomInControlProfile[0];
-		}
 
 		public InControlSettings inControlSettings = new InControlSettings();
 

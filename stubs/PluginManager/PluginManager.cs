@@ -93,7 +93,20 @@ public static class PluginManager
 
     public static void ShowOfferWall(string variant) { }
 
-    public static void GetOfferWallPoints(string variant) { }
+    /// <summary>Reports on the next frame the points earned since the last report (OfferWallPoints), if any.</summary>
+    public static void GetOfferWallPoints(string variant)
+    {
+        int points = OfferWallPoints;
+        OfferWallPoints = 0;
+        if (points > 0)
+        {
+            PluginManagerDriver.Answer(0f, () =>
+            {
+                Action<int> handler = GetAllOfferWallPointsEvent;
+                if (handler != null) handler(points);
+            });
+        }
+    }
 
     // ---- video ads ----
 
@@ -237,6 +250,9 @@ public static class PluginManager
 
     public static VideoAdResult VideoAdAnswer { get; set; } = VideoAdResult.Watched;
 
+    /// <summary>Offer-wall points earned and not yet reported by GetOfferWallPoints.</summary>
+    public static int OfferWallPoints { get; set; }
+
     /// <summary>Whether the app is in the store's review, which IsInReview reports.</summary>
     public static bool InReview { get; set; }
 
@@ -255,6 +271,7 @@ public static class PluginManager
         VideoAdsAvailable = true;
         VideoAdAnswer = VideoAdResult.Watched;
         InReview = false;
+        OfferWallPoints = 0;
         InstalledApps.Clear();
         PluginManagerIsReadyEvent = null; RefreshConfigSuccessEvent = null; BackFromBackgroundEvent = null;
         PluginManagerMakePauseEvent = null; InitInappsSuccessfullEvent = null; InitInappsFailEvent = null;

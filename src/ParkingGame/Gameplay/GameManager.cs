@@ -309,6 +309,9 @@ namespace ParkingGame.Gameplay
 			LoadVehicle(settings.VehicleType);
 			FinishMonitor = FindObjectOfType(typeof(GameFinishMonitor)) as GameFinishMonitor;
 
+			// The vehicle gets its Start before it is announced (the plane hands itself to FlightManager there).
+			yield return null;
+
 			ElapsedTime = 0f;
 			PenaltyTime = 0f;
 			timeLimit = BestTime;
@@ -520,6 +523,33 @@ namespace ParkingGame.Gameplay
 		private IEnumerator FinishAfterAnimation()
 		{
 			yield return new WaitForSeconds(endGameAnimationTime);
+
+			// A story level first tells its end, or shows the fail background, until DialogFinished.
+			ParkingGame.Story.StoryManager story = ParkingGame.Story.StoryManager.Instance;
+
+			if (story != null && story.HasEndStory)
+			{
+				bool told = false;
+				Action finished = () => told = true;
+				story.DialogFinished += finished;
+				GameState = GameState.EndGameStory;
+
+				if (GameResult == GameResult.Success)
+				{
+					story.PlayDialog(ParkingGame.Story.StoryManager.DialogType.End);
+				}
+				else
+				{
+					story.PlayLvlFailedAnimation();
+				}
+
+				while (!told)
+				{
+					yield return null;
+				}
+
+				story.DialogFinished -= finished;
+			}
 
 			FinishGame();
 		}

@@ -75,9 +75,9 @@ namespace ParkingGame.Levels
 
                 // These lines require stateParent[0] to have an exSpriteFont child and its parent
                 // to have an "Unlocked" child. The cached label is the anchor OnGUI draws at.
-                label = stateParent[0].GetComponentInChildren<exSpriteFont>().transform;
-                stateParent[0].GetComponentInChildren<exSpriteFont>().text = "";
-                stateParent[0].transform.parent.Find("Unlocked").GetComponentInChildren<exSpriteFont>().text = "";
+                label = stateParent[0].GetComponentInChildren<exSpriteFont>(true).transform;
+                stateParent[0].GetComponentInChildren<exSpriteFont>(true).text = "";
+                stateParent[0].transform.parent.Find("Unlocked").GetComponentInChildren<exSpriteFont>(true).text = "";
                 SetLevelData();
             }
         }
@@ -369,7 +369,7 @@ namespace ParkingGame.Levels
         {
             if (label == null)
             {
-                label = stateParent[0].GetComponentInChildren<exSpriteFont>().transform;
+                label = stateParent[0].GetComponentInChildren<exSpriteFont>(true).transform;
             }
 
             Bounds b = label.GetComponent<Renderer>().bounds;

@@ -156,7 +156,7 @@ namespace ParkingGame.Traffic_v2
 
 						if (useTrafficPoints)
 						{
-							var c = d != null ? d.AStarCost : float.PositiveInfinity;
+							var c = d.AStarCost;
 							var p = d;
 							var first = true;
 							while (p != null)
@@ -364,7 +364,7 @@ namespace ParkingGame.Traffic_v2
 			// _currentTarget is a made-up end point (group and point id -1). It joins the real
 			// destination position to its nearest traffic point with a straight line of this
 			// length. GetPathArrowPositions stops when it reaches this object.
-			_currentTarget.transitionLength = point != null ? Vector3.Distance(position, point.cachedGlobalPosition) : 0;
+			_currentTarget.transitionLength = Vector3.Distance(position, point.cachedGlobalPosition);
 			_currentTarget.transitionType = TransitionType.Line;
 
 			if (TargetPoint != null && TrafficManager.Instance != null)

@@ -126,6 +126,7 @@ namespace UnityEngine
             ResumeCoroutines(IsDue);
             RunInvokes();
             CallAll("LateUpdate");
+            RenderCameras();
             GUI.BeginFrame();
             CallAll("OnGUI");
             ResumeCoroutines(c => c.Waiting is WaitForEndOfFrame);
@@ -258,17 +259,37 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Each enabled camera "renders": its image effects get OnRenderImage with blank textures (nothing is drawn).</summary>
+        static void RenderCameras()
+        {
+            foreach (Camera camera in Camera.allCameras)
+            {
+                RenderTexture source = new RenderTexture(Screen.width, Screen.height, 24);
+                foreach (MonoBehaviour b in camera.GetComponents<MonoBehaviour>())
+                {
+                    MethodInfo m = b.isActiveAndEnabled && started.Contains(b) ? FindMethod(b.GetType(), "OnRenderImage", 2) : null;
+                    if (m == null) continue;
+                    RenderTexture destination = new RenderTexture(Screen.width, Screen.height, 24);
+                    try { m.Invoke(b, new object[] { source, destination }); }
+                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                    source = destination;
+                }
+            }
+        }
+
         // ---- methods by name ----
 
-        static MethodInfo FindMethod(Type type, string name, bool withArgument)
+        static MethodInfo FindMethod(Type type, string name, bool withArgument) { return FindMethod(type, name, withArgument ? 1 : 0); }
+
+        static MethodInfo FindMethod(Type type, string name, int parameters)
         {
-            string key = type.FullName + "." + name + (withArgument ? "/1" : "/0");
+            string key = type.FullName + "." + name + "/" + parameters;
             MethodInfo found;
             if (methods.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == (withArgument ? 1 : 0))
+                    .Where(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameters)
                     .FirstOrDefault();
                 if (found != null) break;
             }
@@ -657,6 +678,29 @@ namespace UnityEngine
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             if (engineType) return true;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+        }
+
+        /// <summary>As the engine's serializer does for a new component: null arrays, lists, strings and
+        /// serializable objects in serialized fields become empty ones.</summary>
+        internal static void InitSerializedFields(object target, int depth = 0)
+        {
+            for (Type t = target.GetType(); t != null && !IsEngineType(t) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f, false) || f.GetValue(target) != null) continue;
+                    Type type = f.FieldType;
+                    if (type == typeof(string)) f.SetValue(target, "");
+                    else if (type.IsArray && type.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(type));
+                    else if (depth < 7 && type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type) && !IsEngineType(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object value = Activator.CreateInstance(type);
+                        InitSerializedFields(value, depth + 1);
+                        f.SetValue(target, value);
+                    }
+                }
+            }
         }
 
         static void CopyFields(object from, object to, Dictionary<object, object> map, bool all)

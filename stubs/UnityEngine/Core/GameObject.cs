@@ -71,6 +71,7 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
+            EngineHost.InitSerializedFields(c);
             if (c is Transform && cachedTransform != null)
             {
                 ((Transform)c).TakePlaceOf(cachedTransform);

@@ -96,6 +96,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A push away from the explosion (lowered by upwardsModifier), falling off linearly to zero at the radius.</summary>
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 away = worldCenterOfMass - (explosionPosition - Vector3.up * upwardsModifier);
+            float distance = away.magnitude;
+            if (explosionRadius > 0f && distance > explosionRadius) return;
+            float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
+            AddForce((distance > 0f ? away / distance : Vector3.up) * explosionForce * falloff, mode);
+        }
+
         public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
         public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
 

@@ -23,7 +23,19 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
         public float suspensionDistance { get; set; } = 0.3f;
-        public float motorTorque { get; set; }
+        float motorTorqueField;
+
+        /// <summary>A wheel given torque wakes its body, as the engine does.</summary>
+        public float motorTorque
+        {
+            get { return motorTorqueField; }
+            set
+            {
+                motorTorqueField = value;
+                Rigidbody body = attachedRigidbody;
+                if (value != 0f && body != null) body.WakeUp();
+            }
+        }
         public float brakeTorque { get; set; }
         public float steerAngle { get; set; }
 

@@ -1,0 +1,90 @@
+using IAP;
+using ParkingGame.HUDScaler;
+using UnityEngine;
+
+/// <summary>The parts of the scenes that show the platform services: store, video ads, cross-promotion, cloud, quality.</summary>
+public static partial class Scenes
+{
+    /// <summary>The menu, common and game scenes with their service parts added.</summary>
+    public static void RegisterServices()
+    {
+        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); });
+        EngineHost.RegisterScene("menu", () => { Menu(); MenuServices(); });
+        EngineHost.RegisterScene("game", () => { Game(); GameServices(); });
+    }
+
+    /// <summary>The screen dimmer that purchases and video ads put up (one layer per DimmLayer), the back and menu keys, the settings menu.</summary>
+    public static void CommonServices()
+    {
+        DimmManager dimmer = Add<DimmManager>("DimmManager");
+        dimmer.layers = new[] { Animation(Obj("Everything", dimmer.transform)), Animation(Obj("TotalBlack", dimmer.transform)) };
+        Add<BackButtonHandler>("BackButtonHandler");
+        Window("Settings");
+    }
+
+    /// <summary>
+    /// The play menu with a cross-promotion icon place, the crash video-ad menu with its watch button and its
+    /// outcome popups, the cloud-save info, an A/B-tested play button, and buttons shown by store readiness, consent, offer wall, rating and video-ad availability.
+    /// </summary>
+    public static void MenuServices()
+    {
+        AdvertIconPlacement icon = Add<AdvertIconPlacement>("AdvertIcon", Window("Play").transform);
+        Shape(icon.gameObject, Vector3.zero, new Vector3(100f, 100f, 0f)).transform.localPosition = new Vector3(400f, 200f, 0f);
+
+        MenuWindow videoMenu = Window("CrashVideoAdMenu");
+        videoMenu.gameObject.AddComponent<RegisterVideoAdMenuWindow>();
+        ConditionalButton watch = Gui<ConditionalButton>("WatchVideoButton", videoMenu.transform, 300f, -250f);
+        watch.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
+        watch.gameObject.AddComponent<WatchVideoAdCondition>();
+        Add<ShowElementWithVideoAdAvailable>("VideoAdBadge", videoMenu.transform).stateWithVideoAdSupport = true;
+        Window("VideoAdCanceledMenu").windowType = MenuWindowType.PopupWindow;
+        Window("VideoAdNotAvailableMenu").windowType = MenuWindowType.PopupWindow;
+
+        MenuWindow cloudInfo = Window("CloudInfo");
+        cloudInfo.windowType = MenuWindowType.PopupWindow;
+        Gui<SaveToCloudCommand>("SaveToCloudButton", cloudInfo.transform, 0f, -250f);
+        Add<OpenCloudPopupAfterFirstPurchase>("CloudInfoAfterFirstPurchase");
+        Add<ShowElementWithStoreInitialized>("RestoreButton").stateWithStoreInitialized = true;
+        Add<ShowWithInternetReady>("ConsentButton").showWithInternetReady = true;
+        Add<ShowElementWithOfferWall>("FreeCoinsButton");
+        Add<ShowElementWithRateThisAppAvailable>("RateButton");
+
+        Variants play = Gui<Variants>("PlayVariants", null, -500f, -250f);
+        play.VariantType = "PLAY";
+        play.ButtonVariants = new[] { Obj("Green", play.transform), Obj("Red", play.transform) };
+        Add<VariantsManager>("VariantsManager").ExperimentsTable = new[] { play };
+    }
+
+    /// <summary>The periodic ad of free drive with its countdown popup, the cross-promotion banner, and the game servers' clients.</summary>
+    public static void GameServices()
+    {
+        MenuWindow popup = Window("AutoAdPopup");
+        popup.windowType = MenuWindowType.PopupWindow;
+        AutoAdvertMenu autoAdvert = Add<AutoAdvertMenu>("AutoAdvertMenu");
+        autoAdvert.enabledGameModes = new[] { GameMode.Sandbox };
+        autoAdvert.videoAdVariant = VideoAdRequest.VideoAdVariant.FREE_ROAM_AUTO_AD;
+        autoAdvert.removeAdsIAP = IAPItemID.iap_deluxe;
+        autoAdvert.timeUntilAdLabel = Obj("Countdown", popup.transform, typeof(exSpriteFont), typeof(Label)).GetComponent<Label>();
+        ShowInMode banner = Add<ShowInMode>("CrossPromoBanner");
+        foreach (ModeObject app in banner.objects)
+        {
+            app.collider = Add<ObserverCollider>(app.appID, banner.transform);
+        }
+        Add<SettingsLoader>("SettingsLoader");
+        Add<CyroRex.ServerConnect>("ServerConnect");
+    }
+
+    /// <summary>What sets the graphics quality before anything is drawn: per device, by memory and screen, and for the camera.</summary>
+    public static void GraphicsQuality()
+    {
+        HookBehaviour quality = Add<HookBehaviour>("QualityByDevice");
+        quality.functionality = Performance.PerformanceFunctionality.QUALITY_SETTINGS;
+        quality.DevicesClass = new[] { new HookBehaviour.QualityDeviceChange { deviceType = Performance.iOSDeviceType.iPad, qualitySettingName = "Fastest" } };
+        Camera cam = Add<Camera>("MainCamera");
+        cam.tag = "MainCamera";
+        cam.gameObject.AddComponent<CameraQualitySettings>().checkForTestSlowDevice = true;
+        TextureQualityLoader textures = Add<TextureQualityLoader>("TextureQuality");
+        textures.materialData = new[] { new TextureQualityLoader.MaterialData { material = new Material(Shader.Find("Diffuse")),
+            pathHiResAndroid_no_alpha = "Textures/Atlas_hd", pathLowResAndroid_no_alpha = "Textures/Atlas_sd" } };
+    }
+}

@@ -1,0 +1,163 @@
+using System.Linq;
+using ParkingGame.Cameras;
+using ParkingGame.Gameplay;
+using UnityEngine;
+using Xunit;
+using CamType = ParkingGame.Cameras.CameraType;
+
+/// <summary>The chase camera, the view buttons and the cabin, camera zones, the level intro and the other follow cameras.</summary>
+public class CameraTests : FreshGame
+{
+    CarCameras rig;
+
+    /// <summary>The free-drive level with the chase camera, the view buttons and what build adds; run until the vehicle is in.</summary>
+    Vehicle StartLevel(System.Action build = null)
+    {
+        Scenes.StartLevel(() => { rig = Scenes.CameraRig(); Scenes.ViewButtons(); if (build != null) build(); });
+        EngineHost.RunFrames(2);
+        return GameManager.Instance.Vehicle;
+    }
+
+    static float[] Round(params float[] values)
+    {
+        return values.Select(Mathf.Round).ToArray();
+    }
+
+    [Fact]
+    public void ChaseCameraFollowsTheVehicleAndLooksAheadOfItFromAbove()
+    {
+        Transform car = StartLevel().transform;
+        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
+        EngineHost.RunSeconds(2f);
+        VehicleAudioEffectsTests.Pedal("Throttle", 0f);
+        VehicleAudioEffectsTests.Pedal("Brakes", 1f);
+        EngineHost.RunSeconds(3f);
+        Assert.True(car.position.z > 5f);
+        Assert.Equal(10f, Vector3.Distance(rig.transform.position, car.position), 1);
+        Assert.True(rig.transform.position.z < car.position.z - 8f);
+
+        rig.pitchAngle = 89f;
+        VehicleAudioEffectsTests.Pedal("Brakes", 0f);
+        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
+        EngineHost.RunSeconds(2f);
+        Vector3 ahead = rig.transform.position - car.position;
+        Assert.NotEqual(Vector3.zero, rig.targetOffset);
+        Assert.True(new Vector2(ahead.x, ahead.z).magnitude > 5f);
+    }
+
+    [Fact]
+    public void ViewButtonsSwitchOutsideViewsAndTheCabinWithItsMirrors()
+    {
+        GameObject mirror = null;
+        SmartRotateToCamera sign = null;
+        StartLevel(() => { mirror = Scenes.Add<EnableInCabView>("Mirror").gameObject; sign = Scenes.Add<SmartRotateToCamera>("Sign"); });
+        CameraSettingsManager cameras = CameraSettingsManager.Instance;
+        Assert.Equal(RelativeCameraPosition.Back, cameras.CurrentCameraPosition);
+        Assert.Equal(0f, rig.yawAngle);
+
+        Tap(-400f, 300f);
+        Assert.Equal(180f, rig.yawAngle);
+        Assert.Equal(new[] { "Front" }, Object.FindObjectsOfType<SwitchButton>().Where(b => b.State).Select(b => b.name));
+        EngineHost.RunSeconds(3f);
+        Assert.True(Vector3.Angle(sign.transform.forward, rig.transform.forward) < 5f);
+
+        Tap(0f, 300f);
+        Assert.Equal(CamType.Cabin, cameras.CurrentCamType);
+        Assert.True(cameras.CabCamera.enabled && !rig.camera.enabled && mirror.activeSelf);
+
+        Object.FindObjectOfType<ToggleView>().ChangeCamera(CamType.Outside, RelativeCameraPosition.Back);
+        Assert.True(rig.camera.enabled && !cameras.CabCamera.enabled && !mirror.activeSelf);
+        Assert.Equal(0f, rig.yawAngle);
+    }
+
+    [Fact]
+    public void CameraZoneNarrowsTheLimitsWhileTheVehicleIsInsideAndPutsCenterViewBack()
+    {
+        Transform car = StartLevel(() => Scenes.CameraZone(new Vector3(0f, 0f, 40f))).transform;
+        Tap(-100f, 300f);
+        Assert.Equal(RelativeCameraPosition.Center, CameraSettingsManager.Instance.CurrentCameraPosition);
+
+        car.position = new Vector3(0f, 0.5f, 40f);
+        EngineHost.RunFrames(3);
+        Assert.Equal(new[] { 5f, 30f, 8f }, new[] { rig.pitchAngleMin, rig.pitchAngleMax, rig.distanceMax });
+        Assert.Equal(RelativeCameraPosition.Back, CameraSettingsManager.Instance.CurrentCameraPosition);
+
+        car.position = new Vector3(0f, 0.5f, 0f);
+        EngineHost.RunFrames(3);
+        Assert.Equal(new[] { -2f, 90f, 25f }, new[] { rig.pitchAngleMin, rig.pitchAngleMax, rig.distanceMax });
+        Assert.Equal(RelativeCameraPosition.Center, CameraSettingsManager.Instance.CurrentCameraPosition);
+    }
+
+    [Fact]
+    public void LevelIntroSweepsToTheRearViewAndTheReturnEndsOncePlayStarts()
+    {
+        Scenes.StartLevel(() => { Scenes.Add<ParkingGame.IntroCameraAnimation.IntroCameraAnimations>("IntroCamera"); rig = Scenes.CameraRig(); Scenes.ViewButtons(); });
+        GameManager.Instance.CurrentLevelSettings.EnableIntroCameraAnim = true;
+        GameManager.Instance.CurrentLevelSettings.LastSelectedIntroCameraAnimation = "Orbit";
+        EngineHost.RunFrames(2);
+        Assert.Equal(new[] { 180f, 40f, 30f }, Round(rig.yawAngle, rig.pitchAngle, rig.distance));
+
+        EngineHost.RunSeconds(4f);
+        Assert.Equal(new[] { 0f, 20f, 10f }, Round(rig.yawAngle, rig.pitchAngle, rig.distance));
+        Assert.True(Object.FindObjectsOfType<SwitchButton>().Single(b => b.name == "Back").State);
+
+        GameManager.Instance.StartGame();
+        EngineHost.RunSeconds(1f);
+        Tap(-400f, 300f);
+        EngineHost.RunFrames(2);
+        Assert.Equal(RelativeCameraPosition.Front, CameraSettingsManager.Instance.CurrentCameraPosition);
+        Assert.Equal(180f, rig.yawAngle);
+    }
+
+    [Fact]
+    public void DebugButtonsDetachAndNudgeTheCameraTargetAndARestartUnlocksTheCamera()
+    {
+        ApplicationInitialization.InitInstance();
+        EngineHost.RunFrames(3);
+        PluginManager.SetRemoteParameter("CAN_DISABLE_GUI", "true");
+        StartLevel(Scenes.CameraTargetButtons);
+
+        Tap(500f, 300f);
+        Assert.Equal("TMPDisconnectTarget", rig.target.name);
+        Assert.True(CameraSettingsManager.Instance.isInLockedState);
+        Vector3 frozen = rig.target.position;
+
+        foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+        {
+            Input.SetTouches(new Touch { phase = phase, position = new Vector2(640f + 400f, 660f) });
+            EngineHost.RunFrames(10);
+        }
+        Assert.Equal(frozen.x + 0.5f, rig.target.position.x, 3);
+
+        GameManager.Instance.LoadLevel();
+        EngineHost.RunFrames(3);
+        Assert.False(CameraSettingsManager.Instance.isInLockedState);
+    }
+
+    [Fact]
+    public void SimpleFollowCamerasTrackTheirTargets()
+    {
+        StartLevel(Scenes.FollowCameras);
+        GameManager.Instance.Vehicle.transform.position = new Vector3(7f, 0.5f, 9f);
+        EngineHost.Frame();
+        Assert.Equal(new Vector3(7f, 50f, 9f), GameObject.Find("MapCamera").transform.position);
+        Assert.Equal(new Vector3(5f, 10f, -10f), GameObject.Find("SideCamera").transform.position);
+        Assert.Equal(1f, GameObject.Find("SquareCamera").GetComponent<Camera>().aspect);
+    }
+
+    [Fact]
+    public void PadsTurnTheLookCameraAndSetTheHelicopterControls()
+    {
+        Scenes.StartGuiScene(Scenes.DpadControls);
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200f, 200f) }, new Touch { fingerId = 1, phase = TouchPhase.Began, position = new Vector2(1000f, 200f) });
+        EngineHost.Frame();
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(240f, 230f) }, new Touch { fingerId = 1, phase = TouchPhase.Moved, position = new Vector2(1000f, 250f) });
+        EngineHost.RunFrames(3);
+
+        Vector3 look = GameObject.Find("LookCamera").transform.localEulerAngles;
+        Assert.True(look.y > 20f && look.x > 300f);
+        Assert.Equal(0.8f, PlayerInput.Instance.CyclicLeftRight, 3);
+        Assert.Equal(0.6f, PlayerInput.Instance.CyclicUpDown, 3);
+        Assert.Equal(1f, PlayerInput.Instance.Throttle);
+    }
+}

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using IAP;
+using ParkingGame.Scoring;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The store: coins and game items, and the purchases paid for by watching reward videos.</summary>
+public class StoreTests : FreshGame
+{
+    [Fact]
+    public void ACoinPackIsGrantedAtTheThirdWatchedVideoAndACanceledVideoEarnsNothing()
+    {
+        StartGame();
+        var succeeded = new List<string>();
+        var failed = new List<string>();
+        StoreManager.Instance.InAppPurchuaseSuccess += succeeded.Add;
+        StoreManager.Instance.InAppPurchuaseFail += failed.Add;
+
+        var rounds = new List<int[]>();
+        for (int i = 0; i < 3; i++)
+        {
+            StoreManager.Instance.TryPurchuase(IAPItemID.iap_currency_pack_10k);
+            EngineHost.RunSeconds(2f);
+            rounds.Add(new[] { PlayerPrefs.GetInt("iap_currency_pack_10k_adcounts"), StoreManager.Instance.CurrencyCount });
+        }
+        Assert.Equal(new[] { new[] { 2, 0 }, new[] { 1, 0 }, new[] { 3, 10000 } }, rounds);
+        Assert.Equal(new[] { "iap_currency_pack_10k" }, succeeded);
+
+        PluginManager.VideoAdAnswer = VideoAdResult.Canceled;
+        StoreManager.Instance.TryPurchuase(IAPItemID.iap_currency_pack_3k);
+        EngineHost.RunSeconds(2f);
+        Assert.Equal(new[] { "iap_currency_pack_3k" }, failed);
+        Assert.Equal(10000, StoreManager.Instance.CurrencyCount);
+        Assert.False(DimmManager.Instance.layers[(int)DimmLayer.Everything].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void OfferWallCoinsBuyGameItemsAndVehiclesAndEverythingIsSaved()
+    {
+        PluginManager.OfferWallPoints = 500;
+        StartGame();
+        Assert.Equal(500, StoreManager.Instance.CurrencyCount);
+
+        StoreManager.Instance.SetCurrencyCount(7000);
+        Assert.True(StoreManager.Instance.TryCurrencyPurchase(GameItemID.continue_level));
+        Assert.False(StoreManager.Instance.TryCurrencyPurchase(GameItemID.continue_level, 7));
+        Assert.True(StoreManager.Instance.TryCurrencyPurchase(IAPItemID.iap_vehicle_1));
+        Assert.False(StoreManager.Instance.TryCurrencyPurchase(GameItemID.continue_level, 2));
+
+        ShopData saved = StoreDataManager.LoadStoreData();
+        Assert.Equal(new[] { 1000, 1, 1 }, new[] { saved.CurrencyCount, saved.GetItemCount(GameItemID.continue_level),
+            saved.GetItemPurchaseHistory("iap_vehicle_1").PurchaseCount });
+        Assert.True(StoreManager.Instance.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_1));
+    }
+
+    [Fact]
+    public void AllLevelsBoughtWithVideosAreUnlockedOnceByANewVersionAndNothingCountsAsPaidForMoney()
+    {
+        StartGame();
+        int unlocks = 0;
+        LevelScoreDataManager.Instance.AllLevelsUnlocked += () => unlocks++;
+        StoreManager.Instance.TryPurchuase(IAPItemID.iap_level_all);
+        EngineHost.RunSeconds(2f);
+        Assert.Equal(0, unlocks);
+
+        PlayerPrefs.SetInt("AllLevelUnlockedThisVersion1.0", 0);
+        StoreManager.Instance.InitInApps();
+        StoreManager.Instance.InitInApps();
+        Assert.Equal(1, unlocks);
+        Assert.False(StoreManager.Instance.ItemRealPurchuaseCheck("iap_level_all", false));
+        Assert.False(StoreManager.Instance.ItemRealPurchuaseCheck("iap_deluxe", true));
+    }
+
+    [Fact]
+    public void StarsUnlockAnItemOnlyWhenTheyFirstReachItsRequirement()
+    {
+        StartGame();
+        var unlocked = new List<IAPItemID>();
+        StoreManager.Instance.ItemUnlockedWithStars += unlocked.Add;
+        // The shipped table is empty: no item is unlocked by stars until one is listed.
+        IAPStoreData.starRequirements[IAPItemID.iap_level_Fun] = 30;
+        try
+        {
+            foreach (int stars in new[] { 28, 31, 35, 10, 30 }) StoreManager.Instance.SetCurencyStarCount(stars);
+        }
+        finally
+        {
+            IAPStoreData.starRequirements.Remove(IAPItemID.iap_level_Fun);
+        }
+        Assert.Equal(new[] { IAPItemID.iap_level_Fun, IAPItemID.iap_level_Fun }, unlocked);
+        Assert.Equal(30, StoreManager.Instance.GetCurencyStarCount());
+    }
+}
