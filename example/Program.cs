@@ -35,7 +35,7 @@ public static class Program
         Settings.LevelSettings level = Settings.GameSettings.Instance.loadedLevelSettings;
         var saved = LevelScoreDataManager.Instance.LoadModeScores(level.GameMode, level.GameDifficulty, level.VehicleType);
         Console.WriteLine("coins: " + IAP.StoreManager.Instance.CurrencyCount + "; saved: score " + saved[0].ScoreBest + ", stars " + saved[0].StarCount
-            + ", time " + saved[0].TimeBest.ToString("F2") + "; next level " + saved[1].LevelState);
+            + ", time " + TextUtils.TimeFormater(saved[0].TimeBest) + "; next level " + saved[1].LevelState);
         Application.Quit();
     }
 

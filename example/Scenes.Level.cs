@@ -33,7 +33,7 @@ public static partial class Scenes
     static void LevelHud(Transform hud)
     {
         ProgressBar progress = Add<ProgressBar>("ProgressBar", hud);
-        progress.bar = Obj("Bar", progress.transform).transform;
+        progress.bar = Obj("ProgressFill", progress.transform).transform;
         progress.stars = new[] { StarSprite("Star", progress.transform) };
 
         ProgressBarSteady steady = Add<ProgressBarSteady>("ProgressBarSteady", hud);
@@ -356,14 +356,17 @@ public static partial class Scenes
         Text("LevelNumber", Hud()).gameObject.AddComponent<SetLevelName>();
         Text("ModeName", Hud()).gameObject.AddComponent<SetGameModeName>().displayNames = new[] { new SetGameModeName.GameModeDisplay { gameMode = GameMode.Required, displayName = "MISSIONS" } };
 
-        Trigger("GateTrigger", new Vector3(6f, 3f, 1f)).transform.position = new Vector3(0f, 1f, 6f);
-        GameObject.Find("GateTrigger").AddComponent<TriggerObject>();
-        GameObject.Find("GateTrigger").AddComponent<UniversalTrigger>().AnimObject = Obj("Gate", null);
+        GameObject gate = Trigger("GateTrigger", new Vector3(6f, 3f, 1f)).gameObject;
+        gate.transform.position = new Vector3(0f, 1f, 6f);
+        gate.AddComponent<TriggerObject>();
+        gate.AddComponent<UniversalTrigger>().AnimObject = Obj("Gate", null);
 
         Animation crane = Obj("DzwigAnim", null, typeof(Animation)).GetComponent<Animation>();
         foreach (string clip in new[] { "idle", "down", "up" }) crane.AddClip(new AnimationClip { length = 1f }, clip);
         crane.Play("idle");
-        Trigger("BridgeTrigger", new Vector3(6f, 3f, 1f)).gameObject.AddComponent<BridgeTrigger>().transform.position = new Vector3(0f, 1f, 10f);
+        BoxCollider bridge = Trigger("BridgeTrigger", new Vector3(6f, 3f, 1f));
+        bridge.transform.position = new Vector3(0f, 1f, 10f);
+        bridge.gameObject.AddComponent<BridgeTrigger>();
 
         BoxCollider segment = Trigger("SegmentTrigger", new Vector3(6f, 3f, 1f));
         segment.transform.position = new Vector3(0f, 1f, 16f);
@@ -397,15 +400,13 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The mission buttons with their score, time, description, distance and reward; the purchase prompts of locked
-    /// missions; the mission and star counters; the free-coins button; and a free-drive button that loads the game.
+    /// The mission buttons with their score, time, description, distance and reward; the mission and star counters;
+    /// the free-coins button; and a free-drive button that loads the game.
     /// </summary>
     static void MissionMenu()
     {
         Transform levels = GameObject.Find("Levels").transform;
         levels.GetComponentInChildren<MissionListManager>().buttonPrefab = EngineHost.CreatePrefab(DetailedMissionButton).GetComponent<MissionButton>();
-        Window("CommonCurrencyEnoughMenu").windowType = MenuWindowType.PopupWindow;
-        Window("CommonCurrencyNotEnoughMenu").windowType = MenuWindowType.PopupWindow;
 
         MissionCountForCurrentGameMode modeCount = Add<MissionCountForCurrentGameMode>("ModeMissions", levels);
         modeCount.title = modeCount.gameObject.AddComponent<exSpriteFont>();

@@ -5,14 +5,6 @@ using UnityEngine;
 /// <summary>The parts of the scenes that show the platform services: store, video ads, cross-promotion, cloud, quality.</summary>
 public static partial class Scenes
 {
-    /// <summary>The menu, common and game scenes with their service parts added.</summary>
-    public static void RegisterServices()
-    {
-        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); });
-        EngineHost.RegisterScene("menu", () => { Menu(); MenuServices(); });
-        EngineHost.RegisterScene("game", () => { Game(); GameServices(); });
-    }
-
     /// <summary>The screen dimmer that purchases and video ads put up (one layer per DimmLayer), the back and menu keys, the settings menu.</summary>
     public static void CommonServices()
     {

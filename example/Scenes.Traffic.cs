@@ -10,11 +10,14 @@ using UnityEngine;
 /// <summary>Traffic: lane groups and routes, the traffic, pedestrian and GPS managers with the minimap and map, signs, and their prefabs.</summary>
 public static partial class Scenes
 {
-    /// <summary>Starts the free-drive level with the traffic, pedestrian and GPS managers and what roads adds (lanes, routes), until the vehicle is in.</summary>
+    /// <summary>
+    /// Starts the free-drive level with the traffic, pedestrian and GPS managers, the comfort points that signs
+    /// score, and what roads adds (lanes, routes), until the vehicle is in (a second at most).
+    /// </summary>
     public static void StartTrafficLevel(Action roads)
     {
-        StartLevel(() => { TrafficManagers(); roads(); });
-        while (!ParkingGame.Gameplay.GameManager.Instance.IsLevelLoaded) EngineHost.Frame();
+        StartLevel(() => { Add<ComfortPoints>("ComfortPoints").objectsToDisableOnCutScene = new GameObject[0]; TrafficManagers(); roads(); });
+        for (int i = 0; i < 60 && !ParkingGame.Gameplay.GameManager.Instance.IsLevelLoaded; i++) EngineHost.Frame();
     }
 
     /// <summary>A lane group of the points (relative to its position), alone on its road under "Roads" so it has no side lanes.</summary>
@@ -66,10 +69,9 @@ public static partial class Scenes
         return go.GetComponent<TrafficRouteContainer>();
     }
 
-    /// <summary>The game scene's traffic (a pool of 2 cars), pedestrians (2), GPS with its arrows, the minimap and map, comfort points.</summary>
+    /// <summary>The game scene's traffic (a pool of 2 cars), pedestrians (2), GPS with its arrows, the minimap and map.</summary>
     public static void TrafficManagers()
     {
-        Add<ComfortPoints>("ComfortPoints").objectsToDisableOnCutScene = new GameObject[0];
         TrafficManager traffic = Add<TrafficManager>("TrafficManager");
         traffic.enabledNewTraffic = true;
         traffic.vehicleData.Add(new TrafficVehiclePoolData { vehicleType = TrafficVehicleType.Car, vehiclePrefab = EngineHost.CreatePrefab(TrafficCar), defaultVehiclePool = 2 });
@@ -100,6 +102,22 @@ public static partial class Scenes
         ui.map = Obj("Map", ui.transform, typeof(RectTransform), typeof(CanvasRenderer), typeof(GPSMapGetTarget), typeof(GPSPath));
         ui.map.GetComponent<GPSPath>().isMap = true;
         ui.map.SetActive(false);
+    }
+
+    /// <summary>
+    /// The city's roads, clear of the level start: a loop of two lanes 30 m to the right, a car driving it from the
+    /// start, and a pavement beside it.
+    /// </summary>
+    public static void CityRoads()
+    {
+        TrafficLineGroup north = Lane("North", new Vector3(30f, 0f, -30f), 0f);
+        TrafficLineGroup south = Lane("South", new Vector3(36f, 0f, 30f), 180f);
+        Connect(north, south, ParkingGame.Traffic_v2.Direction.Right);
+        Connect(south, north, ParkingGame.Traffic_v2.Direction.Right);
+        // Each lane is entered by a right turn: its side is the one after the other's entry side.
+        north.outgoingSide = south.outgoingSide = CrossroadSide.Left;
+        Route(SpawnType.Certain, 0, north, south).RoadEndAction = RoadEndAction.Loop;
+        Lane("Pavement", new Vector3(42f, 0f, -30f), 0f).pointType = PointType.Pavement;
     }
 
     /// <summary>

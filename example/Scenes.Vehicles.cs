@@ -9,16 +9,16 @@ public static partial class Scenes
 {
     /// <summary>
     /// Starts the free-drive level (Sandbox level01: no elements, no time limit) in the game scene, the city, what build
-    /// adds and, unless build made one, the chase camera; the vehicle is the car with its cabin camera unless given.
+    /// adds and, unless build made one, the chase camera; the vehicle is the program's car unless given.
     /// </summary>
     public static void StartLevel(Action build, Func<GameObject> vehicle = null)
     {
         GameSettings.Instance.levelSettings.GameMode = GameMode.Sandbox;
         GameSettings.Instance.levelSettings.LevelName = "level01";
         RegisterAll();
-        for (int i = 0; i < VehicleCount; i++)
+        for (int i = 0; vehicle != null && i < VehicleCount; i++)
         {
-            EngineHost.RegisterPrefab("Prefabs/Vehicles/Vehicle" + i, vehicle ?? CabinCar);
+            EngineHost.RegisterPrefab("Prefabs/Vehicles/Vehicle" + i, vehicle);
         }
         EngineHost.RegisterScene("game", () =>
         {
@@ -52,7 +52,10 @@ public static partial class Scenes
             command.cameraType = positions[i] == RelativeCameraPosition.Bonnet ? ParkingGame.Cameras.CameraType.Cabin : ParkingGame.Cameras.CameraType.Outside;
             command.GetComponent<SwitchButton>().buttonAnimationType = Button.ButtonAnimationType.None;
         }
-        Gui<ObserverCollider>("CameraFreeMoveCollider", Hud(), 0f, -100f, 600f, 300f).gameObject.AddComponent<CameraFreeMove>();
+        ObserverCollider freeMove = Gui<ObserverCollider>("CameraFreeMoveCollider", Hud(), 0f, -100f, 600f, 300f);
+        // Behind the menus and the end screen: a touch on them reaches them.
+        freeMove.transform.localPosition += Vector3.forward * 600f;
+        freeMove.gameObject.AddComponent<CameraFreeMove>();
         return view;
     }
 
@@ -253,14 +256,13 @@ public static partial class Scenes
 
     // ---- other vehicles ----
 
-    /// <summary>The car with its sport mode (sound controller, axles, car dynamics), exhaust smoke and two collision sparks.</summary>
+    /// <summary>The car with its sport mode (sound controller, axles), exhaust smoke and two collision sparks.</summary>
     public static GameObject SportCar()
     {
         GameObject root = CabinCar();
         GameObject car = root.GetComponentInChildren<global::Vehicle>().gameObject;
         car.AddComponent<SoundController>();
         car.AddComponent<Axles>();
-        car.AddComponent<CarDynamics>();
         car.AddComponent<CarSportMode>();
         ExhaustParticleController exhaust = Add<ExhaustParticleController>("Exhaust", car.transform);
         exhaust.particle = exhaust.gameObject.AddComponent<ParticleSystem>();

@@ -12,20 +12,25 @@ public static partial class Scenes
 
     const int VehicleLayer = 8, GuiLayer = 10;
 
+    /// <summary>
+    /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
+    /// music; the dimmer, keys and settings in common; in the game the level's services, the traffic on the city's
+    /// roads and the chase camera with its view buttons; the vehicles with their cabin cameras.
+    /// </summary>
     public static void RegisterAll()
     {
         Layers();
-        EngineHost.RegisterScene("loading", Loading);
-        EngineHost.RegisterScene("menu", Menu);
-        EngineHost.RegisterScene("common", Common);
+        EngineHost.RegisterScene("loading", () => { Loading(); GraphicsQuality(); });
+        EngineHost.RegisterScene("menu", () => { Menu(); MenuServices(); Audio(); });
+        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); });
         EngineHost.RegisterScene("garage", () => { });
         EngineHost.RegisterScene("empty", () => { });
-        EngineHost.RegisterScene("game", Game);
+        EngineHost.RegisterScene("game", () => { Game(); GameServices(); TrafficManagers(); CityRoads(); CameraRig(); ViewButtons(); });
         EngineHost.RegisterScene("game_city", City);
         for (int i = 0; i < VehicleCount; i++)
         {
             string name = "Vehicle" + i;
-            EngineHost.RegisterPrefab("Prefabs/Vehicles/" + name, () => { GameObject vehicle = Vehicle(); vehicle.name = name; return vehicle; });
+            EngineHost.RegisterPrefab("Prefabs/Vehicles/" + name, () => { GameObject vehicle = CabinCar(); vehicle.name = name; return vehicle; });
         }
         EngineHost.RegisterPrefab("Prefabs/Levels/ParkingPlace", ParkingPlace);
         EngineHost.RegisterPrefab("Prefabs/Levels/Waypoint", Waypoint);
@@ -174,9 +179,7 @@ public static partial class Scenes
     public static void Game()
     {
         Add<GameManager>("GameManager");
-        AudioManager audio = Add<AudioManager>("AudioManager");
-        audio.gameObject.AddComponent<AudioSource>();
-        audio.gameObject.AddComponent<AudioSource>();
+        Audio();
         Add<CrashHandling>("CrashHandling");
         Add<GameStateRecorder>("GameStateRecorder");
         Add<WaypointManager>("WaypointManager");
@@ -279,13 +282,13 @@ public static partial class Scenes
     // ---- prefabs ----
 
     /// <summary>
-    /// A car: an empty root with the car body (4 m long) on the "Vehicle" layer, its engine and four wheels;
-    /// the rear ones are driven, the front ones steer.
+    /// A car: an empty root with the car body (4 m long) on the "Vehicle" layer, its engine, the dynamics that
+    /// downloaded car settings are applied through, and four wheels; the rear ones are driven, the front ones steer.
     /// </summary>
     static GameObject Vehicle()
     {
         GameObject root = Obj("Vehicle", null);
-        GameObject body = Shape(Obj("Car", root.transform, typeof(Car), typeof(Rigidbody), typeof(BoxCollider), typeof(Drivetrain), typeof(TouchScreenCarController), typeof(ParkingGame.Statistics.VehicleStatsMeter)),
+        GameObject body = Shape(Obj("Car", root.transform, typeof(Car), typeof(Rigidbody), typeof(BoxCollider), typeof(Drivetrain), typeof(CarDynamics), typeof(TouchScreenCarController), typeof(ParkingGame.Statistics.VehicleStatsMeter)),
             new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, 4f));
         body.layer = VehicleLayer;
         body.GetComponent<Rigidbody>().mass = 1200f;

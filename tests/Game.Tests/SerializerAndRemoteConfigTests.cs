@@ -7,14 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The game's jobs that run through the outside serializer and the platform plugin's remote config.</summary>
-public class SerializerAndRemoteConfigTests
+public class SerializerAndRemoteConfigTests : FreshGame
 {
-    public SerializerAndRemoteConfigTests()
-    {
-        EngineHost.Reset();
-        PluginManager.Reset();
-    }
-
     [Fact]
     public void BuildInfoSurvivesTheXmlFormat()
     {

@@ -2,76 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using BuildVersionInfo;
 using IAP;
 using ParkingGame.Gameplay;
 using UnityEngine;
 using Xunit;
-
-/// <summary>
-/// Each test runs as a fresh install in a fresh process: besides the engine and the plugin, the saved data and
-/// the game's plain singletons and static events (which outlive EngineHost.Reset) start empty. The console is
-/// kept, since the plugin stand-in prints what it is told (analytics, ads).
-/// </summary>
-public abstract class FreshGame : IDisposable
-{
-    readonly TextWriter console = Console.Out;
-    protected readonly StringWriter Log = new StringWriter();
-
-    protected FreshGame()
-    {
-        EngineHost.Reset();
-        PluginManager.Reset();
-        foreach (string dir in Directory.GetDirectories(Application.persistentDataPath)) Directory.Delete(dir, true);
-        const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        foreach (Type type in typeof(ApplicationInitialization).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-        {
-            foreach (FieldInfo field in type.GetFields(statics).Where(f => !f.IsInitOnly && !f.IsLiteral))
-            {
-                bool singleton = field.FieldType == type && field.Name.IndexOf("instance", StringComparison.OrdinalIgnoreCase) >= 0;
-                if (singleton || type.GetEvent(field.Name, statics) != null) field.SetValue(null, null);
-            }
-        }
-        typeof(UnitySceneManager).GetProperty("IsLoading").SetValue(null, false);
-        AdManager.UnblockAllAds();
-        Console.SetOut(Log);
-    }
-
-    /// <summary>Starts the game at the loading scene, the first-launch menu skip done unless asked, and runs until the menu is up.</summary>
-    protected static void StartGame(bool menuSkipDone = true)
-    {
-        Scenes.RegisterAll();
-        Scenes.RegisterServices();
-        if (menuSkipDone) PlayerPrefs.SetInt("WasMenuSkipped", 1);
-        EngineHost.Start("loading");
-        EngineHost.RunFrames(10);
-    }
-
-    /// <summary>A finger down and up at a GUI point (pixels from the screen centre).</summary>
-    protected static void Tap(float x, float y)
-    {
-        foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
-        {
-            Input.SetTouches(new Touch { phase = phase, position = new Vector2(640f + x, 360f + y) });
-            EngineHost.Frame();
-        }
-        Input.SetTouches();
-    }
-
-    protected static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        EngineHost.Frame();
-        Input.SetKey(key, false);
-        EngineHost.Frame();
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(console);
-    }
-}
 
 public class ServicesTests : FreshGame
 {
@@ -292,7 +227,7 @@ public class ServicesTests : FreshGame
     public void GraphicsQualityFollowsTheDeviceModelTheMemoryAndTheScreen()
     {
         SystemInfo.deviceModel = "iPad4,1";
-        EngineHost.RegisterScene("loading", Scenes.GraphicsQuality);
+        Scenes.RegisterAll();
         EngineHost.Start("loading");
         EngineHost.Frame();
 
@@ -302,7 +237,7 @@ public class ServicesTests : FreshGame
 
         EngineHost.Reset();
         SystemInfo.systemMemorySize = 256;
-        EngineHost.RegisterScene("loading", Scenes.GraphicsQuality);
+        Scenes.RegisterAll();
         EngineHost.Start("loading");
         EngineHost.Frame();
         Assert.Equal(3, QualitySettings.GetQualityLevel());
@@ -320,9 +255,7 @@ public class ServicesTests : FreshGame
         {
             StartGame(menuSkipDone: false);
             EngineHost.RunFrames(10);
-            // The vehicle-physics component the settings are applied through, which the example's car leaves out.
             Car car = UnityEngine.Object.FindObjectOfType<Car>();
-            car.gameObject.AddComponent<CarDynamics>();
             CyroRex.ServerConnect.SaveOnServer("ghost frames", "ghost.txt");
             var answers = new List<string>();
             SettingsLoader.LoadCarWWW("car1", answers.Add);

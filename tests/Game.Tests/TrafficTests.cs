@@ -11,14 +11,8 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Traffic cars, pedestrians, GPS guidance and the map, on roads of the city scenery; the player's car stands at the origin facing +z.</summary>
-public class TrafficTests
+public class TrafficTests : FreshGame
 {
-    public TrafficTests()
-    {
-        EngineHost.Reset();
-        PluginManager.Reset();
-    }
-
     static Transform Player { get { return GameManager.Instance.Vehicle.transform; } }
 
     static TrafficCarBehaviour Car(int i = 0) { return TrafficManager.Instance.activeTrafficCars[i]; }
@@ -121,7 +115,8 @@ public class TrafficTests
         TrafficCarBehaviour crossing = Car(0), halting = Car(1);
         GameManager.Instance.StartGame();
         float halted = 0f;
-        while (GameManager.Instance.ElapsedTime < 15.5f)
+        // At most 20 s: the level's clock stops while it is paused or over.
+        for (int frame = 0; frame < 1200 && GameManager.Instance.ElapsedTime < 15.5f; frame++)
         {
             EngineHost.Frame();
             if (halting.Sign && halting.CurrentVelocity < 0.005f) halted += Time.deltaTime;
@@ -131,7 +126,7 @@ public class TrafficTests
         Assert.True(crossing.WaitingOnCrossroad);
         Assert.InRange(crossing.transform.position.x, 50f, 60f);
 
-        while (GameManager.Instance.ElapsedTime < 16.1f) EngineHost.Frame();
+        for (int frame = 0; frame < 60 && GameManager.Instance.ElapsedTime < 16.1f; frame++) EngineHost.Frame();
         Assert.True(crossing.OnCrossroad);
         EngineHost.RunSeconds(6f);
         Assert.True(crossing.transform.position.x > 80f);

@@ -3,13 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class UtilityTests
+public class UtilityTests : FreshGame
 {
-    public UtilityTests()
-    {
-        EngineHost.Reset();
-    }
-
     [Fact]
     public void IOUtilsCreatesFoldersUnderTheDataPath()
     {

@@ -504,7 +504,7 @@ namespace ParkingGame.Gameplay
 
 		/// <summary>
 		/// Ends a running game with the result: the vehicle stops, EndGameAnimationStarted is raised
-		/// and endGameAnimationTime later the level finishes. Later calls are ignored.
+		/// and endGameAnimationTime later (after a story level's end story) the level finishes. Later calls are ignored.
 		/// </summary>
 		public void PlayEndGameAnimation(GameResult result = GameResult.Success)
 		{
