@@ -20,13 +20,11 @@ using UnityEngine;
 /// </summary>
 public static partial class Scenes
 {
-    /// <summary>The game scene with the cameras, the rest of the HUD and what scene adds; the common scene with the dimmer.</summary>
-    public static void RegisterLevelFeatures(Action scene = null)
+    /// <summary>The level's managers with their HUD parts: mines and the coin counter.</summary>
+    static void LevelManagers()
     {
-        RegisterAll();
-        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); });
-        EngineHost.RegisterScene("game", () => { Game(); Cameras(); LevelHud(Hud()); if (scene != null) scene(); });
-        EngineHost.RegisterScene("menu", () => { Menu(); MissionMenu(); });
+        Add<MineManager>("MineManager");
+        CoinCounter();
     }
 
     /// <summary>The time bars with their star, the comfort points and the braking meter.</summary>
@@ -106,25 +104,15 @@ public static partial class Scenes
         });
     }
 
-    /// <summary>A mine (a 2 m trigger on the road, blasting 10 m around) and the manager that throws what drives over it.</summary>
+    /// <summary>A mine: a 2 m trigger on the road, blasting 10 m around.</summary>
     public static Mine Mine(Vector3 position)
     {
-        if (MineManager.Instance == null) Add<MineManager>("MineManager");
         return Place(position, () =>
         {
-            Mine mine = Trigger("Mine", new Vector3(2f, 1f, 2f)).gameObject.AddComponent<Mine>();
+            Mine mine = Trigger("Mine", new Vector3(2f, 2f, 2f)).gameObject.AddComponent<Mine>();
             mine.explosionRadius = 10f;
             return mine;
         });
-    }
-
-    /// <summary>The vehicle prefab's collider holder: a bumper collider two levels below the body's rigidbody.</summary>
-    public static void Bumper(Vehicle vehicle)
-    {
-        BoxCollider bumper = Add<BoxCollider>("Bumper", Obj("Colliders", vehicle.transform).transform);
-        bumper.gameObject.layer = vehicle.gameObject.layer;
-        bumper.center = new Vector3(0f, 0.5f, 2f);
-        bumper.size = new Vector3(2f, 0.6f, 0.4f);
     }
 
     /// <summary>A traffic cone that falls the way it is hit, costing penalty seconds; its right side faces along right.</summary>
@@ -152,17 +140,6 @@ public static partial class Scenes
     {
         Add<ComfortPoints>("ComfortPoints").objectsToDisableOnCutScene = new[] { GameObject.Find("ThrottleLever") };
         Gui<ChangeDoorCommand>("ChangeDoorButton", Hud(), 0f, -250f).GetComponent<Button>().buttonAnimationType = Button.ButtonAnimationType.None;
-    }
-
-    /// <summary>The chase camera and its view buttons, and the cabin camera in the vehicles.</summary>
-    static void Cameras()
-    {
-        for (int i = 0; i < VehicleCount; i++)
-        {
-            EngineHost.RegisterPrefab("Prefabs/Vehicles/Vehicle" + i, CabinCar);
-        }
-        CameraRig();
-        ViewButtons();
     }
 
     /// <summary>A bus stop on the route, 60 s from the last one; its outside camera looks from the side.</summary>
@@ -399,14 +376,10 @@ public static partial class Scenes
         hints.hintFont = Font("Hint", hints.transform);
     }
 
-    /// <summary>
-    /// The mission buttons with their score, time, description, distance and reward; the mission and star counters;
-    /// the free-coins button; and a free-drive button that loads the game.
-    /// </summary>
+    /// <summary>The mission and star counters, the free-coins button, and a free-drive button that loads the game.</summary>
     static void MissionMenu()
     {
         Transform levels = GameObject.Find("Levels").transform;
-        levels.GetComponentInChildren<MissionListManager>().buttonPrefab = EngineHost.CreatePrefab(DetailedMissionButton).GetComponent<MissionButton>();
 
         MissionCountForCurrentGameMode modeCount = Add<MissionCountForCurrentGameMode>("ModeMissions", levels);
         modeCount.title = modeCount.gameObject.AddComponent<exSpriteFont>();
@@ -429,12 +402,13 @@ public static partial class Scenes
 
         Transform main = GameObject.Find("MainMenu").transform;
         DisplayCurrencyRewardCount freeCoins = Add<DisplayCurrencyRewardCount>("FreeCoins", main);
-        freeCoins.addCurrencyCommand = Gui<AddCurrencyCommand>("FreeCoinsButton", main, -400f, -200f);
+        freeCoins.addCurrencyCommand = Gui<AddCurrencyCommand>("VideoCoinsButton", main, -400f, -200f);
         freeCoins.itemCountDisplay = new[] { Obj("FreeCoinsCount", freeCoins.addCurrencyCommand.transform, typeof(exSpriteFont), typeof(Label), typeof(DisplayItemCount)).GetComponent<DisplayItemCount>() };
         freeCoins.itemCountDisplay[0].animate = false;
         Gui<LoadLevelCommand>("FreeDriveButton", main, 400f, -200f).levelName = UnitySceneManager.GameSceneName;
     }
 
+    /// <summary>A mission button with its score, time, description, distance and reward.</summary>
     static GameObject DetailedMissionButton()
     {
         MissionButton button = MissionButton().GetComponent<MissionButton>();

@@ -30,11 +30,11 @@ public static partial class Scenes
         EngineHost.Start("game");
     }
 
-    /// <summary>The chase camera: a rig with its camera as a child, obstacle checks after it.</summary>
+    /// <summary>The chase camera: a rig with the main camera as a child, obstacle checks after it.</summary>
     public static CarCameras CameraRig()
     {
         GameObject rig = Obj("CarCamera", null);
-        Add<Camera>("Camera", rig.transform);
+        Add<Camera>("Camera", rig.transform).tag = "MainCamera";
         CarCameras cameras = rig.AddComponent<CarCameras>();
         rig.AddComponent<ObstaclesCheck>();
         return cameras;

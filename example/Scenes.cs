@@ -15,17 +15,18 @@ public static partial class Scenes
     /// <summary>
     /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
     /// music; the dimmer, keys and settings in common; in the game the level's services, the traffic on the city's
-    /// roads and the chase camera with its view buttons; the vehicles with their cabin cameras.
+    /// roads, the chase camera with its view buttons, the rest of the HUD and the level's managers, then what scene
+    /// adds; the vehicles with their cabin cameras.
     /// </summary>
-    public static void RegisterAll()
+    public static void RegisterAll(Action scene = null)
     {
         Layers();
         EngineHost.RegisterScene("loading", () => { Loading(); GraphicsQuality(); });
-        EngineHost.RegisterScene("menu", () => { Menu(); MenuServices(); Audio(); });
-        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); });
+        EngineHost.RegisterScene("menu", () => { Menu(); MenuServices(); Audio(); MissionMenu(); });
+        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); });
         EngineHost.RegisterScene("garage", () => { });
         EngineHost.RegisterScene("empty", () => { });
-        EngineHost.RegisterScene("game", () => { Game(); GameServices(); TrafficManagers(); CityRoads(); CameraRig(); ViewButtons(); });
+        EngineHost.RegisterScene("game", () => { Game(); GameServices(); TrafficManagers(); CityRoads(); CameraRig(); ViewButtons(); LevelHud(Hud()); LevelManagers(); if (scene != null) scene(); });
         EngineHost.RegisterScene("game_city", City);
         for (int i = 0; i < VehicleCount; i++)
         {
@@ -144,7 +145,7 @@ public static partial class Scenes
         list.visibleArea = new Vector2(1000f, 400f);
         list.elementMargin = 20f;
         MissionListManager missions = list.gameObject.AddComponent<MissionListManager>();
-        missions.buttonPrefab = EngineHost.CreatePrefab(MissionButton).GetComponent<MissionButton>();
+        missions.buttonPrefab = EngineHost.CreatePrefab(DetailedMissionButton).GetComponent<MissionButton>();
     }
 
     static GameObject MissionButton()
@@ -186,7 +187,6 @@ public static partial class Scenes
         Add<PointsOfInterestManager>("PointsOfInterestManager");
         Add<PlayerInput>("PlayerInput");
         Add<HideLoadingScreenDelay>("LoadingScreen");
-        Add<Camera>("MainCamera").tag = "MainCamera";
 
         Camera gui = GuiCamera(false);
         Transform hud = gui.transform;
@@ -283,16 +283,18 @@ public static partial class Scenes
 
     /// <summary>
     /// A car: an empty root with the car body (4 m long) on the "Vehicle" layer, its engine, the dynamics that
-    /// downloaded car settings are applied through, and four wheels; the rear ones are driven, the front ones steer.
+    /// downloaded car settings are applied through, its collider in the collider holder, and four wheels; the rear
+    /// ones are driven, the front ones steer.
     /// </summary>
     static GameObject Vehicle()
     {
         GameObject root = Obj("Vehicle", null);
-        GameObject body = Shape(Obj("Car", root.transform, typeof(Car), typeof(Rigidbody), typeof(BoxCollider), typeof(Drivetrain), typeof(CarDynamics), typeof(TouchScreenCarController), typeof(ParkingGame.Statistics.VehicleStatsMeter)),
+        GameObject body = Shape(Obj("Car", root.transform, typeof(Car), typeof(Rigidbody), typeof(Drivetrain), typeof(CarDynamics), typeof(TouchScreenCarController), typeof(ParkingGame.Statistics.VehicleStatsMeter)),
             new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, 4f));
         body.layer = VehicleLayer;
         body.GetComponent<Rigidbody>().mass = 1200f;
-        BoxCollider box = body.GetComponent<BoxCollider>();
+        BoxCollider box = Add<BoxCollider>("Body", Obj("Colliders", body.transform).transform);
+        box.gameObject.layer = VehicleLayer;
         box.center = new Vector3(0f, 1f, 0f);
         box.size = new Vector3(2f, 1f, 4f);
         foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })

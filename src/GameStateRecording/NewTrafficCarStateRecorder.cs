@@ -1,5 +1,4 @@
 using ParkingGame.Traffic_v2;
-using UnityEngine;
 
 namespace GameStateRecording
 {
@@ -7,168 +6,86 @@ namespace GameStateRecording
 	/// Records a pooled traffic car every frame while it is active. A rewind shows it where it was
 	/// and, on resume, puts it back on its route, its crossing and in the manager's lists as it was.
 	/// </summary>
-	public class NewTrafficCarStateRecorder : MonoBehaviour, IObjectStateRecorder
+	public class NewTrafficCarStateRecorder : AgentStateRecorder<TrafficCarBehaviour, NewTrafficCarState>
 	{
-		private TrafficCarBehaviour car;
-		private ValueChangeTracker<NewTrafficCarState> states = new ValueChangeTracker<NewTrafficCarState>();
-		private bool wasActive;
-		private float lastTrimTime;
-
-		public float BufferLengthSeconds { get; private set; }
-
-		void Awake()
+		protected override bool IsActive(NewTrafficCarState state)
 		{
-			car = GetComponent<TrafficCarBehaviour>();
-			if (GameStateRecorder.Instance != null)
-			{
-				GameStateRecorder.Instance.RegisterRecorder(this);
-			}
+			return state.active;
 		}
 
-		void OnDestroy()
+		protected override void UpdateStatus(bool active)
 		{
-			if (GameStateRecorder.Instance != null)
-			{
-				GameStateRecorder.Instance.DeregisterRecorder(this);
-			}
+			TrafficManager.Instance.UpdateVehicleStatus(agent, active);
 		}
 
-		public void InitObject(float bufferLengthSeconds)
+		protected override void Apply(NewTrafficCarState state)
 		{
-			BufferLengthSeconds = bufferLengthSeconds;
-			InitVariables();
+			agent.transform.position = state.position;
+			agent.transform.rotation = state.rotation;
 		}
 
-		/// <summary>
-		/// Drops the whole recording.
-		/// </summary>
-		public void RestartClear()
+		protected override void Resume(NewTrafficCarState state)
 		{
-			states = new ValueChangeTracker<NewTrafficCarState>();
-		}
-
-		/// <summary>
-		/// Starts a new recording from the car as it is now.
-		/// </summary>
-		public void InitVariables()
-		{
-			wasActive = car.gameObject.activeSelf;
-			states = new ValueChangeTracker<NewTrafficCarState>(Capture());
-		}
-
-		public void Reset()
-		{
-			InitVariables();
-		}
-
-		public void RecordFrame(float time)
-		{
-			// An idle car in the pool does not change, so only its deactivation is stored.
-			if (!car.gameObject.activeSelf && !wasActive)
-			{
-				return;
-			}
-			wasActive = car.gameObject.activeSelf;
-			states.AddChange(time, Capture());
-
-			if (time - lastTrimTime > 1f)
-			{
-				lastTrimTime = time;
-				states.RemoveBeforeTime(time - BufferLengthSeconds);
-			}
-		}
-
-		public void SetFrame(float time)
-		{
-			NewTrafficCarState state = states.GetValue(time);
-			if (state == null)
+			if (agent.RouteWrapper == null)
 			{
 				return;
 			}
 
-			if (car.gameObject.activeSelf != state.active)
-			{
-				car.gameObject.SetActive(state.active);
-				TrafficManager.Instance.UpdateVehicleStatus(car, state.active);
-			}
-			if (state.active)
-			{
-				car.transform.position = state.position;
-				car.transform.rotation = state.rotation;
-			}
-		}
-
-		public void StartRewind(float time)
-		{
-			RecordFrame(time);
-		}
-
-		public void StopRewind(float time)
-		{
-			SetFrame(time);
-			NewTrafficCarState state = states.GetValue(time);
-			states.RemoveToTime(time);
-			wasActive = car.gameObject.activeSelf;
-			if (state == null || car.RouteWrapper == null)
-			{
-				return;
-			}
-
-			RouteWrapperBase wrapper = car.RouteWrapper;
+			RouteWrapperBase wrapper = agent.RouteWrapper;
 			if (wrapper.lastCrossing != null)
 			{
-				wrapper.lastCrossing.RemoveCarFromCrossRoad(car);
-				wrapper.lastCrossing.RemoveCarFromWaiting(car);
+				wrapper.lastCrossing.RemoveCarFromCrossRoad(agent);
+				wrapper.lastCrossing.RemoveCarFromWaiting(agent);
 			}
 
-			car.Initialized = state.active && state.initialized;
-			car.Crashed = state.crashed;
-			if (car.Initialized)
+			agent.Initialized = state.active && state.initialized;
+			agent.Crashed = state.crashed;
+			if (agent.Initialized)
 			{
-				car.CarRigidbody.velocity = state.velocity;
+				agent.CarRigidbody.velocity = state.velocity;
 
 				wrapper.InitRoute(state.routePoint);
 				wrapper.currentGroupOnPath = state.groupOnPath;
 				wrapper.nextCrossroadDirection = state.crossroadDirection;
 				wrapper.lastCrossing = state.crossing;
-				car.Route.Clear();
-				car.Route.AddRange(state.route);
-				car.LastDecisionIndex = state.lastDecisionIndex;
-				car.CarTurnDirection = state.turnDirection;
-				car.Braking = state.braking;
-				car.OnCrossroad = state.onCrossroad;
-				car.WaitingOnCrossroad = state.waitingOnCrossroad;
+				agent.Route.Clear();
+				agent.Route.AddRange(state.route);
+				agent.LastDecisionIndex = state.lastDecisionIndex;
+				agent.CarTurnDirection = state.turnDirection;
+				agent.Braking = state.braking;
+				agent.OnCrossroad = state.onCrossroad;
+				agent.WaitingOnCrossroad = state.waitingOnCrossroad;
 
 				if (state.crossing != null && state.onCrossroad)
-					state.crossing.carsOnCrossroad.Add(car);
+					state.crossing.carsOnCrossroad.Add(agent);
 				if (state.crossing != null && state.waitingOnCrossroad)
-					state.crossing.waitingCars.Add(car);
+					state.crossing.waitingCars.Add(agent);
 			}
-			car.InitAfterTimeRewind();
+			agent.InitAfterTimeRewind();
 		}
 
-		private NewTrafficCarState Capture()
+		protected override NewTrafficCarState Capture()
 		{
 			NewTrafficCarState state = new NewTrafficCarState();
-			state.active = car.gameObject.activeSelf;
-			state.initialized = car.Initialized;
-			state.crashed = car.Crashed;
-			state.position = car.transform.position;
-			state.rotation = car.transform.rotation;
+			state.active = agent.gameObject.activeSelf;
+			state.initialized = agent.Initialized;
+			state.crashed = agent.Crashed;
+			state.position = agent.transform.position;
+			state.rotation = agent.transform.rotation;
 
-			if (state.active && car.Initialized)
+			if (state.active && agent.Initialized)
 			{
-				state.velocity = car.CarRigidbody.velocity;
-				state.route = car.Route.ToArray();
-				state.routePoint = car.RouteWrapper.GetCurrentPoint();
-				state.groupOnPath = car.RouteWrapper.currentGroupOnPath;
-				state.crossroadDirection = car.RouteWrapper.nextCrossroadDirection;
-				state.lastDecisionIndex = car.LastDecisionIndex;
-				state.turnDirection = car.CarTurnDirection;
-				state.braking = car.Braking;
-				state.crossing = car.RouteWrapper.lastCrossing;
-				state.onCrossroad = car.OnCrossroad;
-				state.waitingOnCrossroad = car.WaitingOnCrossroad;
+				state.velocity = agent.CarRigidbody.velocity;
+				state.route = agent.Route.ToArray();
+				state.routePoint = agent.RouteWrapper.GetCurrentPoint();
+				state.groupOnPath = agent.RouteWrapper.currentGroupOnPath;
+				state.crossroadDirection = agent.RouteWrapper.nextCrossroadDirection;
+				state.lastDecisionIndex = agent.LastDecisionIndex;
+				state.turnDirection = agent.CarTurnDirection;
+				state.braking = agent.Braking;
+				state.crossing = agent.RouteWrapper.lastCrossing;
+				state.onCrossroad = agent.OnCrossroad;
+				state.waitingOnCrossroad = agent.WaitingOnCrossroad;
 			}
 			return state;
 		}

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using ParkingGame.Gameplay;
+using ParkingGame.Levels;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +30,10 @@ public abstract class FreshGame : IDisposable
                 if (singleton || type.GetEvent(field.Name, statics) != null) field.SetValue(null, null);
             }
         }
+        foreach (string saved in new[] { "Scores", "Statistics" })
+        {
+            if (Directory.Exists(IOUtils.DataPath + saved)) Directory.Delete(IOUtils.DataPath + saved, true);
+        }
         typeof(UnitySceneManager).GetProperty("IsLoading").SetValue(null, false);
         AdManager.UnblockAllAds();
         Console.SetOut(Log);
@@ -42,6 +48,40 @@ public abstract class FreshGame : IDisposable
         EngineHost.RunFrames(10);
     }
 
+    /// <summary>
+    /// Loads the level's scenery and the game scene with what scene adds, as a mission button does; elements are
+    /// placed with the level file's.
+    /// </summary>
+    protected static void Play(string level, Action scene = null, Action elements = null, GameMode mode = GameMode.Required, GameDifficulty difficulty = GameDifficulty.Normal)
+    {
+        Settings.LevelSettings settings = Settings.GameSettings.Instance.levelSettings;
+        settings.GameMode = mode;
+        settings.GameDifficulty = difficulty;
+        settings.LevelName = level;
+        Scenes.RegisterAll(scene);
+        if (elements != null) GameManager.InstanceInit += () => GameManager.Instance.LevelDataReloaded += elements;
+        EngineHost.Start("empty");
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
+        EngineHost.RunFrames(5);
+    }
+
+    /// <summary>Opens the menu as the game does after start-up.</summary>
+    protected static void Menu()
+    {
+        // The remote config shows this player the menus instead of skipping into the first level.
+        PluginManager.SetRemoteParameter("FIRST_START_MENUS_SKIP", "false");
+        Scenes.RegisterAll();
+        EngineHost.Start("empty");
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
+        EngineHost.RunFrames(5);
+    }
+
+    /// <summary>Leaves the level: its objects are destroyed with OnDestroy, which undoes what they changed in the game's config.</summary>
+    protected static void Leave()
+    {
+        UnitySceneManager.LoadUnityScene("empty");
+        EngineHost.RunFrames(2);
+    }
     /// <summary>A finger down and up at a GUI point (pixels from the screen centre).</summary>
     protected static void Tap(float x, float y)
     {

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Reflection;
 using ParkingGame;
 using ParkingGame.Cameras;
 using ParkingGame.GameConfiguration;
@@ -13,71 +11,12 @@ using ParkingGame.Waypoints;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The levels and the menu of the tests of the level's features and of the mission list.</summary>
-static class Fresh
-{
-    /// <summary>
-    /// Besides FreshGame's fresh install: a data folder of this test run, which the game reads from now on (it keeps
-    /// the first one it reads), with no scores or statistics saved yet.
-    /// </summary>
-    public static void Start()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
-        typeof(IOUtils).GetField("dataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        foreach (string saved in new[] { "Scores", "Statistics" })
-        {
-            string folder = IOUtils.DataPath + saved;
-            if (Directory.Exists(folder)) Directory.Delete(folder, true);
-        }
-    }
-
-    /// <summary>
-    /// Loads the level's scenery and the game scene with what scene adds, as a mission button does; elements are
-    /// placed with the level file's.
-    /// </summary>
-    public static void Play(string level, Action scene = null, Action elements = null, GameMode mode = GameMode.Required, GameDifficulty difficulty = GameDifficulty.Normal)
-    {
-        Settings.LevelSettings settings = Settings.GameSettings.Instance.levelSettings;
-        settings.GameMode = mode;
-        settings.GameDifficulty = difficulty;
-        settings.LevelName = level;
-        Scenes.RegisterLevelFeatures(scene);
-        if (elements != null) GameManager.InstanceInit += () => GameManager.Instance.LevelDataReloaded += elements;
-        EngineHost.Start("empty");
-        UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
-        EngineHost.RunFrames(5);
-    }
-
-    /// <summary>Opens the menu as the game does after start-up.</summary>
-    public static void Menu()
-    {
-        // The remote config shows this player the menus instead of skipping into the first level.
-        PluginManager.SetRemoteParameter("FIRST_START_MENUS_SKIP", "false");
-        Scenes.RegisterLevelFeatures();
-        EngineHost.Start("empty");
-        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
-        EngineHost.RunFrames(5);
-    }
-
-    /// <summary>Leaves the level: its objects are destroyed with OnDestroy, which undoes what they changed in the game's config.</summary>
-    public static void Leave()
-    {
-        UnitySceneManager.LoadUnityScene("empty");
-        EngineHost.RunFrames(2);
-    }
-}
-
 /// <summary>The level's other features, each in the level that starts it.</summary>
 public class LevelFeatureTests : FreshGame, IDisposable
 {
-    public LevelFeatureTests()
-    {
-        Fresh.Start();
-    }
-
     public new void Dispose()
     {
-        Fresh.Leave();
+        Leave();
         base.Dispose();
     }
 
@@ -103,7 +42,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void HudShowsTheTimeLeftTheStarBarsAndTheBrakingMeter()
     {
-        Fresh.Play("level01");
+        Play("level01");
         Find<BrakingMeter>("BrakingMeter").currentValue = 0.5f;
 
         Game.StartGame();
@@ -129,7 +68,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     public void CoinsTakenInARunAreBankedIntoTheCurrencyAndStayTakenByTheirGuid()
     {
         string taken = Guid.NewGuid().ToString(), left = Guid.NewGuid().ToString();
-        Fresh.Play("level01", Scenes.CoinCounter, () => { Scenes.Coin("Taken", taken, new Vector3(0f, 1f, 6f)); Scenes.Coin("Left", left, new Vector3(10f, 1f, 6f)); });
+        Play("level01", elements: () => { Scenes.Coin("Taken", taken, new Vector3(0f, 1f, 6f)); Scenes.Coin("Left", left, new Vector3(10f, 1f, 6f)); });
         int currency = IAP.StoreManager.Instance.CurrencyCount;
 
         Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 8f);
@@ -153,8 +92,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [InlineData(GameDifficulty.Baby, false)]
     public void MinesThrowTheVehicleExceptOnBabyDifficulty(GameDifficulty difficulty, bool thrown)
     {
-        Fresh.Play("level01", elements: () => Scenes.Mine(new Vector3(0f, 0f, 7f)), difficulty: difficulty);
-        Scenes.Bumper(Game.Vehicle);
+        Play("level01", elements: () => Scenes.Mine(new Vector3(0f, 0f, 7f)), difficulty: difficulty);
         Rigidbody body = Game.Vehicle.GetComponent<Rigidbody>();
 
         Program.Pedal(60f, () => body.velocity.y > 0.1f || body.position.z > 6f);
@@ -165,7 +103,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     public void ObstaclesFallTheWayTheyAreHitAndCostPenaltyTime()
     {
         AnimatedObstacle[] cones = null;
-        Fresh.Play("level01", elements: () => cones = new[] { Scenes.Cone("ConeA", new Vector3(-0.5f, 0f, 5f), Vector3.back), Scenes.Cone("ConeB", new Vector3(0.5f, 0f, 5f), Vector3.forward) });
+        Play("level01", elements: () => cones = new[] { Scenes.Cone("ConeA", new Vector3(-0.5f, 0f, 5f), Vector3.back), Scenes.Cone("ConeB", new Vector3(0.5f, 0f, 5f), Vector3.forward) });
 
         Program.Pedal(60f, () => Game.PenaltyTime > 0f);
 
@@ -178,7 +116,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void ComfortPointsComeFromSignsBusStopsAndDoorsAndScoreTheLevel()
     {
-        Fresh.Play("level01", () => { Scenes.LevelTypeOverride(ScoringMode.Comfort, TimeFlow.Increase); Scenes.ComfortDriving(); Scenes.StopSign(new Vector3(0f, 0f, 4f)); },
+        Play("level01", () => { Scenes.LevelTypeOverride(ScoringMode.Comfort, TimeFlow.Increase); Scenes.ComfortDriving(); Scenes.StopSign(new Vector3(0f, 0f, 4f)); },
             () => { Scenes.BusStop(0, new Vector3(0f, 0f, 16f)); Scenes.BusStop(1, new Vector3(0f, 0f, 60f)); });
         Assert.IsType<ComfortScore>(Game.Score);
 
@@ -222,7 +160,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void DriftingScoresPointsIntoTheLevelTotalThatScoresTheLevel()
     {
-        Fresh.Play("level01", () => { Scenes.LevelTypeOverride(ScoringMode.Drift, TimeFlow.Increase); Scenes.DriftPoints(); });
+        Play("level01", () => { Scenes.LevelTypeOverride(ScoringMode.Drift, TimeFlow.Increase); Scenes.DriftPoints(); });
         Assert.IsType<DriftLevelScore>(Game.Score);
 
         DriveTurning(100f, 0f, 2f);
@@ -243,7 +181,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void APointOfInterestGivesTimeAndFinishesTheLevelWhenTimeIsUp()
     {
-        Fresh.Play("level01", elements: () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
+        Play("level01", elements: () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
 
         DriveAndStop(() => PointsOfInterestManager.Instance.visitedPoints > 0);
         Assert.Equal("奖励时间: +30 秒.", Message);
@@ -257,7 +195,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void RewindTakesTheLevelBackByTheButtonsAndResumesItAtOnceOrInBulletTime()
     {
-        Fresh.Play("level01", Scenes.TimeRewind, () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
+        Play("level01", Scenes.TimeRewind, () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
         DriveAndStop(() => PointsOfInterestManager.Instance.visitedPoints > 0);
 
         Program.Tap("RewindButton");
@@ -290,7 +228,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     public void RewindIsOffWhenTheRemoteConfigTurnsItOff()
     {
         PluginManager.SetRemoteParameter("ENABLE_TIME_REWIND", "false");
-        Fresh.Play("level01", Scenes.TimeRewind);
+        Play("level01", Scenes.TimeRewind);
         Program.Pedal(60f, () => Game.IsGameStarted);
 
         Program.Tap("RewindButton");
@@ -300,7 +238,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void TheLevelTypeTimesTheLevelUpwardsWithAMedalTimeUntilTheLevelIsLeft()
     {
-        Fresh.Play("level01", () => Scenes.LevelTypeOverride(ScoringMode.Time, TimeFlow.Increase));
+        Play("level01", () => Scenes.LevelTypeOverride(ScoringMode.Time, TimeFlow.Increase));
         Assert.IsType<LevelScore>(Game.Score);
         Assert.Null(GameObject.Find("ProgressBarSteady"));
 
@@ -309,14 +247,14 @@ public class LevelFeatureTests : FreshGame, IDisposable
         Assert.Equal("0:05.00", Program.Text("ElapsedTime"));
         Assert.Equal("0:21.00", Program.Text("MedalTime"));
 
-        Fresh.Leave();
+        Leave();
         Assert.Equal(TimeFlow.Decrease, GameConfigDataManager.Instance.Config.TimeSettings.TimeFlow);
     }
 
     [Fact]
     public void FollowingShowsTheDistanceBarAndFailsWhenTheFollowedCarIsTooFarTooLong()
     {
-        Fresh.Play("level01", Scenes.FollowVehicle, () => UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Levels/Waypoint"), new Vector3(0f, 0f, 100f), Quaternion.identity), GameMode.Sandbox);
+        Play("level01", Scenes.FollowVehicle, () => UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Levels/Waypoint"), new Vector3(0f, 0f, 100f), Quaternion.identity), GameMode.Sandbox);
         Transform followed = GameObject.Find("FollowedCar").transform;
         followed.position = new Vector3(0f, 0f, 22f);
 
@@ -338,7 +276,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     public void TheParkingOutlineIsBuiltAroundTheVehicleAndItsAreaShownOnceTheCourseIsDone()
     {
         VehiclePlacement outline = null;
-        Fresh.Play("level02", elements: () => outline = Scenes.ParkingOutline(new Vector3(-6f, 0f, 30f), 90f));
+        Play("level02", elements: () => outline = Scenes.ParkingOutline(new Vector3(-6f, 0f, 30f), 90f));
 
         BoxCollider place = outline.GetComponentInChildren<BoxCollider>();
         Assert.Equal("TruckPlacement", place.tag);
@@ -363,7 +301,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
 
     static void PlayStoryLevel()
     {
-        Fresh.Play("level01", Scenes.Story, () => Scenes.StoryDialogs(new[] { Says("Boss", "Park the car", "in the yard"), Says("Driver", "On my way") }, new[] { Says("Boss", "Well done") }));
+        Play("level01", Scenes.Story, () => Scenes.StoryDialogs(new[] { Says("Boss", "Park the car", "in the yard"), Says("Driver", "On my way") }, new[] { Says("Boss", "Well done") }));
     }
 
     [Fact]
@@ -422,7 +360,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void StatisticsCountTheRunsOfEachLevelAreSavedAndHandTheStarTotalToTheStore()
     {
-        Fresh.Play("level01");
+        Play("level01");
         Program.Park(3f, 0.5f);
         EngineHost.RunSeconds(3f);
         int stars = Game.Score.StarCount;
@@ -458,8 +396,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     public void SceneryObjectsFollowTheModeAndVehicleAndItsTriggersReactToTheVehicle()
     {
         FireworksTrigger fireworks = null;
-        Fresh.Play("level01", Scenes.SceneryObjects, () => fireworks = Scenes.Fireworks(new Vector3(0f, 1f, 13f)));
-        Scenes.Bumper(Game.Vehicle);
+        Play("level01", Scenes.SceneryObjects, () => fireworks = Scenes.Fireworks(new Vector3(0f, 1f, 13f)));
         Assert.NotNull(GameObject.Find("HiddenInSandbox"));
         Assert.Null(GameObject.Find("SandboxOnly"));
         Assert.NotNull(GameObject.Find("TruckOnly"));

@@ -11,7 +11,6 @@ public class MissionListTests : FreshGame, IDisposable
 {
     public MissionListTests()
     {
-        Fresh.Start();
         // The truck's first mission was played to two stars.
         List<LevelScoreData> scores = LevelScoreDataManager.Instance.LoadModeScores(GameMode.Required, GameDifficulty.Normal, VehicleType.Vehicle7);
         scores[0].StarCount = 2;
@@ -22,7 +21,7 @@ public class MissionListTests : FreshGame, IDisposable
 
     public new void Dispose()
     {
-        Fresh.Leave();
+        Leave();
         base.Dispose();
     }
 
@@ -35,7 +34,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void TheMissionListShowsEachMissionsResultsAndLockAndATapStartsTheMission()
     {
-        Fresh.Menu();
+        Menu();
         Program.Tap("PlayButton");
         Assert.True(Open("Levels"));
 
@@ -61,7 +60,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void TheFreeDriveButtonLoadsTheGameInTheSelectedMode()
     {
-        Fresh.Menu();
+        Menu();
         Settings.GameSettings.Instance.levelSettings.GameMode = GameMode.Sandbox;
 
         Program.Tap("FreeDriveButton");
@@ -74,7 +73,7 @@ public class MissionListTests : FreshGame, IDisposable
     public void CountersShowTheMissionsCompletedAndTheStarsEarnedOnEachDifficulty()
     {
         PluginManager.SetRemoteParameter("VIDEO_AD_CURRENCY_REWARD", "50");
-        Fresh.Menu();
+        Menu();
 
         Assert.Equal("1/50", Program.Text("ModeMissions"));
         Assert.NotNull(GameObject.Find("Vehicle7"));
@@ -99,7 +98,7 @@ public class MissionListTests : FreshGame, IDisposable
     public void NewStarsPayAQuarterOfTheMissionsRewardEachAndTheThirdAnotherQuarter()
     {
         // level02 (reward 1100) with no stars yet: a quick finish earns all three, and the full reward.
-        Fresh.Play("level02");
+        Play("level02");
         int coins = IAP.StoreManager.Instance.CurrencyCount;
         EndRun(GameResult.Success);
         Assert.Equal(3, Game.Score.StarCount);
@@ -114,7 +113,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void AtTheEndTheNextMissionButtonsFollowItsLockAndAVideoUnlocksAndStartsALockedOne()
     {
-        Fresh.Play("level05", Scenes.NextMissionButtons);
+        Play("level05", Scenes.NextMissionButtons);
         EndRun(GameResult.Failed);
         Assert.Null(GameObject.Find("NextMission"));
         Assert.Null(GameObject.Find("NewCarMission"));
