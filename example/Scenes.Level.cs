@@ -14,7 +14,8 @@ using ParkingGame.Waypoints;
 using UnityEngine;
 
 /// <summary>
-/// The level's other features: the rest of the HUD and the level's managers, which scene adds to the game scene; and
+/// The level's other features: the rest of the HUD, the level's managers, the time rewind, the story's menus and the
+/// end screen's next-mission buttons, which the game scene holds; and
 /// the elements a level file holds (coins, mines, obstacles, bus stops, points of interest, the story), which are
 /// placed when the level's data is loaded.
 /// </summary>
@@ -213,10 +214,10 @@ public static partial class Scenes
     /// The rewind button on the HUD with an icon that fades while rewinding; the rewind menu with a button that scrubs
     /// back (2 s a second while held) and buttons that resume, at once or in bullet time.
     /// </summary>
-    public static void TimeRewind()
+    static void TimeRewind()
     {
         ToggleView view = UnityEngine.Object.FindObjectOfType<ToggleView>();
-        Gui<StartRewindCommand>("RewindButton", Hud(), 500f, 250f, 100f, 100f);
+        Gui<StartRewindCommand>("RewindButton", Hud(), 580f, 100f, 100f, 100f);
         GameObjectAnimation fade = Add<exSprite>("RewindIcon", Hud()).gameObject.AddComponent<GameObjectAnimation>();
         fade.animationData = new AnimationData[] { new AnimationData(), new AnimationData(), new AnimationData(), new AnimationData(), new AnimationData { isUsed = true, alphaFrom = 1f, alphaTo = 0.3f } };
         fade.gameObject.AddComponent<MakeSpriteTransparentWithGameRecorderState>().stateTransparent = GameStateRecorder.RecorderState.Rewinding;
@@ -278,7 +279,7 @@ public static partial class Scenes
     /// The story menu with two speakers' windows sliding in on real time, the line-skip button and the dialog-skip
     /// button; the mission description with its close button, which resumes the level.
     /// </summary>
-    public static void Story()
+    static void Story()
     {
         Transform menu = Window("StoryMenu").transform;
         StoryManager story = Add<StoryManager>("StoryManager", menu);
@@ -288,7 +289,7 @@ public static partial class Scenes
         story.endScreenWaitTime = 1f;
         Gui<StorySkipButtonCommand>("SkipStory", menu, 560f, 300f, 120f, 80f).GetComponent<Button>().buttonAnimationType = Button.ButtonAnimationType.None;
         Add<StoryMissionDecription>("StoryMissionDescription");
-        CloseMenuMissionDescription close = Gui<CloseMenuMissionDescription>("CloseDescription", Window("MissionDescription").transform, 0f, -300f);
+        CloseMenuMissionDescription close = Gui<CloseMenuMissionDescription>("CloseDescription", Window("MissionDescription").transform, 0f, -140f);
         close.menuName = "MissionDescription";
         close.GetComponent<Button>().buttonAnimationType = Button.ButtonAnimationType.None;
     }
@@ -424,16 +425,16 @@ public static partial class Scenes
     /// The end screen's buttons to go on: to the next mission (shown while it is unlocked), to the first mission of the
     /// vehicle on offer; and the popup that unlocks a locked mission for a video ad.
     /// </summary>
-    public static void NextMissionButtons()
+    static void NextMissionButtons()
     {
         Transform end = GameObject.Find("EndScreen").transform;
-        Gui<Button>("NextMission", end, 300f, -320f, 200f, 70f).gameObject.AddComponent<SkipButtonDisabler>().state = true;
+        Gui<Button>("NextMission", end, 300f, -240f, 200f, 70f).gameObject.AddComponent<SkipButtonDisabler>().state = true;
         // In front of the end screen's own touch area.
-        Gui<LoadNewCarLevelCommand>("NewCarMission", end, 0f, -320f, 200f, 70f).transform.localPosition += Vector3.back * 10f;
+        Gui<LoadNewCarLevelCommand>("NewCarMission", end, 0f, -240f, 200f, 70f).transform.localPosition += Vector3.back * 10f;
         Transform popup = Window("UnlockLevel").transform;
         UnlockLevel unlock = Add<UnlockLevel>("UnlockMission", popup);
         unlock.missionName = Font("UnlockTitle", popup);
-        unlock.unlockLevel = Gui<Button>("UnlockByVideo", popup, -150f, -300f);
-        unlock.unlockAllLevels = Gui<Button>("UnlockAll", popup, 150f, -300f);
+        unlock.unlockLevel = Gui<Button>("UnlockByVideo", popup, -230f, -140f);
+        unlock.unlockAllLevels = Gui<Button>("UnlockAll", popup, 230f, -140f);
     }
 }

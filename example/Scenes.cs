@@ -15,8 +15,8 @@ public static partial class Scenes
     /// <summary>
     /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
     /// music; the dimmer, keys and settings in common; in the game the level's services, the traffic on the city's
-    /// roads, the chase camera with its view buttons, the rest of the HUD and the level's managers, then what scene
-    /// adds; the vehicles with their cabin cameras.
+    /// roads, the chase camera with its view buttons, the rest of the HUD and the level's managers, the time rewind, the
+    /// story and the end screen's next-mission buttons, then what scene adds; the vehicles with their cabin cameras.
     /// </summary>
     public static void RegisterAll(Action scene = null)
     {
@@ -26,7 +26,7 @@ public static partial class Scenes
         EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); });
         EngineHost.RegisterScene("garage", () => { });
         EngineHost.RegisterScene("empty", () => { });
-        EngineHost.RegisterScene("game", () => { Game(); GameServices(); TrafficManagers(); CityRoads(); CameraRig(); ViewButtons(); LevelHud(Hud()); LevelManagers(); if (scene != null) scene(); });
+        EngineHost.RegisterScene("game", () => { Game(); GameServices(); TrafficManagers(); CityRoads(); CameraRig(); ViewButtons(); LevelHud(Hud()); LevelManagers(); TimeRewind(); Story(); NextMissionButtons(); if (scene != null) scene(); });
         EngineHost.RegisterScene("game_city", City);
         for (int i = 0; i < VehicleCount; i++)
         {

@@ -195,7 +195,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void RewindTakesTheLevelBackByTheButtonsAndResumesItAtOnceOrInBulletTime()
     {
-        Play("level01", Scenes.TimeRewind, () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
+        Play("level01", elements: () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
         DriveAndStop(() => PointsOfInterestManager.Instance.visitedPoints > 0);
 
         Program.Tap("RewindButton");
@@ -228,7 +228,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     public void RewindIsOffWhenTheRemoteConfigTurnsItOff()
     {
         PluginManager.SetRemoteParameter("ENABLE_TIME_REWIND", "false");
-        Play("level01", Scenes.TimeRewind);
+        Play("level01");
         Program.Pedal(60f, () => Game.IsGameStarted);
 
         Program.Tap("RewindButton");
@@ -301,7 +301,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
 
     static void PlayStoryLevel()
     {
-        Play("level01", Scenes.Story, () => Scenes.StoryDialogs(new[] { Says("Boss", "Park the car", "in the yard"), Says("Driver", "On my way") }, new[] { Says("Boss", "Well done") }));
+        Play("level01", elements: () => Scenes.StoryDialogs(new[] { Says("Boss", "Park the car", "in the yard"), Says("Driver", "On my way") }, new[] { Says("Boss", "Well done") }));
     }
 
     [Fact]

@@ -113,7 +113,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void AtTheEndTheNextMissionButtonsFollowItsLockAndAVideoUnlocksAndStartsALockedOne()
     {
-        Play("level05", Scenes.NextMissionButtons);
+        Play("level05");
         EndRun(GameResult.Failed);
         Assert.Null(GameObject.Find("NextMission"));
         Assert.Null(GameObject.Find("NewCarMission"));
