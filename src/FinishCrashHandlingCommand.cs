@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Button that resolves the crash prompt by continuing or ending the game, chosen by result.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ParkingGame.Cameras;
 using ParkingGame.Gameplay;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Hold-to-scrub button: in normal mode it moves the rewind time while pressed; with

@@ -2,7 +2,6 @@ using System.Collections;
 using ParkingGame.GameConfiguration;
 using ParkingGame.Gameplay;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class StarsBar : MonoBehaviour
 {

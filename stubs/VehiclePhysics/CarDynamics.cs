@@ -13,25 +13,23 @@ public class CarDynamics : MonoBehaviour
 
     public void SetWheelsParams()
     {
-        Axles axles = GetComponent<Axles>();
-        if (axles == null)
+        ForEachWheel((axle, wheel) =>
         {
-            return;
-        }
-        foreach (Axle axle in new Axle[] { axles.frontAxle, axles.rearAxle })
-        {
-            foreach (Wheel wheel in new Wheel[] { axle.leftWheel, axle.rightWheel })
-            {
-                if (wheel != null)
-                {
-                    wheel.isPowered = axle.powered;
-                    wheel.maxSteeringAngle = axle.maxSteeringAngle;
-                }
-            }
-        }
+            wheel.isPowered = axle.powered;
+            wheel.maxSteeringAngle = axle.maxSteeringAngle;
+        });
     }
 
     public void SetBrakes()
+    {
+        ForEachWheel((axle, wheel) =>
+        {
+            wheel.brakeFrictionTorque = axle.brakeFrictionTorque;
+            wheel.handbrakeFrictionTorque = axle.handbrakeFrictionTorque;
+        });
+    }
+
+    void ForEachWheel(System.Action<Axle, Wheel> apply)
     {
         Axles axles = GetComponent<Axles>();
         if (axles == null)
@@ -44,8 +42,7 @@ public class CarDynamics : MonoBehaviour
             {
                 if (wheel != null)
                 {
-                    wheel.brakeFrictionTorque = axle.brakeFrictionTorque;
-                    wheel.handbrakeFrictionTorque = axle.handbrakeFrictionTorque;
+                    apply(axle, wheel);
                 }
             }
         }

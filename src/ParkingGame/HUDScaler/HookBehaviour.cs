@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ParkingGame.HUDScaler;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ParkingGame.HUDScaler
 {

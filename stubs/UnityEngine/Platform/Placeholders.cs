@@ -1,4 +1,0 @@
-// Placeholder, to be replaced by the full stand-ins.
-namespace UnityEngine
-{
-}
