@@ -26,7 +26,21 @@ public static partial class Scenes
         EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); });
         EngineHost.RegisterScene("garage", () => { });
         EngineHost.RegisterScene("empty", () => { });
-        EngineHost.RegisterScene("game", () => { Game(); GameServices(); TrafficManagers(); CityRoads(); CameraRig(); ViewButtons(); LevelHud(Hud()); LevelManagers(); TimeRewind(); Story(); NextMissionButtons(); if (scene != null) scene(); });
+        EngineHost.RegisterScene("game", () =>
+        {
+            Game();
+            GameServices();
+            NextMissionButtons();
+            TrafficManagers();
+            CityRoads();
+            CameraRig();
+            ViewButtons();
+            LevelHud(Hud());
+            LevelManagers();
+            TimeRewind();
+            Story();
+            if (scene != null) scene();
+        });
         EngineHost.RegisterScene("game_city", City);
         for (int i = 0; i < VehicleCount; i++)
         {
