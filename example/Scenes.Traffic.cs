@@ -1,80 +1,28 @@
-using System;
 using System.Collections.Generic;
 using GameStateRecording;
-using ParkingGame.Scoring;
+using ParkingGame.Cameras;
 using ParkingGame.TrafficCommon;
 using ParkingGame.Traffic_v2;
 using ParkingGame.Traffic_v2.Pool;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
-/// <summary>Traffic: lane groups and routes, the traffic, pedestrian and GPS managers with the minimap and map, signs, and their prefabs.</summary>
+/// <summary>
+/// Traffic: the city's lanes, crossing and signs; the game scene's traffic, pedestrian and GPS managers with the minimap,
+/// the map and its button; the level elements of a level's traffic; and their prefabs.
+/// </summary>
 public static partial class Scenes
 {
     /// <summary>
-    /// Starts the free-drive level with the traffic, pedestrian and GPS managers, the comfort points that signs
-    /// score, and what roads adds (lanes, routes), until the vehicle is in (a second at most).
+    /// The game scene's traffic (a pool of 6 cars), pedestrians (2), GPS with its arrows laid 20 m apart (the lanes'
+    /// point spacing), the minimap, and on the HUD the map with the button that opens it; the event system sends the
+    /// HUD's taps to them.
     /// </summary>
-    public static void StartTrafficLevel(Action roads)
-    {
-        StartLevel(() => { Add<ComfortPoints>("ComfortPoints").objectsToDisableOnCutScene = new GameObject[0]; TrafficManagers(); roads(); });
-        for (int i = 0; i < 60 && !ParkingGame.Gameplay.GameManager.Instance.IsLevelLoaded; i++) EngineHost.Frame();
-    }
-
-    /// <summary>A lane group of the points (relative to its position), alone on its road under "Roads" so it has no side lanes.</summary>
-    public static TrafficLineGroup Lane(string guid, Vector3 position, float yaw, params Vector3[] points)
-    {
-        GameObject roads = GameObject.Find("Roads") ?? Obj("Roads", null);
-        TrafficLineGroup lane = Add<TrafficLineGroup>(guid, Obj("Road " + guid, roads.transform).transform);
-        lane.GUID = guid;
-        lane.transform.position = position;
-        for (int i = 0; i < points.Length; i++)
-        {
-            lane.points.Add(new TrafficPointData(points[i], new Vector3(0f, yaw, 0f)) { transitionLength = i > 0 ? Vector3.Distance(points[i - 1], points[i]) : 0f });
-        }
-        return lane;
-    }
-
-    /// <summary>A straight lane of count points 20 apart, heading along yaw.</summary>
-    public static TrafficLineGroup Lane(string guid, Vector3 position, float yaw, int count = 4)
-    {
-        Vector3[] points = new Vector3[count];
-        for (int i = 0; i < count; i++) points[i] = Quaternion.Euler(0f, yaw, 0f) * new Vector3(0f, 0f, 20f * i);
-        TrafficLineGroup lane = Lane(guid, position, yaw, points);
-        lane.lineDistance = 20f * (count - 1);
-        return lane;
-    }
-
-    /// <summary>Links the end of a lane straight on to the start of the next.</summary>
-    public static void Connect(TrafficLineGroup from, TrafficLineGroup to, ParkingGame.Traffic_v2.Direction direction = ParkingGame.Traffic_v2.Direction.Straight)
-    {
-        Vector3 end = from.transform.position + from.points[from.points.Count - 1].position;
-        float length = Vector3.Distance(end, to.transform.position + to.points[0].position);
-        from.nextGroups.Add(new GroupConnection { group = to, direction = direction, transitionLength = length });
-    }
-
-    /// <summary>The routes container with one route over the lanes and a spawn point on the first one.</summary>
-    public static TrafficRoute Route(SpawnType spawn, int pointId, params TrafficLineGroup[] lanes)
-    {
-        TrafficRoute route = new TrafficRoute();
-        foreach (TrafficLineGroup lane in lanes) route.GroupsGUIDS.Add(lane.GUID);
-        route.SpawnPoints.Add(new SpawnPoint { PointId = pointId, SpawnType = spawn, VehicleType = TrafficVehicleType.Car, PreferedVehicle = PreferedVehicle.Defined });
-        Routes().routes.Add(route);
-        return route;
-    }
-
-    /// <summary>The scenery's routes container.</summary>
-    public static TrafficRouteContainer Routes()
-    {
-        GameObject go = GameObject.Find("TrafficRoutes") ?? Obj("TrafficRoutes", null, typeof(TrafficRouteContainer));
-        return go.GetComponent<TrafficRouteContainer>();
-    }
-
-    /// <summary>The game scene's traffic (a pool of 2 cars), pedestrians (2), GPS with its arrows, the minimap and map.</summary>
     public static void TrafficManagers()
     {
         TrafficManager traffic = Add<TrafficManager>("TrafficManager");
         traffic.enabledNewTraffic = true;
-        traffic.vehicleData.Add(new TrafficVehiclePoolData { vehicleType = TrafficVehicleType.Car, vehiclePrefab = EngineHost.CreatePrefab(TrafficCar), defaultVehiclePool = 2 });
+        traffic.vehicleData.Add(new TrafficVehiclePoolData { vehicleType = TrafficVehicleType.Car, vehiclePrefab = EngineHost.CreatePrefab(TrafficCar), defaultVehiclePool = 6 });
 
         PedestrianManager pedestrians = Add<PedestrianManager>("PedestrianManager");
         pedestrians.pedestrianData.Add(new PedestrianPoolData { pedestrianPrefab = EngineHost.CreatePrefab(Pedestrian), defaultPedestrianPool = 2 });
@@ -82,6 +30,7 @@ public static partial class Scenes
         TrafficGPS gps = Add<TrafficGPS>("TrafficGPS");
         gps.useTrafficPoints = true;
         gps.useMap = true;
+        gps.distanceBetweenArrows = 20f;
         gps.arrowPrefab = EngineHost.CreatePrefab(() => { GameObject arrow = Obj("Arrow", null); Obj("Mesh", arrow.transform, typeof(MeshRenderer)); return arrow; });
         gps.defaultArrowMaterial = ArrowMaterial(Color.white);
         gps.lightArrowMaterial = ArrowMaterial(Color.white);
@@ -93,41 +42,107 @@ public static partial class Scenes
         gps.minimapCamera.orthographicSize = 100f;
         gps.minimapCamera.transform.eulerAngles = new Vector3(90f, 0f, 0f);
 
-        GPSMapUITmp ui = Add<GPSMapUITmp>("GPSMapUI");
+        // The map lies in front of the end screen, beyond the city's roads.
+        GPSMapUITmp ui = Add<GPSMapUITmp>("GPSMapUI", Hud());
+        ui.transform.localPosition = new Vector3(0f, 0f, 400f);
         ui.minimap = Obj("Minimap", ui.transform, typeof(RectTransform), typeof(GPSMiniMap));
         ui.minimap.GetComponent<GPSMiniMap>().trafficCarIconPrefab = EngineHost.CreatePrefab(CarIcon);
         GPSMarkerPlayer player = Obj("PlayerIcon", ui.minimap.transform, typeof(RectTransform), typeof(GPSMarkerPlayer)).GetComponent<GPSMarkerPlayer>();
         player.constantUpdate = true;
         player.applyRotation = true;
-        ui.map = Obj("Map", ui.transform, typeof(RectTransform), typeof(CanvasRenderer), typeof(GPSMapGetTarget), typeof(GPSPath));
+        ui.map = Obj("Map", ui.transform, typeof(RectTransform), typeof(CanvasRenderer), typeof(GPSMapGetTarget), typeof(GPSPath), typeof(BoxCollider));
         ui.map.GetComponent<GPSPath>().isMap = true;
+        ui.map.layer = GuiLayer;
+        ui.map.GetComponent<BoxCollider>().size = new Vector3(1280f, 720f, 1f);
         ui.map.SetActive(false);
+
+        UnityEngine.UI.Button open = Gui<UnityEngine.UI.Button>("MapButton", Hud(), -580f, 100f, 100f, 100f);
+        open.transform.localPosition += Vector3.forward * 10f;
+        open.onClick.AddListener(ui.OpenMap);
+        Add<EventSystem>("EventSystem");
+        Hud().gameObject.AddComponent<PhysicsRaycaster>().eventMask = 1 << GuiLayer;
     }
 
     /// <summary>
-    /// The city's roads, clear of the level start: a loop of two lanes 30 m to the right, a car driving it from the
-    /// start, and a pavement beside it.
+    /// The city's roads: one-way lanes of points 20 m apart, each allowing 30 km/h on its sign. The main road runs
+    /// through the levels' start (the origin, heading +z) to z 80; after it the stop-sign lane (z 100-140) leads to a
+    /// junction at z 150, from which lanes go west, north, and east through a crossing with lights at x 60. A lane far to
+    /// the south, away from the start; a no-entry sign at the east lane's end; a pavement beside the main road. Which
+    /// cars drive where is each level's own (its routes element).
     /// </summary>
     public static void CityRoads()
     {
-        TrafficLineGroup north = Lane("North", new Vector3(30f, 0f, -30f), 0f);
-        TrafficLineGroup south = Lane("South", new Vector3(36f, 0f, 30f), 180f);
-        Connect(north, south, ParkingGame.Traffic_v2.Direction.Right);
-        Connect(south, north, ParkingGame.Traffic_v2.Direction.Right);
-        // Each lane is entered by a right turn: its side is the one after the other's entry side.
-        north.outgoingSide = south.outgoingSide = CrossroadSide.Left;
-        Route(SpawnType.Certain, 0, north, south).RoadEndAction = RoadEndAction.Loop;
-        Lane("Pavement", new Vector3(42f, 0f, -30f), 0f).pointType = PointType.Pavement;
+        TrafficLineGroup main = Lane("Main", new Vector3(0f, 0f, -20f), 0f, 6);
+        main.incomingSide = CrossroadSide.Bottom;
+        TrafficLineGroup stop = Lane("Stop", new Vector3(0f, 0f, 100f), 0f, 3);
+        stop.incomingSide = CrossroadSide.Bottom;
+        stop.stopSign = true;
+        stop.stopSignObject = StopSign(new Vector3(0f, 0f, 130f)).gameObject;
+        TrafficLineGroup west = Lane("West", new Vector3(-10f, 0f, 150f), 270f, 4);
+        west.outgoingSide = CrossroadSide.Left;
+        TrafficLineGroup north = Lane("North", new Vector3(0f, 0f, 160f), 0f, 6);
+        TrafficLineGroup east = Lane("East1", new Vector3(10f, 0f, 150f), 90f, 3);
+        east.outgoingSide = CrossroadSide.Right;
+        east.incomingSide = CrossroadSide.Left;
+        east.crossing = Add<TrafficCrossing>("Crossing");
+        east.crossing.transform.position = new Vector3(60f, 0f, 150f);
+        TrafficLineGroup across = Lane("East2", new Vector3(70f, 0f, 150f), 90f, 4);
+        across.outgoingSide = CrossroadSide.Right;
+        Connect(main, stop, ParkingGame.Traffic_v2.Direction.Straight);
+        Connect(stop, west, ParkingGame.Traffic_v2.Direction.Left);
+        Connect(stop, north, ParkingGame.Traffic_v2.Direction.Straight);
+        Connect(stop, east, ParkingGame.Traffic_v2.Direction.Right);
+        Connect(east, across, ParkingGame.Traffic_v2.Direction.Straight);
+        RoadSign<NoEntrySign>("NoEntrySign", new Vector3(140f, 0f, 150f), 270f);
+        Lane("Far", new Vector3(40f, 0f, -110f), 180f, 7);
+        Lane("Pavement", new Vector3(-7f, 0f, -30f), 0f, 4).pointType = PointType.Pavement;
     }
 
     /// <summary>
-    /// A stop sign facing +z: its start-line trigger covers the 10 m zone ahead of it, the end-line trigger
-    /// the last metre of that zone; both react to the "Vehicle" layer.
+    /// A straight lane of count points 20 apart, heading along yaw, alone on its road (so it has no side lanes); its
+    /// speed-limit sign stands on a thin post beside its start and turns to the driving camera.
     /// </summary>
+    static TrafficLineGroup Lane(string guid, Vector3 position, float yaw, int count)
+    {
+        TrafficLineGroup lane = Add<TrafficLineGroup>(guid, Obj("Road " + guid, null).transform);
+        lane.GUID = guid;
+        lane.transform.position = position;
+        for (int i = 0; i < count; i++)
+        {
+            lane.points.Add(new TrafficPointData(Quaternion.Euler(0f, yaw, 0f) * new Vector3(0f, 0f, 20f * i), new Vector3(0f, yaw, 0f)) { transitionLength = i > 0 ? 20f : 0f });
+        }
+        lane.lineDistance = 20f * (count - 1);
+        lane.maxAllowedSpeed = 30f;
+        Transform post = Obj("SpeedLimitPost", lane.transform).transform;
+        post.localPosition = Quaternion.Euler(0f, yaw, 0f) * new Vector3(3f, 0f, 0f);
+        post.localScale = new Vector3(0.1f, 2f, 0.1f);
+        lane.speedLimitSign = Obj("SpeedLimit", post, typeof(TextMesh), typeof(IgnorParentScale), typeof(SmartRotateToCamera));
+        return lane;
+    }
+
+    /// <summary>Links the end of a lane straight on to the start of the next.</summary>
+    static void Connect(TrafficLineGroup from, TrafficLineGroup to, ParkingGame.Traffic_v2.Direction direction)
+    {
+        Vector3 end = from.transform.position + from.points[from.points.Count - 1].position;
+        float length = Vector3.Distance(end, to.transform.position + to.points[0].position);
+        from.nextGroups.Add(new GroupConnection { group = to, direction = direction, transitionLength = length });
+    }
+
+    /// <summary>A stop sign facing +z.</summary>
     public static SignStop StopSign(Vector3 position)
     {
-        SignStop sign = Add<SignStop>("StopSign");
+        return RoadSign<SignStop>("StopSign", position, 0f);
+    }
+
+    /// <summary>
+    /// A sign facing along yaw: its start-line trigger covers the 10 m zone ahead of it, the end-line trigger the last
+    /// metre of that zone; both react to the "Vehicle" layer.
+    /// </summary>
+    static T RoadSign<T>(string name, Vector3 position, float yaw) where T : Sign
+    {
+        T sign = Add<T>(name);
         sign.transform.position = position;
+        sign.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
         SignLine<SignStartLineTrigger>(sign, 5f, 10f);
         SignLine<SignEndLineTrigger>(sign, 9.5f, 1f);
         return sign;
@@ -139,7 +154,23 @@ public static partial class Scenes
         box.isTrigger = true;
         box.center = new Vector3(0f, 1f, z);
         box.size = new Vector3(6f, 2f, depth);
-        box.gameObject.AddComponent<T>().triggerLayer = 1 << LayerMask.NameToLayer("Vehicle");
+        box.gameObject.AddComponent<T>().triggerLayer = 1 << VehicleLayer;
+    }
+
+    /// <summary>A level's traffic (a level element): the routes and the disabled lanes that its level file gives.</summary>
+    static GameObject TrafficRoutes()
+    {
+        return Obj("TrafficRoutes", null, typeof(TrafficRouteContainer), typeof(TrafficRouteSerializer));
+    }
+
+    /// <summary>A level's trigger (6 m wide) that starts the cars of the traffic group its level file gives when the vehicle drives in.</summary>
+    static GameObject TrafficTrigger()
+    {
+        BoxCollider box = Add<BoxCollider>("TrafficGroupTrigger");
+        box.isTrigger = true;
+        box.size = new Vector3(6f, 3f, 2f);
+        box.gameObject.AddComponent<TrafficGroupTrigger>();
+        return box.gameObject;
     }
 
     /// <summary>A car's icon on the minimap: placed by its direction and distance from the player.</summary>
@@ -158,20 +189,35 @@ public static partial class Scenes
         return material;
     }
 
-    /// <summary>A traffic car: its body with four wheels, slowing down to a stop over the last 30 m before an obstacle or the road end.</summary>
+    /// <summary>
+    /// A traffic car: four wheels (the front ones drive and steer) with their models and an anti-roll bar, a body that
+    /// the player's car hits, and slowing down over 30 m to a stop 3 m before the player's car or the road end.
+    /// </summary>
     static GameObject TrafficCar()
     {
-        GameObject car = Obj("TrafficCar", null, typeof(Rigidbody), typeof(TrafficCarBehaviour), typeof(RouteWrapperTraffic_v2), typeof(NewTrafficCarStateRecorder));
+        GameObject car = Obj("TrafficCar", null, typeof(Rigidbody), typeof(TrafficCarBehaviour), typeof(RouteWrapperTraffic_v2), typeof(NewTrafficCarStateRecorder), typeof(TrafficCarAntiRollBar), typeof(TrafficCarVisualUpdate));
         car.GetComponent<Rigidbody>().mass = 1000f;
         TrafficCarBehaviour behaviour = car.GetComponent<TrafficCarBehaviour>();
-        behaviour.brakingCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(30f, 15f));
+        behaviour.brakingCurve = new AnimationCurve(new Keyframe(3f, 0f), new Keyframe(33f, 15f));
+        behaviour.crashLayer = 1 << VehicleLayer;
         behaviour.wheelColliders = new List<WheelCollider>();
+        TrafficCarVisualUpdate visual = car.GetComponent<TrafficCarVisualUpdate>();
+        visual.wheelTransforms = new List<Transform>();
         foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
         {
             WheelCollider wheel = Add<WheelCollider>("Wheel", car.transform);
             wheel.transform.localPosition = p;
             behaviour.wheelColliders.Add(wheel);
+            visual.wheelTransforms.Add(Shape(Obj("WheelModel", car.transform), Vector3.zero, Vector3.one).transform);
         }
+        TrafficCarAntiRollBar antiRoll = car.GetComponent<TrafficCarAntiRollBar>();
+        antiRoll.frontLeft = behaviour.wheelColliders[0];
+        antiRoll.frontRight = behaviour.wheelColliders[1];
+        antiRoll.backLeft = behaviour.wheelColliders[2];
+        antiRoll.backRight = behaviour.wheelColliders[3];
+        BoxCollider body = Shape(Obj("Body", car.transform, typeof(TrafficCarBody)), new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, 4f)).AddComponent<BoxCollider>();
+        body.center = new Vector3(0f, 1f, 0f);
+        body.size = new Vector3(2f, 1f, 4f);
         return car;
     }
 

@@ -14,8 +14,8 @@ public static partial class Scenes
 
     /// <summary>
     /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
-    /// music; the dimmer, keys and settings in common; in the game the level's services, the traffic on the city's
-    /// roads, the chase camera with its view buttons, the rest of the HUD and the level's managers, the time rewind, the
+    /// music; the dimmer, keys and settings in common; the city's roads; in the game the level's services, the traffic,
+    /// the chase camera with its view buttons, the rest of the HUD and the level's managers, the time rewind, the
     /// story and the end screen's next-mission buttons, then what scene adds; the vehicles with their cabin cameras.
     /// </summary>
     public static void RegisterAll(Action scene = null)
@@ -32,7 +32,6 @@ public static partial class Scenes
             GameServices();
             NextMissionButtons();
             TrafficManagers();
-            CityRoads();
             CameraRig();
             ViewButtons();
             LevelHud(Hud());
@@ -41,7 +40,7 @@ public static partial class Scenes
             Story();
             if (scene != null) scene();
         });
-        EngineHost.RegisterScene("game_city", City);
+        EngineHost.RegisterScene("game_city", () => { City(); CityRoads(); });
         for (int i = 0; i < VehicleCount; i++)
         {
             string name = "Vehicle" + i;
@@ -50,6 +49,8 @@ public static partial class Scenes
         EngineHost.RegisterPrefab("Prefabs/Levels/ParkingPlace", ParkingPlace);
         EngineHost.RegisterPrefab("Prefabs/Levels/Waypoint", Waypoint);
         EngineHost.RegisterPrefab("Prefabs/Particles/waypoint", () => Obj("waypoint", null, typeof(WaypointVisual)));
+        EngineHost.RegisterPrefab("Prefabs/Levels/TrafficRoutes", TrafficRoutes);
+        EngineHost.RegisterPrefab("Prefabs/Levels/TrafficGroupTrigger", TrafficTrigger);
     }
 
     /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles.</summary>

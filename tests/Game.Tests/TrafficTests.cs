@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ParkingGame;
@@ -7,183 +8,169 @@ using ParkingGame.Scoring;
 using ParkingGame.TrafficCommon;
 using ParkingGame.Traffic_v2;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>Traffic cars, pedestrians, GPS guidance and the map, on roads of the city scenery; the player's car stands at the origin facing +z.</summary>
+/// <summary>
+/// Traffic cars, pedestrians, signs, GPS guidance and the map in the city, in the levels whose routes use them: level12
+/// (a car through the stop sign, one through the crossing), level15 (a triggered car, a looping one, optional ones, the
+/// stop-sign lane disabled), level20 (a car behind the player on the main road). The player starts at the origin
+/// heading +z, on the main road.
+/// </summary>
 public class TrafficTests : FreshGame
 {
-    static Transform Player { get { return GameManager.Instance.Vehicle.transform; } }
+    static GameManager Game { get { return GameManager.Instance; } }
 
-    static TrafficCarBehaviour Car(int i = 0) { return TrafficManager.Instance.activeTrafficCars[i]; }
+    static Transform Player { get { return Game.Vehicle.transform; } }
+
+    static List<TrafficCarBehaviour> Active { get { return TrafficManager.Instance.activeTrafficCars; } }
+
+    /// <summary>The active car whose route starts on the lane.</summary>
+    static TrafficCarBehaviour CarOn(string lane)
+    {
+        return Active.FirstOrDefault(car => ((RouteWrapperTraffic_v2)car.RouteWrapper).StartingTrafficRoute.GroupsGUIDS[0] == lane);
+    }
+
+    static TrafficLineGroup Lane(string guid)
+    {
+        return GameObject.Find(guid).GetComponent<TrafficLineGroup>();
+    }
+
+    /// <summary>Drives with the pedal lever until the condition holds, then brakes to a stop.</summary>
+    static void DriveAndStop(Func<bool> until)
+    {
+        Program.Pedal(60f, until);
+        Program.Pedal(-150f, () => Game.Vehicle.Velocity < 0.01f);
+        Program.Lift();
+    }
 
     [Fact]
     public void CarsSpawnAroundThePlayerAndGoBackToThePoolFarAway()
     {
-        TrafficLineGroup a = null;
-        Scenes.StartTrafficLevel(() =>
-        {
-            a = Scenes.Lane("A", new Vector3(4f, 0f, -20f), 0f);
-            Scenes.Route(SpawnType.Certain, 1, a);
-            Scenes.Route(SpawnType.Optional, 1, Scenes.Lane("F", new Vector3(120f, 0f, 200f), 0f));
-        });
-        TrafficCarBehaviour certain = Assert.Single(TrafficManager.Instance.activeTrafficCars);
-        Assert.Equal(a.points[1].cachedGlobalPosition.z, certain.transform.position.z, 2);
+        Play("level15");
+        TrafficCarBehaviour certain = CarOn("West"), far = CarOn("Far");
+        Near(new Vector3(-10f, 0f, 150f), certain.transform.position);
+        // The optional point 136 m behind is in reach at the start; the north and east ones are not.
+        Near(new Vector3(40f, 0f, -130f), far.transform.position);
+        Assert.Null(CarOn("North"));
+        Assert.Null(CarOn("East2"));
 
-        // The optional point comes into the 100-150 m ring round the player: ahead, in the camera's sight, it stays empty.
-        Player.position = new Vector3(120f, 0f, 100f);
-        EngineHost.RunSeconds(1f);
-        Assert.Single(TrafficManager.Instance.activeTrafficCars);
-        Player.position = new Vector3(0f, 0f, 220f);
-        EngineHost.RunSeconds(1f);
-        TrafficCarBehaviour optional = Car(1);
-        Assert.Equal(120f, optional.transform.position.x, 2);
-
-        Player.position = new Vector3(0f, 0f, -100f);
-        EngineHost.RunFrames(5);
-        Assert.False(optional.gameObject.activeSelf);
-        Assert.Equal(new[] { certain }, TrafficManager.Instance.activeTrafficCars);
+        // Driving on, the east lane's point comes into the 100-150 m ring round the player out of the camera's
+        // sight and gets a car; the north lane's, ahead in sight, stays empty; the car behind, 200 m away, goes.
+        bool east = false, north = false;
+        Program.Pedal(60f, () => { east |= CarOn("East2") != null; north |= CarOn("North") != null; return Player.position.z > 110f; });
+        Assert.True(east);
+        Assert.False(north);
+        Assert.False(far.gameObject.activeSelf);
+        Assert.DoesNotContain(far, Active);
+        Assert.Contains(certain, Active);
     }
 
     [Fact]
     public void ACarDrivesItsLaneUnderTheLimitOnItsSignAndGoesBackToThePoolAtTheRouteEnd()
     {
-        TrafficLineGroup a = null;
-        Scenes.StartTrafficLevel(() =>
-        {
-            a = Scenes.Lane("A", new Vector3(4f, 0f, -20f), 0f, 5);
-            a.maxAllowedSpeed = 30f;
-            a.speedLimitSign = Scenes.Obj("SpeedLimit", a.transform, typeof(TextMesh));
-            Scenes.Route(SpawnType.Certain, 0, a);
-        });
-        Assert.Equal("30", a.speedLimitSign.GetComponent<TextMesh>().text);
-        TrafficCarBehaviour car = Car();
-        GameManager.Instance.StartGame();
+        Play("level12");
+        Assert.Equal("30", Lane("East1").speedLimitSign.GetComponent<TextMesh>().text);
+        TrafficCarBehaviour car = CarOn("East1");
+        DriveAndStop(() => Game.IsGameStarted);
         float top = 0f;
         Vector3 last = car.transform.position;
-        for (int i = 0; i < 1200 && car.gameObject.activeSelf; i++)
+        for (int i = 0; i < 3600 && car.gameObject.activeSelf; i++)
         {
             last = car.transform.position;
             top = Mathf.Max(top, car.CarRigidbody.velocity.magnitude);
             EngineHost.Frame();
         }
-        Assert.Empty(TrafficManager.Instance.activeTrafficCars);
+        Assert.Equal(GameState.Playing, Game.GameState);
         Assert.False(car.gameObject.activeSelf);
-        Assert.Equal(4f, last.x, 1);
-        Assert.InRange(last.z, 50f, 60f);
-        Assert.InRange(top, 8f, 30f / 3.6f + 0.3f);
+        Assert.DoesNotContain(car, Active);
+        Assert.Equal(150f, last.z, 1);
+        Assert.InRange(last.x, 120f, 131f);
+        Assert.InRange(top, 7f, 30f / 3.6f + 0.3f);
     }
 
     [Fact]
     public void ACarOnALoopingRouteStartsOverAtItsSpawnPoint()
     {
-        Scenes.StartTrafficLevel(() => Scenes.Route(SpawnType.Certain, 0, Scenes.Lane("A", new Vector3(4f, 0f, -20f), 0f, 3)).RoadEndAction = RoadEndAction.Loop);
-        TrafficCarBehaviour car = Car();
-        GameManager.Instance.StartGame();
+        Play("level15");
+        TrafficCarBehaviour car = CarOn("West");
+        DriveAndStop(() => Game.IsGameStarted);
         float far = 0f;
-        for (int i = 0; i < 1200 && (far < 5f || car.transform.position.z > -19f); i++)
+        for (int i = 0; i < 3600 && (far > -50f || car.transform.position.x < -11f); i++)
         {
             EngineHost.Frame();
-            far = Mathf.Max(far, car.transform.position.z);
+            far = Mathf.Min(far, car.transform.position.x);
         }
-        Assert.Equal(-20f, car.transform.position.z, 1);
+        Assert.Equal(-10f, car.transform.position.x, 1);
         Assert.True(car.gameObject.activeSelf);
-        Assert.Equal(new[] { car }, TrafficManager.Instance.activeTrafficCars);
+        Assert.Contains(car, Active);
     }
 
     [Fact]
     public void CarsHaltAtAStopSignAndWaitForTheirGreenLightAtACrossing()
     {
-        TrafficLineGroup left = null, across = null, stop = null, after = null;
-        Scenes.StartTrafficLevel(() =>
-        {
-            left = Scenes.Lane("L", new Vector3(20f, 0f, 60f), 90f, 3);
-            left.incomingSide = CrossroadSide.Left;
-            left.crossing = Scenes.Add<TrafficCrossing>("Crossing");
-            across = Scenes.Lane("X", new Vector3(80f, 0f, 60f), 90f, 3);
-            across.outgoingSide = CrossroadSide.Right;
-            Scenes.Connect(left, across);
-            Scenes.Route(SpawnType.Certain, 0, left, across);
-
-            stop = Scenes.Lane("S", new Vector3(-20f, 0f, 60f), 270f, 3);
-            stop.stopSign = true;
-            after = Scenes.Lane("T", new Vector3(-70f, 0f, 60f), 270f, 3);
-            after.outgoingSide = CrossroadSide.Bottom;
-            Scenes.Connect(stop, after);
-            Scenes.Route(SpawnType.Certain, 0, stop, after);
-        });
-        TrafficCarBehaviour crossing = Car(0), halting = Car(1);
-        GameManager.Instance.StartGame();
+        Play("level12");
+        TrafficCarBehaviour halting = CarOn("Stop"), crossing = CarOn("East1");
+        DriveAndStop(() => Game.IsGameStarted);
         float halted = 0f;
-        // At most 20 s: the level's clock stops while it is paused or over.
-        for (int frame = 0; frame < 1200 && GameManager.Instance.ElapsedTime < 15.5f; frame++)
+        // The east lane enters the crossing from its left side, which has green from 16 s of the level's clock.
+        for (int frame = 0; frame < 1200 && Game.ElapsedTime < 15.5f; frame++)
         {
             EngineHost.Frame();
             if (halting.Sign && halting.CurrentVelocity < 0.005f) halted += Time.deltaTime;
         }
         Assert.InRange(halted, 0.45f, 0.55f);
-        Assert.True(halting.transform.position.x < -60f);
+        Assert.True(halting.transform.position.x < -20f);
         Assert.True(crossing.WaitingOnCrossroad);
-        Assert.InRange(crossing.transform.position.x, 50f, 60f);
+        Assert.InRange(crossing.transform.position.x, 40f, 50f);
 
-        for (int frame = 0; frame < 60 && GameManager.Instance.ElapsedTime < 16.1f; frame++) EngineHost.Frame();
+        for (int frame = 0; frame < 60 && Game.ElapsedTime < 16.1f; frame++) EngineHost.Frame();
         Assert.True(crossing.OnCrossroad);
         EngineHost.RunSeconds(6f);
-        Assert.True(crossing.transform.position.x > 80f);
+        Assert.True(crossing.transform.position.x > 70f);
         Assert.False(crossing.OnCrossroad);
     }
 
     [Fact]
     public void TriggeredTrafficStartsWhenThePlayerTouchesItsTrigger()
     {
-        Scenes.StartTrafficLevel(() => Scenes.Route(SpawnType.Certain, 0, Scenes.Lane("A", new Vector3(4f, 0f, 20f), 0f)).Triggered = true);
-        TrafficCarBehaviour car = Car();
-        GameManager.Instance.StartGame();
+        Play("level15");
+        TrafficCarBehaviour car = CarOn("East1");
+        DriveAndStop(() => Game.IsGameStarted);
         EngineHost.RunSeconds(1f);
-        Assert.Equal(20f, car.transform.position.z, 2);
+        Assert.Equal(10f, car.transform.position.x, 2);
 
-        // The level's trigger of traffic group 0, where the player's car stands.
-        BoxCollider box = Scenes.Add<BoxCollider>("TrafficTrigger");
-        box.isTrigger = true;
-        box.size = new Vector3(4f, 4f, 4f);
-        box.gameObject.AddComponent<TrafficGroupTrigger>().trafficGroupID = 0;
+        // The level's trigger of traffic group 0 lies across the road 10 m ahead.
+        DriveAndStop(() => Player.position.z > 12f);
         EngineHost.RunSeconds(2f);
-        Assert.True(car.transform.position.z > 22f);
+        Assert.True(car.transform.position.x > 12f);
     }
 
     [Fact]
-    public void RoutesAndDisabledLanesSaveAndLoadWithTheLevel()
+    public void ALevelLoadsItsRoutesAndDisabledLanesAndSavesThem()
     {
-        TrafficLineGroup a = null, b = null;
-        Scenes.StartTrafficLevel(() =>
-        {
-            a = Scenes.Lane("A", new Vector3(4f, 0f, -20f), 0f);
-            b = Scenes.Lane("B", new Vector3(4f, 0f, 60f), 0f);
-            Scenes.Route(SpawnType.Optional, 2, a, b).RoadEndAction = RoadEndAction.Loop;
-        });
-        TrafficRouteSerializer element = Scenes.Routes().gameObject.AddComponent<TrafficRouteSerializer>();
-        element.RouteContainer.disabledGroups.Add("B");
-        byte[] saved = Serializer.SerializeXML(element.ElementSerializable);
+        Play("level15");
+        TrafficRouteSerializer element = UnityEngine.Object.FindObjectOfType<TrafficRouteSerializer>();
+        Assert.Same(element.RouteContainer, TrafficManager.Instance.trafficRoute);
+        Assert.True(Lane("Stop").Disabled);
+        Assert.False(Lane("Main").Disabled);
 
-        element.RouteContainer.routes = new List<TrafficRoute>();
-        element.ElementSerializable = Serializer.DeserializeXML<LevelElementSerializable>(saved);
-        TrafficRoute route = Assert.Single(element.RouteContainer.routes);
-        Assert.Equal(new[] { "A", "B" }, route.GroupsGUIDS);
-        Assert.Equal(RoadEndAction.Loop, route.RoadEndAction);
-        Assert.Equal(new[] { 2 }, route.SpawnPoints.Select(p => p.PointId));
-        Assert.Equal(SpawnType.Optional, route.SpawnPoints[0].SpawnType);
-        Assert.True(b.Disabled);
-        Assert.False(a.Disabled);
+        // Saved as the level's data: the routes and the disabled lanes read back the same.
+        LevelElementSerializable saved = Serializer.DeserializeXML<LevelElementSerializable>(Serializer.SerializeXML(element.ElementSerializable));
+        foreach (List<TrafficRoute> routes in new[] { element.RouteContainer.routes, (List<TrafficRoute>)saved.ElementParameters["route"] })
+        {
+            Assert.Equal(new[] { "East1", "West", "Far", "North", "East2" }, routes.Select(r => r.GroupsGUIDS.Single()));
+            Assert.Equal(new[] { true, false, false, false, false }, routes.Select(r => r.Triggered));
+            Assert.Equal(RoadEndAction.Loop, routes[1].RoadEndAction);
+            Assert.Equal(new[] { 0, 0, 1, 4, 2 }, routes.Select(r => r.SpawnPoints.Single().PointId));
+            Assert.Equal(SpawnType.Optional, routes[2].SpawnPoints[0].SpawnType);
+        }
+        Assert.Equal(new[] { "Stop" }, (List<string>)saved.ElementParameters["disabled"]);
     }
 
     [Fact]
     public void PedestriansSpawnOnThePavementAndWalk()
     {
-        Scenes.StartTrafficLevel(() =>
-        {
-            Scenes.Lane("P", new Vector3(-8f, 0f, -30f), 0f).pointType = PointType.Pavement;
-            Scenes.Routes();
-        });
+        Play("level15");
         List<PedestrianBehaviour> walkers = PedestrianManager.Instance.ActivePedestrians.ToList();
         Assert.Equal(2, walkers.Count);
         Vector3[] before = walkers.Select(p => p.transform.position).ToArray();
@@ -191,123 +178,131 @@ public class TrafficTests : FreshGame
         EngineHost.RunSeconds(2f);
         for (int i = 0; i < 2; i++)
         {
-            Assert.Equal(-8f, walkers[i].transform.position.x, 3);
+            Assert.Equal(-7f, walkers[i].transform.position.x, 3);
             Assert.InRange(Vector3.Distance(before[i], walkers[i].transform.position), 1.9f, 3.3f);
         }
     }
 
     [Fact]
-    public void AClickOnTheMapSetsATargetTheArrowsAndTheMapRouteLeadTo()
+    public void ATapOnTheMapSetsATargetTheArrowsAndTheMapRouteLeadTo()
     {
-        TrafficLineGroup a = null, d = null;
-        Scenes.StartTrafficLevel(() =>
-        {
-            a = Scenes.Lane("A", new Vector3(4f, 0f, -20f), 0f);
-            d = Scenes.Lane("D", new Vector3(10f, 0f, 44f), 90f);
-            Scenes.Connect(a, d, ParkingGame.Traffic_v2.Direction.Right);
-        });
-        GPSMapUITmp ui = Object.FindObjectOfType<GPSMapUITmp>();
-        ui.OpenMap();
+        Play("level12");
+        GPSMapUITmp ui = UnityEngine.Object.FindObjectOfType<GPSMapUITmp>();
+        Program.Tap("MapButton");
+        Assert.True(ui.map.activeSelf);
         Assert.False(ui.minimap.activeSelf);
         Assert.False(TrafficGPS.Instance.minimapCamera.gameObject.activeSelf);
 
-        // The map shows the world at half scale, z up: (30, 22) on it is (60, 0, 44).
-        ui.map.GetComponent<GPSMapGetTarget>().OnPointerClick(new PointerEventData { position = new Vector2(30f, 22f) });
+        // The map shows the world at half scale, z up: (15, 75) on it is (30, 0, 150), on the east lane.
+        Tap(15f, 75f);
         EngineHost.Frame();
         TrafficGPS gps = TrafficGPS.Instance;
-        Assert.Equal(new[] { a, d }, gps.path);
-        Assert.Equal(new[] { 3, 2 }, gps.pathDirections);
-        Assert.Equal(new Vector3(60f, 10001f, 44f), gps.pathPointsPositions.Last());
+        Assert.Equal(new[] { Lane("Main"), Lane("Stop"), Lane("East1") }, gps.path);
+        Assert.Equal(new[] { 2, 3, 2 }, gps.pathDirections);
+        Near(new Vector3(30f, 10001f, 150f), gps.pathPointsPositions.Last());
         Vector3[] strip = ui.map.GetComponent<GPSPath>()._vericles;
-        Assert.Equal(new Vector3(30f, 22f, 0f), (strip[strip.Length - 2] + strip[strip.Length - 1]) / 2f);
+        Near(new Vector3(15f, 75f, 0f), (strip[strip.Length - 2] + strip[strip.Length - 1]) / 2f);
 
+        // The arrows light up along the route, 20 m apart, from the player's place on the main road on.
         EngineHost.RunFrames(3);
-        Assert.Contains(gps.GetComponentsInChildren<Renderer>(), r => r.enabled);
+        Vector3[] lit = gps.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => r.transform.position).ToArray();
+        Assert.Equal(new[] { 0f, 20f, 40f, 60f, 80f, 100f }, lit.Select(p => Mathf.Round(p.z)));
+        Assert.All(lit, p => Assert.Equal(0f, p.x, 3));
     }
 
     [Fact]
     public void TheMinimapFollowsThePlayerAndShowsTheTrafficCars()
     {
-        Scenes.StartTrafficLevel(() => Scenes.Route(SpawnType.Certain, 1, Scenes.Lane("A", new Vector3(4f, 0f, -20f), 0f)));
-        GPSMarker[] icons = Object.FindObjectOfType<GPSMiniMap>().GetComponentsInChildren<GPSMarker>(true).Where(m => !(m is GPSMarkerPlayer)).ToArray();
-        Assert.Equal(2, icons.Length);
+        Play("level20");
+        GPSMarker[] icons = UnityEngine.Object.FindObjectOfType<GPSMiniMap>().GetComponentsInChildren<GPSMarker>(true).Where(m => !(m is GPSMarkerPlayer)).ToArray();
+        Assert.Equal(6, icons.Length);
         GPSMarker shown = Assert.Single(icons, m => m.gameObject.activeSelf);
         EngineHost.Frame();
-        // 4 m to the right: 4 * 2 / orthographic size 100 * marker modifier 64.
-        Assert.Equal(4f * 2f / 100f * 64f, shown.transform.localPosition.x, 1);
+        // 20 m behind: 20 * 2 / orthographic size 100 * marker modifier 64 down.
+        Assert.Equal(-20f * 2f / 100f * 64f, shown.transform.localPosition.y, 1);
+        Assert.Equal(0f, shown.transform.localPosition.x, 1);
 
-        Player.position = new Vector3(10f, 0f, 5f);
-        Player.eulerAngles = new Vector3(0f, 30f, 0f);
-        EngineHost.RunFrames(3);
+        DriveAndStop(() => Player.position.z > 5f);
         Transform cam = TrafficGPS.Instance.minimapCamera.transform;
-        Assert.Equal(new Vector3(10f, 1050f, 5f), cam.position);
-        Assert.Equal(30f, cam.eulerAngles.y, 3);
-        Assert.Equal(330f, Object.FindObjectOfType<GPSMarkerPlayer>().transform.eulerAngles.z, 3);
+        Near(new Vector3(Player.position.x, 1050f, Player.position.z), cam.position);
+        Assert.Equal(Player.eulerAngles.y, cam.eulerAngles.y, 3);
+        Assert.Equal((360f - Player.eulerAngles.y) % 360f, UnityEngine.Object.FindObjectOfType<GPSMarkerPlayer>().transform.eulerAngles.z, 3);
     }
 
     [Fact]
-    public void AStopSignRewardsAStopInItsZoneAndPenalisesDrivingThrough()
+    public void ACarStopsBehindThePlayerStandingOnItsLane()
     {
-        Scenes.StartTrafficLevel(() => { });
-        Scenes.StopSign(new Vector3(0f, 0f, 10f));
-        ComfortPoints points = ComfortPoints.Instance;
+        Play("level20");
+        TrafficCarBehaviour car = CarOn("Main");
+        DriveAndStop(() => Game.IsGameStarted);
+        EngineHost.RunSeconds(8f);
+        Assert.True(car.CurrentVelocity < 0.1f);
+        Assert.InRange(Player.position.z - car.transform.position.z, 6f, 15f);
+        Assert.False(car.Crashed);
+        Assert.Equal(GameState.Playing, Game.GameState);
+    }
 
-        Player.position = new Vector3(0f, 0f, 14f);
-        EngineHost.RunFrames(3);
-        Assert.Equal(540f, points.currentPoints);
-
-        Player.position = new Vector3(0f, 0f, -10f);
-        EngineHost.Frame();
-        GameManager.Instance.Vehicle.Rigidbody.velocity = new Vector3(0f, 0f, 10f);
-        EngineHost.RunSeconds(3f);
-        Assert.True(Player.position.z > 19f);
-        Assert.Equal(500f, points.currentPoints);
+    [Theory]
+    [InlineData(true, 540f)]
+    [InlineData(false, 460f)]
+    public void AStopSignRewardsAStopInItsZoneAndPenalisesDrivingThrough(bool stop, float points)
+    {
+        Play("level12", () => Scenes.Add<ComfortPoints>("ComfortPoints").objectsToDisableOnCutScene = new GameObject[0]); // joined by the level issue
+        // The stop sign's zone is the last 10 m (z 130-140) of the lane after the main road.
+        Program.Pedal(60f, () => Game.Vehicle.Velocity > 8f);
+        if (stop)
+        {
+            Program.Pedal(0f, () => Player.position.z > 129f);
+            Program.Pedal(-150f, () => Game.Vehicle.Velocity < 0.01f);
+            EngineHost.RunFrames(2);
+        }
+        Program.Pedal(60f, () => Player.position.z > 145f);
+        Assert.Equal(points, ComfortPoints.Instance.currentPoints);
     }
 
     [Fact]
-    public void PlacementHelpersSnapToTheRoadAndUndoTheParentScale()
+    public void SpeedLimitSignsKeepTheirWidthOnTheirPostsAndTurnToTheDrivingCamera()
     {
-        Scenes.Add<Road>("Road").transform.position = new Vector3(0f, 2f, 0f);
-        MovementHelper plain = Scenes.Add<MovementHelper>("Plain");
-        plain.Snap();
-        Assert.Equal(2f, plain.transform.localPosition.y);
-
-        BoxCollider box = Scenes.Add<BoxCollider>("Box");
-        box.size = new Vector3(1f, 2f, 1f);
-        ColliderMovementHelper boxed = box.gameObject.AddComponent<ColliderMovementHelper>();
-        boxed.Snap();
-        Assert.Equal(3f, boxed.transform.localPosition.y);
-
-        Transform parent = Scenes.Obj("Parent", null).transform;
-        parent.localScale = new Vector3(4f, 1f, 1f);
-        Transform child = Scenes.Add<IgnorParentScale>("Child", parent).transform;
+        Play("level12");
+        Transform sign = Lane("Main").speedLimitSign.transform;
         EngineHost.RunFrames(2);
-        Assert.Equal(0.25f, child.localScale.x);
+        Assert.Equal(10f, sign.localScale.x, 3);
+        Assert.True(Vector3.Angle(sign.forward, ParkingGame.Cameras.CameraSettingsManager.Instance.CarCamera.transform.forward) < 20f);
     }
 
     [Fact]
     public void ARewindPutsCarsAndPedestriansBackWhereTheyWereAndTheyGoOnFromThere()
     {
-        Scenes.StartTrafficLevel(() =>
-        {
-            Scenes.Route(SpawnType.Certain, 0, Scenes.Lane("A", new Vector3(4f, 0f, -20f), 0f, 5));
-            Scenes.Lane("P", new Vector3(-8f, 0f, -30f), 0f).pointType = PointType.Pavement;
-        });
-        TrafficCarBehaviour car = Car();
+        Play("level12");
+        TrafficCarBehaviour car = CarOn("Stop");
         PedestrianBehaviour walker = PedestrianManager.Instance.ActivePedestrians[0];
-        GameManager.Instance.StartGame();
-        EngineHost.RunSeconds(1f);
-        float then = GameManager.Instance.ElapsedTime;
-        Vector3 carThen = car.transform.position, walkerThen = walker.transform.position;
-        EngineHost.RunSeconds(2f);
+        DriveAndStop(() => Game.IsGameStarted);
+        var seen = new List<(float time, Vector3 car, Vector3 walker)>();
+        for (int i = 0; i < 180; i++)
+        {
+            EngineHost.Frame();
+            seen.Add((Game.ElapsedTime, car.transform.position, walker.transform.position));
+        }
 
-        GameStateRecorder.Instance.StartRewind();
-        GameStateRecorder.Instance.SetTime(then);
-        Assert.Equal(carThen, car.transform.position);
-        Assert.Equal(walkerThen, walker.transform.position);
-        GameStateRecorder.Instance.StopRewind(GameStateRecorder.StopRewindMethod.Regular);
+        // Held back to about 1.5 s: both are where they were at the time the rewind shows.
+        Program.Tap("RewindButton");
+        Vector3 back = GameObject.Find("RewindBack").transform.position;
+        Program.Hold(back, TouchPhase.Began, () => true);
+        Program.Hold(back, TouchPhase.Stationary, () => Game.ElapsedTime <= 1.5f);
+        Program.Hold(back, TouchPhase.Ended, () => true);
+        var then = seen.OrderBy(s => Mathf.Abs(s.time - Game.ElapsedTime)).First();
+        Assert.Equal(then.time, Game.ElapsedTime, 3);
+        Near(then.car, car.transform.position);
+        Near(then.walker, walker.transform.position);
+
+        Program.Tap("RewindResume");
         EngineHost.RunSeconds(1f);
-        Assert.True(car.transform.position.z > carThen.z + 3f);
-        Assert.NotEqual(walkerThen, walker.transform.position);
+        Assert.True(car.transform.position.z > then.car.z + 3f);
+        Assert.NotEqual(then.walker, walker.transform.position);
+    }
+
+    static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 0.01f, "expected " + expected + ", was " + actual);
     }
 }
