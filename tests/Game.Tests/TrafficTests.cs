@@ -211,6 +211,25 @@ public class TrafficTests : FreshGame
     }
 
     [Fact]
+    public void ATapOnTheMapWhereNoRoadFromThePlayerLeadsTakesTheRouteAway()
+    {
+        Play("level12");
+        Program.Tap("MapButton");
+        Tap(15f, 75f);
+        EngineHost.RunFrames(3);
+        TrafficGPS gps = TrafficGPS.Instance;
+        Assert.NotEmpty(gps.pathPointsPositions);
+
+        // (20, -80) on the map is (40, 0, -160), on the lane far to the south, which no lane from the main road reaches.
+        Tap(20f, -80f);
+        EngineHost.RunFrames(3);
+        Assert.Empty(gps.path);
+        Assert.Empty(gps.pathPointsPositions);
+        Assert.All(UnityEngine.Object.FindObjectOfType<GPSMapUITmp>().map.GetComponent<GPSPath>()._vericles, v => Assert.Equal(Vector3.zero, v));
+        Assert.DoesNotContain(gps.GetComponentsInChildren<Renderer>(), r => r.enabled);
+    }
+
+    [Fact]
     public void TheMinimapFollowsThePlayerAndShowsTheTrafficCars()
     {
         Play("level20");

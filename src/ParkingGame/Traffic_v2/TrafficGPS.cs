@@ -156,7 +156,7 @@ namespace ParkingGame.Traffic_v2
 
 						if (useTrafficPoints)
 						{
-							var c = d.AStarCost;
+							var c = d != null ? d.AStarCost : float.PositiveInfinity;
 							var p = d;
 							var first = true;
 							while (p != null)
