@@ -5,13 +5,35 @@ using UnityEngine;
 /// <summary>The parts of the scenes that show the platform services: store, video ads, cross-promotion, cloud, quality.</summary>
 public static partial class Scenes
 {
-    /// <summary>The screen dimmer that purchases and video ads put up (one layer per DimmLayer), the back and menu keys, the settings menu.</summary>
+    /// <summary>
+    /// The screen dimmer that purchases and video ads put up (one layer per DimmLayer), the back and menu keys, the
+    /// settings menu: its close button in the top left corner, a selector of three states, and the social rewards on
+    /// a grid.
+    /// </summary>
     public static void CommonServices()
     {
         DimmManager dimmer = Add<DimmManager>("DimmManager");
         dimmer.layers = new[] { Animation(Obj("Everything", dimmer.transform)), Animation(Obj("TotalBlack", dimmer.transform)) };
         Add<BackButtonHandler>("BackButtonHandler");
-        Window("Settings");
+
+        Transform settings = SlidingMenu("Settings", MenuWindowType.Content).transform;
+        CorneredElement close = Gui<CloseMenuCommand>("CloseSettings", settings, 0f, 0f, 100f, 100f).gameObject.AddComponent<CorneredElement>();
+        close.GetComponent<CloseMenuCommand>().menuName = "Settings";
+        close.screenEdgePosition = ScreenEdgePosition.TopLeft;
+        close.placeByCollider = true;
+        close.setLocalPosition = true;
+        close.margin = new Vector2(10f, 10f);
+        EnablingStateControll selector = Gui<EnablingStateControll>("Selector", settings, 0f, -200f, 300f, 100f);
+        selector.maxState = 2;
+        selector.defaultState = 1;
+        selector.states = new GameObject[3];
+        for (int i = 0; i < 3; i++) selector.states[i] = Obj("State" + i, selector.transform);
+        PlaceBoundsObjectsOnGrid social = Add<PlaceBoundsObjectsOnGrid>("SocialRewards", settings);
+        social.bounds = new Bounds(Vector3.zero, new Vector3(400f, 100f, 0f));
+        social.boundsObjects = new[] { Quad("FacebookLike", social.transform, 0f, 0f, 180f, 80f).AddComponent<BoundsObject>(), Quad("TwitterFollow", social.transform, 0f, 0f, 180f, 80f).AddComponent<BoundsObject>() };
+        // Each hides its badge (its parent) when it wakes.
+        Add<ShowElementWithFacebookLiked>("LikeReward", Obj("Badge", social.boundsObjects[0].transform).transform);
+        Add<ShowElementWithTwitterFollowed>("FollowReward", Obj("Badge", social.boundsObjects[1].transform).transform);
     }
 
     /// <summary>
@@ -29,8 +51,6 @@ public static partial class Scenes
         watch.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
         watch.gameObject.AddComponent<WatchVideoAdCondition>();
         Add<ShowElementWithVideoAdAvailable>("VideoAdBadge", videoMenu.transform).stateWithVideoAdSupport = true;
-        Window("VideoAdCanceledMenu").windowType = MenuWindowType.PopupWindow;
-        Window("VideoAdNotAvailableMenu").windowType = MenuWindowType.PopupWindow;
 
         MenuWindow cloudInfo = Window("CloudInfo");
         cloudInfo.windowType = MenuWindowType.PopupWindow;

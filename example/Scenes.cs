@@ -31,6 +31,7 @@ public static partial class Scenes
             Game();
             GameServices();
             NextMissionButtons();
+            GameMenus();
             TrafficManagers();
             CityRoads();
             CameraRig();
@@ -50,6 +51,7 @@ public static partial class Scenes
         EngineHost.RegisterPrefab("Prefabs/Levels/ParkingPlace", ParkingPlace);
         EngineHost.RegisterPrefab("Prefabs/Levels/Waypoint", Waypoint);
         EngineHost.RegisterPrefab("Prefabs/Particles/waypoint", () => Obj("waypoint", null, typeof(WaypointVisual)));
+        EngineHost.RegisterPrefab("Prefabs/Levels/HintsTrigger", HintsTrigger);
     }
 
     /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles.</summary>
@@ -134,37 +136,58 @@ public static partial class Scenes
 
     // ---- scenes ----
 
+    /// <summary>What starts the game and then the menu; the gamepad watch, kept for the whole run.</summary>
     public static void Loading()
     {
         Add<LoadSceneAfterInit>("LoadSceneAfterInit");
+        Add<LoadSceneOnStart>("LoadSceneOnStart");
+        Obj("Gamepad", null, typeof(PadInput), typeof(DontDestroyOnLoad));
     }
 
-    /// <summary>Menus of both the menu and the game scene.</summary>
+    /// <summary>
+    /// Menus of both the menu and the game scene: the loading screen, the popups' background, the coin prompts for a
+    /// vehicle and the coin shop, the popup that unlocks a mission, and the video-ad outcome popups.
+    /// </summary>
     public static void Common()
     {
         Window("Loading");
-        Window("BackgroundMenu").windowType = MenuWindowType.PopupWindow;
+        MenuWindow background = Window("BackgroundMenu");
+        background.windowType = MenuWindowType.PopupWindow;
+        PopupBackground(background.transform);
+        CurrencyPrompts(CurrencyMenus.CommonEnoughCurrencyMenuName, CurrencyMenus.CommonNotEnoughCurrencyMenuName);
+        CoinShop();
+        UnlockMissionPopup();
     }
 
-    /// <summary>The main menu with its Play button, and the level list of mission buttons.</summary>
+    /// <summary>
+    /// The main menu with its Play button (which sounds), the game-mode menu, and the level list: mission buttons in a
+    /// row that a swipe moves, the cross-promotion icon, a vehicle card that offers the police car for coins.
+    /// </summary>
     public static void Menu()
     {
         GuiCamera(true);
+        // The loading screen that brought the menu here closes once the menu starts.
+        Add<CloseMenuAtStart>("CloseLoading").menuName = "Loading";
         Transform main = Window("MainMenu", true).transform;
-        Gui<OpenGameModeMenuOrSkipToLevelsMenu>("PlayButton", main, 0f, -200f);
+        Gui<OpenGameModeMenuOrSkipToLevelsMenu>("PlayButton", main, 0f, -200f).gameObject.AddComponent<ButtonSound>().sound = Sound.Button;
+        GameModeMenu();
 
         Transform levels = Window("Levels").transform;
         Obj("Separators", levels);
         SlideList list = Gui<SlideList>("MissionList", levels, 0f, 0f, 1000f, 400f);
         list.visibleArea = new Vector2(1000f, 400f);
+        list.direction = Direction.Forward;
         list.elementMargin = 20f;
         MissionListManager missions = list.gameObject.AddComponent<MissionListManager>();
         missions.buttonPrefab = EngineHost.CreatePrefab(DetailedMissionButton).GetComponent<MissionButton>();
+        missions.levelButtonBlocker = Add<LevelButtonBlocker>("LevelButtonBlocker", levels).gameObject;
+        LevelsMenuExtras(levels);
     }
 
+    /// <summary>A mission button: a tap starts the mission or offers its locked vehicle, a drag (on the extended collider) moves the list.</summary>
     static GameObject MissionButton()
     {
-        MissionButton button = Gui<MissionButton>("MissionButton", null, 0f, 0f, 180f, 300f);
+        MissionButton button = Gui<ExtendedObserverCollider>("MissionButton", null, 0f, 0f, 180f, 300f).gameObject.AddComponent<MissionButton>();
         button.gameObject.AddComponent<ListElement>().size = new Vector2(180f, 300f);
         for (int i = 0; i < 3; i++)
         {

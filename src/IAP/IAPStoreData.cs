@@ -101,9 +101,16 @@ namespace IAP
 		};
 
 		/// <summary>
-		/// Items that the player's stars unlock, with the stars needed.
+		/// Items that the player's stars unlock, with the stars needed: the difficulty packs, which
+		/// the game-mode menu offers, for a third, two thirds and all of the stars of a vehicle's
+		/// five missions.
 		/// </summary>
-		public static readonly Dictionary<IAPItemID, int> starRequirements = new Dictionary<IAPItemID, int>();
+		public static readonly Dictionary<IAPItemID, int> starRequirements = new Dictionary<IAPItemID, int>
+		{
+			{ IAPItemID.iap_level_Kids, 5 },
+			{ IAPItemID.iap_level_Fun, 10 },
+			{ IAPItemID.iap_level_Baby, 15 }
+		};
 
 		/// <summary>
 		/// Question popups asked before a purchase, by item id; items without one are bought

@@ -100,10 +100,10 @@ namespace PluginAgents
             // level order; levelNames needs at least dataList.Count entries.
             for (int i = 0; i < dataList.Count; i++)
             {
-                // Picks the first level that has been started and that uses the vehicle type
+                // Picks the first level that is not locked and that uses the vehicle type
                 // currently chosen in the garage. gmConfig is dereferenced here even when the
                 // lookup above failed.
-                if (gmConfig.LevelsConfig.TryGetValue(levelNames[i], out modeLevelConfig) && dataList[i].LevelState != LevelState.Notstarted
+                if (gmConfig.LevelsConfig.TryGetValue(levelNames[i], out modeLevelConfig) && dataList[i].LevelState != LevelState.Locked
                     && modeLevelConfig.VehicleType == GarageConfigDataManager.Instance.Config.CurrentVehicleType)
                 {
                     firstAvailableLevelName = levelNames[i];

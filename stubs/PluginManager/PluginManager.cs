@@ -1,6 +1,7 @@
 // Stand-in for the publisher's platform plugin (PluginManager): start-up, remote config, purchases, offer
 // wall, video ads, analytics, leaderboards, native popups, rating and cross-promotion icons. It is ready one
-// frame after StartPluginManager; nothing is paid; remote parameters are empty; video ads are available and
+// frame after StartPluginManager; nothing is paid; remote parameters are empty and no function is switched on
+// (offer wall, leaderboards) nor rating offered unless the host or a test sets them; video ads are available and
 // end as watched after one second, fullscreen ads end after one second; analytics print a line; a popup
 // waits for AnswerPopup; no other app is installed. The public members at the end are for the host and tests.
 using System;
@@ -48,9 +49,9 @@ public static class PluginManager
         return value;
     }
 
-    public static bool IsFunctionalityEnable(PMFunctionality functionality) { return false; }
+    public static bool IsFunctionalityEnable(PMFunctionality functionality) { return EnabledFunctionalities.Contains(functionality); }
 
-    public static bool IsFunctionalityEnableInReview(PMFunctionality functionality) { return false; }
+    public static bool IsFunctionalityEnableInReview(PMFunctionality functionality) { return EnabledFunctionalities.Contains(functionality); }
 
     public static bool IsInReview() { return InReview; }
 
@@ -214,7 +215,7 @@ public static class PluginManager
         });
     }
 
-    public static bool CanShowRateThisApp() { return false; }
+    public static bool CanShowRateThisApp() { return RateThisAppAvailable; }
 
     public static void RegisterInteractiveIconPlace(int positionX, int positionY, int size) { }
 
@@ -256,6 +257,12 @@ public static class PluginManager
     /// <summary>Whether the app is in the store's review, which IsInReview reports.</summary>
     public static bool InReview { get; set; }
 
+    /// <summary>The functions the remote switches turn on, which IsFunctionalityEnable(InReview) report.</summary>
+    public static HashSet<PMFunctionality> EnabledFunctionalities { get; } = new HashSet<PMFunctionality>();
+
+    /// <summary>Whether the rating prompt may be shown, which CanShowRateThisApp reports.</summary>
+    public static bool RateThisAppAvailable { get; set; }
+
     /// <summary>App ids that CheckAppsInstalled reports as installed on the device.</summary>
     public static List<string> InstalledApps { get; } = new List<string>();
 
@@ -271,6 +278,8 @@ public static class PluginManager
         VideoAdsAvailable = true;
         VideoAdAnswer = VideoAdResult.Watched;
         InReview = false;
+        EnabledFunctionalities.Clear();
+        RateThisAppAvailable = false;
         OfferWallPoints = 0;
         InstalledApps.Clear();
         PluginManagerIsReadyEvent = null; RefreshConfigSuccessEvent = null; BackFromBackgroundEvent = null;

@@ -65,15 +65,11 @@ public abstract class FreshGame : IDisposable
         EngineHost.RunFrames(5);
     }
 
-    /// <summary>Opens the menu as the game does after start-up.</summary>
+    /// <summary>Starts the game at the loading scene for a player whom the remote config shows the menus, and runs until the menu is up.</summary>
     protected static void Menu()
     {
-        // The remote config shows this player the menus instead of skipping into the first level.
         PluginManager.SetRemoteParameter("FIRST_START_MENUS_SKIP", "false");
-        Scenes.RegisterAll();
-        EngineHost.Start("empty");
-        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
-        EngineHost.RunFrames(5);
+        StartGame(menuSkipDone: false);
     }
 
     /// <summary>Leaves the level: its objects are destroyed with OnDestroy, which undoes what they changed in the game's config.</summary>

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
+using IAP;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
 using ParkingGame.Scoring;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu's mission list, its counters and rewards; and going on to another mission from a level's end.</summary>
+/// <summary>The menu's mission list, its counters, locks and rewards, the game-mode menu; and going on to another mission from a level's end.</summary>
 public class MissionListTests : FreshGame, IDisposable
 {
     public MissionListTests()
@@ -31,13 +32,39 @@ public class MissionListTests : FreshGame, IDisposable
 
     static string Label(Transform button, string name) { return button.Find(name).GetComponent<exSpriteFont>().text; }
 
+    /// <summary>A finger swiped from x to x + dx along the middle of the screen, in steps, then let go and left to settle.</summary>
+    static void Swipe(float x, float dx, int steps = 10)
+    {
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(640f + x, 360f) });
+        EngineHost.Frame();
+        for (int i = 1; i <= steps; i++)
+        {
+            Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = new Vector2(640f + x + dx * i / steps, 360f) });
+            EngineHost.Frame();
+        }
+        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(640f + x + dx, 360f) });
+        EngineHost.Frame();
+        Input.SetTouches();
+        EngineHost.RunSeconds(1f);
+    }
+
+    /// <summary>Opens the mission list from the menu and swipes it on to the police car's first mission (the sixth page).</summary>
+    static void SwipeToTheSixthMission()
+    {
+        Menu();
+        Program.Tap("PlayButton");
+        for (int i = 0; i < 5; i++) Swipe(400f, -800f);
+    }
+
     [Fact]
-    public void TheMissionListShowsEachMissionsResultsAndLockAndATapStartsTheMission()
+    public void TheMissionListShowsEachMissionsResultsAndLockAndATapStartsTheMissionAsALevel()
     {
         Menu();
         Program.Tap("PlayButton");
         Assert.True(Open("Levels"));
 
+        // One mission a page, in a row to the right.
+        Assert.Equal(new[] { 0f, 1000f, 5000f }, Array.ConvertAll(new[] { "level01", "level02", "level06" }, name => GameObject.Find(name).transform.position.x));
         MissionButton first = GameObject.Find("level01").GetComponent<MissionButton>();
         Assert.Equal(LevelState.Unlocked, first.State);
         Assert.Equal(new[] { false, true, false }, Array.ConvertAll(first.stars, star => star.activeSelf));
@@ -55,18 +82,98 @@ public class MissionListTests : FreshGame, IDisposable
         Assert.Equal("game_city", Application.loadedLevelName);
         Assert.Equal(0, Game.LevelIndex);
         Assert.Equal(GameState.WaitingForPlayer, Game.GameState);
+        Assert.Equal(GameplayType.Level, Settings.GameSettings.Instance.levelSettings.GameplayType);
     }
 
     [Fact]
-    public void TheFreeDriveButtonLoadsTheGameInTheSelectedMode()
+    public void ALockedMissionOffersItsVehicleForCoinsAndTheBuyButtonBuysItAndOpensItsMissions()
     {
+        StoreManager.Instance.SetCurrencyCount(6200);
+        // A swipe that starts on a mission moves the list and starts nothing.
         Menu();
-        Settings.GameSettings.Instance.levelSettings.GameMode = GameMode.Sandbox;
+        Program.Tap("PlayButton");
+        Swipe(0f, -800f);
+        Assert.Equal("menu", Application.loadedLevelName);
+        Assert.Equal(0f, GameObject.Find("level02").transform.position.x);
+        for (int i = 0; i < 4; i++) Swipe(400f, -800f);
 
-        Program.Tap("FreeDriveButton");
-        EngineHost.RunFrames(5);
+        Tap(0f, 0f);
+        EngineHost.RunSeconds(1f);
+        Assert.True(Open(CurrencyMenus.CommonEnoughCurrencyMenuName));
+        Assert.Equal("menu", Application.loadedLevelName);
+        Transform prompt = GameObject.Find("CommonCurrencyMenus/CommonCurrencyEnoughMenu").transform;
+        Assert.Equal("5000", prompt.Find("Price").GetComponent<Label>().Text);
+        Assert.True(prompt.Find("VehicleImages/Vehicle6").gameObject.activeSelf);
+        Assert.False(prompt.Find("VehicleImages/Vehicle7").gameObject.activeSelf);
+
+        Tap(-150f, -100f);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(1200, StoreManager.Instance.CurrencyCount);
+        Assert.True(StoreManager.Instance.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_1));
+        Assert.Equal(VehicleType.Vehicle6, Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
+        Assert.Equal(LevelState.Unlocked, LevelScoreDataManager.Instance.LoadModeScores(GameMode.Required, GameDifficulty.Normal, VehicleType.Vehicle6)[5].LevelState);
+        Assert.False(Open(CurrencyMenus.CommonEnoughCurrencyMenuName));
+    }
+
+    [Fact]
+    public void WithTooFewCoinsALockedMissionIsRefusedAndItsBuyButtonOpensTheCoinShopWhosePacksCostVideos()
+    {
+        StoreManager.Instance.SetCurrencyCount(1200);
+        SwipeToTheSixthMission();
+
+        Tap(0f, 0f);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal("menu", Application.loadedLevelName);
+        Assert.True(Open(CurrencyMenus.CommonNotEnoughCurrencyMenuName));
+        Assert.Equal("5000", GameObject.Find("CommonCurrencyMenus/CommonCurrencyNotEnoughMenu/Price").GetComponent<Label>().Text);
+
+        Tap(-150f, -100f);
+        EngineHost.RunSeconds(1f);
+        Assert.False(Open(CurrencyMenus.CommonNotEnoughCurrencyMenuName));
+        Assert.True(Open("Shop_Currency"));
+        // The packs stand on the shop's grid in the order of their names.
+        Assert.Equal(new[] { -400f, 0f, 400f }, Array.ConvertAll(new[] { "Pack1", "Pack3", "Pack5" }, name => Mathf.Round(GameObject.Find(name).transform.localPosition.x)));
+
+        Program.Tap("Pack1");
+        EngineHost.RunSeconds(2f);
+        Assert.Equal(4200, StoreManager.Instance.CurrencyCount);
+        Assert.False(StoreManager.Instance.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_1));
+    }
+
+    [Fact]
+    public void TheGameModeMenuOffersTheDifficultiesByPackOrStarsAndFreeDriveStartsTheSandboxWhateverMissionWasLast()
+    {
+        // The kids' pack costs one reward video here.
+        PlayerPrefs.SetInt("iap_level_Kids_adcounts", 1);
+        Menu();
+        StoreManager.Instance.TryPurchuase(IAPItemID.iap_level_Kids);
+        EngineHost.RunSeconds(2f);
+
+        Program.Tap("PlayButton");
+        EngineHost.RunSeconds(1f);
+        Assert.Equal("GameMode", MenuManager.Instance.CurrentMenu.name);
+        Program.Tap("Mode3Fun");
+        EngineHost.RunSeconds(1f);
+        Assert.Equal("StarsPopup", MenuManager.Instance.CurrentPopupMenu.name);
+        Assert.Equal(GameDifficulty.Normal, Settings.GameSettings.Instance.levelSettings.GameDifficulty);
+        Program.Tap("CloseStars");
+        EngineHost.RunSeconds(1f);
+
+        Program.Tap("Mode2Kids");
+        EngineHost.RunSeconds(1f);
+        Assert.Equal("Levels", MenuManager.Instance.CurrentMenu.name);
+        Assert.Equal(GameDifficulty.Kids, Settings.GameSettings.Instance.levelSettings.GameDifficulty);
+
+        Press(KeyCode.Escape);
+        EngineHost.RunSeconds(1f);
+        Settings.GameSettings.Instance.levelSettings.LevelName = "level07";
+        Program.Tap("Mode5FreeDrive");
+        EngineHost.RunFrames(10);
         Assert.Equal("game_city", Application.loadedLevelName);
+        Assert.Equal(GameState.WaitingForPlayer, Game.GameState);
+        Assert.Equal("level01", Settings.GameSettings.Instance.loadedLevelSettings.LevelName);
         Assert.IsType<SearchScore>(Game.Score);
+        Assert.Equal("FREE DRIVE", Program.Text("ModeName"));
     }
 
     [Fact]
@@ -76,8 +183,8 @@ public class MissionListTests : FreshGame, IDisposable
         Menu();
 
         Assert.Equal("1/50", Program.Text("ModeMissions"));
-        Assert.NotNull(GameObject.Find("Vehicle7"));
-        Assert.Null(GameObject.Find("Vehicle6"));
+        Assert.NotNull(GameObject.Find("Levels/VehicleImages/Vehicle7"));
+        Assert.Null(GameObject.Find("Levels/VehicleImages/Vehicle6"));
         Assert.Equal("1/50", Program.Text("AllMissions"));
         Assert.Equal("1/5", Program.Text("TruckMissions"));
         Assert.Equal("NORMAL", Program.Text("Difficulty"));
@@ -111,14 +218,37 @@ public class MissionListTests : FreshGame, IDisposable
     }
 
     [Fact]
-    public void AtTheEndTheNextMissionButtonsFollowItsLockAndAVideoUnlocksAndStartsALockedOne()
+    public void EveryThirdFailedMissionFromTheListEndsWithAnInterstitial()
     {
-        Play("level05");
+        Menu();
+        Program.Tap("PlayButton");
+        Program.Tap("level01");
+        EngineHost.RunFrames(5);
+        var ads = new List<int>();
+        for (int i = 0; i < 3; i++)
+        {
+            EndRun(GameResult.Failed);
+            ads.Add(Log.ToString().Split("fullscreen ad DEFAULT").Length - 1);
+            Program.Tap("RestartButton");
+            EngineHost.RunFrames(5);
+        }
+        Assert.Equal(new[] { 0, 0, 1 }, ads);
+    }
+
+    [Fact]
+    public void AtTheEndTheNextMissionButtonsFollowItsLockAndTheSkipUnlocksALockedOneForAVideoAndStartsIt()
+    {
+        Menu();
+        Program.Tap("PlayButton");
+        for (int i = 0; i < 4; i++) Swipe(400f, -800f);
+        Program.Tap("level05");
+        EngineHost.RunFrames(5);
         EndRun(GameResult.Failed);
         Assert.Null(GameObject.Find("NextMission"));
         Assert.Null(GameObject.Find("NewCarMission"));
 
-        UnlockLevel.Instance.OpenMenu(6, true);
+        Program.Tap("SkipMission");
+        EngineHost.RunSeconds(1f);
         Assert.Equal("UNLOCK MISSION 6 FOR", Program.Text("UnlockTitle"));
         Program.Tap("UnlockByVideo");
         EngineHost.RunSeconds(5f);
@@ -128,6 +258,7 @@ public class MissionListTests : FreshGame, IDisposable
         // Won, the next mission is open: both buttons show; the new car's button starts that car's first mission.
         EndRun(GameResult.Success);
         Assert.NotNull(GameObject.Find("NextMission"));
+        Assert.Null(GameObject.Find("SkipMission"));
         CurrencyMenus.vehicleType = VehicleType.Vehicle5;
         Program.Tap("NewCarMission");
         EngineHost.RunFrames(5);

@@ -129,21 +129,38 @@ public class ServicesTests : FreshGame
     }
 
     [Fact]
-    public void OpeningThePlayMenuPlacesItsCrossPromotionIcon()
+    public void OpeningTheLevelsMenuPlacesItsCrossPromotionIcon()
     {
         StartGame();
-        AdvertIconPlacement icon = UnityEngine.Object.FindObjectOfType<AdvertIconPlacement>();
-        Assert.Equal(1, AdvertIconManager.Instance.GetVariantIconCount(IconPlacementVariant.MenuScenePlayMenu));
+        AdvertIconPlacement icon = GameObject.Find("LevelsAdvertIcon").GetComponent<AdvertIconPlacement>();
+        Assert.Equal(1, AdvertIconManager.Instance.GetVariantIconCount(IconPlacementVariant.CommonSceneLevelsMenu));
 
-        MenuManager.Instance.OpenMenu("Play");
+        Program.Tap("PlayButton");
 
-        Assert.Equal(new[] { 1040, 560 }, new[] { icon.PositionX, icon.PositionY });
+        Assert.Equal(new[] { 140, 640 }, new[] { icon.PositionX, icon.PositionY });
     }
 
     [Fact]
-    public void ASuccessOnAConfiguredLevelShowsTheCrossPromotionOnTheEndScreen()
+    public void TheFreeCoinsButtonPaysTheVideoRewardOnlyForAWatchedVideo()
+    {
+        StartGame();
+        Program.Tap("VideoCoinsButton");
+        Assert.Equal(0, StoreManager.Instance.CurrencyCount);
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(1, StoreManager.Instance.CurrencyCount);
+
+        PluginManager.VideoAdAnswer = VideoAdResult.Canceled;
+        Program.Tap("VideoCoinsButton");
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(1, StoreManager.Instance.CurrencyCount);
+        Assert.Equal("VideoAdCanceledMenu", MenuManager.Instance.CurrentPopupMenu.name);
+    }
+
+    [Fact]
+    public void ASuccessOnAConfiguredLevelShowsTheCrossPromotionAndTheRatePopupOnTheEndScreen()
     {
         PluginManager.SetRemoteParameter("SUCCESS_LEVELS_CROSS_PROMO", "1");
+        PluginManager.SetRemoteParameter("SUCCESS_LEVELS_RATE_POPUP", "1");
         StartGame(menuSkipDone: false);
         EngineHost.RunFrames(10);
 
@@ -153,6 +170,10 @@ public class ServicesTests : FreshGame
 
         Assert.Contains("[PluginManager] fullscreen ad CROSS_PROMO", Log.ToString());
         Assert.Equal(1, PlayerPrefs.GetInt("WasCrossPromoDisplayedRequired1"));
+        Assert.Equal("RatePopup", MenuManager.Instance.CurrentPopupMenu.name);
+        Program.Tap("RateLater");
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(MenuWindow.MenuState.Closed, MenuManager.Instance.GetMenu("RatePopup").CurrentMenuState);
     }
 
     [Fact]
@@ -200,11 +221,12 @@ public class ServicesTests : FreshGame
     [Fact]
     public void ServiceButtonsShowByWhatTheServicesOfferAndThePlayButtonVariantIsKept()
     {
+        PluginManager.EnabledFunctionalities.Add(PMFunctionality.OfferWall);
         StartGame();
 
-        // The store is ready; outside the consent region, with no offer wall or rating offered by the plugin, and variant 0.
+        // The store is ready; outside the consent region, with the offer wall and no rating offered by the plugin, and variant 0.
         string[] buttons = { "RestoreButton", "ConsentButton", "FreeCoinsButton", "RateButton", "Green", "Red" };
-        Assert.Equal(new[] { "RestoreButton", "Green" }, buttons.Where(name => GameObject.Find(name) != null));
+        Assert.Equal(new[] { "RestoreButton", "FreeCoinsButton", "Green" }, buttons.Where(name => GameObject.Find(name) != null));
         Assert.Equal(0, PlayerPrefs.GetInt("PlayVariantsMenu", -1));
         Tap(-500f, -250f);
         Assert.Contains("[Analytics] PLAY_VARIANT_BUTTON_CLICKED {Button_Name=PlayVariants, Scene=Menu, Variant_Number=0}", Log.ToString());

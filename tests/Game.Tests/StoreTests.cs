@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using IAP;
+using ParkingGame.Gameplay;
 using ParkingGame.Scoring;
 using UnityEngine;
 using Xunit;
@@ -72,22 +73,28 @@ public class StoreTests : FreshGame
     }
 
     [Fact]
-    public void StarsUnlockAnItemOnlyWhenTheyFirstReachItsRequirement()
+    public void StarsUnlockADifficultyPackOnlyWhenTheyFirstReachItsRequirement()
     {
         StartGame();
         var unlocked = new List<IAPItemID>();
         StoreManager.Instance.ItemUnlockedWithStars += unlocked.Add;
-        // The shipped table is empty: no item is unlocked by stars until one is listed.
-        IAPStoreData.starRequirements[IAPItemID.iap_level_Fun] = 30;
-        try
-        {
-            foreach (int stars in new[] { 28, 31, 35, 10, 30 }) StoreManager.Instance.SetCurencyStarCount(stars);
-        }
-        finally
-        {
-            IAPStoreData.starRequirements.Remove(IAPItemID.iap_level_Fun);
-        }
-        Assert.Equal(new[] { IAPItemID.iap_level_Fun, IAPItemID.iap_level_Fun }, unlocked);
-        Assert.Equal(30, StoreManager.Instance.GetCurencyStarCount());
+
+        foreach (int stars in new[] { 4, 6, 11, 12, 3, 10 }) StoreManager.Instance.SetCurencyStarCount(stars);
+
+        Assert.Equal(new[] { IAPItemID.iap_level_Kids, IAPItemID.iap_level_Fun, IAPItemID.iap_level_Kids, IAPItemID.iap_level_Fun }, unlocked);
+        Assert.Equal(10, StoreManager.Instance.GetCurencyStarCount());
+    }
+
+    [Fact]
+    public void AWinOnAnotherDifficultyLeavesTheStoresStarsAsTheyAre()
+    {
+        Play("level01", difficulty: GameDifficulty.Kids);
+        StoreManager.Instance.SetCurencyStarCount(3);
+        Program.Pedal(60f, () => GameManager.Instance.IsGameStarted);
+        Program.Lift();
+        GameManager.Instance.PlayEndGameAnimation(GameResult.Success);
+        EngineHost.RunSeconds(3f);
+
+        Assert.Equal(3, StoreManager.Instance.GetCurencyStarCount());
     }
 }

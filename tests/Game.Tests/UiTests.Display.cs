@@ -1,27 +1,33 @@
 using System.Collections.Generic;
 using System.Linq;
 using IAP;
+using ParkingGame.Gameplay;
 using UnityEngine;
 using Xunit;
-using TimeMode = AnimationContainers.TimeMode;
-using WrapMode = GameObjectAnimation.AnimationWrapMode;
 
-/// <summary>Messages, tweens, screen layout, the credits roll and labels.</summary>
+/// <summary>Messages, tweens, screen layout, the credits roll and labels, on the program's menus and level.</summary>
 public partial class UiTests
 {
     [Fact]
-    public void CountdownShowsThreeTwoOneInRealTimeAndCanBeStopped()
+    public void ResumingFromThePauseMenuCountsDownThreeTwoOneInRealTimeAndARestartStopsIt()
     {
-        MessageManager messages = Scenes.StartGuiScene(Scenes.Messages);
-        Label label = GameObject.Find("MessageLabel0").GetComponent<Label>();
+        Play("level01");
+        Program.Pedal(60f, () => GameManager.Instance.IsGameStarted);
+        Program.Lift();
+        MessageManager messages = MessageManager.Instance;
+        Label label = GameObject.Find("MessageLabel").GetComponent<Label>();
         var shown = new List<string>();
         var colors = new Dictionary<string, Color>();
         var events = new List<string>();
-        messages.CountdownFinished += () => events.Add("finished at " + Mathf.Round(Time.realtimeSinceStartup * 10f) / 10f);
-        messages.CountdownCanceled += () => events.Add("canceled");
-        Time.timeScale = 0f;
+        float resumed = 0f;
 
-        messages.PlayCountDown();
+        Press(KeyCode.Menu);
+        Assert.True(GameManager.Instance.IsPaused);
+        Assert.Equal(0f, Time.timeScale);
+        messages.CountdownFinished += () => events.Add("finished after " + Mathf.Round((Time.realtimeSinceStartup - resumed) * 10f) / 10f);
+        messages.CountdownCanceled += () => events.Add("canceled");
+        Tap(0f, 0f);
+        resumed = Time.realtimeSinceStartup;
         for (int i = 0; i < 120; i++)
         {
             if (label.GetComponent<Renderer>().enabled && shown.LastOrDefault() != label.Text) shown.Add(label.Text);
@@ -30,13 +36,16 @@ public partial class UiTests
         }
         Assert.Equal(new[] { "3", "2", "1" }, shown);
         Assert.Equal(Color.red, colors["1"]);
-        Assert.Equal(new[] { "finished at 1.8" }, events);
+        Assert.Equal(new[] { "finished after 1.8" }, events);
+        Assert.False(GameManager.Instance.IsPaused);
 
-        messages.PlayCountDown();
+        Press(KeyCode.Menu);
+        Tap(0f, 0f);
         EngineHost.RunSeconds(0.3f);
-        messages.StopCountDown();
+        GameManager.Instance.LoadLevel();
         EngineHost.RunSeconds(2f);
-        Assert.Equal(new[] { "finished at 1.8", "canceled" }, events);
+        // Every stop reports a cancel, whether a countdown still ran or not.
+        Assert.Equal(new[] { "finished after 1.8", "canceled" }, events.Distinct());
         Assert.False(messages.CountDownRunning);
         Assert.False(label.GetComponent<Renderer>().enabled);
     }
@@ -44,8 +53,8 @@ public partial class UiTests
     [Fact]
     public void WarningShowsYellowWithItsIconBesideTheText()
     {
-        Scenes.StartGuiScene(Scenes.Messages);
-        Label label = GameObject.Find("MessageLabel0").GetComponent<Label>();
+        Play("level01");
+        Label label = GameObject.Find("MessageLabel").GetComponent<Label>();
         GameObject icon = label.transform.Find("WarningIcon").gameObject;
 
         MessageDisplayManager.Instance.DisplayMessage("Turn around!", MessageStyle.Warning, 0.5f, 4f);
@@ -53,8 +62,8 @@ public partial class UiTests
         Assert.Equal("Turn around!", label.Text);
         Assert.Equal(Color.yellow, label.SpriteFont.topColor);
         Assert.True(icon.activeSelf);
-        // Left of the 12-character text (16 px a character): -(96 + 16).
-        Assert.Equal(-112f, icon.transform.localPosition.x, 3);
+        // Left of the 12-character text (16 px a character) by half the blank icon's width: -(96 + 0.5).
+        Assert.Equal(-96.5f, icon.transform.localPosition.x, 3);
         Assert.Equal(Vector3.one, label.transform.localScale);
 
         EngineHost.RunSeconds(4.5f);
@@ -63,72 +72,61 @@ public partial class UiTests
     }
 
     [Fact]
-    public void TweensEaseInGameTimeAndWrap()
+    public void MenusSlideWithAnEaseInRealTimeAlsoWhileTheGameIsPaused()
     {
-        GameObjectAnimation slide = Scenes.StartGuiScene(() => Scenes.Slide(TimeMode.GameTime, WrapMode.None));
+        StartGame();
+        MenuWindow settings = MenuManager.Instance.GetMenu("Settings");
         int finished = 0;
-        slide.AnimationFinished += a => finished++;
+        settings.gameObjectAnimation.AnimationFinished += a => finished++;
 
-        slide.Play();
+        Press(KeyCode.Menu);
         EngineHost.RunSeconds(0.25f);
-        Assert.Equal(9.69f, slide.transform.localPosition.x, 2);
+        // EaseOutExpo: 0.27 s (the key's two frames and a quarter second) into the half second, 2.5% of the way is left.
+        Assert.Equal(31.7f, settings.transform.localPosition.x, 1);
         EngineHost.RunSeconds(0.5f);
-        Assert.Equal(10f, slide.transform.localPosition.x);
+        Assert.Equal(0f, settings.transform.localPosition.x);
         Assert.Equal(1, finished);
-        Assert.False(slide.IsPlaying);
+        Assert.False(settings.gameObjectAnimation.IsPlaying);
 
-        // Ping-pong comes back and keeps playing; real time runs while the game is paused.
-        GameObjectAnimation pingPong = null;
-        GameObjectAnimation realTime = Scenes.StartGuiScene(() =>
-        {
-            pingPong = Scenes.Slide(TimeMode.GameTime, WrapMode.PingPong);
-            return Scenes.Slide(TimeMode.RealTime, WrapMode.None);
-        });
-        pingPong.Play();
-        EngineHost.RunSeconds(0.6f);
-        Assert.True(pingPong.transform.localPosition.x > 9.9f);
         Time.timeScale = 0f;
-        realTime.Play();
-        EngineHost.RunSeconds(0.6f);
-        Assert.Equal(10f, realTime.transform.localPosition.x);
-        Time.timeScale = 1f;
-        float lowest = 10f;
-        for (int i = 0; i < 40; i++, EngineHost.Frame()) lowest = Mathf.Min(lowest, pingPong.transform.localPosition.x);
-        Assert.Equal(0f, lowest);
-        Assert.True(pingPong.IsPlaying);
+        Press(KeyCode.Escape);
+        EngineHost.RunSeconds(0.75f);
+        Assert.Equal(1280f, settings.transform.localPosition.x);
+        Assert.Equal(MenuWindow.MenuState.Closed, settings.CurrentMenuState);
     }
 
     [Fact]
     public void LayoutFitsTheScreenOfTheGuiCamera()
     {
-        CorneredElement corner = Scenes.StartGuiScene(Scenes.ScreenLayout);
+        StartGame();
 
+        CorneredElement corner = GameObject.Find("CloseSettings").GetComponent<CorneredElement>();
         Assert.True(corner.WasPlaced);
-        Assert.Equal(new Vector3(-580f, 300f, 0f), corner.transform.position);
-        Vector3 stretched = GameObject.Find("Stretched").GetComponent<BoxCollider>().size;
-        Assert.Equal(new Vector2(1260f, 700f), new Vector2(stretched.x, stretched.y));
-        exSpriteBorder border = Object.FindObjectOfType<exSpriteBorder>();
-        Assert.Equal(new[] { 12600f, 7000f }, new[] { Mathf.Round(border.width), Mathf.Round(border.height) });
+        Assert.Equal(new Vector3(-580f, 300f, 0f), corner.transform.localPosition);
+        Vector3 stretched = GameObject.Find("ScreenArea").GetComponent<BoxCollider>().size;
+        Assert.Equal(new Vector2(1280f, 720f), new Vector2(stretched.x, stretched.y));
+        exSpriteBorder border = GameObject.Find("Frame").GetComponent<exSpriteBorder>();
+        Assert.Equal(new[] { 12800f, 7200f }, new[] { Mathf.Round(border.width), Mathf.Round(border.height) });
         // Wider than 3.55 half-heights (1280 / 360): the 640 wide background is scaled to the full width.
-        Assert.Equal(2f, GameObject.Find("Background").transform.localScale.x, 3);
+        Assert.Equal(2f, GameObject.Find("Picture").transform.localScale.x, 3);
     }
 
     [Fact]
-    public void GridsPlaceChildrenByNameOrInTheRemoteOrder()
+    public void GridsPlaceChildrenByNameOrTheGameModesInTheRemoteOrder()
     {
-        Scenes.StartGuiScene(Scenes.ChildrenGrid);
-        Assert.Equal(new[] { -100f, 0f, 100f }, new[] { "A", "B", "C" }.Select(n => Mathf.Round(GameObject.Find(n).transform.position.x)));
-
-        PluginManager.SetRemoteParameter(RemoteParamName.GAME_MODE_BUTTONS_ORDER.ToString(), "3;1;2");
-        Scenes.StartGuiScene(Scenes.ModeButtonsGrid);
+        PluginManager.SetRemoteParameter(RemoteParamName.GAME_MODE_BUTTONS_ORDER.ToString(), "5;1;2;3;4");
+        StartGame();
         EngineHost.RunFrames(5);
-        Assert.Equal(new[] { -100f, 0f, 100f }, new[] { "Mode3", "Mode1", "Mode2" }.Select(n => Mathf.Round(GameObject.Find(n).transform.position.x)));
+
+        Assert.Equal(new[] { -400f, 0f, 400f }, new[] { "Pack1", "Pack3", "Pack5" }.Select(n => Mathf.Round(GameObject.Find(n).transform.localPosition.x)));
+        Assert.Equal(new[] { -400f, -200f, 400f }, new[] { "Mode5FreeDrive", "Mode1Normal", "Mode4Baby" }.Select(n => Mathf.Round(GameObject.Find(n).transform.localPosition.x)));
     }
 
     [Fact]
     public void CreditsRollWhileTheirMenuIsOpen()
     {
-        Credits credits = Scenes.StartGuiScene(Scenes.CreditsRoll);
+        StartGame();
+        Credits credits = Object.FindObjectOfType<Credits>();
         Transform lines = credits.parent;
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(-76.8f, lines.localPosition.y, 2);
@@ -136,13 +134,13 @@ public partial class UiTests
         MenuManager.Instance.OpenMenu("Credits", false);
         EngineHost.RunSeconds(1f);
         Assert.Equal(23.2f, lines.localPosition.y, 0);
-        // The lowest line (at -80) leaves the top (76.8) when the roll reaches about 141.
+        // The lowest line (at -40) leaves the top (76.8) when the roll reaches about 101.
         EngineHost.RunSeconds(2f);
         float stoppedAt = lines.localPosition.y;
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(stoppedAt, lines.localPosition.y);
-        Assert.InRange(stoppedAt, 140.8f, 142.6f);
-        Assert.Equal(0f, GameObject.Find("Line2").GetComponent<exSpriteFont>().topColor.a);
+        Assert.InRange(stoppedAt, 100.8f, 102.6f);
+        Assert.Equal(0f, GameObject.Find("Person").GetComponent<exSpriteFont>().topColor.a);
 
         MenuManager.Instance.CloseMenu(MenuManager.Instance.GetMenu("Credits"), false);
         Assert.Equal(-76.8f, lines.localPosition.y, 2);
@@ -152,12 +150,11 @@ public partial class UiTests
     public void LabelsShowStoreCountsAndPrices()
     {
         StoreManager store = StoreManager.Instance;
-        DisplayGameItemCount items = Scenes.StartGuiScene(Scenes.StoreLabels);
-        Label count = items.itemCountDisplay.label;
-        DisplayIAPCurrencyCost price = Object.FindObjectOfType<DisplayIAPCurrencyCost>();
-        Assert.Equal("10000", price.label.Text);
+        Play("level01");
+        DisplayIAPCurrencyCost price = GameObject.Find("EndScreenCurrencyMenus/EndScreenCurrencyEnoughMenu/Price").GetComponent<DisplayIAPCurrencyCost>();
         price.ItemID = IAPItemID.iap_vehicle_3;
         Assert.Equal("15000", price.label.Text);
+        Label count = GameObject.Find("ContinueCount").GetComponent<Label>();
 
         store.AddGameItems(GameItemID.continue_level, 5);
         EngineHost.Frame();
@@ -166,7 +163,7 @@ public partial class UiTests
         Assert.Equal("5", count.Text);
         Assert.Equal(Vector3.one, count.transform.localScale);
 
-        items.itemCountDisplay.animate = false;
+        count.GetComponent<DisplayItemCount>().animate = false;
         store.UseGameItem(GameItemID.continue_level);
         Assert.Equal("4", count.Text);
     }

@@ -33,30 +33,34 @@ public partial class UiTests : FreshGame
     [Fact]
     public void TapOnAButtonRaisesDownAndUpButNoUpWhileDisabled()
     {
-        Button button = Scenes.StartGuiScene(Scenes.TapButton);
+        StartGame();
+        Button button = GameObject.Find("PlayButton").GetComponent<Button>();
         List<string> events = Record(button);
 
-        Tap(0f, 0f);
-        Tap(150f, 0f);
+        Tap(0f, -200f);
+        Tap(150f, -200f);
         Assert.Equal(new[] { "down", "up" }, events);
 
         events.Clear();
         button.enabled = false;
-        Tap(0f, 0f);
+        Tap(0f, -200f);
         Assert.Equal(new[] { "down" }, events);
     }
 
     [Fact]
-    public void ExtendedColliderTellsADragFromATap()
+    public void AMissionButtonTellsADragFromATap()
     {
-        List<string> events = Record(Scenes.StartGuiScene(Scenes.DragFilteredButton));
+        StartGame();
+        Program.Tap("PlayButton");
+        List<string> events = Record(GameObject.Find("level01").GetComponent<Button>());
 
-        Drag(0f, 0f, 4f, 2);
-        Assert.Equal(new[] { "down", "up" }, events);
+        Drag(0f, 0f, 100f, 5);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(new[] { "down", "cancel" }, events);
 
         events.Clear();
-        Drag(0f, 0f, 100f, 5);
-        Assert.Equal(new[] { "down", "cancel" }, events);
+        Drag(0f, 0f, 4f, 2);
+        Assert.Equal(new[] { "down", "up" }, events);
     }
 
     [Fact]
@@ -85,71 +89,11 @@ public partial class UiTests : FreshGame
     }
 
     [Fact]
-    public void ShopButtonPassesWithAnItemElseBuysWithCoins()
-    {
-        StoreManager store = StoreManager.Instance;
-        ConditionalButton button = Scenes.StartGuiScene(() => Scenes.ShopButton(IAPItemID.iap_vehicle_1));
-        List<string> events = Record(button);
-        store.SetCurrencyCount(6000);
-        store.AddGameItems(GameItemID.continue_level, 1);
-
-        Tap(0f, 0f);
-        Assert.Equal(new[] { "down", "up" }, events);
-        Assert.Equal(6000, store.CurrencyCount);
-
-        // Without the item: the star check fails (no stars needed, item not owned) and opens its popup,
-        // then the vehicle is bought with coins and ButtonUp follows a frame later.
-        store.UseGameItem(GameItemID.continue_level);
-        events.Clear();
-        Tap(0f, 0f);
-        Assert.Equal(new[] { "down" }, events);
-        Assert.Equal("StarsPopup", MenuManager.Instance.CurrentPopupMenu.name);
-        EngineHost.RunFrames(2);
-        Assert.Equal(new[] { "down", "up" }, events);
-        Assert.Equal(1000, store.CurrencyCount);
-        Assert.True(store.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_1));
-    }
-
-    [Fact]
-    public void UnlockButtonFallsBackToAVideoWhenThePurchaseFails()
-    {
-        StoreManager store = StoreManager.Instance;
-        AdManager.InitStatic();
-        ConditionalButton button = Scenes.StartGuiScene(() => Scenes.UnlockButton(IAPItemID.iap_vehicle_3));
-        List<string> events = Record(button);
-        GameObject dimmer = DimmManager.Instance.layers[(int)DimmLayer.Everything].gameObject;
-
-        // The purchase's reward video is cancelled, so the crash video is shown instead.
-        PluginManager.VideoAdAnswer = VideoAdResult.Canceled;
-        Tap(0f, 0f);
-        PluginManager.VideoAdAnswer = VideoAdResult.Watched;
-        EngineHost.RunSeconds(0.5f);
-        Assert.True(dimmer.activeSelf);
-        EngineHost.RunSeconds(0.7f);
-        Assert.Equal(new[] { "down" }, events);
-        EngineHost.RunSeconds(1.2f);
-        Assert.Equal(new[] { "down", "up" }, events);
-        Assert.False(store.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_3));
-        Assert.False(dimmer.activeSelf);
-
-        // A watched reward video buys the item.
-        Tap(0f, 0f);
-        EngineHost.RunSeconds(1.2f);
-        Assert.Equal(new[] { "down", "up", "down", "up" }, events);
-        Assert.True(store.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_3));
-    }
-
-    [Fact]
     public void MenuStackOpensClosesAndGoesBack()
     {
+        StartGame();
         MenuManager menus = MenuManager.Instance;
-        MenuWindow a = null, b = null;
-        MenuWindow p = Scenes.StartGuiScene(() =>
-        {
-            a = Scenes.SlidingMenu("A", MenuWindowType.Content);
-            b = Scenes.SlidingMenu("B", MenuWindowType.Content);
-            return Scenes.SlidingMenu("P", MenuWindowType.PopupWindow);
-        });
+        MenuWindow a = menus.GetMenu("GameMode"), b = menus.GetMenu("Settings"), p = menus.GetMenu("StarsPopup");
         var log = new List<string>();
         menus.MenuOpen += m => log.Add("open " + m.name);
         menus.MenuOpened += m => log.Add("opened " + m.name);
@@ -157,10 +101,10 @@ public partial class UiTests : FreshGame
         menus.MenuClosed += m => log.Add("closed " + m.name);
         Assert.Equal(1280f, a.transform.localPosition.x);
 
-        menus.OpenMenu("A");
+        menus.OpenMenu("GameMode");
         EngineHost.RunSeconds(1f);
-        menus.OpenMenu("B");
-        menus.OpenMenu("P");
+        menus.OpenMenu("Settings");
+        menus.OpenMenu("StarsPopup");
         EngineHost.RunSeconds(1f);
         Assert.Equal(new object[] { b, p, MenuWindow.MenuState.Closed, 1280f, 0f }, new object[] { menus.CurrentMenu, menus.CurrentPopupMenu, a.CurrentMenuState, a.transform.localPosition.x, b.transform.localPosition.x });
 
@@ -170,8 +114,8 @@ public partial class UiTests : FreshGame
         Assert.Same(a, menus.CurrentMenu);
         Assert.Null(menus.CurrentPopupMenu);
         Assert.Equal(new object[] { MenuWindow.MenuState.Open, MenuWindow.MenuState.Closed, 0f, 1280f }, new object[] { a.CurrentMenuState, b.CurrentMenuState, a.transform.localPosition.x, b.transform.localPosition.x });
-        Assert.Equal(new[] { "open A", "opened A", "close A", "open B", "open P", "closed A", "opened B", "opened P",
-            "close P", "close B", "open A", "closed P", "closed B", "opened A" }, log);
+        Assert.Equal(new[] { "close MainMenu", "closed MainMenu", "open GameMode", "opened GameMode", "close GameMode", "open Settings", "open StarsPopup",
+            "closed GameMode", "opened Settings", "opened StarsPopup", "close StarsPopup", "close Settings", "open GameMode", "closed StarsPopup", "closed Settings", "opened GameMode" }, log);
     }
 
     [Fact]
@@ -193,49 +137,50 @@ public partial class UiTests : FreshGame
     }
 
     [Fact]
-    public void SelectorStepsByTapSideAndBySwipe()
+    public void TheSettingsSelectorStepsByTapSideAndBySwipe()
     {
-        EnablingStateControll selector = Scenes.StartGuiScene(Scenes.Selector);
+        StartGame();
+        Press(KeyCode.Menu);
+        EngineHost.RunSeconds(1f);
+        EnablingStateControll selector = GameObject.Find("Selector").GetComponent<EnablingStateControll>();
 
-        Tap(50f, 0f);
+        Tap(50f, -200f);
         Assert.Equal(2, selector.State);
         Assert.True(selector.states[2].activeSelf);
         Assert.False(selector.states[1].activeSelf);
-        Tap(50f, 0f);
+        Tap(50f, -200f);
         Assert.Equal(2, selector.State);
-        Drag(50f, 0f, -40f, 4);
+        Drag(50f, -200f, -40f, 4);
         Assert.Equal(1, selector.State);
-        Tap(-50f, 0f);
+        Tap(-50f, -200f);
         Assert.Equal(0, selector.State);
         Assert.True(selector.states[0].activeSelf);
     }
 
     [Fact]
-    public void PagedListSnapsToAPageAndAFlickTurnsOne()
+    public void TheMissionListSnapsToAPageAndAFlickTurnsOne()
     {
-        SlideList list = Scenes.StartGuiScene(Scenes.PagedList);
-        list.AddElementRange(new List<ListElement> { Scenes.Page("Page0"), Scenes.Page("Page1"), Scenes.Page("Page2") });
+        StartGame();
+        Program.Tap("PlayButton");
+        SlideList list = GameObject.Find("MissionList").GetComponent<SlideList>();
         ListElement focus = null;
         list.FocusChange += element => focus = element;
 
-        // 250 px left, the last 10 px slowly (10 px/s): the nearest page.
-        Touch(TouchPhase.Began, 0f, 0f);
-        Touch(TouchPhase.Moved, -240f, 0f);
+        // 600 px left, the last 10 px slowly (10 px/s): the nearest page.
+        Touch(TouchPhase.Began, 400f, 0f);
+        Touch(TouchPhase.Moved, -190f, 0f);
         EngineHost.RunSeconds(1f);
-        Touch(TouchPhase.Moved, -250f, 0f);
-        Touch(TouchPhase.Ended, -250f, 0f);
+        Touch(TouchPhase.Moved, -200f, 0f);
+        Touch(TouchPhase.Ended, -200f, 0f);
         EngineHost.RunSeconds(1f);
-        Assert.Equal(-400f, list.parent.localPosition.x, 1);
-        Assert.Equal("Page1", focus.name);
+        Assert.Equal(-1000f, list.parent.localPosition.x, 1);
+        Assert.Equal("level02", focus.name);
 
         // 100 px in two frames, faster than 30 px/s: a flick to the next page.
-        Drag(0f, 0f, -100f, 2);
+        Drag(400f, 0f, -100f, 2);
         EngineHost.RunSeconds(1f);
-        Assert.Equal(-800f, list.parent.localPosition.x, 1);
-
-        list.SetCurrentElement(0, false);
-        Assert.Equal(0f, list.parent.localPosition.x);
-        Assert.Equal("Page0", focus.name);
+        Assert.Equal(-2000f, list.parent.localPosition.x, 1);
+        Assert.Equal("level03", focus.name);
     }
 
     [Fact]
@@ -264,7 +209,7 @@ public partial class UiTests : FreshGame
     [Fact]
     public void GamepadIsFoundMappedReadAndLost()
     {
-        Scenes.StartGuiScene(Scenes.Pad);
+        StartGame();
         var events = new List<string>();
         PadInput.PadConnected += () => events.Add("connected");
         PadInput.PadDisconnected += () => events.Add("disconnected");

@@ -250,6 +250,12 @@ namespace ParkingGame.Gameplay
 		{
 			global::Settings.GameSettings gameSettings = global::Settings.GameSettings.Instance;
 			global::Settings.LevelSettings settings = gameSettings.levelSettings;
+			// A level name the mode lacks (one kept from another mode, or none) starts the mode's first level.
+			string[] modeLevels = LevelDataManager.Instance.GetLevelList(settings.GameMode);
+			if (Array.IndexOf(modeLevels, settings.LevelName) < 0 && modeLevels.Length > 0)
+			{
+				settings.LevelName = modeLevels[0];
+			}
 			bool restart = levelData != null && settings.GameMode == gameSettings.loadedLevelSettings.GameMode
 				&& settings.LevelName == gameSettings.loadedLevelSettings.LevelName;
 			gameSettings.loadedLevelSettings = new global::Settings.LevelSettings(settings);

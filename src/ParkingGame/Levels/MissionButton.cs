@@ -309,6 +309,7 @@ namespace ParkingGame.Levels
         public void LoadLevel()
         {
             Settings.GameSettings.Instance.levelSettings.LevelName = LevelName;
+            Settings.GameSettings.Instance.levelSettings.GameplayType = GameplayType.Level;
             LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
         }
 

@@ -240,8 +240,9 @@ namespace ParkingGame.Statistics
                 statistics.GameStatTotal.levels3Stars = 0;
                 statistics.GameStatTotal.starCount = 0;
 
-                // Star count and level totals are recomputed only for Normal difficulty; on other
-                // difficulties starCount stays 0 when passed to the store below.
+                // Star count and level totals are recomputed, and the star count passed to the
+                // store, only for Normal difficulty; other difficulties leave the store's stars as
+                // they are.
                 if (GameSettings.Instance.levelSettings.GameDifficulty == GameDifficulty.Normal)
                 {
                         List<LevelScoreData> tempLData = new List<LevelScoreData>();
@@ -272,10 +273,10 @@ namespace ParkingGame.Statistics
                         {
                             statistics.GameStatTotal.levelsGolden += (i.StarCount3Runs > 0) ? 1 : 0;
                         }
-                }
 
-                // Passes the total star count to the store as currency.
-                StoreManager.Instance.SetCurencyStarCount(statistics.GameStatTotal.starCount);
+                        // Passes the total star count to the store as currency.
+                        StoreManager.Instance.SetCurencyStarCount(statistics.GameStatTotal.starCount);
+                }
             }
             else
             {
