@@ -42,6 +42,18 @@ public class ServicesTests : FreshGame
     }
 
     [Fact]
+    public void FirstLaunchSkipsIntoNoLockedMission()
+    {
+        // The garage holds the police car, whose missions are still locked.
+        Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType = VehicleType.Vehicle6;
+        StartGame(menuSkipDone: false);
+        EngineHost.RunFrames(10);
+
+        Assert.Equal("menu", Application.loadedLevelName);
+        Assert.Equal(1, PlayerPrefs.GetInt("WasMenuSkipped"));
+    }
+
+    [Fact]
     public void AVideoAdDimsTheScreenReportsItsOutcomeAndIsLogged()
     {
         StartGame();
