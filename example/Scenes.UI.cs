@@ -52,15 +52,6 @@ public static partial class Scenes
         return Gui<ExtendedObserverCollider>("BigButton", null, 0f, 0f, 1280f, 720f).gameObject.AddComponent<Button>();
     }
 
-    /// <summary>The siren switch on the level's HUD (top left): a SwitchButton with its ToggleSirenCommand, and a siren with a light.</summary>
-    public static SwitchButton SirenSwitch()
-    {
-        Add<Siren>("Siren").light = Obj("SirenLight", null);
-        SwitchButton button = Gui<SwitchButton>("SirenButton", GameObject.Find("GUICamera").transform, -540f, 250f, 100f, 100f);
-        button.gameObject.AddComponent<ToggleSirenCommand>();
-        return button;
-    }
-
     /// <summary>The screen dimmer, its layers in DimmLayer order.</summary>
     static void Dimmer()
     {

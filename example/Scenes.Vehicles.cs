@@ -1,25 +1,37 @@
 using System;
 using ParkingGame.Cameras;
 using ParkingGame.Gameplay;
-using Settings;
+using ParkingGame.IntroCameraAnimation;
+using ParkingGame.Levels;
 using UnityEngine;
 
-/// <summary>Cameras, flight and the other vehicle modes, audio and effects.</summary>
+/// <summary>
+/// Cameras, the vehicles and the sceneries of the harbour and the airfield with their parts, flight, audio and
+/// effects, and the demo scene of the test cars and the asset demos.
+/// </summary>
 public static partial class Scenes
 {
     /// <summary>
-    /// Starts the free-drive level (Sandbox level01: no elements, no time limit) in the game scene, the city, what build
-    /// adds and, unless build made one, the chase camera; the vehicle is the program's car unless given.
+    /// The vehicle prefabs by VehicleType: Vehicle0 the sport car, 1 the helicopter, 2 the bike, 3 the truck with its
+    /// trailer, 4 the boat, 5 the bus, 6 the police car, 7 the car, 8 the casual plane, 9 the pro plane.
     /// </summary>
-    public static void StartLevel(Action build, Func<GameObject> vehicle = null)
+    static readonly Func<GameObject>[] Vehicles = { SportCar, Helicopter, Bike, Truck, Boat, Bus, PoliceCar, PlainCar, CasualPlane, ProPlane };
+
+    /// <summary>The layer of the pro plane's wheels; the runway is on layer 9.</summary>
+    public const int WheelsLayer = 14;
+
+    /// <summary>The scenery HUD's depth: where the game scene's GUI camera stands, so its parts are in the GUI's view.</summary>
+    const float HudDepth = -100f;
+
+    /// <summary>
+    /// Starts the free-drive level (Sandbox level01: no elements, no time limit) in the game scene, the city, what build
+    /// adds and, unless build made one, the chase camera.
+    /// </summary>
+    public static void StartLevel(Action build)
     {
-        GameSettings.Instance.levelSettings.GameMode = GameMode.Sandbox;
-        GameSettings.Instance.levelSettings.LevelName = "level01";
+        Settings.GameSettings.Instance.levelSettings.GameMode = GameMode.Sandbox;
+        Settings.GameSettings.Instance.levelSettings.LevelName = "level01";
         RegisterAll();
-        for (int i = 0; vehicle != null && i < VehicleCount; i++)
-        {
-            EngineHost.RegisterPrefab("Prefabs/Vehicles/Vehicle" + i, vehicle);
-        }
         EngineHost.RegisterScene("game", () =>
         {
             Game();
@@ -30,10 +42,18 @@ public static partial class Scenes
         EngineHost.Start("game");
     }
 
-    /// <summary>The chase camera: a rig with the main camera as a child, obstacle checks after it.</summary>
+    /// <summary>The game scene's GUI camera, under which the HUD stands away from the level.</summary>
+    static Transform Hud()
+    {
+        return GameObject.Find("GUICamera").transform;
+    }
+
+    // ---- cameras and the vehicles' HUD parts (game scene) ----
+
+    /// <summary>The chase camera: a rig with the main camera as a child, obstacle checks after it; the pro plane has its own flight camera.</summary>
     public static CarCameras CameraRig()
     {
-        GameObject rig = Obj("CarCamera", null);
+        GameObject rig = ForVehicles(Obj("CarCamera", null), true, VehicleType.Vehicle9);
         Add<Camera>("Camera", rig.transform).tag = "MainCamera";
         CarCameras cameras = rig.AddComponent<CarCameras>();
         rig.AddComponent<ObstaclesCheck>();
@@ -59,112 +79,237 @@ public static partial class Scenes
         return view;
     }
 
-    /// <summary>A camera-limit zone (20 x 10 x 20 trigger) that allows pitch 5..30 and distance up to 8.</summary>
-    public static CameraSettingsCollider CameraZone(Vector3 position)
+    /// <summary>The level intro's camera sweep, which runs where the level's settings enable it.</summary>
+    static void IntroCamera()
     {
-        BoxCollider box = Add<BoxCollider>("CameraZone");
-        box.isTrigger = true;
-        box.size = new Vector3(20f, 10f, 20f);
-        box.transform.position = position;
-        CameraSettingsCollider zone = box.gameObject.AddComponent<CameraSettingsCollider>();
-        zone.pitchAngleMin = 5f;
-        zone.pitchAngleMax = 30f;
-        zone.distanceMax = 8f;
-        return zone;
+        Add<IntroCameraAnimations>("IntroCamera");
     }
 
-    /// <summary>The hidden debug buttons of the HUD: detach the camera target, and nudge it along +x.</summary>
-    public static void CameraTargetButtons()
+    /// <summary>The hidden debug buttons of the HUD (shown only where the remote config allows): detach the camera target, and nudge it along +x.</summary>
+    static void CameraTargetButtons()
     {
-        Add<GameStateRecorder>("GameStateRecorder");
         Gui<Button>("DisconnectCameraTarget", Hud(), 500f, 300f, 80f, 80f).gameObject.AddComponent<DisconnectCameraTargetCommand>();
         MoveCameraTargetCommand move = Gui<Button>("CameraTargetPlusX", Hud(), 400f, 300f, 80f, 80f).gameObject.AddComponent<MoveCameraTargetCommand>();
         move.ButtonAxis = CameraDirectionAxis.Plus_X_Axis;
     }
 
-    /// <summary>The simple follow cameras: a map camera over the vehicle at height 50, a side-scroller camera on a target at (5, 0, 0), a square camera.</summary>
-    public static void FollowCameras()
+    /// <summary>
+    /// The switches of single vehicles on the HUD (top left, with the button sound), each shown only for its vehicle:
+    /// the police car's siren and the sport car's sport mode. The helicopter's throttle is its right pad, so the
+    /// throttle lever is hidden for it.
+    /// </summary>
+    static void VehicleSwitches()
     {
-        Add<MRCameraFollowAfterTarget>("MapCamera").transform.position = new Vector3(0f, 50f, 0f);
-        SideScrollerCamera side = Add<SideScrollerCamera>("SideCamera");
-        side.target = Obj("SideTarget", null);
-        side.target.transform.position = new Vector3(5f, 0f, 0f);
-        SetCameraViewPort square = Add<SetCameraViewPort>("SquareCamera");
-        square.cam = square.gameObject.AddComponent<Camera>();
+        VehicleSwitch<ToggleSirenCommand>("SirenButton", VehicleType.Vehicle6);
+        VehicleSwitch<ToggleSportModeCommand>("SportModeButton", VehicleType.Vehicle0);
+        ForVehicles(GameObject.Find("ThrottleLever"), true, VehicleType.Vehicle1);
+    }
+
+    static void VehicleSwitch<T>(string name, VehicleType vehicle) where T : SwitchButtonCommand
+    {
+        GameObject go = ForVehicles(Obj(name, Hud()), false, vehicle);
+        go.AddComponent<T>().GetComponent<SwitchButton>().buttonAnimationType = Button.ButtonAnimationType.None;
+        go.AddComponent<ButtonSound>().sound = Sound.Button;
+        go.layer = GuiLayer;
+        go.transform.localPosition = new Vector3(-540f, 250f, 0f);
+        go.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+    }
+
+    /// <summary>The object, shown only for the vehicles (or, with disable, for all others); the first component of a new object.</summary>
+    static GameObject ForVehicles(GameObject go, bool disable, params VehicleType[] vehicles)
+    {
+        EnableObjectForVehicle shown = go.AddComponent<EnableObjectForVehicle>();
+        shown.vehicles = vehicles;
+        shown.disableForSelected = disable;
+        return go;
+    }
+
+    /// <summary>The focus fix and the standalone shortcuts, and the alpha textures of the clipping GUI shader, for every scene.</summary>
+    static void StandaloneHelpers()
+    {
+        Obj("Application", null, typeof(UnityFocusFix), typeof(StandaloneBuildShortcuts), typeof(ExClippingShaderHandler));
+    }
+
+    // ---- the car kinds ----
+
+    /// <summary>The car: the plain car with its parts.</summary>
+    static GameObject PlainCar()
+    {
+        return CarKind(4f);
+    }
+
+    /// <summary>The bus: a car 10 m long.</summary>
+    static GameObject Bus()
+    {
+        return CarKind(10f);
+    }
+
+    /// <summary>The police car with its siren: a material flashing red and blue, a light, a looping sound.</summary>
+    static GameObject PoliceCar()
+    {
+        GameObject root = CarKind(4f);
+        Siren siren = Add<Siren>("Siren", Body(root).transform);
+        siren.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+        siren.signalLightMat = new Material(Shader.Find("SirenLight"));
+        siren.light = Obj("SirenLight", siren.transform);
+        siren.light.SetActive(false);
+        siren.audio = siren.gameObject.AddComponent<AudioSource>();
+        siren.audio.clip = AudioClip.Create("siren", 44100, 1, 44100, false);
+        siren.audio.loop = true;
+        return root;
+    }
+
+    /// <summary>The sport car: the car with its sound controller and axles, which the sport mode changes.</summary>
+    static GameObject SportCar()
+    {
+        GameObject root = CarKind(4f);
+        GameObject car = Body(root);
+        car.AddComponent<SoundController>();
+        car.AddComponent<Axles>();
+        car.AddComponent<CarSportMode>();
+        return root;
     }
 
     /// <summary>
-    /// Pads (for the GUI scene): on the left half of the screen a look camera and the helicopter's cyclic, on the right
-    /// half its throttle and tail rotor.
+    /// The truck (6 m) with its trailer (8 m, named "Trailer", its colliders in its collider holder), hitched 0.5 m
+    /// behind the truck and towed on its joint; the trailer has its own dynamics for downloaded settings.
     /// </summary>
-    public static PlayerInput DpadControls()
+    static GameObject Truck()
     {
-        Add<HeliController>("Helicopter");
-        Obj("LookCamera", null, typeof(DynamicDpad), typeof(MouseLook));
-        Obj("Cyclic", null, typeof(DynamicDpad), typeof(CyclicController));
-        Obj("ThrottleTail", null, typeof(DynamicDpad), typeof(ThrottleTailController)).GetComponent<DynamicDpad>().screenArea = new Rect(0.5f, 0f, 0.5f, 1f);
-        return Add<PlayerInput>("PlayerInput");
+        GameObject root = CarKind(6f);
+        GameObject trailer = Shape(Obj("Trailer", root.transform, typeof(Rigidbody), typeof(Trailer), typeof(CarDynamics), typeof(HingeJoint)),
+            new Vector3(0f, 1.25f, 2.5f), new Vector3(2.4f, 1.5f, 8f));
+        trailer.layer = VehicleLayer;
+        trailer.transform.localPosition = new Vector3(0f, 0f, -10.5f);
+        trailer.GetComponent<Rigidbody>().mass = 2000f;
+        trailer.GetComponent<Rigidbody>().useGravity = false;
+        BoxCollider box = Add<BoxCollider>("Body", Obj("Colliders", trailer.transform).transform);
+        box.gameObject.layer = VehicleLayer;
+        box.center = new Vector3(0f, 1.25f, 2.5f);
+        box.size = new Vector3(2.4f, 1.5f, 8f);
+        HingeJoint hitch = trailer.GetComponent<HingeJoint>();
+        hitch.connectedBody = Body(root).GetComponent<Rigidbody>();
+        hitch.connectedAnchor = new Vector3(0f, 0f, -3.5f);
+        hitch.anchor = new Vector3(0f, 0f, 7f);
+        return root;
     }
 
-    // ---- flight ----
+    /// <summary>A car of the given length with its cabin camera, the mirrors shown in the cabin view, exhaust smoke and two collision sparks.</summary>
+    static GameObject CarKind(float length)
+    {
+        GameObject root = Vehicle(length);
+        GameObject car = Body(root);
+        Add<CabinCamera>("CabinCamera", car.transform).transform.localPosition = new Vector3(-0.4f, 1.3f, length / 2f - 1.8f);
+        Obj("Mirrors", car.transform, typeof(EnableInCabView));
+        ExhaustParticleController exhaust = Add<ExhaustParticleController>("Exhaust", car.transform);
+        exhaust.transform.localPosition = new Vector3(0.6f, 0.4f, -length / 2f);
+        exhaust.particle = exhaust.gameObject.AddComponent<ParticleSystem>();
+        exhaust.drivetrain = car.GetComponent<Drivetrain>();
+        VehicleEffectsManager effects = Add<VehicleEffectsManager>("Sparks", car.transform);
+        effects.vehicle = car.GetComponent<global::Vehicle>();
+        effects.collisionEffect = new[] { Add<ParticleSystem>("Spark0", effects.transform), Add<ParticleSystem>("Spark1", effects.transform) };
+        return root;
+    }
 
-    /// <summary>The layer of the plane's wheels; the runway is the city ground (layer 9).</summary>
-    public const int WheelsLayer = 14;
+    /// <summary>The vehicle's own object under the prefab's root.</summary>
+    static GameObject Body(GameObject root)
+    {
+        return root.GetComponentInChildren<global::Vehicle>().gameObject;
+    }
+
+    // ---- the other vehicles ----
 
     /// <summary>
-    /// The flight level's parts: the flight manager with its landing marker (600 ahead) and HUD needles, the finish
-    /// monitor, the steering-type buttons, the flight camera, the touch joystick (GUI -450, -200; 200 x 200) and a
-    /// tower (layer Default, 100 high) 150 ahead.
+    /// A vehicle's object under an empty root: on the "Vehicle" layer, with its shape and its collider (centre and
+    /// size) in the collider holder, its rigidbody of the mass, its cabin camera and the statistics meter.
     /// </summary>
-    public static FlightManager FlightParts()
+    static GameObject VehicleBody(string name, Vector3 center, Vector3 size, float mass, params Type[] components)
     {
-        FlightManager flight = Add<FlightManager>("FlightManager");
-        flight.landingPlaceMarker = Obj("LandingPlace", null);
-        flight.landingPlaceMarker.transform.position = new Vector3(0f, 0f, 600f);
-        flight.arrow_north = Obj("ArrowNorth", Hud());
-        flight.arrow_compass_rot_bone = Obj("ArrowCompass", Hud());
-        flight.arrow_speedMeter = Obj("SpeedNeedle", Hud());
-        flight.wheelsLayer = 1 << WheelsLayer;
-        flight.landingAreaLayer = 1 << 9;
-        Add<FlightFinishMonitor>("FlightFinishMonitor");
-
-        ParkingGame.UI.SteeringButtonsControll steering = Add<ParkingGame.UI.SteeringButtonsControll>("SteeringButtons", Hud());
-        steering.buttonsSteeringButton = Gui<Button>("ButtonsSteering", steering.transform, 400f, 200f, 80f, 80f);
-        steering.tiltSteeringButton = Gui<Button>("TiltSteering", steering.transform, 500f, 200f, 80f, 80f);
-
-        GameObject rig = Obj("FlightCamera", null);
-        flight.CarCamera = Add<Camera>("Camera", rig.transform);
-        rig.AddComponent<FlightCamera>();
-
-        FlightJoystick joystick = Gui<ObserverCollider>("FlightJoystick", Hud(), -450f, -200f, 200f, 200f).gameObject.AddComponent<FlightJoystick>();
-        joystick.joystickTotal = Obj("Total", joystick.transform);
-        joystick.joystickOuterRing = Add<exSprite>("Outer", joystick.joystickTotal.transform).gameObject;
-        joystick.joystickPad = Add<exSprite>("Pad", joystick.joystickTotal.transform).gameObject;
-
-        BoxCollider tower = Add<BoxCollider>("Tower");
-        tower.transform.position = new Vector3(0f, 50f, 150f);
-        tower.size = new Vector3(100f, 100f, 10f);
-        return flight;
+        GameObject root = Obj(name + "Root", null);
+        GameObject body = Shape(Obj(name, root.transform, components), center, size);
+        body.layer = VehicleLayer;
+        body.AddComponent<Rigidbody>().mass = mass;
+        BoxCollider box = Add<BoxCollider>("Body", Obj("Colliders", body.transform).transform);
+        box.gameObject.layer = VehicleLayer;
+        box.center = center;
+        box.size = size;
+        Add<CabinCamera>("CabinCamera", body.transform).transform.localPosition = new Vector3(0f, center.y + size.y / 4f, size.z / 4f);
+        body.AddComponent<ParkingGame.Statistics.VehicleStatsMeter>();
+        return body;
     }
 
     /// <summary>
-    /// The plane: its origin at the wheels' bottom, 50 above the level start; a 20 t body without gravity on the
-    /// "Vehicle" layer, three wheels, the altitude ray point, the visual model with an elevator, the propeller sound,
-    /// the engine smog and the cabin camera.
+    /// The bike: a two-wheeled car driven by the player's throttle and steering, its rear wheel driven and its front
+    /// wheel steering through its axles, with its rider.
     /// </summary>
-    static GameObject Plane()
+    static GameObject Bike()
     {
-        GameObject root = Obj("PlaneRoot", null);
-        GameObject plane = Obj("Plane", root.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource));
-        plane.transform.localPosition = new Vector3(0f, 50f, 0f);
-        plane.layer = LayerMask.NameToLayer("Vehicle");
+        GameObject bike = VehicleBody("Bike", new Vector3(0f, 0.8f, 0f), new Vector3(0.6f, 1f, 2f), 300f,
+            typeof(Car), typeof(BikeDrivetrain), typeof(BikeDynamics), typeof(TouchScreenCarController), typeof(BikeController), typeof(Axles));
+        bike.GetComponent<Car>().vehicleType = UnityVehicleType.Bike;
+        Axles axles = bike.GetComponent<Axles>();
+        axles.frontAxle.leftWheel = Add<Wheel>("FrontWheel", bike.transform);
+        axles.rearAxle.leftWheel = Add<Wheel>("RearWheel", bike.transform);
+        foreach (Wheel wheel in new[] { axles.frontAxle.leftWheel, axles.rearAxle.leftWheel })
+        {
+            wheel.gameObject.AddComponent<WheelCollider>();
+            wheel.gameObject.layer = VehicleLayer;
+            wheel.transform.localPosition = new Vector3(0f, 0.5f, wheel == axles.frontAxle.leftWheel ? 0.7f : -0.7f);
+        }
+        Obj("Rider", bike.transform, typeof(Animator), typeof(BikeBiker));
+        return bike.transform.parent.gameObject;
+    }
+
+    /// <summary>The boat: its controller pushed by the player's throttle (astern at a stop) and turned by the steering; the water holds it up.</summary>
+    static GameObject Boat()
+    {
+        GameObject boat = VehicleBody("Boat", new Vector3(0f, 1f, 0f), new Vector3(3f, 1.5f, 7f), 1500f,
+            typeof(global::Boat), typeof(BoatController), typeof(Drivetrain), typeof(TouchScreenCarController));
+        boat.GetComponent<global::Boat>().vehicleType = UnityVehicleType.Boat;
+        boat.GetComponent<Rigidbody>().useGravity = false;
+        boat.GetComponent<Drivetrain>().autoReverse = true;
+        return boat.transform.parent.gameObject;
+    }
+
+    /// <summary>The helicopter, flown by its controller; it hovers where it is left.</summary>
+    static GameObject Helicopter()
+    {
+        GameObject helicopter = VehicleBody("Helicopter", new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 10f), 2500f, typeof(global::Vehicle), typeof(HeliController));
+        helicopter.GetComponent<Rigidbody>().useGravity = false;
+        return helicopter.transform.parent.gameObject;
+    }
+
+    /// <summary>
+    /// The casual plane (2 t, resting on its wheels) with its body's collider marked as the part that may touch the
+    /// runway, its landing gear, wing trails, engine smog and the explosion it leaves on a crash.
+    /// </summary>
+    static GameObject CasualPlane()
+    {
+        GameObject plane = VehicleBody("CasualPlane", new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 8f), 2000f, typeof(global::Vehicle));
+        plane.GetComponent<Rigidbody>().drag = 1f;
+        plane.GetComponentInChildren<BoxCollider>().gameObject.AddComponent<AirPlaneDestroyCollider>().colliderType = AirDestroyColliderType.Back;
+        LandingGearAnimation gear = Add<LandingGearAnimation>("LandingGear", plane.transform);
+        gear.landingGears = new[] { Obj("FrontGear", gear.transform), Obj("MainGear", gear.transform) };
+        Add<activateTrails>("WingTrails", plane.transform).gameObject.AddComponent<ParticleEmitter>();
+        ConcordeEngineSmog smog = Add<ConcordeEngineSmog>("Smog", plane.transform);
+        smog.startEngine = Add<ParticleSystem>("EngineStart", smog.transform);
+        smog.smog = Add<ParticleSystem>("EngineSmog", smog.transform);
+        FlyScript fly = plane.AddComponent<FlyScript>();
+        fly.centerOfMass = Obj("CenterOfMass", plane.transform);
+        fly.explosion = Obj("Explosion", plane.transform.parent);
+        return plane.transform.parent.gameObject;
+    }
+
+    /// <summary>
+    /// The pro plane: its origin at the wheels' bottom; a 20 t body without gravity, three wheels on the wheels'
+    /// layer, the altitude ray point, the visual model with an elevator and the propeller sound.
+    /// </summary>
+    static GameObject ProPlane()
+    {
+        GameObject plane = VehicleBody("ProPlane", new Vector3(0f, 1.5f, 0f), new Vector3(10f, 2f, 8f), 20000f, typeof(AudioSource), typeof(FlightSimulator));
         Rigidbody body = plane.GetComponent<Rigidbody>();
-        body.mass = 20000f;
         body.drag = 0.5f;
         body.useGravity = false;
-        BoxCollider box = plane.GetComponent<BoxCollider>();
-        box.center = new Vector3(0f, 1.5f, 0f);
-        box.size = new Vector3(10f, 2f, 8f);
         foreach (Vector3 p in new[] { new Vector3(-2f, 0.2f, -1f), new Vector3(2f, 0.2f, -1f), new Vector3(0f, 0.2f, 3f) })
         {
             BoxCollider wheel = Add<BoxCollider>("Wheel", plane.transform);
@@ -172,9 +317,7 @@ public static partial class Scenes
             wheel.size = new Vector3(0.4f, 0.4f, 0.4f);
             wheel.gameObject.layer = WheelsLayer;
         }
-        Add<CabinCamera>("CabinCamera", plane.transform).transform.localPosition = new Vector3(0f, 2f, 3f);
-
-        FlightSimulator flight = plane.AddComponent<FlightSimulator>();
+        FlightSimulator flight = plane.GetComponent<FlightSimulator>();
         flight.altitudeCheckLayers = 1 << 9;
         flight.rayPoint = Obj("RayPoint", plane.transform);
         flight.rayPoint.transform.localPosition = new Vector3(0f, 1f, 0f);
@@ -184,173 +327,241 @@ public static partial class Scenes
         elevator.InputCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         flight.propellerSound = new PropellerSound { sound = plane.GetComponent<AudioSource>() };
         flight.propellerSound.sound.clip = AudioClip.Create("propeller", 44100, 1, 44100, false);
-
-        ConcordeEngineSmog smog = Add<ConcordeEngineSmog>("Smog", plane.transform);
-        smog.startEngine = Add<ParticleSystem>("EngineStart", smog.transform);
-        smog.smog = Add<ParticleSystem>("EngineSmog", smog.transform);
-        return root;
+        return plane.transform.parent.gameObject;
     }
 
-    /// <summary>Starts the flight level: the plane in the air over the city, FlightParts; then the checkpoints at the positions.</summary>
-    public static FlightManager StartFlight(params Vector3[] checkpoints)
+    // ---- sceneries ----
+
+    /// <summary>An object that holds parts of a scenery's HUD: at the GUI camera's place, so a part at x, y is at that GUI point.</summary>
+    static Transform SceneryHud()
     {
-        FlightManager flight = null;
-        StartLevel(() => flight = FlightParts(), Plane);
-        for (int i = 0; i < checkpoints.Length; i++)
-        {
-            Checkpoint(i, checkpoints[i]);
-        }
-        return flight;
+        Transform hud = Obj("Hud", null).transform;
+        hud.localPosition = new Vector3(0f, 0f, HudDepth);
+        return hud;
     }
 
-    /// <summary>A checkpoint of the plane: a 20 x 20 waypoint trigger.</summary>
-    static void Checkpoint(int index, Vector3 position)
+    /// <summary>A ground box (layer 9, which vehicles do not crash into) with its top at height 0.</summary>
+    static void Ground(string name, Vector3 center, Vector3 size)
     {
-        BoxCollider box = Add<BoxCollider>("Checkpoint" + index);
-        box.isTrigger = true;
-        box.size = new Vector3(20f, 20f, 2f);
-        box.transform.position = position;
-        box.gameObject.AddComponent<ParkingGame.Waypoints.Waypoint>().index = index;
+        BoxCollider ground = Add<BoxCollider>(name);
+        ground.gameObject.layer = 9;
+        ground.center = new Vector3(0f, -0.5f, 0f);
+        ground.size = size;
+        ground.transform.position = center;
     }
 
     /// <summary>
-    /// The casual plane (for the GUI scene): a 2 t plane resting on the runway (the city ground) with its landing gear,
-    /// wing trails and the throttle and stick controls; two checkpoints 60 and 120 ahead at ground level; the HUD's
-    /// speed and altitude readouts, waypoint arrow, messages and the brake button (GUI 400, -200).
+    /// The scenery "harbour": a channel of open water 40 m wide ahead of the start (its surface drawn in the
+    /// transparent queue), the quay walls the boat can hit, the quays beside them (ground where people, cargo and the
+    /// city's roads stand), and a boathouse 40 m ahead whose camera zone allows pitch 5..30 and distance up to 8.
     /// </summary>
-    public static FlyScript CasualPlane()
+    public static void Harbour()
     {
-        IdleGameManager();
-        City();
-        Add<ParkingGame.Waypoints.WaypointManager>("WaypointManager");
-        Add<PlayerInput>("PlayerInput");
-        Obj("Throttle", null, typeof(InputControll));
-        Obj("CyclicLeftRight", null, typeof(InputControll));
-        Checkpoint(0, new Vector3(0f, 1f, 60f));
-        Checkpoint(1, new Vector3(0f, 1f, 120f));
+        GameObject water = Shape(Obj("Water", null), Vector3.zero, new Vector3(40f, 0f, 1000f));
+        water.transform.position = new Vector3(0f, 0f, 400f);
+        water.GetComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Water"));
+        water.AddComponent<SetRenderQueue>();
+        foreach (float side in new[] { -1f, 1f })
+        {
+            Ground("Quay", new Vector3(side * 70f, 0f, 400f), new Vector3(100f, 1f, 1000f));
+            BoxCollider wall = Add<BoxCollider>("QuayWall");
+            wall.transform.position = new Vector3(side * 20.5f, 1f, 400f);
+            wall.size = new Vector3(1f, 2f, 1000f);
+        }
+        BoxCollider zone = Add<BoxCollider>("BoathouseCameraZone");
+        zone.isTrigger = true;
+        zone.size = new Vector3(20f, 10f, 20f);
+        zone.transform.position = new Vector3(0f, 0f, 40f);
+        CameraSettingsCollider limits = zone.gameObject.AddComponent<CameraSettingsCollider>();
+        limits.pitchAngleMin = 5f;
+        limits.pitchAngleMax = 30f;
+        limits.distanceMax = 8f;
+    }
 
-        Transform hud = Hud();
+    /// <summary>
+    /// The scenery "airfield" of the pro plane: the runway, a control tower (100 high) at x 150, 150 ahead, shown on
+    /// the radar as a danger, the radar and the map, and the plane's parts.
+    /// </summary>
+    public static void Airfield()
+    {
+        Transform hud = FlyingScenery();
+        BoxCollider tower = Add<BoxCollider>("Tower");
+        tower.transform.position = new Vector3(150f, 50f, 150f);
+        tower.size = new Vector3(100f, 100f, 10f);
+        tower.gameObject.AddComponent<MRObjectDetectedOnRadar>().alwaysShowOnRadar = true;
+        Joystick(hud);
+        ProPlaneParts(hud);
+    }
+
+    /// <summary>The scenery "airstrip" of the casual plane: the runway, the radar and the map, and the plane's HUD.</summary>
+    public static void Airstrip()
+    {
+        Transform hud = FlyingScenery();
+        Joystick(hud);
+        CasualPlaneParts(hud);
+    }
+
+    /// <summary>The scenery "heliport" of the helicopter: the ground, the radar and the map, and the helicopter's pads.</summary>
+    public static void Heliport()
+    {
+        HelicopterParts(FlyingScenery());
+    }
+
+    /// <summary>
+    /// What the flying vehicles' sceneries share: a runway (ground) they stand on, the radar (HUD top right; dots of
+    /// radius 1, hidden within 20) and the map 50 below with the map camera over the vehicle; returns the scenery's HUD.
+    /// </summary>
+    static Transform FlyingScenery()
+    {
+        Ground("Runway", new Vector3(0f, 0f, 1000f), new Vector3(1000f, 1f, 4000f));
+        Transform hud = SceneryHud();
+        RadarAndMap(hud);
+        return hud;
+    }
+
+    static void RadarAndMap(Transform hud)
+    {
+        MRRadar radar = Add<MRRadar>("Radar", hud);
+        radar.transform.localPosition = new Vector3(500f, 200f, 0f);
+        radar.dotsParent = Obj("Dots", null).transform;
+        radar.enemyRadarObject = EngineHost.CreatePrefab(() => Pointer("EnemyDot")).GetComponent<MRRadarPointer>();
+        radar.targetRadarObject = EngineHost.CreatePrefab(() => Pointer("TargetDot")).GetComponent<MRRadarPointer>();
+        MRMap map = Add<MRMap>("Map");
+        map.mapTransform = Obj("MapPlane", null).transform;
+        map.mapTransform.position = new Vector3(0f, -50f, 0f);
+        foreach (Radar3DObjectType type in new[] { Radar3DObjectType.ENEMY, Radar3DObjectType.TARGET })
+        {
+            map.pointersPrefabs.Add(new MRMap.MapHelperClass { objectType = type, pointerPrefab = EngineHost.CreatePrefab(() => Pointer(type + "Pointer")).GetComponent<MRRadarPointer>() });
+        }
+        Camera mapCamera = Add<Camera>("MapCamera");
+        mapCamera.transform.position = new Vector3(0f, 50f, 0f);
+        mapCamera.transform.eulerAngles = new Vector3(90f, 0f, 0f);
+        mapCamera.gameObject.AddComponent<MRCameraFollowAfterTarget>();
+    }
+
+    static GameObject Pointer(string name)
+    {
+        MRRadarPointer pointer = Shape(Obj(name, null), Vector3.zero, Vector3.one).AddComponent<MRRadarPointer>();
+        pointer.pointerRenderers = new Renderer[] { pointer.GetComponent<MeshRenderer>() };
+        return pointer.gameObject;
+    }
+
+    /// <summary>
+    /// The pro plane's parts: the flight manager with its landing marker (600 ahead) and HUD needles, the finish
+    /// monitor, the steering-type buttons and the flight camera.
+    /// </summary>
+    static void ProPlaneParts(Transform hud)
+    {
+        FlightManager flight = Add<FlightManager>("FlightManager");
+        flight.flightSimulatorType = FlightSimulatorTypes.pro;
+        flight.landingPlaceMarker = Obj("LandingPlace", null);
+        flight.landingPlaceMarker.transform.position = new Vector3(0f, 0f, 600f);
+        flight.arrow_north = Obj("ArrowNorth", hud);
+        flight.arrow_compass_rot_bone = Obj("ArrowCompass", hud);
+        flight.arrow_speedMeter = Obj("SpeedNeedle", hud);
+        flight.wheelsLayer = 1 << WheelsLayer;
+        flight.landingAreaLayer = 1 << 9;
+        Add<FlightFinishMonitor>("FlightFinishMonitor");
+
+        ParkingGame.UI.SteeringButtonsControll steering = Add<ParkingGame.UI.SteeringButtonsControll>("SteeringButtons", hud);
+        steering.buttonsSteeringButton = Gui<Button>("ButtonsSteering", steering.transform, 400f, 200f, 80f, 80f);
+        steering.tiltSteeringButton = Gui<Button>("TiltSteering", steering.transform, 500f, 200f, 80f, 80f);
+
+        GameObject rig = Obj("FlightCamera", null);
+        flight.CarCamera = Add<Camera>("Camera", rig.transform);
+        flight.CarCamera.tag = "MainCamera";
+        rig.AddComponent<FlightCamera>();
+    }
+
+    /// <summary>The planes' stick: the touch joystick (GUI -450, -200; 200 x 200).</summary>
+    static void Joystick(Transform hud)
+    {
+        FlightJoystick joystick = Gui<ObserverCollider>("FlightJoystick", hud, -450f, -200f, 200f, 200f).gameObject.AddComponent<FlightJoystick>();
+        joystick.joystickTotal = Obj("Total", joystick.transform);
+        joystick.joystickOuterRing = Add<exSprite>("Outer", joystick.joystickTotal.transform).gameObject;
+        joystick.joystickPad = Add<exSprite>("Pad", joystick.joystickTotal.transform).gameObject;
+    }
+
+    /// <summary>The casual plane's HUD: the speed and altitude readouts, the waypoint arrow and the brake button (GUI 400, -200).</summary>
+    static void CasualPlaneParts(Transform hud)
+    {
         Obj("ArrowPP", hud);
         Font("_PPSpeedIndicator", hud);
         Font("_PPAltitudeIndicator", hud);
-        MessageDisplayManager messages = Add<MessageDisplayManager>("MessageDisplayManager", hud);
-        MessageLabel label = Obj("MessageLabel", messages.transform, typeof(exSpriteFont), typeof(Label), typeof(MessageLabel)).GetComponent<MessageLabel>();
-        label.icons = new[] { Add<exSprite>("WarningIcon", label.transform).gameObject };
         Gui<ObserverCollider>("BreakButton", hud, 400f, -200f, 120f, 80f).gameObject.AddComponent<BreakButton>();
-
-        GameObject plane = Obj("CasualPlane", null, typeof(Rigidbody), typeof(BoxCollider));
-        plane.layer = LayerMask.NameToLayer("Vehicle");
-        plane.GetComponent<Rigidbody>().mass = 2000f;
-        plane.GetComponent<Rigidbody>().drag = 1f;
-        BoxCollider body = plane.GetComponent<BoxCollider>();
-        body.center = new Vector3(0f, 1f, 0f);
-        body.size = new Vector3(4f, 2f, 8f);
-        LandingGearAnimation gear = Add<LandingGearAnimation>("LandingGear", plane.transform);
-        gear.landingGears = new[] { Obj("FrontGear", gear.transform), Obj("MainGear", gear.transform) };
-        Add<activateTrails>("WingTrails", plane.transform).gameObject.AddComponent<ParticleEmitter>();
-        FlyScript fly = plane.AddComponent<FlyScript>();
-        fly.centerOfMass = Obj("CenterOfMass", plane.transform);
-        fly.explosion = Obj("Explosion", null);
-        return fly;
     }
 
-    // ---- other vehicles ----
-
-    /// <summary>The car with its sport mode (sound controller, axles), exhaust smoke and two collision sparks.</summary>
-    public static GameObject SportCar()
+    /// <summary>
+    /// The helicopter's pads: on the left half of the screen its cyclic, on the right half its throttle and tail
+    /// rotor, each drawn where the finger is. Their touch areas stand in front of the end screen, behind the other
+    /// HUD parts; the pads themselves do not turn.
+    /// </summary>
+    static void HelicopterParts(Transform hud)
     {
-        GameObject root = CabinCar();
-        GameObject car = root.GetComponentInChildren<global::Vehicle>().gameObject;
-        car.AddComponent<SoundController>();
-        car.AddComponent<Axles>();
-        car.AddComponent<CarSportMode>();
-        ExhaustParticleController exhaust = Add<ExhaustParticleController>("Exhaust", car.transform);
-        exhaust.particle = exhaust.gameObject.AddComponent<ParticleSystem>();
-        exhaust.drivetrain = car.GetComponent<Drivetrain>();
-        VehicleEffectsManager effects = Add<VehicleEffectsManager>("Sparks", car.transform);
-        effects.vehicle = car.GetComponent<global::Vehicle>();
-        effects.collisionEffect = new[] { Add<ParticleSystem>("Spark0", effects.transform), Add<ParticleSystem>("Spark1", effects.transform) };
-        return root;
+        DynamicDpad cyclic = Gui<DynamicDpad>("Cyclic", hud, -320f, 0f, 640f, 720f);
+        cyclic.gameObject.AddComponent<CyclicController>().movementSpeed = 0f;
+        DynamicDpad throttle = Gui<DynamicDpad>("ThrottleTail", hud, 320f, 0f, 640f, 720f);
+        throttle.gameObject.AddComponent<ThrottleTailController>().movementSpeed = 0f;
+        throttle.screenArea = new Rect(0.5f, 0f, 0.5f, 1f);
+        foreach (DynamicDpad pad in new[] { cyclic, throttle })
+        {
+            pad.gameObject.AddComponent<ObserverCollider>();
+            pad.transform.localPosition += Vector3.forward * 450f;
+            ExampleDpadRendering drawing = pad.gameObject.AddComponent<ExampleDpadRendering>();
+            drawing.dynamicDpad = pad;
+            drawing.dpad = Add<exSprite>("Pad", pad.transform).gameObject;
+            drawing.dpadKnob = Add<exSprite>("Knob", pad.transform).gameObject;
+            drawing.dpad.SetActive(false);
+            drawing.dpadKnob.SetActive(false);
+        }
     }
 
-    /// <summary>A wall (layer Default) across the road 15 ahead of the start.</summary>
-    public static void Wall()
+    // ---- level elements ----
+
+    /// <summary>A checkpoint of a flight: a 20 x 20 waypoint trigger, a target on the radar and the map.</summary>
+    static GameObject Checkpoint()
     {
-        BoxCollider wall = Add<BoxCollider>("Wall");
-        wall.transform.position = new Vector3(0f, 1f, 15f);
-        wall.size = new Vector3(10f, 2f, 1f);
+        BoxCollider box = Trigger("Checkpoint", new Vector3(20f, 20f, 2f));
+        box.gameObject.AddComponent<ParkingGame.Waypoints.Waypoint>();
+        MRObjectDetectedOnRadar target = box.gameObject.AddComponent<MRObjectDetectedOnRadar>();
+        target.objectType = Radar3DObjectType.TARGET;
+        target.alwaysShowOnRadar = true;
+        return box.gameObject;
     }
 
-    /// <summary>The boat: a Vehicle passing its settings on to the boat controller.</summary>
-    public static GameObject BoatVehicle()
+    /// <summary>A standing person (an obstacle) whose mode the level sets.</summary>
+    static GameObject Seller()
     {
-        GameObject root = Obj("BoatRoot", null);
-        GameObject boat = Obj("Boat", root.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(BoatController), typeof(Boat));
-        boat.layer = LayerMask.NameToLayer("Vehicle");
-        boat.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
-        Add<CabinCamera>("CabinCamera", boat.transform);
-        return root;
+        BoxCollider person = Add<BoxCollider>("Seller");
+        person.center = new Vector3(0f, 0.9f, 0f);
+        person.size = new Vector3(0.6f, 1.8f, 0.6f);
+        person.gameObject.AddComponent<Animator>();
+        person.gameObject.AddComponent<StaticCharacter>();
+        return person.gameObject;
     }
 
-    /// <summary>Loose cargo whose two bodies sleep until a level loads.</summary>
-    public static AdditionalRigidbodyHelper SleepingCargo()
+    /// <summary>A spectator whose animation the level sets.</summary>
+    static GameObject Spectator()
     {
-        AdditionalRigidbodyHelper cargo = Obj("Cargo", null).AddComponent<AdditionalRigidbodyHelper>();
+        StaticHumanAnimatorController human = Obj("Spectator", null, typeof(Animator), typeof(StaticHumanAnimatorController)).GetComponent<StaticHumanAnimatorController>();
+        human.humanAnimator = human.GetComponent<Animator>();
+        return human.gameObject;
+    }
+
+    /// <summary>Two loose crates whose bodies are woken when the level loads.</summary>
+    static GameObject Cargo()
+    {
+        GameObject cargo = Obj("Cargo", null, typeof(LevelElement), typeof(AdditionalRigidbodyHelper));
         for (int i = 0; i < 2; i++)
         {
-            Rigidbody box = Add<Rigidbody>("Crate" + i, cargo.transform);
-            box.useGravity = false;
-            box.Sleep();
+            Rigidbody crate = Add<Rigidbody>("Crate" + i, cargo.transform);
+            crate.transform.localPosition = new Vector3(0f, 0.5f, 2f * i);
+            crate.gameObject.AddComponent<BoxCollider>();
         }
         return cargo;
     }
 
-    /// <summary>
-    /// Test vehicles on the city ground with the throttle and steering controls: a cube car at x -10, a braking rig
-    /// (500 kg, four wheel colliders) at x 10, and a bike (rear wheel driven) with its rider at x 30.
-    /// </summary>
-    public static CarTest TestVehicles()
-    {
-        IdleGameManager();
-        City();
-        Add<PlayerInput>("PlayerInput");
-        Obj("Throttle", null, typeof(InputControll));
-        Obj("Steer", null, typeof(InputControll));
-
-        GameObject cube = Obj("CubeCar", null, typeof(Rigidbody), typeof(CubeCarController), typeof(CubeCar));
-        cube.transform.position = new Vector3(-10f, 1f, 0f);
-        cube.GetComponent<Rigidbody>().useGravity = false;
-
-        CarTest rig = Obj("BrakeRig", null, typeof(Rigidbody), typeof(BoxCollider)).AddComponent<CarTest>();
-        rig.transform.position = new Vector3(10f, 0f, 0f);
-        rig.body = rig.GetComponent<Rigidbody>();
-        rig.body.mass = 500f;
-        rig.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
-        rig.wheelColliders = new System.Collections.Generic.List<WheelCollider>();
-        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
-        {
-            WheelCollider wheel = Add<WheelCollider>("Wheel", rig.transform);
-            wheel.transform.localPosition = p;
-            rig.wheelColliders.Add(wheel);
-        }
-
-        GameObject bike = Obj("Bike", null, typeof(Rigidbody), typeof(BoxCollider), typeof(BikeDrivetrain), typeof(Axles));
-        bike.transform.position = new Vector3(30f, 0f, 0f);
-        bike.GetComponent<Rigidbody>().mass = 200f;
-        bike.GetComponent<Rigidbody>().freezeRotation = true;
-        bike.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
-        Axles axles = bike.GetComponent<Axles>();
-        axles.frontAxle.leftWheel = Add<Wheel>("FrontWheel", bike.transform);
-        axles.rearAxle.leftWheel = Add<Wheel>("RearWheel", bike.transform);
-        axles.frontAxle.leftWheel.transform.localPosition = new Vector3(0f, 0.4f, 0.7f);
-        axles.rearAxle.leftWheel.transform.localPosition = new Vector3(0f, 0.4f, -0.7f);
-        bike.AddComponent<BikeController>();
-        bike.AddComponent<BikeDynamics>();
-        Obj("Rider", bike.transform, typeof(Animator), typeof(BikeBiker));
-        return rig;
-    }
-
-    // ---- audio and effects ----
+    // ---- audio ----
 
     /// <summary>The audio manager: its music source and three one-shot sources.</summary>
     public static AudioManager Audio()
@@ -361,19 +572,6 @@ public static partial class Scenes
             audio.gameObject.AddComponent<AudioSource>();
         }
         return audio;
-    }
-
-    /// <summary>The police siren (flashing material, light, sound) and its switch on the HUD (GUI 300, 300).</summary>
-    public static Siren SirenAndSwitch()
-    {
-        Siren siren = Add<Siren>("Siren");
-        siren.signalLightMat = new Material(Shader.Find("SirenLight"));
-        siren.light = Obj("SirenLight", siren.transform);
-        siren.audio = siren.gameObject.AddComponent<AudioSource>();
-        siren.audio.clip = AudioClip.Create("siren", 44100, 1, 44100, false);
-        siren.audio.loop = true;
-        Gui<ToggleSirenCommand>("SirenSwitch", Hud(), 300f, 300f, 80f, 80f).GetComponent<SwitchButton>().buttonAnimationType = Button.ButtonAnimationType.None;
-        return siren;
     }
 
     /// <summary>
@@ -397,70 +595,59 @@ public static partial class Scenes
         return dimmer;
     }
 
+    /// <summary>A square camera (for the GUI scene).</summary>
+    public static SetCameraViewPort SquareCamera()
+    {
+        SetCameraViewPort square = Add<SetCameraViewPort>("SquareCamera");
+        square.cam = square.gameObject.AddComponent<Camera>();
+        return square;
+    }
+
+    // ---- demo ----
+
     /// <summary>
-    /// The radar (dots of radius 1, hidden within 20) and the map 50 below, each with a pointer prefab per object type;
-    /// a target always shown on them at (30, 0, 40).
+    /// The demo scene of the test cars and the asset demos, on the city's ground: a cube car at x -10 and a braking
+    /// rig (500 kg, four wheel colliders) at x 10, both run by the demo's throttle and steering controls; a side
+    /// camera on the cube car with the image effects; a look camera turned by a pad on the left half of the screen;
+    /// and the demo menu's button.
     /// </summary>
-    public static MRObjectDetectedOnRadar RadarAndMap()
+    public static void Demo()
     {
-        MRRadar radar = Add<MRRadar>("Radar");
-        radar.dotsParent = Obj("Dots", null).transform;
-        radar.enemyRadarObject = EngineHost.CreatePrefab(() => Pointer("EnemyDot")).GetComponent<MRRadarPointer>();
-        radar.targetRadarObject = EngineHost.CreatePrefab(() => Pointer("TargetDot")).GetComponent<MRRadarPointer>();
-        MRMap map = Add<MRMap>("Map");
-        map.mapTransform = Obj("MapPlane", null).transform;
-        map.mapTransform.position = new Vector3(0f, -50f, 0f);
-        foreach (Radar3DObjectType type in new[] { Radar3DObjectType.ENEMY, Radar3DObjectType.TARGET })
+        Camera gui = GuiCamera(true);
+        City();
+        Add<PlayerInput>("PlayerInput");
+        Obj("Throttle", null, typeof(InputControll));
+        Obj("Steer", null, typeof(InputControll));
+
+        GameObject cube = Obj("CubeCar", null, typeof(Rigidbody), typeof(CubeCarController), typeof(CubeCar));
+        cube.transform.position = new Vector3(-10f, 1f, 0f);
+        cube.GetComponent<Rigidbody>().useGravity = false;
+
+        CarTest rig = Obj("BrakeRig", null, typeof(Rigidbody), typeof(BoxCollider)).AddComponent<CarTest>();
+        rig.transform.position = new Vector3(10f, 0f, 0f);
+        rig.body = rig.GetComponent<Rigidbody>();
+        rig.body.mass = 500f;
+        rig.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
+        rig.wheelColliders = new System.Collections.Generic.List<WheelCollider>();
+        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
         {
-            map.pointersPrefabs.Add(new MRMap.MapHelperClass { objectType = type, pointerPrefab = EngineHost.CreatePrefab(() => Pointer(type + "Pointer")).GetComponent<MRRadarPointer>() });
+            WheelCollider wheel = Add<WheelCollider>("Wheel", rig.transform);
+            wheel.transform.localPosition = p;
+            rig.wheelColliders.Add(wheel);
         }
-        MRObjectDetectedOnRadar target = Add<MRObjectDetectedOnRadar>("Target");
-        target.objectType = Radar3DObjectType.TARGET;
-        target.alwaysShowOnRadar = true;
-        target.transform.position = new Vector3(30f, 0f, 40f);
-        return target;
-    }
 
-    /// <summary>Static people (for the GUI scene): a seller, and a fan whose animation the level sets.</summary>
-    public static StaticHumanAnimatorController StaticPeople()
-    {
-        Obj("Seller", null, typeof(Animator), typeof(StaticCharacter)).GetComponent<StaticCharacter>().mode = StaticCharacter.CharacterMode.Selling;
-        StaticHumanAnimatorController fan = Obj("Fan", null, typeof(Animator), typeof(StaticHumanAnimatorController)).GetComponent<StaticHumanAnimatorController>();
-        fan.humanAnimator = fan.GetComponent<Animator>();
-        return fan;
-    }
+        SideScrollerCamera side = Add<SideScrollerCamera>("SideCamera");
+        side.target = cube;
+        GameObject effects = side.gameObject;
+        effects.AddComponent<Camera>();
+        effects.AddComponent<GrayscaleEffect>().shader = Shader.Find("Hidden/Grayscale Effect");
+        effects.GetComponent<GrayscaleEffect>().rampOffset = 0.25f;
+        effects.AddComponent<ColorCorrectionEffect>().shader = Shader.Find("Hidden/Color Correction Effect");
+        effects.AddComponent<SepiaToneEffect>().shader = Shader.Find("Hidden/Sepiatone Effect");
+        effects.AddComponent<TwirlEffect>().shader = Shader.Find("Hidden/Twirt Effect Shader");
+        effects.AddComponent<VortexEffect>().shader = Shader.Find("Hidden/Twist Effect");
 
-    /// <summary>A camera with the image effects (grayscale at ramp offset 0.25, color correction, sepia, twirl, vortex) on one shader, and a sepia effect without one.</summary>
-    public static ImageEffectBase[] ImageEffectsCamera()
-    {
-        GameObject cam = Add<Camera>("EffectsCamera").gameObject;
-        ImageEffectBase[] effects = { cam.AddComponent<GrayscaleEffect>(), cam.AddComponent<ColorCorrectionEffect>(), cam.AddComponent<SepiaToneEffect>(), cam.AddComponent<TwirlEffect>(), cam.AddComponent<VortexEffect>(), cam.AddComponent<SepiaToneEffect>() };
-        ((GrayscaleEffect)effects[0]).rampOffset = 0.25f;
-        for (int i = 0; i < 5; i++)
-        {
-            effects[i].shader = Shader.Find("Hidden/ImageEffect");
-        }
-        return effects;
-    }
-
-    static GameObject Pointer(string name)
-    {
-        MRRadarPointer pointer = Shape(Obj(name, null), Vector3.zero, Vector3.one).AddComponent<MRRadarPointer>();
-        pointer.pointerRenderers = new Renderer[] { pointer.GetComponent<MeshRenderer>() };
-        return pointer.gameObject;
-    }
-
-    /// <summary>The game scene's GUI camera, under which the HUD stands away from the level.</summary>
-    static Transform Hud()
-    {
-        return GameObject.Find("GUICamera").transform;
-    }
-
-    /// <summary>The car with its cabin camera.</summary>
-    static GameObject CabinCar()
-    {
-        GameObject root = Vehicle();
-        Add<CabinCamera>("CabinCamera", root.GetComponentInChildren<global::Vehicle>().transform).transform.localPosition = new Vector3(-0.4f, 1.3f, 0.2f);
-        return root;
+        Obj("LookCamera", null, typeof(Camera), typeof(DynamicDpad), typeof(MouseLook));
+        Obj("DemoMenu", gui.transform, typeof(MenuButtonDemo));
     }
 }

@@ -23,7 +23,7 @@ public static partial class Scenes
         Layers();
         EngineHost.RegisterScene("loading", () => { Loading(); GraphicsQuality(); });
         EngineHost.RegisterScene("menu", () => { Menu(); MenuServices(); Audio(); MissionMenu(); });
-        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); });
+        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); StandaloneHelpers(); });
         EngineHost.RegisterScene("garage", () => { });
         EngineHost.RegisterScene("empty", () => { });
         EngineHost.RegisterScene("game", () =>
@@ -35,6 +35,9 @@ public static partial class Scenes
             CityRoads();
             CameraRig();
             ViewButtons();
+            IntroCamera();
+            CameraTargetButtons();
+            VehicleSwitches();
             LevelHud(Hud());
             LevelManagers();
             TimeRewind();
@@ -42,14 +45,24 @@ public static partial class Scenes
             if (scene != null) scene();
         });
         EngineHost.RegisterScene("game_city", City);
+        EngineHost.RegisterScene("game_harbour", Harbour);
+        EngineHost.RegisterScene("game_heliport", Heliport);
+        EngineHost.RegisterScene("game_airstrip", Airstrip);
+        EngineHost.RegisterScene("game_airfield", Airfield);
+        EngineHost.RegisterScene("demo", Demo);
         for (int i = 0; i < VehicleCount; i++)
         {
             string name = "Vehicle" + i;
-            EngineHost.RegisterPrefab("Prefabs/Vehicles/" + name, () => { GameObject vehicle = CabinCar(); vehicle.name = name; return vehicle; });
+            Func<GameObject> build = Vehicles[i];
+            EngineHost.RegisterPrefab("Prefabs/Vehicles/" + name, () => { GameObject vehicle = build(); vehicle.name = name; return vehicle; });
         }
         EngineHost.RegisterPrefab("Prefabs/Levels/ParkingPlace", ParkingPlace);
         EngineHost.RegisterPrefab("Prefabs/Levels/Waypoint", Waypoint);
         EngineHost.RegisterPrefab("Prefabs/Particles/waypoint", () => Obj("waypoint", null, typeof(WaypointVisual)));
+        EngineHost.RegisterPrefab("Prefabs/Levels/Checkpoint", Checkpoint);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Seller", Seller);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Spectator", Spectator);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Cargo", Cargo);
     }
 
     /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles.</summary>
@@ -296,22 +309,23 @@ public static partial class Scenes
     // ---- prefabs ----
 
     /// <summary>
-    /// A car: an empty root with the car body (4 m long) on the "Vehicle" layer, its engine, the dynamics that
-    /// downloaded car settings are applied through, its collider in the collider holder, and four wheels; the rear
+    /// A car: an empty root with the car body (4 m long unless given) on the "Vehicle" layer, its engine, the dynamics
+    /// that downloaded car settings are applied through, its collider in the collider holder, and four wheels; the rear
     /// ones are driven, the front ones steer.
     /// </summary>
-    static GameObject Vehicle()
+    static GameObject Vehicle(float length = 4f)
     {
         GameObject root = Obj("Vehicle", null);
         GameObject body = Shape(Obj("Car", root.transform, typeof(Car), typeof(Rigidbody), typeof(Drivetrain), typeof(CarDynamics), typeof(TouchScreenCarController), typeof(ParkingGame.Statistics.VehicleStatsMeter)),
-            new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, 4f));
+            new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, length));
         body.layer = VehicleLayer;
         body.GetComponent<Rigidbody>().mass = 1200f;
         BoxCollider box = Add<BoxCollider>("Body", Obj("Colliders", body.transform).transform);
         box.gameObject.layer = VehicleLayer;
         box.center = new Vector3(0f, 1f, 0f);
-        box.size = new Vector3(2f, 1f, 4f);
-        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
+        box.size = new Vector3(2f, 1f, length);
+        float axle = length / 2f - 0.6f;
+        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, axle), new Vector3(0.8f, 0.5f, axle), new Vector3(-0.8f, 0.5f, -axle), new Vector3(0.8f, 0.5f, -axle) })
         {
             Wheel wheel = Add<Wheel>("Wheel", body.transform);
             wheel.gameObject.AddComponent<WheelCollider>();

@@ -81,7 +81,9 @@ public class FlightJoystick : MonoBehaviour {
 		oc.TouchDown += HandleTouchDown;
 		oc.TouchUp += HandleTouchUp;
 
-		FlightManager.Instance.InvertInput += HandleInvertInput;
+		if (FlightManager.Instance != null) {
+			FlightManager.Instance.InvertInput += HandleInvertInput;
+		}
 		ParkingGame.Gameplay.GameManager.Instance.VehicleLoaded += HandleVehicleLoaded;
 		ParkingGame.Gameplay.GameManager.Instance.GameFinished += HandleGameFinished;
 

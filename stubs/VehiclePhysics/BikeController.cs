@@ -1,18 +1,15 @@
-// Stand-in for the vehicle-physics asset's BikeController: a CarController driven by the input axes
-// ("Vertical": throttle up, brake down; "Horizontal": steering), keeping the gear the drivetrain chooses.
+// Stand-in for the vehicle-physics asset's BikeController: the bike's steering (-1..1), as the CarController that
+// drives the bike turns it.
 using UnityEngine;
 
-public class BikeController : CarController
+public class BikeController : MonoBehaviour
 {
-    protected override void GetInput(out float throttleInput, out float brakeInput, out float steerInput, out float handbrakeInput, out float clutchInput, out bool startEngineInput, out int targetGear)
+    public float steering
     {
-        float vertical = Input.GetAxis("Vertical");
-        throttleInput = Mathf.Max(vertical, 0f);
-        brakeInput = Mathf.Max(-vertical, 0f);
-        steerInput = Input.GetAxis("Horizontal");
-        handbrakeInput = 0f;
-        clutchInput = 0f;
-        startEngineInput = false;
-        targetGear = drivetrain != null ? drivetrain.gear : 2;
+        get
+        {
+            CarController controller = GetComponent<CarController>();
+            return controller != null ? controller.steering : 0f;
+        }
     }
 }

@@ -10,11 +10,11 @@ public class CameraTests : FreshGame
 {
     CarCameras rig;
 
-    /// <summary>The free-drive level with the chase camera, the view buttons and what build adds; run until the vehicle is in.</summary>
-    Vehicle StartLevel(System.Action build = null)
+    /// <summary>Plays the level (by default the free drive, Sandbox level01) until its vehicle is in, with its chase camera.</summary>
+    Vehicle StartLevel(string level = "level01", GameMode mode = GameMode.Sandbox)
     {
-        Scenes.StartLevel(() => { rig = Scenes.CameraRig(); Scenes.ViewButtons(); if (build != null) build(); });
-        EngineHost.RunFrames(2);
+        Play(level, mode: mode);
+        rig = Object.FindObjectOfType<CarCameras>();
         return GameManager.Instance.Vehicle;
     }
 
@@ -48,18 +48,15 @@ public class CameraTests : FreshGame
     [Fact]
     public void ViewButtonsSwitchOutsideViewsAndTheCabinWithItsMirrors()
     {
-        GameObject mirror = null;
-        SmartRotateToCamera sign = null;
-        StartLevel(() => { mirror = Scenes.Add<EnableInCabView>("Mirror").gameObject; sign = Scenes.Add<SmartRotateToCamera>("Sign"); });
+        GameObject mirror = StartLevel().GetComponentInChildren<EnableInCabView>(true).gameObject;
         CameraSettingsManager cameras = CameraSettingsManager.Instance;
         Assert.Equal(RelativeCameraPosition.Back, cameras.CurrentCameraPosition);
         Assert.Equal(0f, rig.yawAngle);
+        Assert.False(mirror.activeSelf);
 
         Tap(-400f, 300f);
         Assert.Equal(180f, rig.yawAngle);
-        Assert.Equal(new[] { "Front" }, Object.FindObjectsOfType<SwitchButton>().Where(b => b.State).Select(b => b.name));
-        EngineHost.RunSeconds(3f);
-        Assert.True(Vector3.Angle(sign.transform.forward, rig.transform.forward) < 5f);
+        Assert.Equal(new[] { "Front" }, Object.FindObjectsOfType<CameraPositionCommand>().Where(b => b.button.State).Select(b => b.name));
 
         Tap(0f, 300f);
         Assert.Equal(CamType.Cabin, cameras.CurrentCamType);
@@ -71,18 +68,19 @@ public class CameraTests : FreshGame
     }
 
     [Fact]
-    public void CameraZoneNarrowsTheLimitsWhileTheVehicleIsInsideAndPutsCenterViewBack()
+    public void BoathouseZoneNarrowsTheLimitsWhileTheBoatIsInsideAndPutsCenterViewBack()
     {
-        Transform car = StartLevel(() => Scenes.CameraZone(new Vector3(0f, 0f, 40f))).transform;
+        Transform boat = StartLevel("level31", GameMode.Required).transform;
+        Assert.Equal(3000, GameObject.Find("Water").GetComponent<Renderer>().sharedMaterial.renderQueue);
         Tap(-100f, 300f);
         Assert.Equal(RelativeCameraPosition.Center, CameraSettingsManager.Instance.CurrentCameraPosition);
 
-        car.position = new Vector3(0f, 0.5f, 40f);
+        boat.position = new Vector3(0f, 0f, 40f);
         EngineHost.RunFrames(3);
         Assert.Equal(new[] { 5f, 30f, 8f }, new[] { rig.pitchAngleMin, rig.pitchAngleMax, rig.distanceMax });
         Assert.Equal(RelativeCameraPosition.Back, CameraSettingsManager.Instance.CurrentCameraPosition);
 
-        car.position = new Vector3(0f, 0.5f, 0f);
+        boat.position = new Vector3(0f, 0f, 0f);
         EngineHost.RunFrames(3);
         Assert.Equal(new[] { -2f, 90f, 25f }, new[] { rig.pitchAngleMin, rig.pitchAngleMax, rig.distanceMax });
         Assert.Equal(RelativeCameraPosition.Center, CameraSettingsManager.Instance.CurrentCameraPosition);
@@ -91,18 +89,16 @@ public class CameraTests : FreshGame
     [Fact]
     public void LevelIntroSweepsToTheRearViewAndTheReturnEndsOncePlayStarts()
     {
-        Scenes.StartLevel(() => { Scenes.Add<ParkingGame.IntroCameraAnimation.IntroCameraAnimations>("IntroCamera"); rig = Scenes.CameraRig(); Scenes.ViewButtons(); });
-        GameManager.Instance.CurrentLevelSettings.EnableIntroCameraAnim = true;
-        GameManager.Instance.CurrentLevelSettings.LastSelectedIntroCameraAnimation = "Orbit";
-        EngineHost.RunFrames(2);
+        StartLevel("level10", GameMode.Required);
         Assert.Equal(new[] { 180f, 40f, 30f }, Round(rig.yawAngle, rig.pitchAngle, rig.distance));
 
         EngineHost.RunSeconds(4f);
         Assert.Equal(new[] { 0f, 20f, 10f }, Round(rig.yawAngle, rig.pitchAngle, rig.distance));
         Assert.True(Object.FindObjectsOfType<SwitchButton>().Single(b => b.name == "Back").State);
 
-        GameManager.Instance.StartGame();
+        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
         EngineHost.RunSeconds(1f);
+        Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
         Tap(-400f, 300f);
         EngineHost.RunFrames(2);
         Assert.Equal(RelativeCameraPosition.Front, CameraSettingsManager.Instance.CurrentCameraPosition);
@@ -115,7 +111,7 @@ public class CameraTests : FreshGame
         ApplicationInitialization.InitInstance();
         EngineHost.RunFrames(3);
         PluginManager.SetRemoteParameter("CAN_DISABLE_GUI", "true");
-        StartLevel(Scenes.CameraTargetButtons);
+        StartLevel();
 
         Tap(500f, 300f);
         Assert.Equal("TMPDisconnectTarget", rig.target.name);
@@ -135,29 +131,58 @@ public class CameraTests : FreshGame
     }
 
     [Fact]
-    public void SimpleFollowCamerasTrackTheirTargets()
+    public void MapCameraFollowsTheVehicleOnTheAirfieldAndTheSideCameraTheDemoCubeCar()
     {
-        StartLevel(Scenes.FollowCameras);
+        StartLevel("level36", GameMode.Required);
         GameManager.Instance.Vehicle.transform.position = new Vector3(7f, 0.5f, 9f);
         EngineHost.Frame();
         Assert.Equal(new Vector3(7f, 50f, 9f), GameObject.Find("MapCamera").transform.position);
+
+        EngineHost.Start("demo");
+        GameObject.Find("CubeCar").transform.position = new Vector3(5f, 0f, 0f);
+        EngineHost.Frame();
         Assert.Equal(new Vector3(5f, 10f, -10f), GameObject.Find("SideCamera").transform.position);
+    }
+
+    [Fact]
+    public void SquareCameraViewportIsSquare()
+    {
+        Scenes.StartGuiScene(Scenes.SquareCamera);
+        EngineHost.Frame();
         Assert.Equal(1f, GameObject.Find("SquareCamera").GetComponent<Camera>().aspect);
     }
 
     [Fact]
-    public void PadsTurnTheLookCameraAndSetTheHelicopterControls()
+    public void HelicopterPadsSetItsControlsAndItFliesOnThem()
     {
-        Scenes.StartGuiScene(Scenes.DpadControls);
+        StartLevel("level36", GameMode.Required);
+        Transform helicopter = GameManager.Instance.Vehicle.transform;
         Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200f, 200f) }, new Touch { fingerId = 1, phase = TouchPhase.Began, position = new Vector2(1000f, 200f) });
         EngineHost.Frame();
         Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(240f, 230f) }, new Touch { fingerId = 1, phase = TouchPhase.Moved, position = new Vector2(1000f, 250f) });
         EngineHost.RunFrames(3);
-
-        Vector3 look = GameObject.Find("LookCamera").transform.localEulerAngles;
-        Assert.True(look.y > 20f && look.x > 300f);
         Assert.Equal(0.8f, PlayerInput.Instance.CyclicLeftRight, 3);
         Assert.Equal(0.6f, PlayerInput.Instance.CyclicUpDown, 3);
         Assert.Equal(1f, PlayerInput.Instance.Throttle);
+        Assert.True(GameObject.Find("Cyclic").GetComponent<ExampleDpadRendering>().dpadKnob.activeSelf);
+
+        Input.SetAxis("Throttle", 1f);
+        Input.SetAxis("CyclicUpDown", 1f);
+        EngineHost.RunSeconds(3f);
+        Assert.True(helicopter.position.y > 5f && helicopter.position.z > 10f);
+        Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
+    }
+
+    [Fact]
+    public void DemoPadTurnsTheLookCamera()
+    {
+        Scenes.RegisterAll();
+        EngineHost.Start("demo");
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200f, 200f) });
+        EngineHost.Frame();
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(240f, 230f) });
+        EngineHost.RunFrames(3);
+        Vector3 look = GameObject.Find("LookCamera").transform.localEulerAngles;
+        Assert.True(look.y > 20f && look.x > 300f);
     }
 }

@@ -4,7 +4,7 @@ using ParkingGame.Waypoints;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Flight: the air start, checkpoints, landing, crashes and respawns, the joystick; the casual plane.</summary>
+/// <summary>Flight on the airfield: the air start, checkpoints, landing, crashes and respawns, the joystick; the casual plane.</summary>
 public class FlightTests : FreshGame
 {
     static string[] Messages()
@@ -12,10 +12,20 @@ public class FlightTests : FreshGame
         return Object.FindObjectsOfType<MessageLabel>().Select(l => l.GetComponent<exSpriteFont>().text).ToArray();
     }
 
+    /// <summary>A finger put down on the screen point and held there for a frame.</summary>
+    static void Press(Vector2 at)
+    {
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = at });
+        EngineHost.Frame();
+        Input.SetTouches(new Touch { phase = TouchPhase.Stationary, position = at });
+        EngineHost.Frame();
+    }
+
     [Fact]
     public void PlaneStartsInTheAirFliesTheCheckpointAndWinsOnTouchingDown()
     {
-        FlightManager flight = Scenes.StartFlight(new Vector3(0f, 50f, 60f));
+        Play("level46");
+        FlightManager flight = FlightManager.Instance;
         EngineHost.RunSeconds(1.5f);
         FlightSimulator plane = flight.flightSim;
         Assert.True(plane.levelStartInAir && plane.propellerSound.sound.isPlaying);
@@ -24,7 +34,6 @@ public class FlightTests : FreshGame
 
         EngineHost.RunSeconds(1.5f);
         Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
-        Assert.True(Object.FindObjectOfType<ConcordeEngineSmog>().smog.isPlaying);
         EngineHost.RunSeconds(2.5f);
         Assert.True(WaypointManager.Instance.VisitedAll);
         Transform chase = Object.FindObjectOfType<FlightCamera>().transform;
@@ -40,15 +49,16 @@ public class FlightTests : FreshGame
     [Fact]
     public void CrashHidesThePlaneAndItRespawnsAtTheLastCheckpoint()
     {
-        FlightManager flight = Scenes.StartFlight(new Vector3(0f, 50f, 60f), new Vector3(0f, 50f, 500f));
+        // On the easiest difficulty a crash does not end the level.
+        Play("level47", difficulty: GameDifficulty.Baby);
         EngineHost.RunSeconds(3f);
-        FlightSimulator plane = flight.flightSim;
+        FlightSimulator plane = FlightManager.Instance.flightSim;
         for (int i = 0; i < 600 && plane.airplaneVisualModel.activeSelf; i++) EngineHost.Frame();
         Assert.False(plane.airplaneVisualModel.activeSelf || plane.propellerSound.sound.isPlaying);
         Assert.InRange(plane.transform.position.z, 130f, 150f);
 
         EngineHost.RunSeconds(2.5f);
-        Assert.True(Vector3.Distance(new Vector3(0f, 50f, 60f), plane.transform.position) < 0.1f);
+        Assert.True(Vector3.Distance(new Vector3(150f, 50f, 60f), plane.transform.position) < 0.1f);
         Assert.True(plane.isRespawing && plane.airplaneVisualModel.activeSelf && plane.propellerSound.sound.isPlaying);
         EngineHost.RunSeconds(1f);
         Assert.Contains("GO!", Messages());
@@ -61,12 +71,12 @@ public class FlightTests : FreshGame
     [Fact]
     public void JoystickSetsPitchAndRollWhileTouchedAndMovesTheElevator()
     {
-        FlightManager flight = Scenes.StartFlight(new Vector3(0f, 50f, 60f));
+        Play("level46");
+        FlightManager flight = FlightManager.Instance;
         EngineHost.RunSeconds(2.5f);
         Transform elevator = GameObject.Find("Elevator").transform;
         Vector2 at = new Vector2(640f - 450f, 360f - 200f);
-        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = at });
-        EngineHost.Frame();
+        Press(at);
         Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = at + new Vector2(15f, 60f) });
         EngineHost.RunFrames(30);
         Assert.True(flight.joystickIsInUse);
@@ -75,7 +85,7 @@ public class FlightTests : FreshGame
         Assert.True(Quaternion.Angle(Quaternion.identity, elevator.localRotation) > 5f);
 
         Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = at + new Vector2(15f, 60f) });
-        EngineHost.Frame();
+        EngineHost.RunFrames(2);
         Assert.False(flight.joystickIsInUse);
         Assert.Equal(0f, PlayerInput.Instance.CyclicUpDown);
     }
@@ -83,12 +93,15 @@ public class FlightTests : FreshGame
     [Fact]
     public void CasualPlaneRaisesItsGearAtTheFirstCheckpointLowersItForLandingAndBrakes()
     {
-        FlyScript plane = Scenes.StartGuiScene(Scenes.CasualPlane);
+        Play("level41");
+        FlyScript plane = FlyScript.Instance;
         GameObject gear = GameObject.Find("FrontGear");
+        Assert.Null(FlightManager.Instance);
         VehicleAudioEffectsTests.Pedal("Throttle", 1f);
         EngineHost.RunSeconds(1f);
         Assert.Matches("SPEED: [1-9]", GameObject.Find("_PPSpeedIndicator").GetComponent<exSpriteFont>().text);
         Assert.Equal("ALTITUDE: 0", GameObject.Find("_PPAltitudeIndicator").GetComponent<exSpriteFont>().text);
+        Assert.True(Object.FindObjectOfType<ConcordeEngineSmog>().smog.isPlaying);
         for (int i = 0; i < 600 && WaypointManager.Instance.ActiveWaypointIndex == 0; i++) EngineHost.Frame();
         Assert.False(gear.activeSelf);
 
@@ -96,7 +109,7 @@ public class FlightTests : FreshGame
         Assert.True(gear.activeSelf);
         Assert.Contains("LANDING", Messages());
         VehicleAudioEffectsTests.Pedal("Throttle", 0f);
-        EngineHost.Frame();
+        EngineHost.RunFrames(2);
         BreakButton brake = BreakButton.Instance;
         Assert.True(brake.gameObject.activeSelf);
         Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(1040f, 160f) });
@@ -109,15 +122,19 @@ public class FlightTests : FreshGame
     [Fact]
     public void CasualPlaneTrailsItsWingsOnlyInAHighFastBank()
     {
-        FlyScript plane = Scenes.StartGuiScene(Scenes.CasualPlane);
+        Play("level41");
+        FlyScript plane = FlyScript.Instance;
         ParticleEmitter trails = plane.GetComponentInChildren<ParticleEmitter>();
-        EngineHost.RunFrames(2);
+        Vector2 stick = new Vector2(640f - 450f, 360f - 200f);
+        Press(stick);
+        Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = stick + new Vector2(45f, 0f) });
+        EngineHost.RunFrames(30);
+        Assert.Equal(1f, PlayerInput.Instance.CyclicLeftRight, 1);
         Assert.False(trails.enabled);
 
         plane.transform.position = new Vector3(0f, 200f, 0f);
         plane.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 150f);
         VehicleAudioEffectsTests.Pedal("Throttle", 1f);
-        VehicleAudioEffectsTests.Pedal("CyclicLeftRight", 1f);
         EngineHost.RunFrames(2);
         Assert.True(trails.enabled);
     }

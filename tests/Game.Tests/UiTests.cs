@@ -62,16 +62,15 @@ public partial class UiTests : FreshGame
     [Fact]
     public void SirenSwitchTogglesOnEachTapAndALevelRestartTurnsItOff()
     {
-        SwitchButton button = null;
-        Scenes.StartLevel(() => button = Scenes.SirenSwitch());
-        GameObject sirenLight = Siren.Instance.light;
+        Play("level10");
+        SwitchButton button = GameObject.Find("SirenButton").GetComponent<SwitchButton>();
         var states = new List<bool>();
         button.StateChange += (state, b) => states.Add(state);
-        Assert.False(sirenLight.activeSelf);
+        Assert.False(Siren.Instance.light.activeSelf);
 
         Tap(-540f, 250f);
         Assert.True(button.State);
-        Assert.True(sirenLight.activeSelf);
+        Assert.True(Siren.Instance.light.activeSelf);
         Tap(-540f, 250f);
         Tap(-540f, 250f);
         Assert.Equal(new[] { true, false, true }, states);
@@ -81,7 +80,7 @@ public partial class UiTests : FreshGame
         EngineHost.RunFrames(3);
         Assert.Equal(GameState.WaitingForPlayer, GameManager.Instance.GameState);
         Assert.False(button.State);
-        Assert.False(sirenLight.activeSelf);
+        Assert.False(Siren.Instance.light.activeSelf);
     }
 
     [Fact]

@@ -6,7 +6,10 @@ using ParkingGame.Levels;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The other vehicles, music and sounds, the siren, the menu dimmer, particles, radar and map, static people and image effects.</summary>
+/// <summary>
+/// The vehicle kinds of the program's levels, music and sounds, the siren, the menu dimmer, particles, radar and map,
+/// static people and image effects.
+/// </summary>
 public class VehicleAudioEffectsTests : FreshGame
 {
     /// <summary>Sets the named input control, as its pedal or pad would.</summary>
@@ -15,11 +18,29 @@ public class VehicleAudioEffectsTests : FreshGame
         Object.FindObjectsOfType<InputControll>().First(c => c.name == name).Value = value;
     }
 
-    [Fact]
-    public void TouchThrottleDrivesTheCarAndSportModeDoublesItsEngineUntilSwitchedBack()
+    [Theory]
+    [InlineData("level07", typeof(EnableInCabView), "city")]
+    [InlineData("level09", typeof(Siren), "city")]
+    [InlineData("level13", typeof(ExhaustParticleController), "city")]
+    [InlineData("level17", typeof(CarSportMode), "city")]
+    [InlineData("level23", typeof(Trailer), "city")]
+    [InlineData("level28", typeof(BikeBiker), "city")]
+    [InlineData("level33", typeof(BoatController), "harbour")]
+    [InlineData("level38", typeof(HeliController), "heliport")]
+    [InlineData("level43", typeof(FlyScript), "airstrip")]
+    [InlineData("level48", typeof(FlightSimulator), "airfield")]
+    public void EachMissionLoadsItsVehicleKindInItsScenery(string level, System.Type part, string scenery)
     {
-        Scenes.StartLevel(() => { }, Scenes.SportCar);
-        EngineHost.RunFrames(2);
+        Play(level);
+        Assert.Equal("game_" + scenery, Application.loadedLevelName);
+        Assert.NotNull(GameManager.Instance.Vehicle.transform.parent.GetComponentsInChildren(part, true).FirstOrDefault());
+        Assert.Equal(GameState.WaitingForPlayer, GameManager.Instance.GameState);
+    }
+
+    [Fact]
+    public void TouchThrottleDrivesTheSportCarAndItsSwitchDoublesItsEngineUntilSwitchedBack()
+    {
+        Play("level19");
         Vehicle car = GameManager.Instance.Vehicle;
         Pedal("Throttle", 1f);
         EngineHost.RunSeconds(2f);
@@ -27,18 +48,17 @@ public class VehicleAudioEffectsTests : FreshGame
 
         Drivetrain engine = car.GetComponent<Drivetrain>();
         CarSportMode sport = car.GetComponent<CarSportMode>();
-        sport.ChangeMode();
+        Tap(-540f, 250f);
         Assert.Equal(new[] { 300f, 600f, 0.6f }, new[] { engine.maxPower, engine.maxTorque, car.GetComponent<CarController>().steerTime });
-        sport.ChangeMode();
+        Tap(-540f, 250f);
         Assert.Equal(new[] { 150f, 300f }, new[] { engine.maxPower, engine.maxTorque });
         Assert.False(sport.sportMode);
     }
 
     [Fact]
-    public void ExhaustFollowsTheEngineAndACrashSparksAtTheContactPoint()
+    public void ExhaustFollowsTheEngineAndACrashIntoTheCargoSparksAtTheContactPoint()
     {
-        Scenes.StartLevel(Scenes.Wall, Scenes.SportCar);
-        EngineHost.RunFrames(2);
+        Play("level19");
         Vehicle car = GameManager.Instance.Vehicle;
         ParticleSystem exhaust = car.GetComponentInChildren<ExhaustParticleController>().particle;
         Assert.Equal(14f * 1000f / 5500f * 1.2f, exhaust.emissionRate, 2);
@@ -50,22 +70,21 @@ public class VehicleAudioEffectsTests : FreshGame
         ParticleSystem spark = car.GetComponentsInChildren<ParticleSystem>().Single(p => p.isPlaying && p.name.StartsWith("Spark"));
         Assert.Equal("Spark0", spark.name);
         Assert.InRange(spark.transform.position.z, 13.5f, 15f);
-        Assert.InRange(spark.transform.position.y, 1.5f, 3f);
+        Assert.InRange(spark.transform.position.y, 1f, 3f);
     }
 
     [Fact]
-    public void TestCarsAndTheBikeRunOnPlayerInput()
+    public void DemoTestCarsRunOnTheDemoControls()
     {
-        CarTest rig = Scenes.StartGuiScene(Scenes.TestVehicles);
+        Scenes.RegisterAll();
+        EngineHost.Start("demo");
+        CarTest rig = Object.FindObjectOfType<CarTest>();
         Pedal("Throttle", 1f);
         Pedal("Steer", 0.5f);
-        Input.SetAxis("Vertical", 1f);
         EngineHost.RunSeconds(3f);
         Rigidbody cube = GameObject.Find("CubeCar").GetComponent<Rigidbody>();
         Assert.True(cube.velocity.magnitude > 1f);
         Assert.Equal(1.5f, cube.angularVelocity.y, 2);
-        Animator rider = Object.FindObjectOfType<BikeBiker>().GetComponent<Animator>();
-        Assert.True(rider.GetFloat("VELO") > 0.5f && rider.GetBool("DRIVE"));
 
         Assert.True(rig.currentVelo > 5f);
         rig.startbreak = true;
@@ -74,29 +93,59 @@ public class VehicleAudioEffectsTests : FreshGame
     }
 
     [Fact]
-    public void BoatTakesTheSteeringSettingsAndLoadingTheLevelWakesSleepingBodies()
+    public void BikeRidesOnTheThrottleAndItsRiderFollows()
     {
-        AdditionalRigidbodyHelper cargo = null;
-        Scenes.StartLevel(() => cargo = Scenes.SleepingCargo(), Scenes.BoatVehicle);
-        Assert.True(cargo.GetComponentsInChildren<Rigidbody>().All(b => b.IsSleeping()));
-        EngineHost.RunFrames(3);
-        Assert.True(cargo.GetComponentsInChildren<Rigidbody>().All(b => !b.IsSleeping()));
+        Play("level26");
+        Vehicle bike = GameManager.Instance.Vehicle;
+        Pedal("Throttle", 1f);
+        EngineHost.RunSeconds(3f);
+        Assert.True(bike.transform.position.z > 3f);
+        Animator rider = Object.FindObjectOfType<BikeBiker>().GetComponent<Animator>();
+        Assert.True(rider.GetFloat("VELO") > 0.5f && rider.GetBool("DRIVE"));
+    }
 
+    [Fact]
+    public void BoatSailsOnTheThrottleTakesTheSteeringSettingsAndARestartWakesTheSleepingCargo()
+    {
+        Play("level31");
         Vehicle boat = GameManager.Instance.Vehicle;
         boat.SteeringSensitivity = 0.5f;
         boat.ManualReverse = true;
         Assert.Equal(0.5f, BoatController.Instance.steerSensivity);
         Assert.True(BoatController.Instance.autoReverse);
+        Pedal("Throttle", 1f);
+        EngineHost.RunSeconds(3f);
+        Assert.True(boat.transform.position.z > 3f && Mathf.Abs(boat.transform.position.y) < 0.01f);
+        Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
+
+        Rigidbody[] crates = Object.FindObjectOfType<AdditionalRigidbodyHelper>().GetComponentsInChildren<Rigidbody>();
+        foreach (Rigidbody crate in crates) crate.Sleep();
+        GameManager.Instance.LoadLevel();
+        EngineHost.RunFrames(3);
+        Assert.True(crates.All(b => !b.IsSleeping()));
     }
 
     [Fact]
-    public void MusicFollowsTheSceneAndOneShotsTakeTheSoundSourcesInTurnAtTheSavedVolumes()
+    public void TrailerIsTowedBehindTheTruck()
+    {
+        Play("level25");
+        Vehicle truck = GameManager.Instance.Vehicle;
+        Trailer trailer = GameManager.Instance.Trailer;
+        Vector3 start = trailer.transform.position;
+        Pedal("Throttle", 1f);
+        EngineHost.RunSeconds(3f);
+        Assert.True(truck.transform.position.z > 3f);
+        Vector3 hitch = truck.transform.TransformPoint(new Vector3(0f, 0f, -3.5f));
+        Assert.Equal(0f, Vector3.Distance(hitch, trailer.transform.TransformPoint(new Vector3(0f, 0f, 7f))), 2);
+        Assert.Equal(truck.transform.position.z, trailer.transform.position.z - start.z, 1);
+    }
+
+    [Fact]
+    public void MusicFollowsTheSceneOneShotsTakeTheSoundSourcesInTurnAtTheSavedVolumesAndButtonsPlayTheirSound()
     {
         PlayerPrefs.SetFloat("Music", 0.5f);
         PlayerPrefs.SetFloat("Sound", 0.3f);
-        EngineHost.RegisterScene("menu", () => Scenes.Audio());
-        EngineHost.RegisterScene("game", () => Scenes.Audio());
-        EngineHost.Start("menu");
+        Menu();
         AudioSource[] sources = AudioManager.Instance.GetComponents<AudioSource>();
         Assert.Equal("menu", sources[0].clip.name);
         Assert.True(sources[0].isPlaying && sources[0].loop);
@@ -107,9 +156,11 @@ public class VehicleAudioEffectsTests : FreshGame
         Assert.Equal(new[] { clips[3], clips[1], clips[2] }, sources.Skip(1).Select(s => s.clip));
         Assert.Equal(0.3f, sources[1].volume);
 
-        Application.LoadLevel("game");
-        EngineHost.RunFrames(2);
-        Assert.Equal("game", AudioManager.Instance.GetComponent<AudioSource>().clip.name);
+        Play("level10");
+        sources = AudioManager.Instance.GetComponents<AudioSource>();
+        Assert.Equal("game", sources[0].clip.name);
+        Tap(-540f, 250f);
+        Assert.Contains("button", sources.Skip(1).Select(s => s.clip == null ? null : s.clip.name));
     }
 
     [Fact]
@@ -138,12 +189,11 @@ public class VehicleAudioEffectsTests : FreshGame
     }
 
     [Fact]
-    public void SirenSwitchFlashesTheLightsUntilTheLevelRestarts()
+    public void SirenSwitchFlashesThePoliceCarsLightsUntilTheLevelRestarts()
     {
-        Siren siren = null;
-        Scenes.StartLevel(() => siren = Scenes.SirenAndSwitch());
-        EngineHost.RunFrames(2);
-        Tap(300f, 300f);
+        Play("level10");
+        Siren siren = Siren.Instance;
+        Tap(-540f, 250f);
         Assert.Equal(0.4f, siren.signalLightMat.GetFloat("_Intensity"));
         Assert.True(siren.light.activeSelf && siren.audio.isPlaying);
         EngineHost.RunSeconds(0.1f);
@@ -151,54 +201,67 @@ public class VehicleAudioEffectsTests : FreshGame
 
         GameManager.Instance.LoadLevel();
         EngineHost.RunFrames(3);
+        siren = Siren.Instance;
         Assert.Equal(0f, siren.signalLightMat.GetFloat("_Intensity"));
         Assert.False(siren.light.activeSelf || siren.audio.isPlaying);
         Assert.Equal(Color.red, siren.signalLightMat.color);
     }
 
     [Fact]
-    public void RadarAndMapShowATargetUntilItIsDestroyed()
+    public void TheNextMissionInTheCityWithThePoliceCarLoadsTheGameSceneAgainWithItsSirenSwitch()
     {
-        MRObjectDetectedOnRadar target = null;
-        Scenes.StartLevel(() => target = Scenes.RadarAndMap());
-        EngineHost.RunFrames(4);
-        Transform dot = GameObject.Find("TargetDot(Clone)").transform;
-        Assert.Equal(new Vector3(0.6f, 0.8f, -1f), dot.localPosition);
-        Assert.True(dot.GetComponent<Renderer>().enabled);
-        Assert.Equal(new Vector3(30f, -49f, 40f), GameObject.Find("TARGETPointer(Clone)").transform.position);
+        Play("level05");
+        Assert.Null(GameObject.Find("SirenButton"));
 
-        Object.Destroy(target.gameObject);
-        EngineHost.RunFrames(2);
-        Assert.Empty(Object.FindObjectsOfType<MRRadarPointer>());
+        Settings.GameSettings.Instance.levelSettings.LevelName = "level06";
+        LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        EngineHost.RunFrames(5);
+        Assert.NotNull(Object.FindObjectOfType<Siren>());
+        Assert.NotNull(GameObject.Find("SirenButton"));
     }
 
     [Fact]
-    public void StaticPeopleTakeTheirAnimationFromTheLevelParameters()
+    public void RadarAndMapShowTheTowerAndTheCheckpointUntilItIsDestroyed()
     {
-        StaticHumanAnimatorController human = Scenes.StartGuiScene(Scenes.StaticPeople);
-        Assert.Equal((int)StaticCharacter.CharacterMode.Selling, Object.FindObjectOfType<StaticCharacter>().GetComponent<Animator>().GetInteger("Mode"));
+        Play("level46");
+        EngineHost.RunFrames(4);
+        Transform dot = GameObject.Find("TargetDot(Clone)").transform;
+        Assert.Equal(new Vector3(0f, 1f, -1f), dot.localPosition);
+        Assert.True(dot.GetComponent<Renderer>().enabled);
+        Assert.Equal(new Vector3(0f, -49f, 60f), GameObject.Find("TARGETPointer(Clone)").transform.position);
 
-        human.ElementSerializable = new LevelElementSerializable
-        {
-            TransformValue = new TransformValue(Vector3.zero, Quaternion.identity, Vector3.one),
-            ElementParameters = new Dictionary<object, object> { { "animationType", (int)humanAnimationType.waving } }
-        };
+        Assert.NotNull(GameObject.Find("EnemyDot(Clone)"));
+
+        Object.Destroy(Object.FindObjectsOfType<MRObjectDetectedOnRadar>().Single(o => o.objectType == Radar3DObjectType.TARGET).gameObject);
+        EngineHost.RunFrames(2);
+        Assert.Equal(new[] { "EnemyDot(Clone)", "ENEMYPointer(Clone)" }, Object.FindObjectsOfType<MRRadarPointer>().Select(p => p.name).OrderBy(n => n));
+    }
+
+    [Fact]
+    public void StaticPeopleOnTheQuayTakeTheirAnimationFromTheLevelFile()
+    {
+        Play("level31");
+        Assert.Equal((int)StaticCharacter.CharacterMode.Selling, Object.FindObjectOfType<StaticCharacter>().GetComponent<Animator>().GetInteger("Mode"));
+        StaticHumanAnimatorController human = Object.FindObjectOfType<StaticHumanAnimatorController>();
         Assert.True(human.humanAnimator.GetBool("waving"));
         Assert.Contains(human, LevelElementManager.Instance.Elements);
     }
 
     [Fact]
-    public void ImageEffectsRenderThroughTheirMaterialOnlyWhereSupported()
+    public void ImageEffectsOfTheDemoCameraRenderThroughTheirMaterialOnlyWhereSupported()
     {
-        ImageEffectBase[] effects = Scenes.StartGuiScene(Scenes.ImageEffectsCamera);
+        Scenes.RegisterAll();
+        EngineHost.Start("demo");
+        ImageEffectBase[] effects = GameObject.Find("SideCamera").GetComponents<ImageEffectBase>();
         EngineHost.Frame();
-        Assert.Equal(new[] { true, true, true, true, true, false }, effects.Select(e => e.enabled));
+        Assert.Equal(new[] { true, true, true, true, true }, effects.Select(e => e.enabled));
         Assert.Equal(0.25f, Material(effects[0]).GetFloat("_RampOffset"));
         Assert.Equal(50f * Mathf.Deg2Rad, Material(effects[3]).GetFloat("_Angle"));
         Assert.NotNull(Material(effects[2]));
 
         SystemInfo.supportsImageEffects = false;
-        effects = Scenes.StartGuiScene(Scenes.ImageEffectsCamera);
+        EngineHost.Start("demo");
+        effects = GameObject.Find("SideCamera").GetComponents<ImageEffectBase>();
         EngineHost.Frame();
         Assert.All(effects, e => Assert.False(e.enabled));
     }

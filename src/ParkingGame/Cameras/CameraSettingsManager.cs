@@ -82,6 +82,8 @@ namespace ParkingGame.Cameras
 		{
 			if (GameManager.Instance != null)
 			{
+				// The buttons of a game scene loaded before are gone with it.
+				buttons.Clear();
 				if (IntroCameraAnimations.Instance != null)
 				{
 					GameManager.Instance.VehicleLoaded += InitButtonEventsForIntroCamera;

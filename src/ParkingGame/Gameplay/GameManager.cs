@@ -254,13 +254,15 @@ namespace ParkingGame.Gameplay
 				&& settings.LevelName == gameSettings.loadedLevelSettings.LevelName;
 			gameSettings.loadedLevelSettings = new global::Settings.LevelSettings(settings);
 
+			IsLevelLoaded = false;
+			GameState = restart ? GameState.RestartingLevel : GameState.LoadingLevel;
+			// Raised while the old vehicle is still there: an intro stopped now sets the camera on it.
+			Raise(LevelPreload);
+
 			// Elements built now wait for VehicleLoaded instead of sizing themselves to the old vehicle.
 			Destroy(vehicleRoot);
 			Vehicle = null;
 			Trailers = null;
-			IsLevelLoaded = false;
-			GameState = restart ? GameState.RestartingLevel : GameState.LoadingLevel;
-			Raise(LevelPreload);
 
 			if (restart)
 			{

@@ -225,6 +225,7 @@ namespace UnityEngine
             List<Collider> colliders = new List<Collider>();
             List<WheelCollider> wheels = new List<WheelCollider>();
             List<Rigidbody> bodies = new List<Rigidbody>();
+            List<Joint> joints = new List<Joint>();
             foreach (GameObject go in EngineHost.SceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
@@ -232,6 +233,7 @@ namespace UnityEngine
                 {
                     if (c.destroyed) continue;
                     if (c is Rigidbody) bodies.Add((Rigidbody)c);
+                    else if (c is Joint) joints.Add((Joint)c);
                     else if (c is WheelCollider) { if (((Collider)c).enabled) wheels.Add((WheelCollider)c); }
                     else if (c is Collider && ((Collider)c).enabled) colliders.Add((Collider)c);
                 }
@@ -249,8 +251,9 @@ namespace UnityEngine
                 WheelCollider.Hold(body, own);
             }
             foreach (WheelCollider w in wheels) w.Turn(dt);
+            foreach (Joint j in joints) j.Follow(dt);
 
-            Dictionary<long, Pair> now = FindPairs(colliders);
+            Dictionary<long, Pair> now = FindPairs(colliders, joints);
             Dictionary<long, Pair> before = pairs;
             pairs = now;
             foreach (KeyValuePair<long, Pair> entry in now)
@@ -265,7 +268,7 @@ namespace UnityEngine
             Separate(now.Values);
         }
 
-        static Dictionary<long, Pair> FindPairs(List<Collider> colliders)
+        static Dictionary<long, Pair> FindPairs(List<Collider> colliders, List<Joint> joints)
         {
             int n = colliders.Count;
             Bounds[] bounds = new Bounds[n];
@@ -285,6 +288,7 @@ namespace UnityEngine
                     if (j == i || (owners[j] != null && j < i) || ReferenceEquals(owners[i], owners[j])) continue;
                     Collider a = colliders[i], b = colliders[j];
                     if (!bounds[i].Intersects(bounds[j])) continue;
+                    if (joints.Any(joint => joint.Joins(owners[i], owners[j]))) continue;
                     if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
                     long key = Key(a, b);
                     if (ignoredPairs.Contains(key)) continue;
