@@ -15,8 +15,10 @@ public static partial class Scenes
     /// <summary>
     /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
     /// music; the dimmer, keys and settings in common; in the game the level's services, the traffic on the city's
-    /// roads, the chase camera with its view buttons, the rest of the HUD and the level's managers, the time rewind, the
-    /// story and the end screen's next-mission buttons, then what scene adds; the vehicles with their cabin cameras.
+    /// roads, the chase camera with its view buttons, the level intro, the switches of single vehicles, the rest of the
+    /// HUD and the level's managers, the time rewind, the story and the end screen's next-mission buttons, then what
+    /// scene adds; the sceneries of the city, the harbour, the heliport, the airstrip and the airfield; the demo of the
+    /// test cars; the vehicles of every kind and the level elements.
     /// </summary>
     public static void RegisterAll(Action scene = null)
     {

@@ -248,6 +248,17 @@ public class VehicleAudioEffectsTests : FreshGame
     }
 
     [Fact]
+    public void OutOfFocusTheGameRunsAt30FramesAndBackInFocusAt60()
+    {
+        StartGame();
+        EngineHost.ApplicationPause(true);
+        Assert.Equal(30, Application.targetFrameRate);
+        EngineHost.ApplicationPause(false);
+        EngineHost.Frame();
+        Assert.Equal(60, Application.targetFrameRate);
+    }
+
+    [Fact]
     public void ImageEffectsOfTheDemoCameraRenderThroughTheirMaterialOnlyWhereSupported()
     {
         Scenes.RegisterAll();
