@@ -38,15 +38,6 @@ public static partial class Scenes
         Add<GameManager>("GameManager").enabled = false;
     }
 
-    /// <summary>The siren switch on the level's HUD (top left): a SwitchButton with its ToggleSirenCommand, and a siren with a light.</summary>
-    public static SwitchButton SirenSwitch()
-    {
-        Add<Siren>("Siren").light = Obj("SirenLight", null);
-        SwitchButton button = Gui<SwitchButton>("SirenButton", GameObject.Find("GUICamera").transform, -540f, 250f, 100f, 100f);
-        button.gameObject.AddComponent<ToggleSirenCommand>();
-        return button;
-    }
-
     /// <summary>
     /// A menu window that slides in from the right (x = 1280), in real time (also over a paused level), to where it
     /// stands: in front of the menus that stay behind it.

@@ -14,16 +14,18 @@ public static partial class Scenes
 
     /// <summary>
     /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
-    /// music; the dimmer, keys and settings in common; the city's roads; in the game the level's services, the traffic,
-    /// the chase camera with its view buttons, the rest of the HUD and the level's managers, the time rewind, the
-    /// story and the end screen's next-mission buttons, then what scene adds; the vehicles with their cabin cameras.
+    /// music; the dimmer, keys and settings in common; in the game the level's services and menus, the traffic, the
+    /// chase camera with its view buttons, the level intro, the switches of single vehicles, the rest of the HUD and the
+    /// level's managers, the time rewind, the story and the end screen's next-mission buttons, then what scene adds; the
+    /// sceneries of the city (with its roads), the harbour, the heliport, the airstrip and the airfield; the demo of the
+    /// test cars; the vehicles of every kind and the level elements.
     /// </summary>
     public static void RegisterAll(Action scene = null)
     {
         Layers();
         EngineHost.RegisterScene("loading", () => { Loading(); GraphicsQuality(); });
         EngineHost.RegisterScene("menu", () => { Menu(); MenuServices(); Audio(); MissionMenu(); });
-        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); });
+        EngineHost.RegisterScene("common", () => { Common(); CommonServices(); LoadingHint(); StandaloneHelpers(); });
         EngineHost.RegisterScene("garage", () => { });
         EngineHost.RegisterScene("empty", () => { });
         EngineHost.RegisterScene("game", () =>
@@ -35,6 +37,9 @@ public static partial class Scenes
             TrafficManagers();
             CameraRig();
             ViewButtons();
+            IntroCamera();
+            CameraTargetButtons();
+            VehicleSwitches();
             LevelHud(Hud());
             LevelManagers();
             TimeRewind();
@@ -42,10 +47,16 @@ public static partial class Scenes
             if (scene != null) scene();
         });
         EngineHost.RegisterScene("game_city", () => { City(); CityRoads(); });
+        EngineHost.RegisterScene("game_harbour", Harbour);
+        EngineHost.RegisterScene("game_heliport", Heliport);
+        EngineHost.RegisterScene("game_airstrip", Airstrip);
+        EngineHost.RegisterScene("game_airfield", Airfield);
+        EngineHost.RegisterScene("demo", Demo);
         for (int i = 0; i < VehicleCount; i++)
         {
             string name = "Vehicle" + i;
-            EngineHost.RegisterPrefab("Prefabs/Vehicles/" + name, () => { GameObject vehicle = CabinCar(); vehicle.name = name; return vehicle; });
+            Func<GameObject> build = Vehicles[i];
+            EngineHost.RegisterPrefab("Prefabs/Vehicles/" + name, () => { GameObject vehicle = build(); vehicle.name = name; return vehicle; });
         }
         EngineHost.RegisterPrefab("Prefabs/Levels/ParkingPlace", ParkingPlace);
         EngineHost.RegisterPrefab("Prefabs/Levels/Waypoint", Waypoint);
@@ -53,6 +64,10 @@ public static partial class Scenes
         EngineHost.RegisterPrefab("Prefabs/Levels/TrafficRoutes", TrafficRoutes);
         EngineHost.RegisterPrefab("Prefabs/Levels/TrafficGroupTrigger", TrafficTrigger);
         EngineHost.RegisterPrefab("Prefabs/Levels/HintsTrigger", HintsTrigger);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Checkpoint", Checkpoint);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Seller", Seller);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Spectator", Spectator);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Cargo", Cargo);
     }
 
     /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles.</summary>
@@ -320,22 +335,23 @@ public static partial class Scenes
     // ---- prefabs ----
 
     /// <summary>
-    /// A car: an empty root with the car body (4 m long) on the "Vehicle" layer, its engine, the dynamics that
-    /// downloaded car settings are applied through, its collider in the collider holder, and four wheels; the rear
+    /// A car: an empty root with the car body (4 m long unless given) on the "Vehicle" layer, its engine, the dynamics
+    /// that downloaded car settings are applied through, its collider in the collider holder, and four wheels; the rear
     /// ones are driven, the front ones steer.
     /// </summary>
-    static GameObject Vehicle()
+    static GameObject Vehicle(float length = 4f)
     {
         GameObject root = Obj("Vehicle", null);
         GameObject body = Shape(Obj("Car", root.transform, typeof(Car), typeof(Rigidbody), typeof(Drivetrain), typeof(CarDynamics), typeof(TouchScreenCarController), typeof(ParkingGame.Statistics.VehicleStatsMeter)),
-            new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, 4f));
+            new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, length));
         body.layer = VehicleLayer;
         body.GetComponent<Rigidbody>().mass = 1200f;
         BoxCollider box = Add<BoxCollider>("Body", Obj("Colliders", body.transform).transform);
         box.gameObject.layer = VehicleLayer;
         box.center = new Vector3(0f, 1f, 0f);
-        box.size = new Vector3(2f, 1f, 4f);
-        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
+        box.size = new Vector3(2f, 1f, length);
+        float axle = length / 2f - 0.6f;
+        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, axle), new Vector3(0.8f, 0.5f, axle), new Vector3(-0.8f, 0.5f, -axle), new Vector3(0.8f, 0.5f, -axle) })
         {
             Wheel wheel = Add<Wheel>("Wheel", body.transform);
             wheel.gameObject.AddComponent<WheelCollider>();
