@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using CyroRex;
+using IAP;
 using ParkingGame;
 using ParkingGame.Cameras;
 using ParkingGame.GameConfiguration;
@@ -14,21 +16,24 @@ using ParkingGame.Waypoints;
 using UnityEngine;
 
 /// <summary>
-/// The level's other features: the rest of the HUD, the level's managers, the time rewind and the story's menus, which
-/// the game scene holds; and
-/// the elements a level file holds (coins, mines, obstacles, bus stops, points of interest, the story), which are
-/// placed when the level's data is loaded.
+/// The level's other features: the rest of the HUD, the level's managers, the menus a crash opens, the time rewind
+/// and the story's menus, which the game scene holds; the city's solid objects; and the elements the level files
+/// place (coins, mines, obstacles, bus stops, points of interest, the story, ...), registered as prefabs under
+/// "Prefabs/Levels/", with the scenery segment they stream in.
 /// </summary>
 public static partial class Scenes
 {
-    /// <summary>The level's managers with their HUD parts: mines and the coin counter.</summary>
+    /// <summary>The level's managers: mines, the coin counter, the ghost, the level-type table and the bus's parts.</summary>
     static void LevelManagers()
     {
         Add<MineManager>("MineManager");
         CoinCounter();
+        Ghost();
+        LevelTypes();
+        BusParts();
     }
 
-    /// <summary>The time bars with their star, the comfort points and the braking meter.</summary>
+    /// <summary>The time bars with their star, the comfort points, the braking meter, the follow indicator, and the level and mode labels.</summary>
     static void LevelHud(Transform hud)
     {
         ProgressBar progress = Add<ProgressBar>("ProgressBar", hud);
@@ -43,6 +48,10 @@ public static partial class Scenes
 
         Add<ComfortBar>("ComfortBar", hud).scores = Font("ComfortPoints", hud);
         Add<BrakingMeter>("BrakingMeter", hud).brakingBar = Add<exSprite>("BrakingBar", hud);
+        FollowHud(hud);
+
+        Text("LevelNumber", hud).gameObject.AddComponent<SetLevelName>();
+        Text("ModeName", hud).gameObject.AddComponent<SetGameModeName>().displayNames = new[] { new SetGameModeName.GameModeDisplay { gameMode = GameMode.Required, displayName = "MISSIONS" } };
     }
 
     static exSpriteAnimation StarSprite(string name, Transform parent)
@@ -66,26 +75,79 @@ public static partial class Scenes
         return box;
     }
 
-    /// <summary>Places a level element as the level loader does: instantiated from its prefab, then moved to its place.</summary>
-    static T Place<T>(Vector3 position, Func<T> prefab) where T : Component
+    static BoxCollider Solid(string name, Transform parent, Vector3 position, Vector3 size)
     {
-        T element = (T)UnityEngine.Object.Instantiate(EngineHost.CreatePrefab(() => prefab().gameObject).GetComponent<T>());
-        element.name = element.name.Replace("(Clone)", "");
-        element.transform.position = position;
-        return element;
+        BoxCollider box = Add<BoxCollider>(name, parent);
+        box.transform.position = position;
+        box.size = size;
+        return box;
     }
 
-    /// <summary>The level-type table: the level being loaded is of the default type, which scores and times as given.</summary>
-    public static void LevelTypeOverride(ScoringMode scoring, TimeFlow time)
+    // ---- level types, points of interest, bus ----
+
+    /// <summary>
+    /// The level-type table: the bus levels (11 to 15) are scored by comfort and timed upwards, level17 is scored by
+    /// drift against the count-down, level18 is a time trial timed upwards; every other level is parked against the
+    /// count-down (the default settings).
+    /// </summary>
+    static void LevelTypes()
     {
+        Dictionary<string, LevelType> types = new Dictionary<string, LevelType>
+        {
+            { "level11", LevelType.Comfort }, { "level12", LevelType.Comfort }, { "level13", LevelType.Comfort }, { "level14", LevelType.Comfort },
+            { "level15", LevelType.Comfort }, { "level17", LevelType.Drift }, { "level18", LevelType.TimeTrial }
+        };
         LevelTypeManager manager = Add<LevelTypeManager>("LevelTypeManager");
         manager.levelTypeSettingsAsset = ScriptableObject.CreateInstance<LevelTypeSettings>();
-        manager.levelTypeSettingsAsset.levelTypeData.Add(new LevelNameType { levelName = Settings.GameSettings.Instance.levelSettings.LevelName });
-        LevelTypeManager.SpecificSettings settings = new LevelTypeManager.SpecificSettings { scoringMode = scoring, timeFlow = time, timeoutBehavoiur = TimeoutBehaviour.EndGame };
-        manager.levelTypeSettings = new List<LevelTypeManager.LevelTypeSpecificSettings> { new LevelTypeManager.LevelTypeSpecificSettings { settings = settings } };
+        foreach (string level in LevelDataManager.Instance.GetLevelList(GameMode.Required))
+        {
+            LevelType type;
+            types.TryGetValue(level, out type);
+            manager.levelTypeSettingsAsset.levelTypeData.Add(new LevelNameType { levelName = level, levelType = type });
+        }
+        manager.defaultSettings = LevelSettings(ScoringMode.Time, TimeFlow.Decrease);
+        manager.levelTypeSettings = new List<LevelTypeManager.LevelTypeSpecificSettings>
+        {
+            new LevelTypeManager.LevelTypeSpecificSettings { levelType = LevelType.TimeTrial, settings = LevelSettings(ScoringMode.Time, TimeFlow.Increase) },
+            new LevelTypeManager.LevelTypeSpecificSettings { levelType = LevelType.Drift, settings = LevelSettings(ScoringMode.Drift, TimeFlow.Decrease) },
+            new LevelTypeManager.LevelTypeSpecificSettings { levelType = LevelType.Comfort, settings = LevelSettings(ScoringMode.Comfort, TimeFlow.Increase) }
+        };
     }
 
-    // ---- pickups, mines, obstacles ----
+    static LevelTypeManager.SpecificSettings LevelSettings(ScoringMode scoring, TimeFlow time)
+    {
+        return new LevelTypeManager.SpecificSettings { isMinimapEnabled = true, scoringMode = scoring, timeFlow = time, timeoutBehavoiur = TimeoutBehaviour.EndGame };
+    }
+
+    /// <summary>
+    /// The points-of-interest manager of the missions (hidden in free drive), and free drive's, for which finding the
+    /// last point ends the drive.
+    /// </summary>
+    static void PointsOfInterestManagers()
+    {
+        Transform missions = Obj("MissionPoints", null, typeof(DisableObjectInMode)).transform;
+        missions.GetComponent<DisableObjectInMode>().gameMode = new[] { GameMode.Sandbox };
+        Add<PointsOfInterestManager>("PointsOfInterestManager", missions);
+        Transform search = Obj("SearchPoints", null, typeof(ToggleObjectInSandboxMode)).transform;
+        search.GetComponent<ToggleObjectInSandboxMode>().ActiveInSandbox = true;
+        Add<PointsOfInterestManager>("PointsOfInterestManager", search).allowGameFinishOnLastPoint = true;
+    }
+
+    /// <summary>
+    /// The bus's parts, there only for the bus (Vehicle5): its comfort points, which hide the driving controls during a
+    /// bus stop's cut scene, and the HUD's door button shown after a bus stop.
+    /// </summary>
+    static void BusParts()
+    {
+        EnableObjectForVehicle bus = Obj("BusOnly", null, typeof(EnableObjectForVehicle)).GetComponent<EnableObjectForVehicle>();
+        bus.vehicles = new[] { VehicleType.Vehicle5 };
+        Add<ComfortPoints>("ComfortPoints", bus.transform).objectsToDisableOnCutScene = Array.ConvertAll(new[] { "ThrottleLever", "SteeringLever", "GearUpButton", "GearDownButton" }, GameObject.Find);
+        EnableObjectForVehicle busHud = Obj("BusHud", Hud(), typeof(EnableObjectForVehicle)).GetComponent<EnableObjectForVehicle>();
+        busHud.vehicles = bus.vehicles;
+        Gui<ChangeDoorCommand>("ChangeDoorButton", busHud.transform, 0f, -250f).GetComponent<Button>().buttonAnimationType = Button.ButtonAnimationType.None;
+    }
+
+    // ---- pickups ----
 
     /// <summary>The pickup list and the HUD counter of the run's coins.</summary>
     public static void CoinCounter()
@@ -94,132 +156,94 @@ public static partial class Scenes
         Obj("CollectedCoins", Hud(), typeof(exSpriteFont), typeof(Label), typeof(DisplayItemCount), typeof(CollectedCoinsDisplay)).GetComponent<DisplayItemCount>().animate = false;
     }
 
-    /// <summary>A coin with its saved GUID, taken by driving through it.</summary>
-    public static PersistentCoin Coin(string name, string guid, Vector3 position)
-    {
-        return Place(position, () =>
-        {
-            PersistentCoin coin = Trigger(name, new Vector3(2f, 2f, 1f)).gameObject.AddComponent<PersistentCoin>();
-            coin.elementGUID = guid;
-            return coin;
-        });
-    }
+    // ---- ghost and follow ----
 
-    /// <summary>A mine: a 2 m trigger on the road, blasting 10 m around.</summary>
-    public static Mine Mine(Vector3 position)
+    /// <summary>The ghost of a level's recorded run (Resources/Ghosts/&lt;level&gt;): a car shape without a collider, shown while it plays.</summary>
+    static void Ghost()
     {
-        return Place(position, () =>
-        {
-            Mine mine = Trigger("Mine", new Vector3(2f, 2f, 2f)).gameObject.AddComponent<Mine>();
-            mine.explosionRadius = 10f;
-            return mine;
-        });
-    }
-
-    /// <summary>A traffic cone that falls the way it is hit, costing penalty seconds; its right side faces along right.</summary>
-    public static AnimatedObstacle Cone(string name, Vector3 position, Vector3 right)
-    {
-        AnimatedObstacle cone = Place(position, () =>
-        {
-            BoxCollider box = Add<BoxCollider>(name);
-            box.size = new Vector3(0.5f, 1f, 0.5f);
-            box.center = Vector3.up * 0.5f;
-            Animation falls = box.gameObject.AddComponent<Animation>();
-            falls.AddClip(new AnimationClip { length = 1f }, "fallForward");
-            falls.AddClip(new AnimationClip { length = 1f }, "fallBackward");
-            return box.gameObject.AddComponent<AnimatedObstacle>();
-        });
-        cone.collisionPenalty = 5f;
-        cone.transform.rotation = Quaternion.LookRotation(Vector3.Cross(right, Vector3.up));
-        return cone;
-    }
-
-    // ---- comfort, drift, points of interest ----
-
-    /// <summary>Comfort driving: the points, and the door button shown after a bus stop.</summary>
-    public static void ComfortDriving()
-    {
-        Add<ComfortPoints>("ComfortPoints").objectsToDisableOnCutScene = new[] { GameObject.Find("ThrottleLever") };
-        Gui<ChangeDoorCommand>("ChangeDoorButton", Hud(), 0f, -250f).GetComponent<Button>().buttonAnimationType = Button.ButtonAnimationType.None;
-    }
-
-    /// <summary>A bus stop on the route, 60 s from the last one; its outside camera looks from the side.</summary>
-    public static BusStop BusStop(int index, Vector3 position)
-    {
-        return Place(position, () =>
-        {
-            BusStop stop = Trigger("BusStop" + index, new Vector3(6f, 3f, 2f)).gameObject.AddComponent<BusStop>();
-            stop.index = index;
-            stop.busOutsideCameraYaw = 90f;
-            stop.busOutsideCameraDistance = 12f;
-            stop.busOutsideCameraPich = 15f;
-            return stop;
-        });
+        Add<GhostManager>("GhostManager").ghost = Shape(Obj("Ghost", null), new Vector3(0f, 1f, 0f), new Vector3(2f, 1f, 4f)).transform;
     }
 
     /// <summary>
-    /// The drift HUD: the level total, the running drift and its multiplier (a drift starts above 3 m/s and 10 degrees);
-    /// and the steering lever: right of its rest point steers right.
+    /// The follow levels' HUD: the distance bar (too far below 0.3, too close above 0.7) with the visibility and
+    /// distance timers; hidden in other levels.
     /// </summary>
-    public static void DriftPoints()
+    static void FollowHud(Transform hud)
     {
-        AnalogBarController steer = Gui<AnalogBarController>("SteeringLever", Hud(), -450f, -250f, 360f, 120f);
-        steer.type = AnalogBarController.AnalogBarControllerType.horizontal;
-        steer.gameObject.AddComponent<ObserverCollider>();
-        steer.leverTrans = Obj("Lever", steer.transform).transform;
-        steer.leverTrans_MAX = Obj("LeverMax", steer.transform).transform;
-        steer.leverTrans_MAX.localPosition = new Vector3(150f, 0f, 0f);
-        steer.barRedParent = Obj("BarRed", steer.transform).transform;
-        steer.barGreenParent = Obj("BarGreen", steer.transform).transform;
-
-        PointsManager points = Add<PointsManager>("PointsManager", Hud());
-        points.debugTitles = Obj("DebugTitles", points.transform);
-        points.totalPointValueTxt = Font("DriftTotal", points.transform);
-        points.txtObject = Obj("DriftText", points.transform, typeof(GuiTranslateObject)).GetComponent<GuiTranslateObject>();
-        points.currentPointValueTxt = Font("DriftPoints", points.txtObject.transform);
-        points.currentMultiplierTxt = Font("DriftMultiplier", points.txtObject.transform);
-        points.startVelocity = 3f;
-        points.endVelocity = 1f;
-        points.startAngle = 10f;
-        points.endAngle = 5f;
-        points.endAngleDurationTime = 0.5f;
-        points.startSlipRatio = -100f;
-        points.addMultiplierTimeInterval = 1f;
-        points.velocityFactor = 1f;
-        points.angleFactor = 1f;
+        FollowIndicator indicator = Add<FollowIndicator>("FolowIndicator", hud);
+        indicator.roundProgressVisibility = Add<RoundProgress>("VisibilityTimer", indicator.transform);
+        indicator.roundProgressDistance = Add<RoundProgress>("DistanceTimer", indicator.transform);
+        BarProgress bar = Add<BarProgress>("DistanceBar", indicator.transform);
+        bar.bar = Quad("Bar", bar.transform, 0f, 0f, 300f, 20f).transform;
+        bar.barSprite = bar.bar.gameObject.AddComponent<exSprite>();
+        bar.colorZones = new[]
+        {
+            new BarProgress.ColorZone { changeValue = 0.3f, color = Color.green, zoneIndicator = Add<exSprite>("FarMark", bar.transform) },
+            new BarProgress.ColorZone { changeValue = 0.7f, color = Color.red, zoneIndicator = Add<exSprite>("CloseMark", bar.transform) }
+        };
+        indicator.barProgress = bar;
     }
 
-    /// <summary>A point of interest (a 4 m trigger) giving 30 s, whose visited state the rewind records.</summary>
-    public static PointOfInterest PointOfInterest(Vector3 position)
+    // ---- crash and continue menus ----
+
+    /// <summary>
+    /// The menus CrashHandling opens after a crash ("Crash...") or when the time is up ("Continue..."), each sliding
+    /// up from below the screen: watching a video ad, buying unlimited chances or more time, or spending a continue
+    /// bought with coins continues the level, the other button ends it; and the popups of a cancelled or failed video.
+    /// </summary>
+    static void CrashMenus()
     {
-        return Place(position, () =>
+        foreach (string when in new[] { "Crash", "Continue" })
         {
-            GameObject go = Trigger("PointOfInterest", new Vector3(4f, 3f, 2f)).gameObject;
-            PointOfInterest point = go.AddComponent<PointOfInterest>();
-            point.visualGameObject = Obj("Visual", go.transform, typeof(MeshRenderer));
-            point.visualRenderer = point.visualGameObject.GetComponent<MeshRenderer>();
-            point.visualRenderer.material = new Material(Shader.Find("Diffuse"));
-            point.materialColorPropertyName = "_Color";
-            point.visualsColor = new Color(1f, 1f, 0f, 0.5f);
-            point.colorChangeSpeed = 1f;
-            point.visualToCollidrScaleFactor = 1f;
-            go.AddComponent<PointOfInterestRecorder>();
-            return point;
-        });
+            ContinueMenu(when + "VideoAdMenu").gameObject.AddComponent<WatchVideoAdCondition>().videosMenuName = when + "VideoAdMenu";
+            ContinueMenu(when + "IAPMenu").gameObject.AddComponent<IAPCondition>().itemID = when == "Crash" ? IAPItemID.iap_unlimited_chances : IAPItemID.iap_more_time;
+            ContinueMenu(when + "CurrencyMenu").gameObject.AddComponent<GameItemCondition>().itemID = GameItemID.continue_level;
+        }
+        foreach (string popup in new[] { "VideoAdCanceledMenu", "VideoAdNotAvailableMenu" })
+        {
+            MenuWindow window = SlidingWindow(popup);
+            window.windowType = MenuWindowType.PopupWindow;
+            Gui<CloseMenuCommand>(popup.Replace("Menu", "Close"), window.transform, 250f, -230f).menuName = popup;
+        }
+    }
+
+    /// <summary>A crash menu with its continue button (a conditional button, e.g. "CrashVideoAdContinue") and its end button ("CrashVideoAdEnd").</summary>
+    static ConditionalButton ContinueMenu(string name)
+    {
+        MenuWindow menu = SlidingWindow(name);
+        ConditionalButton continueButton = Gui<ConditionalButton>(name.Replace("Menu", "Continue"), menu.transform, 250f, -230f);
+        continueButton.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
+        continueButton.gameObject.AddComponent<FinishCrashHandlingCommand>().result = FinishCrashHandlingCommand.CrashHandlingResult.Continue;
+        Gui<FinishCrashHandlingCommand>(name.Replace("Menu", "End"), menu.transform, -250f, -230f).result = FinishCrashHandlingCommand.CrashHandlingResult.EndGame;
+        return continueButton;
+    }
+
+    /// <summary>A menu window that slides up from below the screen in 0.3 s of real time; closed, it waits there.</summary>
+    static MenuWindow SlidingWindow(string name)
+    {
+        MenuWindow menu = Window(name);
+        GameObjectAnimation slide = menu.gameObject.AddComponent<GameObjectAnimation>();
+        slide.animationTime = 0.3f;
+        slide.timeMode = AnimationContainers.TimeMode.RealTime;
+        slide.actionOnAwake = GameObjectAnimation.ActionOnAwake.Rewind;
+        slide.animationData = new[] { new AnimationData { isUsed = true, positionFrom = new Vector3(0f, -720f, 0f), positionTo = Vector3.zero } };
+        return menu;
     }
 
     // ---- time rewind ----
 
     /// <summary>
-    /// The rewind button on the HUD with an icon that fades while rewinding; the rewind menu with a button that scrubs
-    /// back (2 s a second while held) and buttons that resume, at once or in bullet time.
+    /// The rewind button on the HUD, shown while the recorder offers a rewind on demand, with an icon that fades in
+    /// real time while rewinding; the rewind menu with a button that scrubs back (2 s a second while held) and buttons
+    /// that resume, at once or in bullet time.
     /// </summary>
     static void TimeRewind()
     {
         ToggleView view = UnityEngine.Object.FindObjectOfType<ToggleView>();
-        Gui<StartRewindCommand>("RewindButton", Hud(), 580f, 100f, 100f, 100f);
+        Gui<StartRewindCommand>("RewindButton", Hud(), 580f, 100f, 100f, 100f).gameObject.AddComponent<ShowElementWithRewindOnDemand>();
         GameObjectAnimation fade = Add<exSprite>("RewindIcon", Hud()).gameObject.AddComponent<GameObjectAnimation>();
         fade.animationData = new AnimationData[] { new AnimationData(), new AnimationData(), new AnimationData(), new AnimationData(), new AnimationData { isUsed = true, alphaFrom = 1f, alphaTo = 0.3f } };
+        fade.timeMode = AnimationContainers.TimeMode.RealTime;
         fade.gameObject.AddComponent<MakeSpriteTransparentWithGameRecorderState>().stateTransparent = GameStateRecorder.RecorderState.Rewinding;
 
         Transform menu = Window("TimeRewind").transform;
@@ -233,44 +257,6 @@ public static partial class Scenes
         bulletTime.toggleViewInstance = view;
         bulletTime.stopMethod = GameStateRecorder.StopRewindMethod.BulletTime;
         foreach (Button button in menu.GetComponentsInChildren<Button>()) button.buttonAnimationType = Button.ButtonAnimationType.None;
-    }
-
-    // ---- follow-vehicle finish, parking outline ----
-
-    /// <summary>
-    /// A follow level: the followed car, 20 m ahead being ideal, and the HUD's distance bar (too far below 0.3, too
-    /// close above 0.7) with the visibility and distance timers; 5 s out of the bracket fails the level.
-    /// </summary>
-    public static void FollowVehicle()
-    {
-        FollowIndicator indicator = Add<FollowIndicator>("FolowIndicator", Hud());
-        indicator.roundProgressVisibility = Add<RoundProgress>("VisibilityTimer", indicator.transform);
-        indicator.roundProgressDistance = Add<RoundProgress>("DistanceTimer", indicator.transform);
-        BarProgress bar = Add<BarProgress>("DistanceBar", indicator.transform);
-        bar.bar = Quad("Bar", bar.transform, 0f, 0f, 300f, 20f).transform;
-        bar.barSprite = bar.bar.gameObject.AddComponent<exSprite>();
-        bar.colorZones = new[]
-        {
-            new BarProgress.ColorZone { changeValue = 0.3f, color = Color.green, zoneIndicator = Add<exSprite>("FarMark", bar.transform) },
-            new BarProgress.ColorZone { changeValue = 0.7f, color = Color.red, zoneIndicator = Add<exSprite>("CloseMark", bar.transform) }
-        };
-        indicator.barProgress = bar;
-        Add<FollowVehicleFinish>("FollowVehicleFinish").followedVehicle = Obj("FollowedCar", null).transform;
-    }
-
-    /// <summary>The parking place's outline: tiles around the vehicle's footprint, a moving arrow and an area shown once the course is done.</summary>
-    public static VehiclePlacement ParkingOutline(Vector3 position, float yaw)
-    {
-        VehiclePlacement outline = Place(position, () =>
-        {
-            VehiclePlacement placement = Add<VehiclePlacement>("ParkingOutline");
-            placement.outlineTile = Shape(Obj("Tile", null), Vector3.zero, Vector3.one);
-            placement.pointer = Obj("Arrow", null);
-            placement.stretchableArea = Add<WaypointVisual>("Area");
-            return placement;
-        });
-        outline.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
-        return outline;
     }
 
     // ---- story ----
@@ -307,63 +293,235 @@ public static partial class Scenes
         return window;
     }
 
-    /// <summary>The level's story element: the dialog at its start and at its end, each line one speaker's.</summary>
-    public static StoryLevelElement StoryDialogs(StoryLevelElement.LineData[] start, StoryLevelElement.LineData[] end)
-    {
-        return Place(Vector3.zero, () =>
-        {
-            StoryLevelElement element = Add<StoryLevelElement>("Story");
-            element.storyStartData = new StoryLevelElement.StoryData { dialogText = start };
-            element.storyData = new StoryLevelElement.StoryData { dialogText = end };
-            return element;
-        });
-    }
-
-    // ---- scene objects by mode and vehicle, labels, triggers ----
+    // ---- the city's solid objects ----
 
     /// <summary>
-    /// Objects shown by game mode and vehicle, the mode and level labels, and the scenery's triggers on the road:
-    /// a trigger that signals an animated object (z 6), the crane of a bridge (z 10) and the next scenery segment (z 16).
+    /// The city's solid objects (layer Default), which a crash in play hits, left of the street the levels drive in
+    /// (the roads are on the right): the house fronts at x -13.5 from z -20 to 120 and two cars parked at the kerb.
+    /// They are a scenery piece (streaming in another segment clears them), batched once the level is loaded. In the
+    /// missions a barrier closes the street 25 behind the start; in free drive a camera renders the city once instead.
     /// </summary>
-    public static void SceneryObjects()
+    static void CitySolidObjects()
     {
-        Obj("HiddenInSandbox", null, typeof(DisableObjectInMode)).GetComponent<DisableObjectInMode>().gameMode = new[] { GameMode.Sandbox };
-        Obj("SandboxOnly", null, typeof(ToggleObjectInSandboxMode)).GetComponent<ToggleObjectInSandboxMode>().ActiveInSandbox = true;
-        Obj("TruckOnly", null, typeof(EnableObjectForVehicle)).GetComponent<EnableObjectForVehicle>().vehicles = new[] { VehicleType.Vehicle7 };
-        Obj("NotForTruck", null, typeof(EnableObjectForVehicle)).GetComponent<EnableObjectForVehicle>().vehicles = new[] { VehicleType.Vehicle0 };
-        Text("LevelNumber", Hud()).gameObject.AddComponent<SetLevelName>();
-        Text("ModeName", Hud()).gameObject.AddComponent<SetGameModeName>().displayNames = new[] { new SetGameModeName.GameModeDisplay { gameMode = GameMode.Required, displayName = "MISSIONS" } };
-
-        GameObject gate = Trigger("GateTrigger", new Vector3(6f, 3f, 1f)).gameObject;
-        gate.transform.position = new Vector3(0f, 1f, 6f);
-        gate.AddComponent<TriggerObject>();
-        gate.AddComponent<UniversalTrigger>().AnimObject = Obj("Gate", null);
-
-        Animation crane = Obj("DzwigAnim", null, typeof(Animation)).GetComponent<Animation>();
-        foreach (string clip in new[] { "idle", "down", "up" }) crane.AddClip(new AnimationClip { length = 1f }, clip);
-        crane.Play("idle");
-        BoxCollider bridge = Trigger("BridgeTrigger", new Vector3(6f, 3f, 1f));
-        bridge.transform.position = new Vector3(0f, 1f, 10f);
-        bridge.gameObject.AddComponent<BridgeTrigger>();
-
-        BoxCollider segment = Trigger("SegmentTrigger", new Vector3(6f, 3f, 1f));
-        segment.transform.position = new Vector3(0f, 1f, 16f);
-        segment.gameObject.AddComponent<LoadLevelAdditiveTrigger>().levelToLoad = "game_harbour";
-        EngineHost.RegisterScene("game_harbour", () => Obj("Harbour", null));
+        Transform city = Obj("CityBlocks", null, typeof(NestedLevelElement), typeof(StaticBatchingAfterLevelLoaded)).transform;
+        Solid("HouseFronts", city, new Vector3(-13.5f, 2f, 50f), new Vector3(1f, 4f, 140f));
+        Solid("ParkedCar1", city, new Vector3(-9.5f, 1f, 58f), new Vector3(2f, 1.5f, 4f));
+        Solid("ParkedCar2", city, new Vector3(-9.5f, 1f, 66f), new Vector3(2f, 1.5f, 4f));
+        Solid("StreetBarrier", city, new Vector3(0f, 1f, -25f), new Vector3(24f, 2f, 1f)).gameObject.AddComponent<DisableObjectInMode>().gameMode = new[] { GameMode.Sandbox };
+        Obj("CitySnapshotCamera", city, typeof(ToggleObjectInSandboxMode), typeof(Camera), typeof(DestroyOnGameManagerAwake)).GetComponent<ToggleObjectInSandboxMode>().ActiveInSandbox = true;
     }
 
-    /// <summary>Fireworks over the road (a level element): two particle systems and a sound, once the vehicle drives in.</summary>
-    public static FireworksTrigger Fireworks(Vector3 position)
+    /// <summary>
+    /// The scenery segment "game_harbour", streamed in by the level element SceneryStreaming: a quay (a scenery piece)
+    /// 100 to 140 ahead, a crane whose trigger lowers it while the vehicle is under it (z 120), and a gate whose
+    /// trigger signals it as the vehicle drives through (z 110).
+    /// </summary>
+    static void Harbour()
     {
-        return Place(position, () =>
-        {
-            FireworksTrigger fireworks = Trigger("Fireworks", new Vector3(6f, 3f, 1f)).gameObject.AddComponent<FireworksTrigger>();
-            fireworks.gameObject.AddComponent<AudioSource>();
-            fireworks.rootAnim = Obj("Rockets", fireworks.transform).transform;
-            fireworks.fireworksAnim1 = Add<ParticleSystem>("Rocket1", fireworks.rootAnim);
-            fireworks.fireworksAnim2 = Add<ParticleSystem>("Rocket2", fireworks.rootAnim);
-            fireworks.fireworksSounds = new[] { Resources.Load<AudioClip>("Sounds/Fireworks") };
-            return fireworks;
-        });
+        Transform harbour = Obj("Harbour", null, typeof(NestedLevelElement)).transform;
+        Solid("Quay", harbour, new Vector3(12f, 1f, 120f), new Vector3(2f, 2f, 40f));
+        Animation crane = Obj("DzwigAnim", harbour, typeof(Animation)).GetComponent<Animation>();
+        crane.AddClip(new AnimationClip { length = 1f, wrapMode = WrapMode.Loop }, "idle");
+        foreach (string clip in new[] { "down", "up" }) crane.AddClip(new AnimationClip { length = 1f }, clip);
+        crane.Play("idle");
+        BoxCollider bridge = Trigger("BridgeTrigger", new Vector3(8f, 3f, 2f));
+        bridge.transform.SetParent(harbour, false);
+        bridge.transform.position = new Vector3(0f, 1.5f, 120f);
+        bridge.gameObject.AddComponent<BridgeTrigger>();
+        BoxCollider gate = Trigger("GateTrigger", new Vector3(8f, 3f, 2f));
+        gate.transform.SetParent(harbour, false);
+        gate.transform.position = new Vector3(0f, 1.5f, 110f);
+        gate.gameObject.AddComponent<TriggerObject>();
+        gate.gameObject.AddComponent<UniversalTrigger>().AnimObject = Obj("Gate", harbour);
+    }
+
+    // ---- level elements ----
+
+    /// <summary>The prefabs of the level elements the level files place, and the scenery segment they stream in.</summary>
+    static void LevelElements()
+    {
+        EngineHost.RegisterPrefab("Prefabs/Levels/TruckParkingPlace", TruckParkingPlace);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Coin", Coin);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Mine", Mine);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Cone", () => Cone("Cone").gameObject);
+        EngineHost.RegisterPrefab("Prefabs/Levels/ConeRow", ConeRow);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Barrier", Barrier);
+        EngineHost.RegisterPrefab("Prefabs/Levels/BusStop", BusStop);
+        EngineHost.RegisterPrefab("Prefabs/Levels/PointOfInterest", PointOfInterest);
+        EngineHost.RegisterPrefab("Prefabs/Levels/StoryYard", StoryYard);
+        EngineHost.RegisterPrefab("Prefabs/Levels/DriftPoints", DriftPoints);
+        EngineHost.RegisterPrefab("Prefabs/Levels/FollowFinish", FollowFinish);
+        EngineHost.RegisterPrefab("Prefabs/Levels/GhostStart", () => Trigger("GhostStart", new Vector3(6f, 3f, 1f)).gameObject.AddComponent<GhostTrigger>().gameObject);
+        EngineHost.RegisterPrefab("Prefabs/Levels/Fireworks", Fireworks);
+        EngineHost.RegisterPrefab("Prefabs/Levels/SceneryStreaming", SceneryStreaming);
+        EngineHost.RegisterScene("game_harbour", Harbour);
+    }
+
+    /// <summary>
+    /// The truck's parking place: outline tiles around the footprint of the vehicle and each trailer, an arrow moving
+    /// into it, and an area shown once the course is done; parking in it precisely ends the level.
+    /// </summary>
+    static GameObject TruckParkingPlace()
+    {
+        VehiclePlacement placement = Obj("TruckParkingPlace", null, typeof(LevelElement), typeof(VehiclePlacement), typeof(PreciseParkingFinish)).GetComponent<VehiclePlacement>();
+        placement.outlineTile = Shape(Obj("Tile", null), Vector3.zero, Vector3.one);
+        placement.pointer = Shape(Obj("Arrow", null), Vector3.zero, Vector3.one);
+        placement.stretchableArea = Add<WaypointVisual>("Area");
+        return placement.gameObject;
+    }
+
+    /// <summary>A coin (its GUID from the level file), taken by driving through it: a 2 m trigger whose visual plays its pickup clip (0.5 s).</summary>
+    static GameObject Coin()
+    {
+        PersistentCoin coin = Trigger("Coin", new Vector3(2f, 2f, 1f)).gameObject.AddComponent<PersistentCoin>();
+        PickupAnimationController visual = Add<PickupAnimationController>("Visual", coin.transform);
+        visual.idleClipName = "spin";
+        visual.pickupClipName = "pickup";
+        Animation clips = visual.gameObject.AddComponent<Animation>();
+        clips.AddClip(new AnimationClip { length = 1f, wrapMode = WrapMode.Loop }, "spin");
+        clips.AddClip(new AnimationClip { length = 0.5f }, "pickup");
+        return coin.gameObject;
+    }
+
+    /// <summary>A mine: a 2 m trigger on the road, blasting 10 m around, with a warning sign that goes after the first run.</summary>
+    static GameObject Mine()
+    {
+        Mine mine = Trigger("Mine", new Vector3(2f, 2f, 2f)).gameObject.AddComponent<Mine>();
+        mine.explosionRadius = 10f;
+        Obj("WarningSign", mine.transform, typeof(DestroyAfterGame));
+        return mine.gameObject;
+    }
+
+    /// <summary>A traffic cone (0.5 x 1 x 0.5) that falls the way it is hit, costing 5 penalty seconds; it falls forward when hit along its right.</summary>
+    static AnimatedObstacle Cone(string name)
+    {
+        BoxCollider box = Add<BoxCollider>(name);
+        box.size = new Vector3(0.5f, 1f, 0.5f);
+        box.center = Vector3.up * 0.5f;
+        Animation falls = box.gameObject.AddComponent<Animation>();
+        falls.AddClip(new AnimationClip { length = 1f }, "fallForward");
+        falls.AddClip(new AnimationClip { length = 1f }, "fallBackward");
+        AnimatedObstacle cone = box.gameObject.AddComponent<AnimatedObstacle>();
+        cone.collisionPenalty = 5f;
+        return cone;
+    }
+
+    /// <summary>A row of two cones whose places the level file gives ("childrenTransforms"), batched once the level is loaded.</summary>
+    static GameObject ConeRow()
+    {
+        ObstacleWithChild row = Obj("ConeRow", null, typeof(ObstacleWithChild), typeof(StaticBatchingAfterLevelLoadedObstacles)).GetComponent<ObstacleWithChild>();
+        row.childTransforms = new[] { Cone("ConeA").transform, Cone("ConeB").transform };
+        foreach (Transform cone in row.childTransforms) cone.SetParent(row.transform, false);
+        return row.gameObject;
+    }
+
+    /// <summary>A road barrier (3 x 1 x 0.5) that stays where it is; hitting it costs 5 penalty seconds.</summary>
+    static GameObject Barrier()
+    {
+        BoxCollider box = Add<BoxCollider>("Barrier");
+        box.size = new Vector3(3f, 1f, 0.5f);
+        box.center = Vector3.up * 0.5f;
+        box.gameObject.AddComponent<Obstacle>().collisionPenalty = 5f;
+        return box.gameObject;
+    }
+
+    /// <summary>A bus stop (its index from the level file), 60 s from the last one; its outside camera looks from the side.</summary>
+    static GameObject BusStop()
+    {
+        BusStop stop = Trigger("BusStop", new Vector3(6f, 3f, 2f)).gameObject.AddComponent<BusStop>();
+        stop.busOutsideCameraYaw = 90f;
+        stop.busOutsideCameraDistance = 12f;
+        stop.busOutsideCameraPich = 15f;
+        return stop.gameObject;
+    }
+
+    /// <summary>A point of interest (a 4 m trigger) giving 30 s, whose visited state the rewind records.</summary>
+    static GameObject PointOfInterest()
+    {
+        GameObject go = Trigger("PointOfInterest", new Vector3(4f, 3f, 2f)).gameObject;
+        PointOfInterest point = go.AddComponent<PointOfInterest>();
+        point.visualGameObject = Obj("Visual", go.transform, typeof(MeshRenderer));
+        point.visualRenderer = point.visualGameObject.GetComponent<MeshRenderer>();
+        point.visualRenderer.material = new Material(Shader.Find("Diffuse"));
+        point.materialColorPropertyName = "_Color";
+        point.visualsColor = new Color(1f, 1f, 0f, 0.5f);
+        point.colorChangeSpeed = 1f;
+        point.visualToCollidrScaleFactor = 1f;
+        go.AddComponent<PointOfInterestRecorder>();
+        return go;
+    }
+
+    /// <summary>The story of the yard: the boss sends the driver to park in the yard, and praises the parking.</summary>
+    static GameObject StoryYard()
+    {
+        StoryLevelElement story = Add<StoryLevelElement>("StoryYard");
+        story.storyStartData = new StoryLevelElement.StoryData { dialogText = new[] { Says("Boss", "Park the car", "in the yard"), Says("Driver", "On my way") } };
+        story.storyData = new StoryLevelElement.StoryData { dialogText = new[] { Says("Boss", "Well done") } };
+        return story.gameObject;
+    }
+
+    static StoryLevelElement.LineData Says(string speaker, params string[] lines)
+    {
+        return new StoryLevelElement.LineData { characterName = speaker, lines = lines };
+    }
+
+    /// <summary>
+    /// A drift level's points (it stands at the screen's centre for the GUI camera): the level total, the running
+    /// drift and its multiplier, which slide in while drifting. A drift starts above 3 m/s and 10 degrees of slip.
+    /// </summary>
+    static GameObject DriftPoints()
+    {
+        PointsManager points = Obj("DriftPoints", null, typeof(LevelElement), typeof(PointsManager)).GetComponent<PointsManager>();
+        points.debugTitles = Obj("DebugTitles", points.transform);
+        points.totalPointValueTxt = Font("DriftTotal", points.transform);
+        points.totalPointValueTxt.transform.localPosition = new Vector3(0f, 250f, 100f);
+        points.txtObject = Obj("DriftText", points.transform, typeof(GuiTranslateObject)).GetComponent<GuiTranslateObject>();
+        points.txtObject.transform.localPosition = new Vector3(0f, 150f, 100f);
+        points.txtObject.hideOrDeltaPos = new Vector3(0f, 300f, 0f);
+        points.txtObject.delta = true;
+        points.txtObject.hideAtAwake = true;
+        points.currentPointValueTxt = Font("DriftPoints", points.txtObject.transform);
+        points.currentMultiplierTxt = Font("DriftMultiplier", points.txtObject.transform);
+        points.startVelocity = 3f;
+        points.endVelocity = 1f;
+        points.startAngle = 10f;
+        points.endAngle = 5f;
+        points.endAngleDurationTime = 0.5f;
+        points.startSlipRatio = -100f;
+        points.addMultiplierTimeInterval = 1f;
+        points.velocityFactor = 1f;
+        points.angleFactor = 1f;
+        return points.gameObject;
+    }
+
+    /// <summary>A follow level's finish: the ghost kept about 20 m ahead; 5 s out of the bracket fail the level, its course done wins it.</summary>
+    static GameObject FollowFinish()
+    {
+        return Obj("FollowFinish", null, typeof(LevelElement), typeof(FollowVehicleFinish));
+    }
+
+    /// <summary>Fireworks over the road: two particle systems and a sound, once the vehicle drives in.</summary>
+    static GameObject Fireworks()
+    {
+        FireworksTrigger fireworks = Trigger("Fireworks", new Vector3(6f, 3f, 1f)).gameObject.AddComponent<FireworksTrigger>();
+        fireworks.gameObject.AddComponent<AudioSource>();
+        fireworks.rootAnim = Obj("Rockets", fireworks.transform).transform;
+        fireworks.fireworksAnim1 = Add<ParticleSystem>("Rocket1", fireworks.rootAnim);
+        fireworks.fireworksAnim2 = Add<ParticleSystem>("Rocket2", fireworks.rootAnim);
+        fireworks.fireworksSounds = new[] { Resources.Load<AudioClip>("Sounds/Fireworks") };
+        return fireworks.gameObject;
+    }
+
+    /// <summary>The connector to the next scenery segment: a trigger across the road that streams in "game_harbour".</summary>
+    static GameObject SceneryStreaming()
+    {
+        ScenerySegmentConnectorElement connector = Obj("SceneryStreaming", null, typeof(LevelElement), typeof(ScenerySegmentConnectorElement)).GetComponent<ScenerySegmentConnectorElement>();
+        BoxCollider trigger = Trigger("HarbourTrigger", new Vector3(12f, 3f, 1f));
+        trigger.center = Vector3.up * 1.5f;
+        trigger.transform.SetParent(connector.transform, false);
+        LoadLevelAdditiveTrigger load = trigger.gameObject.AddComponent<LoadLevelAdditiveTrigger>();
+        load.levelToLoad = "game_harbour";
+        connector.loadLevelTriggers = new[] { load };
+        return connector.gameObject;
     }
 }

@@ -198,20 +198,6 @@ public static partial class Scenes
         return page;
     }
 
-    /// <summary>The vertical throttle/brake lever (collider 100x400, rest at 0, top at 150) feeding PlayerInput.</summary>
-    public static AnalogBarController ThrottleLever()
-    {
-        IdleGameManager();
-        Add<PlayerInput>("PlayerInput");
-        AnalogBarController lever = Gui<ObserverCollider>("ThrottleBar", null, 0f, 0f, 100f, 400f).gameObject.AddComponent<AnalogBarController>();
-        lever.leverTrans = Obj("Lever", lever.transform).transform;
-        lever.leverTrans_MAX = Obj("LeverMax", lever.transform).transform;
-        lever.leverTrans_MAX.localPosition = new Vector3(0f, 150f, 0f);
-        lever.barRedParent = Obj("BarRed", lever.transform).transform;
-        lever.barGreenParent = Obj("BarGreen", lever.transform).transform;
-        return lever;
-    }
-
     /// <summary>A 300x100 selector of three states (default 1), each showing its own object.</summary>
     public static EnablingStateControll Selector()
     {

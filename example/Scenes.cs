@@ -16,7 +16,8 @@ public static partial class Scenes
     /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
     /// music; the dimmer, keys and settings in common; in the game the level's services, the traffic on the city's
     /// roads, the chase camera with its view buttons, the rest of the HUD and the level's managers, the time rewind, the
-    /// story and the end screen's next-mission buttons, then what scene adds; the vehicles with their cabin cameras.
+    /// story, the crash menus and the end screen's next-mission buttons, then what scene adds; the city with its solid
+    /// objects; the vehicles with their cabin cameras; the level elements that level files place.
     /// </summary>
     public static void RegisterAll(Action scene = null)
     {
@@ -39,9 +40,14 @@ public static partial class Scenes
             LevelManagers();
             TimeRewind();
             Story();
+            CrashMenus();
             if (scene != null) scene();
         });
-        EngineHost.RegisterScene("game_city", City);
+        EngineHost.RegisterScene("game_city", () =>
+        {
+            City();
+            CitySolidObjects();
+        });
         for (int i = 0; i < VehicleCount; i++)
         {
             string name = "Vehicle" + i;
@@ -50,6 +56,7 @@ public static partial class Scenes
         EngineHost.RegisterPrefab("Prefabs/Levels/ParkingPlace", ParkingPlace);
         EngineHost.RegisterPrefab("Prefabs/Levels/Waypoint", Waypoint);
         EngineHost.RegisterPrefab("Prefabs/Particles/waypoint", () => Obj("waypoint", null, typeof(WaypointVisual)));
+        LevelElements();
     }
 
     /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles.</summary>
@@ -198,7 +205,7 @@ public static partial class Scenes
         Add<CrashHandling>("CrashHandling");
         Add<GameStateRecorder>("GameStateRecorder");
         Add<WaypointManager>("WaypointManager");
-        Add<PointsOfInterestManager>("PointsOfInterestManager");
+        PointsOfInterestManagers();
         Add<PlayerInput>("PlayerInput");
         Add<HideLoadingScreenDelay>("LoadingScreen");
 
@@ -211,15 +218,25 @@ public static partial class Scenes
         label.icons = new[] { Add<exSprite>("WarningIcon", label.transform).gameObject };
         Add<MessageManager>("MessageManager");
 
-        Gui<CloseMenuCommand>("ResumeButton", Window("PauseMenu").transform, 0f, 0f).menuName = "PauseMenu";
+        // PauseManager pauses for the pause menu first (at once when the app goes to the background).
+        Add<PauseManager>("PauseManager");
+        PauseMenu();
         Window("EndGameMenu");
         Window("CongratulationsMenu");
-        Add<PauseManager>("PauseManager");
         EndScreen(hud);
         Add<AddCurrencyRewardAtEndOfGame>("CurrencyReward");
         ParkingIndicator(hud);
         StarsBar(hud);
-        Throttle(hud);
+        DrivingControls(hud);
+    }
+
+    /// <summary>The pause menu, which pauses play while open: its resume button, and a button back to the main menu.</summary>
+    static void PauseMenu()
+    {
+        MenuWindow menu = Window("PauseMenu");
+        menu.gameObject.AddComponent<GameplayPausingMenu>();
+        Gui<CloseMenuCommand>("ResumeButton", menu.transform, 0f, 0f).menuName = "PauseMenu";
+        Gui<LoadLevelCommand>("MenuButton", menu.transform, -250f, 0f).levelName = UnitySceneManager.MenuSceneName;
     }
 
     static void EndScreen(Transform hud)
@@ -281,14 +298,28 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The pedal lever: up from its rest point is throttle, down is brake.</summary>
-    static void Throttle(Transform hud)
+    /// <summary>
+    /// The driving controls: the pedal lever (up from its rest point is throttle, down is brake), the steering lever
+    /// (right of its rest point steers right) and the gear buttons, forward (GearUp) and reverse (GearDown).
+    /// </summary>
+    static void DrivingControls(Transform hud)
     {
-        AnalogBarController lever = Gui<AnalogBarController>("ThrottleLever", hud, 540f, -160f, 120f, 360f);
+        Lever("ThrottleLever", hud, 540f, -160f, AnalogBarController.AnalogBarControllerType.vertical);
+        Lever("SteeringLever", hud, -450f, -100f, AnalogBarController.AnalogBarControllerType.horizontal);
+        Gui<GearCommand>("GearUpButton", hud, 400f, 60f, 100f, 80f).action = PlayerInput.InputActions.GearUp;
+        Gui<GearCommand>("GearDownButton", hud, 400f, -30f, 100f, 80f).action = PlayerInput.InputActions.GearDown;
+    }
+
+    /// <summary>A lever (120 wide, 360 long) whose end is 150 from its rest point along its type's axis.</summary>
+    static void Lever(string name, Transform hud, float x, float y, AnalogBarController.AnalogBarControllerType type)
+    {
+        bool vertical = type == AnalogBarController.AnalogBarControllerType.vertical;
+        AnalogBarController lever = Gui<AnalogBarController>(name, hud, x, y, vertical ? 120f : 360f, vertical ? 360f : 120f);
+        lever.type = type;
         lever.gameObject.AddComponent<ObserverCollider>();
         lever.leverTrans = Obj("Lever", lever.transform).transform;
         lever.leverTrans_MAX = Obj("LeverMax", lever.transform).transform;
-        lever.leverTrans_MAX.localPosition = new Vector3(0f, 150f, 0f);
+        lever.leverTrans_MAX.localPosition = vertical ? new Vector3(0f, 150f, 0f) : new Vector3(150f, 0f, 0f);
         lever.barRedParent = Obj("BarRed", lever.transform).transform;
         lever.barGreenParent = Obj("BarGreen", lever.transform).transform;
     }
@@ -323,10 +354,18 @@ public static partial class Scenes
         return root;
     }
 
-    /// <summary>The parking place: its trigger is sized to the vehicle when it loads; parking in it precisely ends the level.</summary>
+    /// <summary>
+    /// The parking place: its trigger is sized to the vehicle when it loads, with a frame around it, an arrow moving
+    /// into it, and an area and a down arrow shown once the course is done; parking in it precisely ends the level.
+    /// </summary>
     static GameObject ParkingPlace()
     {
-        return Obj("ParkingPlace", null, typeof(LevelElement), typeof(VehicleVisualPlacement), typeof(PreciseParkingFinish));
+        VehicleVisualPlacement place = Obj("ParkingPlace", null, typeof(LevelElement), typeof(VehicleVisualPlacement), typeof(PreciseParkingFinish)).GetComponent<VehicleVisualPlacement>();
+        place.frame = Shape(Obj("Frame", null, typeof(FrameVisual)), Vector3.zero, Vector3.one).GetComponent<FrameVisual>();
+        place.pointer = Shape(Obj("Arrow", null), Vector3.zero, Vector3.one);
+        place.stretchableArea = Shape(Obj("Area", null, typeof(WaypointVisual)), Vector3.zero, Vector3.one).GetComponent<WaypointVisual>();
+        place.arrowDown = Shape(Obj("ArrowDown", null), Vector3.zero, Vector3.one);
+        return place.gameObject;
     }
 
     static GameObject Waypoint()

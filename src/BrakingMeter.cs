@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Scales the braking bar width from currentValue each frame while a vehicle exists.
+/// Scales the braking bar width from currentValue, the player's brake input, each frame while a
+/// vehicle exists.
 /// </summary>
 public class BrakingMeter : MonoBehaviour {
 
@@ -17,6 +18,7 @@ public class BrakingMeter : MonoBehaviour {
 		if(ParkingGame.Gameplay.GameManager.Instance.Vehicle == null)
 			return;
 
+		currentValue = PlayerInput.Instance.Brakes;
 		if (brakingBar != null)
 			UpdateBar();
 	}

@@ -5,7 +5,7 @@ public class DestroyAfterGame : MonoBehaviour
 {
 	void Start ()
 	{
-
+		GameManager.Instance.GameRestart += HandleGameRestart;
 	}
 
 	/// <summary>

@@ -57,6 +57,17 @@ public class PlayerInput : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A discrete action (a gear change) for whoever listens to ActionInputRegistered.
+	/// </summary>
+	public void RegisterActionInput(InputActions action, params object[] param)
+	{
+		if (ActionInputRegistered != null)
+		{
+			ActionInputRegistered(action, param);
+		}
+	}
+
+	/// <summary>
 	/// The value of the first live, active and enabled control of that name; 0 without one.
 	/// </summary>
 	private float GetValue(string controllName)

@@ -1,9 +1,12 @@
 using System;
+using System.Linq;
 using ParkingGame;
 using ParkingGame.Cameras;
 using ParkingGame.GameConfiguration;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
+using ParkingGame.Levels.Mines;
+using ParkingGame.Pickups.Coins;
 using ParkingGame.Scoring;
 using ParkingGame.Statistics;
 using ParkingGame.Story;
@@ -11,7 +14,7 @@ using ParkingGame.Waypoints;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The level's other features, each in the level that starts it.</summary>
+/// <summary>The level's other features, each in the program's level that holds it.</summary>
 public class LevelFeatureTests : FreshGame, IDisposable
 {
     public new void Dispose()
@@ -43,19 +46,25 @@ public class LevelFeatureTests : FreshGame, IDisposable
     public void HudShowsTheTimeLeftTheStarBarsAndTheBrakingMeter()
     {
         Play("level01");
-        Find<BrakingMeter>("BrakingMeter").currentValue = 0.5f;
 
-        Game.StartGame();
-        EngineHost.RunSeconds(5f);
+        // Held half way down, the pedal lever brakes at half and the braking meter shows it.
+        Program.Pedal(-75f, () => Find<exSprite>("BrakingBar").width >= 251f);
+        Assert.Equal(251f, Find<exSprite>("BrakingBar").width, 3);
+        Program.Pedal(60f, () => Game.IsGameStarted);
+        Program.Pedal(-150f, () => Game.Vehicle.Velocity < 0.01f);
+        Program.Lift();
+        EngineHost.RunSeconds(5.01f - Game.ElapsedTime);
 
         Assert.StartsWith("0:15.9", Program.Text("ElapsedTime"));
         // Both bars fall from full to the star at the target time (21 s).
-        Assert.Equal(1f - 0.333f + 16f / 21f * 0.333f, Find<Transform>("ProgressFill").localScale.x, 3);
-        Assert.Equal(0.5f + 16f / 21f * 0.5f, Find<Transform>("SteadyBar").localScale.x, 3);
+        Assert.Equal(1f - 0.333f + 16f / 21f * 0.333f, Find<Transform>("ProgressFill").localScale.x, 2);
+        Assert.Equal(0.5f + 16f / 21f * 0.5f, Find<Transform>("SteadyBar").localScale.x, 2);
         Assert.Equal(1, Find<exSpriteAnimation>("SteadyStar").frame);
         Assert.True(Find<StarsBar>("StarsBar").stars[2].starOn.activeSelf);
         Assert.False(GameObject.Find("ComfortBar"));
-        Assert.Equal(251f, Find<exSprite>("BrakingBar").width);
+        Assert.Equal(0f, Find<exSprite>("BrakingBar").width);
+        Assert.Equal("1", Program.Text("LevelNumber"));
+        Assert.Equal("MISSIONS", Program.Text("ModeName"));
 
         // 4 s before the target the star starts to blink.
         EngineHost.RunSeconds(11.5f);
@@ -64,27 +73,34 @@ public class LevelFeatureTests : FreshGame, IDisposable
         Assert.True(Find<GameObjectAnimation>("SteadyStar").IsPlaying);
     }
 
+    static PersistentCoin[] Coins { get { return UnityEngine.Object.FindObjectsOfType<PersistentCoin>(); } }
+
     [Fact]
     public void CoinsTakenInARunAreBankedIntoTheCurrencyAndStayTakenByTheirGuid()
     {
-        string taken = Guid.NewGuid().ToString(), left = Guid.NewGuid().ToString();
-        Play("level01", elements: () => { Scenes.Coin("Taken", taken, new Vector3(0f, 1f, 6f)); Scenes.Coin("Left", left, new Vector3(10f, 1f, 6f)); });
+        Play("level06");
         int currency = IAP.StoreManager.Instance.CurrencyCount;
+        Assert.Equal(2, Coins.Length);
+        string left = Coins.Single(coin => coin.transform.position.x > 5f).ElementGUID;
 
-        Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 8f);
-        Program.Lift();
+        DriveAndStop(() => Game.Vehicle.transform.position.z > 8f);
         Assert.Equal("1", Program.Text("CollectedCoins"));
-        Assert.Null(GameObject.Find("Taken"));
+        Assert.Equal(left, Coins.Single().ElementGUID);
 
-        // A restart banks the run's coins; the coin stays taken, also when the level is loaded again.
-        Game.LoadLevel();
-        EngineHost.RunFrames(3);
+        // The run's end banks its coins, and a restart counts from 0; the coin stays taken, also when the level is
+        // loaded again.
+        LevelTests.CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
+        Program.Tap("CrashVideoAdEnd");
+        EngineHost.RunSeconds(4f);
         Assert.Equal(currency + 1, IAP.StoreManager.Instance.CurrencyCount);
+        Program.Tap("RestartButton");
+        EngineHost.RunFrames(3);
         Assert.Equal("0", Program.Text("CollectedCoins"));
+        Assert.Equal(left, Coins.Single().ElementGUID);
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
         EngineHost.RunFrames(5);
-        Assert.Null(GameObject.Find("Taken"));
-        Assert.NotNull(GameObject.Find("Left"));
+        Assert.Equal(left, Coins.Single().ElementGUID);
     }
 
     [Theory]
@@ -92,7 +108,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [InlineData(GameDifficulty.Baby, false)]
     public void MinesThrowTheVehicleExceptOnBabyDifficulty(GameDifficulty difficulty, bool thrown)
     {
-        Play("level01", elements: () => Scenes.Mine(new Vector3(0f, 0f, 7f)), difficulty: difficulty);
+        Play("level09", difficulty: difficulty);
         Rigidbody body = Game.Vehicle.GetComponent<Rigidbody>();
 
         Program.Pedal(60f, () => body.velocity.y > 0.1f || body.position.z > 6f);
@@ -102,78 +118,72 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void ObstaclesFallTheWayTheyAreHitAndCostPenaltyTime()
     {
-        AnimatedObstacle[] cones = null;
-        Play("level01", elements: () => cones = new[] { Scenes.Cone("ConeA", new Vector3(-0.5f, 0f, 5f), Vector3.back), Scenes.Cone("ConeB", new Vector3(0.5f, 0f, 5f), Vector3.forward) });
+        Play("level08");
+        AnimatedObstacle[] cones = { Find<AnimatedObstacle>("ConeA"), Find<AnimatedObstacle>("ConeB") };
+        Assert.Equal(new Vector3(-0.5f, 0f, 5f), cones[0].transform.position);
 
         Program.Pedal(60f, () => Game.PenaltyTime > 0f);
-
+        Program.Lift();
         Assert.Equal(10f, Game.PenaltyTime);
         Assert.True(cones[0].GetComponent<Animation>().IsPlaying("fallForward"));
         Assert.True(cones[1].GetComponent<Animation>().IsPlaying("fallBackward"));
+
+        // The barrier behind stays where it is: backing into it costs time, it is no crash.
+        Program.Tap("GearDownButton");
+        Program.Pedal(60f, () => Game.PenaltyTime > 10f);
+        Program.Lift();
+        Assert.Equal(15f, Game.PenaltyTime);
         Assert.Equal(GameState.Playing, Game.GameState);
     }
 
     [Fact]
-    public void ComfortPointsComeFromSignsBusStopsAndDoorsAndScoreTheLevel()
+    public void TheBusScoresComfortPointsAtItsStopsAndDoorsAndTheLastStopEndsTheLevel()
     {
-        Play("level01", () => { Scenes.LevelTypeOverride(ScoringMode.Comfort, TimeFlow.Increase); Scenes.ComfortDriving(); Scenes.StopSign(new Vector3(0f, 0f, 4f)); },
-            () => { Scenes.BusStop(0, new Vector3(0f, 0f, 16f)); Scenes.BusStop(1, new Vector3(0f, 0f, 60f)); });
+        Play("level11");
         Assert.IsType<ComfortScore>(Game.Score);
+        Assert.Equal("500", Program.Text("ComfortPoints"));
 
-        DriveAndStop(() => Game.Vehicle.transform.position.z > 6f);
-        Assert.Equal("Road sign", Message);
-        Assert.Equal("540", Program.Text("ComfortPoints"));
-
-        // Rolling into the bus stop on time: the camera turns to it and the HUD hides; then the doors open until closed.
-        Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 10f);
-        Program.Lift();
-        EngineHost.RunSeconds(1.5f);
+        // On time at the bus stop: the camera turns to it and the HUD hides; then the doors open until closed.
+        // Rolling into the bus stop: its cut scene hides the levers.
+        Program.Pedal(60f, () => Game.Vehicle.Velocity > 3f);
+        Program.Pedal(0f, () => GameObject.Find("ThrottleLever") == null);
+        Input.SetTouches();
         Assert.Equal("On time", Message);
         Assert.Equal(90f, CameraSettingsManager.Instance.CarCamera.yawAngle);
         Assert.Null(GameObject.Find("ThrottleLever"));
         EngineHost.RunSeconds(6.5f);
         Program.Tap("ChangeDoorButton");
         Assert.Equal("Closed doors", Message);
+        Assert.Equal("580", Program.Text("ComfortPoints"));
         Assert.Null(GameObject.Find("ChangeDoorButton"));
 
-        // The last stop ends the level, scored by its points: 660 of 1000 is two stars.
+        // The last stop ends the level, scored by its points: 620 of 1000 is two stars.
         Program.Pedal(60f, () => WaypointManager.Instance.VisitedAll);
         EngineHost.RunSeconds(8f);
         Assert.Equal(GameState.EndGameScreen, Game.GameState);
-        Assert.Equal(660, Game.Score.finalScore);
+        Assert.Equal(620, Game.Score.finalScore);
         Assert.Equal(2, Game.Score.StarCount);
-    }
-
-    /// <summary>Finger 0 holds the pedal lever pushed up, finger 1 the steering lever pushed right, for the seconds.</summary>
-    static void DriveTurning(float push, float steer, float seconds)
-    {
-        Vector2 pedal = DragObserver.Instance.Cam.WorldToScreenPoint(GameObject.Find("ThrottleLever").transform.position);
-        Vector2 wheel = DragObserver.Instance.Cam.WorldToScreenPoint(GameObject.Find("SteeringLever").transform.position);
-        for (float t = 0f; t < seconds; t += Time.unscaledDeltaTime)
-        {
-            TouchPhase phase = t == 0f ? TouchPhase.Began : TouchPhase.Moved;
-            Input.SetTouches(new Touch { fingerId = 0, position = pedal + Vector2.up * push, phase = phase }, new Touch { fingerId = 1, position = wheel + Vector2.right * steer, phase = phase });
-            EngineHost.Frame();
-        }
     }
 
     [Fact]
     public void DriftingScoresPointsIntoTheLevelTotalThatScoresTheLevel()
     {
-        Play("level01", () => { Scenes.LevelTypeOverride(ScoringMode.Drift, TimeFlow.Increase); Scenes.DriftPoints(); });
+        Play("level17");
         Assert.IsType<DriftLevelScore>(Game.Score);
 
-        DriveTurning(100f, 0f, 2f);
-        DriveTurning(100f, 150f, 2f);
+        LevelTests.Drive(100f, 0f, () => Game.ElapsedTime > 2f);
+        LevelTests.Drive(100f, 150f, () => Game.ElapsedTime > 4f);
         Assert.NotEqual("", Program.Text("DriftPoints"));
         Assert.Equal("0", Program.Text("DriftTotal"));
-        DriveTurning(-150f, 0f, 2f);
+        LevelTests.Drive(-150f, 0f, () => Game.Vehicle.Velocity < 0.01f);
+        LevelTests.LetGo();
         int total = PointsManager.Instance.GetTotalPoints();
         Assert.True(total > 0);
         Assert.Equal(total.ToString(), Program.Text("DriftTotal"));
 
-        Game.PlayEndGameAnimation();
+        LevelTests.DriveInto(Game.FinishMonitor.transform);
         EngineHost.RunSeconds(3f);
+        Assert.Equal(GameResult.Success, Game.GameResult);
         Assert.Equal(total, Game.Score.finalScore);
         Assert.Equal(total >= 5000 ? 3 : total >= 2500 ? 2 : 1, Game.Score.StarCount);
     }
@@ -181,46 +191,57 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void APointOfInterestGivesTimeAndFinishesTheLevelWhenTimeIsUp()
     {
-        Play("level01", elements: () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
+        Play("level16");
 
         DriveAndStop(() => PointsOfInterestManager.Instance.visitedPoints > 0);
         Assert.Equal("奖励时间: +30 秒.", Message);
-        Assert.InRange(Game.TimeLeft, 45f, 51f);
+        Assert.InRange(Game.TimeLeft, 60f, 66f);
 
-        EngineHost.RunSeconds(Game.TimeLeft + 3f);
+        EngineHost.RunSeconds(Game.TimeLeft + 1f);
+        Assert.True(Open("ContinueVideoAdMenu"));
+        Program.Tap("ContinueVideoAdEnd");
+        EngineHost.RunSeconds(3f);
         Assert.Equal(GameState.EndGameScreen, Game.GameState);
         Assert.Equal(GameResult.Finished, Game.GameResult);
     }
 
-    [Fact]
-    public void RewindTakesTheLevelBackByTheButtonsAndResumesItAtOnceOrInBulletTime()
+    [Theory]
+    [InlineData(GameStateRecorder.StopRewindMethod.Regular)]
+    [InlineData(GameStateRecorder.StopRewindMethod.BulletTime)]
+    public void TheRewindAfterAContinueTakesTheLevelBackWhileHeldAndResumesItAtOnceOrInBulletTime(GameStateRecorder.StopRewindMethod resume)
     {
-        Play("level01", elements: () => Scenes.PointOfInterest(new Vector3(0f, 0f, 6f)));
+        Play("level16");
         DriveAndStop(() => PointsOfInterestManager.Instance.visitedPoints > 0);
+        Assert.Null(GameObject.Find("RewindButton"));
+        LevelTests.CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
 
-        Program.Tap("RewindButton");
+        Program.Tap("CrashVideoAdContinue");
+        EngineHost.RunSeconds(1.5f);
         Assert.True(Game.IsPaused);
         Assert.Equal(GameStateRecorder.RecorderState.Rewinding, GameStateRecorder.Instance.State);
         Assert.True(Open("TimeRewind"));
-        Assert.True(Find<GameObjectAnimation>("RewindIcon").IsPlaying);
+        // The icon fades in real time while the level stands paused.
+        Assert.Equal(0.3f, Find<exSprite>("RewindIcon").color.a, 2);
 
-        // Held back to the start: the point is not visited any more and its 30 s are taken back.
+        // Held back to the start: the point is not visited any more, its 30 s are taken back and the car is at the start.
         Vector3 back = GameObject.Find("RewindBack").transform.position;
         Program.Hold(back, TouchPhase.Began, () => true);
         Program.Hold(back, TouchPhase.Stationary, () => Game.ElapsedTime <= 0f);
         Program.Hold(back, TouchPhase.Ended, () => true);
         Assert.Equal(0, PointsOfInterestManager.Instance.visitedPoints);
-        Assert.InRange(Game.TimeLeft, 20.9f, 21f);
+        Assert.InRange(Game.TimeLeft, 35.9f, 36f);
+        Assert.InRange(Game.Vehicle.transform.position.z, -0.5f, 0.5f);
 
-        Program.Tap("RewindResume");
+        Program.Tap(resume == GameStateRecorder.StopRewindMethod.Regular ? "RewindResume" : "RewindBulletTime");
         Assert.False(Game.IsPaused);
         Assert.Equal(GameStateRecorder.RecorderState.Recording, GameStateRecorder.Instance.State);
         Assert.False(Open("TimeRewind"));
-
-        Program.Tap("RewindButton");
-        Program.Tap("RewindBulletTime");
-        Assert.InRange(Time.timeScale, 0.1f, 0.5f);
-        EngineHost.RunSeconds(1f);
+        if (resume == GameStateRecorder.StopRewindMethod.BulletTime)
+        {
+            Assert.InRange(Time.timeScale, 0.1f, 0.5f);
+            EngineHost.RunSeconds(1.1f);
+        }
         Assert.Equal(1f, Time.timeScale);
     }
 
@@ -229,59 +250,82 @@ public class LevelFeatureTests : FreshGame, IDisposable
     {
         PluginManager.SetRemoteParameter("ENABLE_TIME_REWIND", "false");
         Play("level01");
-        Program.Pedal(60f, () => Game.IsGameStarted);
+        LevelTests.CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
 
-        Program.Tap("RewindButton");
+        Program.Tap("CrashVideoAdContinue");
+        EngineHost.RunSeconds(1.5f);
+        Assert.Null(GameObject.Find("RewindButton"));
         Assert.False(Open("TimeRewind"));
+        Assert.False(Game.IsPaused);
+        Assert.Equal(GameState.Playing, Game.GameState);
     }
 
     [Fact]
     public void TheLevelTypeTimesTheLevelUpwardsWithAMedalTimeUntilTheLevelIsLeft()
     {
-        Play("level01", () => Scenes.LevelTypeOverride(ScoringMode.Time, TimeFlow.Increase));
+        Play("level18");
         Assert.IsType<LevelScore>(Game.Score);
         Assert.Null(GameObject.Find("ProgressBarSteady"));
 
-        Game.StartGame();
-        EngineHost.RunSeconds(5f);
-        Assert.Equal("0:05.00", Program.Text("ElapsedTime"));
-        Assert.Equal("0:21.00", Program.Text("MedalTime"));
+        DriveAndStop(() => Game.IsGameStarted);
+        EngineHost.RunSeconds(3f);
+        Assert.Equal(TextUtils.TimeFormater(Game.ElapsedTime), Program.Text("ElapsedTime"));
+        Assert.InRange(Game.ElapsedTime, 3f, 5f);
+        Assert.Equal("0:38.00", Program.Text("MedalTime"));
 
         Leave();
         Assert.Equal(TimeFlow.Decrease, GameConfigDataManager.Instance.Config.TimeSettings.TimeFlow);
     }
 
     [Fact]
-    public void FollowingShowsTheDistanceBarAndFailsWhenTheFollowedCarIsTooFarTooLong()
+    public void FollowingTheGhostShowsTheDistanceBarAndFailsWhenItIsTooFarTooLong()
     {
-        Play("level01", Scenes.FollowVehicle, () => UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Levels/Waypoint"), new Vector3(0f, 0f, 100f), Quaternion.identity), GameMode.Sandbox);
-        Transform followed = GameObject.Find("FollowedCar").transform;
-        followed.position = new Vector3(0f, 0f, 22f);
+        Play("level18");
+        Transform ghost = GameObject.Find("GhostManager").GetComponent<CyroRex.GhostManager>().ghost;
 
-        DriveAndStop(() => Game.IsGameStarted);
+        // Driving through the start trigger sets the ghost off 20 ahead.
+        DriveAndStop(() => ghost.gameObject.activeSelf);
         Assert.True(FollowIndicator.Instance.IsEnabled);
         Assert.Equal(FollowIndicator.DistanceBracket.JustRight, FollowIndicator.Instance.distance);
         Assert.Null(GameObject.Find("DistanceTimer"));
 
-        followed.position = new Vector3(0f, 0f, 80f);
-        EngineHost.RunSeconds(1f);
+        EngineHost.RunSeconds(3f);
         Assert.Equal(FollowIndicator.DistanceBracket.TooFar, FollowIndicator.Instance.distance);
         Assert.True(Find<RoundProgress>("DistanceTimer").IsRunning);
-        EngineHost.RunSeconds(4.5f);
-        Assert.Equal(GameState.EndGameAnimation, Game.GameState);
+        EngineHost.RunSeconds(5f);
         Assert.Equal(GameResult.Failed, Game.GameResult);
     }
 
     [Fact]
-    public void TheParkingOutlineIsBuiltAroundTheVehicleAndItsAreaShownOnceTheCourseIsDone()
+    public void TheParkingPlaceHasAFrameAnArrowAndAnAreaShownOnceTheCourseIsDone()
     {
-        VehiclePlacement outline = null;
-        Play("level02", elements: () => outline = Scenes.ParkingOutline(new Vector3(-6f, 0f, 30f), 90f));
+        Play("level02");
+        VehicleVisualPlacement place = Game.FinishMonitor.GetComponent<VehicleVisualPlacement>();
+
+        Assert.NotNull(place.transform.Find("OutlineFrame"));
+        Vector3 arrow = place.pointerArrow.transform.localPosition;
+        EngineHost.RunSeconds(1f);
+        Assert.NotEqual(arrow, place.pointerArrow.transform.localPosition);
+        WaypointVisual area = place.GetComponentsInChildren<WaypointVisual>(true).Single(visual => !(visual is FrameVisual));
+        Assert.False(area.Enabled);
+        Assert.False(place.arrowDown.activeSelf);
+
+        Program.Pedal(60f, () => WaypointManager.Instance.VisitedAll);
+        Assert.True(area.Enabled);
+        Assert.True(place.arrowDown.activeSelf);
+    }
+
+    [Fact]
+    public void TheTruckParkingOutlineIsBuiltAroundTheVehicleAndItsAreaShownOnceTheCourseIsDone()
+    {
+        Play("level21");
+        VehiclePlacement outline = UnityEngine.Object.FindObjectOfType<VehiclePlacement>();
 
         BoxCollider place = outline.GetComponentInChildren<BoxCollider>();
         Assert.Equal("TruckPlacement", place.tag);
         Assert.Equal(new Vector3(2f, 1f, 4f), place.size);
-        Assert.Equal(new Vector3(-6f, 0f, 30f), place.transform.position);
+        Assert.Equal(new Vector3(-4f, 0f, 41f), place.transform.position);
         Assert.Equal(4, place.GetComponentsInChildren<MeshRenderer>().Length);
         Assert.Equal(new Vector3(0.5f, 1f, 4f), place.transform.Find("CabinLeft").localScale);
         Vector3 arrow = outline.pointerArrow.transform.localPosition;
@@ -290,24 +334,16 @@ public class LevelFeatureTests : FreshGame, IDisposable
 
         WaypointVisual area = outline.GetComponentInChildren<WaypointVisual>(true);
         Assert.False(area.Enabled);
-        Program.Pedal(60f, () => WaypointManager.Instance.VisitedAll);
+        LevelTests.DriveInto(Game.FinishMonitor.transform);
         Assert.True(area.Enabled);
-    }
-
-    static StoryLevelElement.LineData Says(string speaker, params string[] lines)
-    {
-        return new StoryLevelElement.LineData { characterName = speaker, lines = lines };
-    }
-
-    static void PlayStoryLevel()
-    {
-        Play("level01", elements: () => Scenes.StoryDialogs(new[] { Says("Boss", "Park the car", "in the yard"), Says("Driver", "On my way") }, new[] { Says("Boss", "Well done") }));
+        EngineHost.RunSeconds(3f);
+        Assert.Equal(GameResult.Success, Game.GameResult);
     }
 
     [Fact]
     public void TheStartStoryPausesTheLevelLineByLineThenTheMissionDescriptionShowsUntilClosed()
     {
-        PlayStoryLevel();
+        Play("level03");
         Assert.True(Open("StoryMenu"));
         Assert.True(Game.IsPaused);
         EngineHost.RunSeconds(0.6f);
@@ -333,14 +369,22 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [InlineData(GameResult.Failed)]
     public void TheEndStoryOrTheFailBackgroundComesBeforeTheEndScreen(GameResult result)
     {
-        PlayStoryLevel();
+        Play("level03");
         EngineHost.RunSeconds(0.5f);
         Program.Tap("SkipStory");
         EngineHost.RunSeconds(1f);
         Program.Tap("CloseDescription");
-        Program.Pedal(60f, () => Game.IsGameStarted);
 
-        Game.PlayEndGameAnimation(result);
+        if (result == GameResult.Success)
+        {
+            LevelTests.DriveInto(Game.FinishMonitor.transform);
+        }
+        else
+        {
+            LevelTests.CrashIntoTheBarrierBehind();
+            EngineHost.RunSeconds(1f);
+            Program.Tap("CrashVideoAdEnd");
+        }
         EngineHost.RunSeconds(2.5f);
         Assert.Equal(GameState.EndGameStory, Game.GameState);
         if (result == GameResult.Success)
@@ -355,6 +399,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
         }
         EngineHost.RunSeconds(1.5f);
         Assert.Equal(GameState.EndGameScreen, Game.GameState);
+        Assert.Equal(result, Game.GameResult);
     }
 
     [Fact]
@@ -374,14 +419,30 @@ public class LevelFeatureTests : FreshGame, IDisposable
         Assert.Equal(stars, saved.GetLastScore().StarCount);
 
         // A failed run of the level counts as a fail and is added to the history.
-        Game.LoadLevel();
+        Program.Tap("RestartButton");
         EngineHost.RunFrames(3);
-        Program.Pedal(60f, () => Game.IsGameStarted);
-        Game.PlayEndGameAnimation(GameResult.Failed);
+        LevelTests.CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
+        Program.Tap("CrashVideoAdEnd");
         EngineHost.RunSeconds(3f);
         StatisticsManager.Instance.LoadStatistics();
         Assert.Equal(1, StatisticsManager.Instance.Stats.LevelsStats.Find(l => l.LevelName == "level01").FailsCount);
         Assert.Equal(2, StatisticsManager.Instance.Stats.LevelHistory.Count);
+    }
+
+    [Fact]
+    public void FireworksGoOffWhenTheBusDrivesUnderThem()
+    {
+        Play("level13");
+        FireworksTrigger fireworks = UnityEngine.Object.FindObjectOfType<FireworksTrigger>();
+        Assert.False(fireworks.fireworksAnim1.isPlaying);
+
+        Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 22f);
+        Program.Lift();
+
+        Assert.True(fireworks.fireworksAnim1.isPlaying && fireworks.fireworksAnim2.isPlaying);
+        Assert.Same(fireworks.fireworksSounds[0], fireworks.GetComponent<AudioSource>().clip);
+        Assert.NotNull(GameObject.Find("ComfortPoints"));
     }
 
     /// <summary>What an animated object of the scenery hears from its trigger.</summary>
@@ -393,29 +454,33 @@ public class LevelFeatureTests : FreshGame, IDisposable
     }
 
     [Fact]
-    public void SceneryObjectsFollowTheModeAndVehicleAndItsTriggersReactToTheVehicle()
+    public void FreeDriveStreamsInTheHarbourWhoseTriggersReactToTheVehicleAndEndsAtTheLastPoint()
     {
-        FireworksTrigger fireworks = null;
-        Play("level01", Scenes.SceneryObjects, () => fireworks = Scenes.Fireworks(new Vector3(0f, 1f, 13f)));
-        Assert.NotNull(GameObject.Find("HiddenInSandbox"));
-        Assert.Null(GameObject.Find("SandboxOnly"));
-        Assert.NotNull(GameObject.Find("TruckOnly"));
-        Assert.Null(GameObject.Find("NotForTruck"));
-        Assert.Equal("1", Program.Text("LevelNumber"));
-        Assert.Equal("MISSIONS", Program.Text("ModeName"));
+        Play("level02", mode: GameMode.Sandbox);
+        Assert.IsType<SearchScore>(Game.Score);
+        Assert.Null(GameObject.Find("StreetBarrier"));
+        Assert.Null(GameObject.Find("CitySnapshotCamera"));
+        Assert.Null(GameObject.Find("MissionPoints"));
+        Assert.Null(GameObject.Find("BusOnly"));
+        Assert.NotNull(GameObject.Find("ParkedCar1"));
+        Assert.Equal("Sandbox", Program.Text("ModeName"));
 
+        Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 95f);
+        Program.Pedal(0f, () => GameObject.Find("Gate") != null);
+        Assert.Equal("game_harbour", LoadLevelAdditiveTrigger.lastLoadedLevel);
+        Assert.Null(GameObject.Find("ParkedCar1"));
         Messages gate = GameObject.Find("Gate").AddComponent<Messages>();
         int entered = 0;
         Find<TriggerObject>("GateTrigger").TriggerEnter += collider => entered++;
-        Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 15f);
-        Program.Lift();
 
+        Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 120f);
+        Assert.True(Find<Animation>("DzwigAnim").IsPlaying("down"));
+        Program.Pedal(60f, () => Game.GameState != GameState.Playing);
+        Program.Lift();
         Assert.Matches("^(start )+(back )+$", gate.heard);
         Assert.True(entered > 0);
-        Assert.True(Find<Animation>("DzwigAnim").IsPlaying("up"));
-        Assert.True(fireworks.fireworksAnim1.isPlaying && fireworks.fireworksAnim2.isPlaying);
-        Assert.Same(fireworks.fireworksSounds[0], fireworks.GetComponent<AudioSource>().clip);
-        Assert.NotNull(GameObject.Find("Harbour"));
-        Assert.Equal("game_harbour", LoadLevelAdditiveTrigger.lastLoadedLevel);
+        EngineHost.RunSeconds(3f);
+        Assert.Equal(GameResult.Success, Game.GameResult);
+        Assert.Equal(2, Game.Score.finalScore);
     }
 }

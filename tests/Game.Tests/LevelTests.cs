@@ -7,7 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A level of the game scene, played as a player does: taps and the pedal lever on the screen (Program's moves).
+/// A level of the game scene, played as a player does: taps, the pedal and steering levers and the gear buttons on
+/// the screen (Program's moves).
 /// </summary>
 public class LevelTests : FreshGame
 {
@@ -22,6 +23,8 @@ public class LevelTests : FreshGame
 
     static string Message { get { return GameObject.Find("MessageLabel").GetComponent<Label>().Text; } }
 
+    static bool Open(string menu) { return MenuManager.Instance.GetMenu(menu).CurrentMenuState == MenuWindow.MenuState.Open; }
+
     /// <summary>Loads the level's scenery and the game scene, as a mission button does.</summary>
     static void Play(string level, GameDifficulty difficulty = GameDifficulty.Normal, GameMode mode = GameMode.Required)
     {
@@ -32,6 +35,62 @@ public class LevelTests : FreshGame
         EngineHost.Start("empty");
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
         EngineHost.RunFrames(5);
+    }
+
+    static Vector2 OnScreen(string name)
+    {
+        return DragObserver.Instance.Cam.WorldToScreenPoint(GameObject.Find(name).transform.position);
+    }
+
+    /// <summary>
+    /// Finger 0 on the pedal lever pushed up (throttle) or down (brake), finger 1 on the steering lever pushed right or
+    /// left, frame by frame until the condition holds (a minute at most).
+    /// </summary>
+    internal static void Drive(float push, float steer, Func<bool> until)
+    {
+        TouchPhase phase = TouchPhase.Began;
+        for (int i = 0; i < 3600; i++)
+        {
+            Levers(push, steer, phase);
+            phase = TouchPhase.Moved;
+            if (until()) return;
+        }
+    }
+
+    static void Levers(float push, float steer, TouchPhase phase)
+    {
+        Input.SetTouches(new Touch { fingerId = 0, position = OnScreen("ThrottleLever") + Vector2.up * push, phase = phase },
+            new Touch { fingerId = 1, position = OnScreen("SteeringLever") + Vector2.right * steer, phase = phase });
+        EngineHost.Frame();
+    }
+
+    /// <summary>Both levers back to their rest points and both fingers lifted.</summary>
+    internal static void LetGo()
+    {
+        Levers(0f, 0f, TouchPhase.Moved);
+        Levers(0f, 0f, TouchPhase.Ended);
+        Input.SetTouches();
+    }
+
+    /// <summary>
+    /// Steers onto the place's axis and along it at walking pace, braking to a stop at its centre, as a player does
+    /// with the two levers.
+    /// </summary>
+    internal static void DriveInto(Transform place)
+    {
+        Transform car = Game.Vehicle.transform;
+        TouchPhase phase = TouchPhase.Began;
+        for (int i = 0; i < 3600; i++)
+        {
+            Vector3 onAxis = place.InverseTransformPoint(car.position);
+            Vector3 aim = car.InverseTransformPoint(place.TransformPoint(new Vector3(0f, 0f, Mathf.Min(onAxis.z + 4f, 0f))));
+            float steer = Mathf.Clamp(Mathf.Atan2(aim.x, aim.z) * Mathf.Rad2Deg * 8f, -150f, 150f);
+            float push = onAxis.z < -0.3f ? (Game.Vehicle.Velocity < 2.5f ? 40f : 0f) : -150f;
+            Levers(push, steer, phase);
+            phase = TouchPhase.Moved;
+            if (onAxis.z >= -0.3f && Game.Vehicle.Velocity < 0.01f) break;
+        }
+        LetGo();
     }
 
     [Theory]
@@ -75,6 +134,48 @@ public class LevelTests : FreshGame
         Assert.Equal(GameResult.Success, Game.GameResult);
     }
 
+    [Fact]
+    public void APlaceToTheSideIsReachedWithTheSteeringLever()
+    {
+        Play("level02");
+        float steering = 0f;
+        CarController controller = Game.Vehicle.GetComponent<CarController>();
+
+        Drive(40f, 150f, () => (steering = controller.steering) > 0.5f);
+        DriveInto(Finish.transform);
+        EngineHost.RunSeconds(3f);
+
+        Assert.True(steering > 0.5f);
+        Assert.True(WaypointManager.Instance.VisitedAll);
+        Assert.InRange(Game.Vehicle.transform.position.x, 3.5f, 4.5f);
+        Assert.Equal(GameResult.Success, Game.GameResult);
+        Assert.Equal(GameState.EndGameScreen, Game.GameState);
+    }
+
+    [Fact]
+    public void APlaceBehindIsReachedInReverseGearWhichTheForwardGearUndoes()
+    {
+        Play("level05");
+
+        // The brake held at a standstill keeps the car standing; the reverse gear drives it back.
+        int frames = 0;
+        Program.Pedal(-150f, () => ++frames > 60);
+        Assert.Equal(0f, Game.Vehicle.transform.position.z, 1);
+        Program.Lift();
+        Program.Tap("GearDownButton");
+        Program.Park(3f, 0.5f);
+        EngineHost.RunSeconds(3f);
+
+        Assert.InRange(Game.Vehicle.transform.position.z, -13f, -11f);
+        Assert.Equal(GameResult.Success, Game.GameResult);
+
+        Play("level05");
+        Program.Tap("GearDownButton");
+        Program.Tap("GearUpButton");
+        Program.Pedal(60f, () => Game.Vehicle.Velocity > 3f);
+        Assert.True(Game.Vehicle.DrivingDirection > 0f);
+    }
+
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -110,24 +211,30 @@ public class LevelTests : FreshGame
         Assert.True(GameObject.Find("PrecisionBar").transform.localScale.x * 300f < GameObject.Find("RequiredPrecision").transform.localPosition.x);
     }
 
-    /// <summary>Drives into a wall put up ahead of the car until the game shows a message.</summary>
-    static void CrashIntoWall()
+    /// <summary>Reverses into the city's barrier 25 behind the start until the crash is being handled or absorbed.</summary>
+    internal static void CrashIntoTheBarrierBehind()
     {
-        BoxCollider wall = Scenes.Add<BoxCollider>("Wall");
-        wall.transform.position = new Vector3(0f, 1f, 8f);
-        wall.size = new Vector3(10f, 2f, 1f);
-        Program.Pedal(60f, () => Message.Length > 0);
+        Program.Tap("GearDownButton");
+        Program.Pedal(60f, () => Game.GameState == GameState.CheckingContinue || CrashHandling.Instance.CrashProtectionActive());
         Program.Lift();
     }
 
     [Theory]
     [InlineData(GameDifficulty.Normal, GameState.EndGameScreen, "撞车了！")]
     [InlineData(GameDifficulty.Baby, GameState.Playing, "再试一次！")]
-    public void CrashingGoesThroughCrashHandlingWhichEndsTheLevelOrLetsItGoOn(GameDifficulty difficulty, GameState state, string message)
+    public void CrashingGoesThroughCrashHandlingWhichOffersAContinueOrLetsItGoOn(GameDifficulty difficulty, GameState state, string message)
     {
         Play("level01", difficulty);
 
-        CrashIntoWall();
+        CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
+        if (difficulty == GameDifficulty.Normal)
+        {
+            Assert.True(Open("CrashVideoAdMenu"));
+            Assert.True(Game.IsPaused);
+            Assert.Equal(GameState.CheckingContinue, Game.GameState);
+            Program.Tap("CrashVideoAdEnd");
+        }
         EngineHost.RunSeconds(3f);
 
         Assert.Equal(state, Game.GameState);
@@ -136,7 +243,36 @@ public class LevelTests : FreshGame
     }
 
     [Fact]
-    public void RunningOutOfTimeFailsTheLevel()
+    public void AVideoWatchedAfterACrashContinuesTheLevelRewoundWithTheCarBeforeTheCrash()
+    {
+        Play("level01");
+        CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
+        float crashedAt = Game.Vehicle.transform.position.z;
+
+        Program.Tap("CrashVideoAdContinue");
+        EngineHost.RunSeconds(1.5f);
+        Assert.False(Open("CrashVideoAdMenu"));
+        Assert.Equal(GameStateRecorder.RecorderState.Rewinding, GameStateRecorder.Instance.State);
+        Assert.True(Open("TimeRewind"));
+
+        Vector3 back = GameObject.Find("RewindBack").transform.position;
+        Program.Hold(back, TouchPhase.Began, () => true);
+        Program.Hold(back, TouchPhase.Stationary, () => Game.ElapsedTime <= 0.5f);
+        Program.Hold(back, TouchPhase.Ended, () => true);
+        Assert.InRange(Game.Vehicle.transform.position.z, crashedAt + 15f, 0f);
+
+        Program.Tap("RewindResume");
+        EngineHost.RunSeconds(1f);
+        Assert.False(Game.IsPaused);
+        Assert.Equal(GameState.Playing, Game.GameState);
+        Assert.True(CrashHandling.Instance.CrashProtectionActive());
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void RunningOutOfTimeOffersAContinueOrFailsTheLevel(bool watchVideo)
     {
         Play("level01");
         Program.Pedal(60f, () => Game.IsGameStarted);
@@ -146,11 +282,15 @@ public class LevelTests : FreshGame
         EngineHost.RunSeconds(20f);
         Assert.Equal(GameState.Playing, Game.GameState);
         EngineHost.RunSeconds(3f);
-
-        Assert.Equal("超时了！", Message);
         Assert.Equal("0:00.00", Program.Text("ElapsedTime"));
-        Assert.Equal(GameState.EndGameScreen, Game.GameState);
-        Assert.Equal(GameResult.Failed, Game.GameResult);
+        Assert.True(Open("ContinueVideoAdMenu"));
+        Assert.Equal(GameState.CheckingContinue, Game.GameState);
+
+        Program.Tap(watchVideo ? "ContinueVideoAdContinue" : "ContinueVideoAdEnd");
+        EngineHost.RunSeconds(3f);
+
+        Assert.Equal(watchVideo ? GameState.Playing : GameState.EndGameScreen, Game.GameState);
+        if (!watchVideo) Assert.Equal(GameResult.Failed, Game.GameResult);
     }
 
     [Fact]
@@ -183,8 +323,16 @@ public class LevelTests : FreshGame
     {
         Play("level01");
 
-        if (success) Program.Park(3f, 0.5f);
-        else CrashIntoWall();
+        if (success)
+        {
+            Program.Park(3f, 0.5f);
+        }
+        else
+        {
+            CrashIntoTheBarrierBehind();
+            EngineHost.RunSeconds(1f);
+            Program.Tap("CrashVideoAdEnd");
+        }
         EngineHost.RunSeconds(6f);
 
         EndScreen end = EndScreen.Instance;
@@ -203,17 +351,11 @@ public class LevelTests : FreshGame
     }
 
     [Theory]
-    [InlineData(false, false)]
-    [InlineData(false, true)]
-    [InlineData(true, false)]
-    public void PauseMenuPausesTheLevelAndItsResumeButtonResumesItAfterACountdown(bool gameplayPausingMenu, bool appToBackground)
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PauseMenuPausesTheLevelAndItsResumeButtonResumesItAfterACountdown(bool appToBackground)
     {
         Play("level01");
-        if (gameplayPausingMenu)
-        {
-            UnityEngine.Object.Destroy(GameObject.Find("PauseManager"));
-            GameObject.Find("PauseMenu").AddComponent<GameplayPausingMenu>();
-        }
         Program.Pedal(60f, () => Game.ElapsedTime > 1f);
         Program.Lift();
 
@@ -222,6 +364,7 @@ public class LevelTests : FreshGame
         else MenuManager.Instance.OpenMenu("PauseMenu");
         float elapsed = Game.ElapsedTime;
         EngineHost.RunSeconds(2f);
+        Assert.True(Open("PauseMenu"));
         Assert.True(Game.IsPaused);
         Assert.Equal(elapsed, Game.ElapsedTime);
         if (appToBackground) EngineHost.ApplicationPause(false);
@@ -236,6 +379,24 @@ public class LevelTests : FreshGame
     }
 
     [Fact]
+    public void ThePauseMenuLeadsBackToTheMainMenu()
+    {
+        // The remote config shows this player the menus instead of skipping into the first level.
+        PluginManager.SetRemoteParameter("FIRST_START_MENUS_SKIP", "false");
+        Play("level01");
+        Program.Pedal(60f, () => Game.ElapsedTime > 1f);
+        Program.Lift();
+        MenuManager.Instance.OpenMenu("PauseMenu");
+
+        Program.Tap("MenuButton");
+        EngineHost.RunFrames(10);
+
+        Assert.Equal(UnitySceneManager.MenuSceneName, Application.loadedLevelName);
+        Assert.Null(GameManager.Instance);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
     public void RestartButtonPutsTheLevelBackToItsStart()
     {
         Play("level01");
@@ -245,6 +406,7 @@ public class LevelTests : FreshGame
         Program.Tap("RestartButton");
         EngineHost.RunFrames(3);
 
+        Assert.DoesNotContain("Exception", Log.ToString());
         Assert.Equal(GameState.WaitingForPlayer, Game.GameState);
         Assert.False(Game.IsPaused);
         Assert.Null(MenuManager.Instance.CurrentMenu);

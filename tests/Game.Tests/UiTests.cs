@@ -177,19 +177,20 @@ public partial class UiTests : FreshGame
     [Fact]
     public void ThrottleLeverFeedsThrottleAndBrakes()
     {
-        Scenes.StartGuiScene(Scenes.ThrottleLever);
+        // The level's pedal lever stands at 540, -160 and reaches 150 either way.
+        Play("level01");
 
-        Touch(TouchPhase.Began, 0f, 0f);
-        Touch(TouchPhase.Moved, 0f, 150f);
+        Touch(TouchPhase.Began, 540f, -160f);
+        Touch(TouchPhase.Moved, 540f, -10f);
         EngineHost.RunSeconds(1f);
         Assert.True(PlayerInput.Instance.Throttle > 0.6f);
         Assert.Equal(0f, PlayerInput.Instance.Brakes);
 
-        Touch(TouchPhase.Moved, 0f, -150f);
+        Touch(TouchPhase.Moved, 540f, -310f);
         EngineHost.RunSeconds(1f);
         Assert.True(PlayerInput.Instance.Brakes > 0.9f);
         Assert.Equal(0f, PlayerInput.Instance.Throttle);
-        Assert.Equal(-150f, GameObject.Find("Lever").transform.position.y, 3);
+        Assert.Equal(-310f, GameObject.Find("ThrottleLever").transform.Find("Lever").position.y, 3);
     }
 
     [Fact]

@@ -4,9 +4,10 @@ using UnityEngine;
 namespace ParkingGame.Gameplay
 {
 	/// <summary>
-	/// Follow levels: from the start the player keeps the followed vehicle at about idealDistance,
-	/// which FollowIndicator's bar shows. Out of that bracket its distance timer runs, and when it runs
-	/// out the level fails. Following it through the whole course wins.
+	/// Follow levels: from the start the player keeps the followed vehicle (the level's ghost unless
+	/// one is set) at about idealDistance, which FollowIndicator's bar shows. Out of that bracket its
+	/// distance timer runs, and when it runs out the level fails. Following it through the whole
+	/// course wins.
 	/// </summary>
 	public class FollowVehicleFinish : GameFinishMonitor
 	{
@@ -16,6 +17,11 @@ namespace ParkingGame.Gameplay
 
 		private void Start()
 		{
+			// A level's finish follows the ghost of its recorded run unless it names a vehicle.
+			if (followedVehicle == null)
+			{
+				followedVehicle = CyroRex.GhostManager.Instance.ghost;
+			}
 			GameManager.Instance.GameStarted += HandleGameStarted;
 			FollowIndicator.Instance.WarningDistanceChanged += HandleWarningDistanceChanged;
 			FollowIndicator.Instance.DistanceTimePassed += HandleDistanceTimePassed;

@@ -356,6 +356,8 @@ namespace ParkingGame.Gameplay
 			}
 
 			Vehicle.VehicleCollision += HandleVehicleCollision;
+			// Recorded from its start place on, so a rewind puts it back where it was.
+			Vehicle.gameObject.AddComponent<GameStateRecording.VehicleStateRecorder>();
 		}
 
 		/// <summary>

@@ -20,7 +20,8 @@ namespace ParkingGame.Gameplay
 			get
 			{
 				int trailerCount = GameManager.Instance.Trailers == null ? 0 : GameManager.Instance.Trailers.Length;
-				return cabZone != null && trailersInZone == trailerCount;
+				// While a restart replaces the vehicle there is none to be in the place.
+				return cabZone != null && GameManager.Instance.Vehicle != null && trailersInZone == trailerCount;
 			}
 		}
 

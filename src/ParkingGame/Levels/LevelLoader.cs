@@ -26,8 +26,10 @@ namespace ParkingGame.Levels
 				string loadedSceneryName;
 				GameConfiguration.GameConfigDataManager.Instance.Config.TryGetSceneryName (Settings.GameSettings.Instance.loadedLevelSettings.GameMode, Settings.GameSettings.Instance.loadedLevelSettings.LevelName, out loadedSceneryName);
 
-				// A missing or empty scenery name never counts as a match.
-				if (!string.IsNullOrEmpty (curretSceneryName) && curretSceneryName == loadedSceneryName) {
+				// A missing or empty scenery name never counts as a match. Another vehicle needs the
+				// scene loaded again: the scene's parts for a vehicle are chosen as it loads.
+				if (!string.IsNullOrEmpty (curretSceneryName) && curretSceneryName == loadedSceneryName
+					&& Settings.GameSettings.Instance.levelSettings.VehicleType == Settings.GameSettings.Instance.loadedLevelSettings.VehicleType) {
 					GameManager.Instance.LoadLevel ();
 					// Clears the whole menu stack, Loading included.
 					while (MenuManager.Instance.CurrentMenu != null) {
