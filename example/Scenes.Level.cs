@@ -49,9 +49,6 @@ public static partial class Scenes
         Add<ComfortBar>("ComfortBar", hud).scores = Font("ComfortPoints", hud);
         Add<BrakingMeter>("BrakingMeter", hud).brakingBar = Add<exSprite>("BrakingBar", hud);
         FollowHud(hud);
-
-        Text("LevelNumber", hud).gameObject.AddComponent<SetLevelName>();
-        Text("ModeName", hud).gameObject.AddComponent<SetGameModeName>().displayNames = new[] { new SetGameModeName.GameModeDisplay { gameMode = GameMode.Required, displayName = "MISSIONS" } };
     }
 
     static exSpriteAnimation StarSprite(string name, Transform parent)
@@ -150,7 +147,7 @@ public static partial class Scenes
     // ---- pickups ----
 
     /// <summary>The pickup list and the HUD counter of the run's coins.</summary>
-    public static void CoinCounter()
+    static void CoinCounter()
     {
         Add<PickupManager>("PickupManager");
         Obj("CollectedCoins", Hud(), typeof(exSpriteFont), typeof(Label), typeof(DisplayItemCount), typeof(CollectedCoinsDisplay)).GetComponent<DisplayItemCount>().animate = false;
@@ -189,7 +186,8 @@ public static partial class Scenes
     /// <summary>
     /// The menus CrashHandling opens after a crash ("Crash...") or when the time is up ("Continue..."), each sliding
     /// up from below the screen: watching a video ad, buying unlimited chances or more time, or spending a continue
-    /// bought with coins continues the level, the other button ends it; and the popups of a cancelled or failed video.
+    /// bought with coins continues the level, the other button ends it. The crash video menu is the one registered for
+    /// crash videos, with a badge shown while a video is to be had; the crash currency menu counts the continues held.
     /// </summary>
     static void CrashMenus()
     {
@@ -199,12 +197,11 @@ public static partial class Scenes
             ContinueMenu(when + "IAPMenu").gameObject.AddComponent<IAPCondition>().itemID = when == "Crash" ? IAPItemID.iap_unlimited_chances : IAPItemID.iap_more_time;
             ContinueMenu(when + "CurrencyMenu").gameObject.AddComponent<GameItemCondition>().itemID = GameItemID.continue_level;
         }
-        foreach (string popup in new[] { "VideoAdCanceledMenu", "VideoAdNotAvailableMenu" })
-        {
-            MenuWindow window = SlidingWindow(popup);
-            window.windowType = MenuWindowType.PopupWindow;
-            Gui<CloseMenuCommand>(popup.Replace("Menu", "Close"), window.transform, 250f, -230f).menuName = popup;
-        }
+        Transform video = GameObject.Find("CrashVideoAdMenu").transform;
+        video.gameObject.AddComponent<RegisterVideoAdMenuWindow>();
+        Add<ShowElementWithVideoAdAvailable>("VideoAdBadge", video).stateWithVideoAdSupport = true;
+        DisplayGameItemCount items = Add<DisplayGameItemCount>("ContinueItems", GameObject.Find("CrashCurrencyMenu").transform);
+        items.itemCountDisplay = Obj("ContinueCount", items.transform, typeof(exSpriteFont), typeof(Label), typeof(DisplayItemCount)).GetComponent<DisplayItemCount>();
     }
 
     /// <summary>A crash menu with its continue button (a conditional button, e.g. "CrashVideoAdContinue") and its end button ("CrashVideoAdEnd").</summary>
@@ -234,8 +231,8 @@ public static partial class Scenes
 
     /// <summary>
     /// The rewind button on the HUD, shown while the recorder offers a rewind on demand, with an icon that fades in
-    /// real time while rewinding; the rewind menu with a button that scrubs back (2 s a second while held) and buttons
-    /// that resume, at once or in bullet time.
+    /// real time while rewinding; the rewind menu with a button that scrubs back (2 s a second while held) along the
+    /// recording's timeline, and buttons that resume, at once or in bullet time.
     /// </summary>
     static void TimeRewind()
     {
@@ -246,11 +243,17 @@ public static partial class Scenes
         fade.timeMode = AnimationContainers.TimeMode.RealTime;
         fade.gameObject.AddComponent<MakeSpriteTransparentWithGameRecorderState>().stateTransparent = GameStateRecorder.RecorderState.Rewinding;
 
-        Transform menu = Window("TimeRewind").transform;
+        Transform menu = SlidingWindow("TimeRewind").transform;
         Add<RewindMenuController>("RewindMenuController");
         MoveRecordingCommand back = Gui<Button>("RewindBack", menu, -200f, -320f, 100f, 70f).gameObject.AddComponent<MoveRecordingCommand>();
         back.direction = Direction.Backward;
         back.moveSpeed = 2f;
+        back.dragSlider = Gui<DragSlider>("RewindTimeline", menu, 0f, -250f, 600f, 40f);
+        back.dragSlider.knob = Obj("Knob", back.dragSlider.transform).transform;
+        back.dragSlider.valueMin = Obj("Start", back.dragSlider.transform).transform;
+        back.dragSlider.valueMin.localPosition = new Vector3(-300f, 0f, 0f);
+        back.dragSlider.valueMax = Obj("End", back.dragSlider.transform).transform;
+        back.dragSlider.valueMax.localPosition = new Vector3(300f, 0f, 0f);
         StopRewindCommand resume = Gui<StopRewindCommand>("RewindResume", menu, 0f, -320f, 100f, 70f);
         resume.toggleViewInstance = view;
         StopRewindCommand bulletTime = Gui<StopRewindCommand>("RewindBulletTime", menu, 200f, -320f, 100f, 70f);

@@ -220,8 +220,10 @@ public static partial class Scenes
         unlock.missionName = Font("UnlockTitle", popup);
         unlock.unlockLevel = Gui<Button>("UnlockByVideo", popup, -230f, -140f);
         unlock.unlockAllLevels = Gui<Button>("UnlockAll", popup, 230f, -140f);
-        Window("VideoAdCanceledMenu").windowType = MenuWindowType.PopupWindow;
-        Window("VideoAdNotAvailableMenu").windowType = MenuWindowType.PopupWindow;
+        foreach (string name in new[] { "VideoAdCanceledMenu", "VideoAdNotAvailableMenu" })
+        {
+            Gui<CloseMenuCommand>(name.Replace("Menu", "Close"), Popup(name), 250f, -230f).menuName = name;
+        }
     }
 
     /// <summary>
@@ -243,20 +245,12 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The game's other menus and HUD parts: the rate popup after a configured success, the crash menu that continues
-    /// with a held continue item, the level's number and mode (slid off during dialogs), the level hints, the message
+    /// The game's other menus and HUD parts: the rate popup after a configured success, the level's number and mode (slid off during dialogs), the level hints, the message
     /// bubble and the marker of a followed car.
     /// </summary>
     static void GameMenus()
     {
         Gui<CloseMenuCommand>("RateLater", Popup("RatePopup"), 0f, -100f).menuName = "RatePopup";
-
-        Transform crash = Popup("CrashCurrencyMenu");
-        ConditionalButton continueButton = Gui<ConditionalButton>("ContinueWithItem", crash, 0f, -100f);
-        continueButton.gameObject.AddComponent<GameItemCondition>();
-        continueButton.gameObject.AddComponent<FinishCrashHandlingCommand>();
-        DisplayGameItemCount items = Add<DisplayGameItemCount>("ContinueItems", crash);
-        items.itemCountDisplay = Obj("ContinueCount", items.transform, typeof(exSpriteFont), typeof(Label), typeof(DisplayItemCount)).GetComponent<DisplayItemCount>();
 
         Transform hud = GameObject.Find("GUICamera").transform;
         Transform info = Obj("LevelInfo", hud).transform;

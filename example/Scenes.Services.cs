@@ -37,20 +37,13 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The play menu with a cross-promotion icon place, the crash video-ad menu with its watch button and its
-    /// outcome popups, the cloud-save info, an A/B-tested play button, and buttons shown by store readiness, consent, offer wall, rating and video-ad availability.
+    /// The play menu with a cross-promotion icon place, the cloud-save info, an A/B-tested play button, and buttons
+    /// shown by store readiness, consent, offer wall, rating and video-ad availability.
     /// </summary>
     public static void MenuServices()
     {
         AdvertIconPlacement icon = Add<AdvertIconPlacement>("AdvertIcon", Window("Play").transform);
         Shape(icon.gameObject, Vector3.zero, new Vector3(100f, 100f, 0f)).transform.localPosition = new Vector3(400f, 200f, 0f);
-
-        MenuWindow videoMenu = Window("CrashVideoAdMenu");
-        videoMenu.gameObject.AddComponent<RegisterVideoAdMenuWindow>();
-        ConditionalButton watch = Gui<ConditionalButton>("WatchVideoButton", videoMenu.transform, 300f, -250f);
-        watch.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
-        watch.gameObject.AddComponent<WatchVideoAdCondition>();
-        Add<ShowElementWithVideoAdAvailable>("VideoAdBadge", videoMenu.transform).stateWithVideoAdSupport = true;
 
         MenuWindow cloudInfo = Window("CloudInfo");
         cloudInfo.windowType = MenuWindowType.PopupWindow;

@@ -129,7 +129,7 @@ public static partial class Scenes
     }
 
     /// <summary>A stop sign facing +z.</summary>
-    public static SignStop StopSign(Vector3 position)
+    static SignStop StopSign(Vector3 position)
     {
         return RoadSign<SignStop>("StopSign", position, 0f);
     }

@@ -1,20 +1,8 @@
-using System;
-using ParkingGame.Gameplay;
 using UnityEngine;
 
-/// <summary>GUI helpers in GUI units (pixels from the screen centre): shapes, tweens, sliding menus; and the GUI scene with the touch controls that tests build.</summary>
+/// <summary>GUI helpers in GUI units (pixels from the screen centre): shapes, tweens, sliding menus.</summary>
 public static partial class Scenes
 {
-    /// <summary>Registers a scene holding the GUI camera and what build adds, starts it and returns what build made.</summary>
-    public static T StartGuiScene<T>(Func<T> build)
-    {
-        T made = default(T);
-        Layers();
-        EngineHost.RegisterScene("gui", () => { GuiCamera(true); made = build(); });
-        EngineHost.Start("gui");
-        return made;
-    }
-
     /// <summary>A blank shape of the given size, so its renderer has bounds.</summary>
     static GameObject Quad(string name, Transform parent, float x, float y, float width, float height)
     {
@@ -32,17 +20,11 @@ public static partial class Scenes
         return animation;
     }
 
-    /// <summary>A level's GameManager for the GUI to subscribe to, which loads no level.</summary>
-    static void IdleGameManager()
-    {
-        Add<GameManager>("GameManager").enabled = false;
-    }
-
     /// <summary>
     /// A menu window that slides in from the right (x = 1280), in real time (also over a paused level), to where it
     /// stands: in front of the menus that stay behind it.
     /// </summary>
-    public static MenuWindow SlidingMenu(string name, MenuWindowType type)
+    static MenuWindow SlidingMenu(string name, MenuWindowType type)
     {
         MenuWindow menu = Window(name);
         menu.windowType = type;
@@ -52,18 +34,5 @@ public static partial class Scenes
         animation.actionOnAwake = GameObjectAnimation.ActionOnAwake.Rewind;
         animation.timeMode = AnimationContainers.TimeMode.RealTime;
         return menu;
-    }
-
-    /// <summary>A 400x100 slider from x -200 to 200, and a dynamic pad on the left half of the screen.</summary>
-    public static DragSlider SliderAndDpad()
-    {
-        Add<DynamicDpad>("Dpad");
-        DragSlider slider = Gui<DragSlider>("Slider", null, 0f, 0f, 400f, 100f);
-        slider.knob = Obj("Knob", slider.transform).transform;
-        slider.valueMin = Obj("Min", slider.transform).transform;
-        slider.valueMin.localPosition = new Vector3(-200f, 0f, 0f);
-        slider.valueMax = Obj("Max", slider.transform).transform;
-        slider.valueMax.localPosition = new Vector3(200f, 0f, 0f);
-        return slider;
     }
 }

@@ -23,25 +23,6 @@ public static partial class Scenes
     /// <summary>The scenery HUD's depth: where the game scene's GUI camera stands, so its parts are in the GUI's view.</summary>
     const float HudDepth = -100f;
 
-    /// <summary>
-    /// Starts the free-drive level (Sandbox level01: no elements, no time limit) in the game scene, the city, what build
-    /// adds and, unless build made one, the chase camera.
-    /// </summary>
-    public static void StartLevel(Action build)
-    {
-        Settings.GameSettings.Instance.levelSettings.GameMode = GameMode.Sandbox;
-        Settings.GameSettings.Instance.levelSettings.LevelName = "level01";
-        RegisterAll();
-        EngineHost.RegisterScene("game", () =>
-        {
-            Game();
-            City();
-            build();
-            if (UnityEngine.Object.FindObjectOfType<CarCameras>() == null) CameraRig();
-        });
-        EngineHost.Start("game");
-    }
-
     /// <summary>The game scene's GUI camera, under which the HUD stands away from the level.</summary>
     static Transform Hud()
     {
@@ -95,14 +76,15 @@ public static partial class Scenes
 
     /// <summary>
     /// The switches of single vehicles on the HUD (top left, with the button sound), each shown only for its vehicle:
-    /// the police car's siren and the sport car's sport mode. The helicopter's throttle is its right pad, so the
-    /// throttle lever is hidden for it.
+    /// the police car's siren and the sport car's sport mode. The helicopter's throttle and cyclic are its pads, so the
+    /// throttle and steering levers are hidden for it.
     /// </summary>
     static void VehicleSwitches()
     {
         VehicleSwitch<ToggleSirenCommand>("SirenButton", VehicleType.Vehicle6);
         VehicleSwitch<ToggleSportModeCommand>("SportModeButton", VehicleType.Vehicle0);
         ForVehicles(GameObject.Find("ThrottleLever"), true, VehicleType.Vehicle1);
+        ForVehicles(GameObject.Find("SteeringLever"), true, VehicleType.Vehicle1);
     }
 
     static void VehicleSwitch<T>(string name, VehicleType vehicle) where T : SwitchButtonCommand
@@ -572,35 +554,6 @@ public static partial class Scenes
             audio.gameObject.AddComponent<AudioSource>();
         }
         return audio;
-    }
-
-    /// <summary>
-    /// The menu dimmer (for the GUI scene): a clear four-vertex mesh that dims to half black over 0.5 s while the
-    /// "Settings" menu is open; a button with the button sound; the audio manager.
-    /// </summary>
-    public static BelsarioDimmer DimmerAndButton()
-    {
-        Audio();
-        Window("Settings");
-        Gui<Button>("SoundButton", null, 0f, 0f, 100f, 100f).gameObject.AddComponent<ButtonSound>().sound = Sound.Button;
-        GameObject dim = Shape(Obj("Dimmer", null), Vector3.zero, new Vector3(1280f, 720f, 0f));
-        dim.GetComponent<MeshFilter>().sharedMesh.vertices = new Vector3[4];
-        BelsarioDimmer dimmer = dim.AddComponent<BelsarioDimmer>();
-        dimmer.defaultColor = Color.clear;
-        dimmer.animationTime = 0.5f;
-        dimmer.menus = new System.Collections.Generic.List<BelsarioDimmer.DimHelperClass>
-        {
-            new BelsarioDimmer.DimHelperClass { menuName = "Settings", dimColor = new Color(0f, 0f, 0f, 0.5f), goToDefaultOnMenuClose = true }
-        };
-        return dimmer;
-    }
-
-    /// <summary>A square camera (for the GUI scene).</summary>
-    public static SetCameraViewPort SquareCamera()
-    {
-        SetCameraViewPort square = Add<SetCameraViewPort>("SquareCamera");
-        square.cam = square.gameObject.AddComponent<Camera>();
-        return square;
     }
 
     // ---- demo ----

@@ -16,11 +16,11 @@ public static partial class Scenes
     /// The program's scenes, each with its area parts: the graphics quality on loading; the menu's services and
     /// music; the dimmer, keys and settings in common; in the game the level's services and menus, the traffic, the
     /// chase camera with its view buttons, the level intro, the switches of single vehicles, the rest of the HUD and the
-    /// level's managers, the time rewind, the story, the crash menus and the end screen's next-mission buttons, then what scene adds; the
-    /// sceneries of the city (with its roads), the harbour, the heliport, the airstrip and the airfield; the demo of the
-    /// test cars; the vehicles of every kind and the level elements.
+    /// level's managers, the time rewind, the story, the crash menus and the end screen's next-mission buttons; the
+    /// sceneries of the city (with its roads and solid objects), the harbour, the heliport, the airstrip and the
+    /// airfield; the demo of the test cars; the vehicles of every kind and the level elements.
     /// </summary>
-    public static void RegisterAll(Action scene = null)
+    public static void RegisterAll()
     {
         Layers();
         EngineHost.RegisterScene("loading", () => { Loading(); GraphicsQuality(); });
@@ -45,7 +45,6 @@ public static partial class Scenes
             TimeRewind();
             Story();
             CrashMenus();
-            if (scene != null) scene();
         });
         EngineHost.RegisterScene("game_city", () =>
         {

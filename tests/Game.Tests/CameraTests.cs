@@ -145,11 +145,10 @@ public class CameraTests : FreshGame
     }
 
     [Fact]
-    public void SquareCameraViewportIsSquare()
+    public void TheLevelsMenusVehicleCameraViewportIsSquare()
     {
-        Scenes.StartGuiScene(Scenes.SquareCamera);
-        EngineHost.Frame();
-        Assert.Equal(1f, GameObject.Find("SquareCamera").GetComponent<Camera>().aspect);
+        StartGame();
+        Assert.Equal(1f, GameObject.Find("VehicleCamera").GetComponent<Camera>().aspect);
     }
 
     [Fact]

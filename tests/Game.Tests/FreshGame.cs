@@ -48,19 +48,14 @@ public abstract class FreshGame : IDisposable
         EngineHost.RunFrames(10);
     }
 
-    /// <summary>
-    /// Loads the level's scenery and the game scene with what scene adds, as a mission button does; elements are
-    /// placed with the level file's.
-    /// </summary>
-    protected static void Play(string level, Action scene = null, Action elements = null, GameMode mode = GameMode.Required, GameDifficulty difficulty = GameDifficulty.Normal)
+    /// <summary>Starts the game, then loads the level's scenery and the game scene, as a mission button does.</summary>
+    protected static void Play(string level, GameDifficulty difficulty = GameDifficulty.Normal, GameMode mode = GameMode.Required)
     {
+        StartGame();
         Settings.LevelSettings settings = Settings.GameSettings.Instance.levelSettings;
         settings.GameMode = mode;
         settings.GameDifficulty = difficulty;
         settings.LevelName = level;
-        Scenes.RegisterAll(scene);
-        if (elements != null) GameManager.InstanceInit += () => GameManager.Instance.LevelDataReloaded += elements;
-        EngineHost.Start("empty");
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
         EngineHost.RunFrames(5);
     }

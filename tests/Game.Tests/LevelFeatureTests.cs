@@ -232,6 +232,8 @@ public class LevelFeatureTests : FreshGame, IDisposable
         Assert.Equal(0, PointsOfInterestManager.Instance.visitedPoints);
         Assert.InRange(Game.TimeLeft, 35.9f, 36f);
         Assert.InRange(Game.Vehicle.transform.position.z, -0.5f, 0.5f);
+        // The timeline's knob stands at the start of the recording.
+        Assert.InRange(GameObject.Find("RewindTimeline").transform.Find("Knob").localPosition.x, -300f, -270f);
 
         Program.Tap(resume == GameStateRecorder.StopRewindMethod.Regular ? "RewindResume" : "RewindBulletTime");
         Assert.False(Game.IsPaused);
@@ -324,10 +326,12 @@ public class LevelFeatureTests : FreshGame, IDisposable
 
         BoxCollider place = outline.GetComponentInChildren<BoxCollider>();
         Assert.Equal("TruckPlacement", place.tag);
-        Assert.Equal(new Vector3(2f, 1f, 4f), place.size);
+        Assert.Equal(new Vector3(2f, 1f, 6f), place.size);
         Assert.Equal(new Vector3(-4f, 0f, 41f), place.transform.position);
-        Assert.Equal(4, place.GetComponentsInChildren<MeshRenderer>().Length);
-        Assert.Equal(new Vector3(0.5f, 1f, 4f), place.transform.Find("CabinLeft").localScale);
+        // The cab's outline is open behind it, where the trailer's outline (its sides and back) goes on.
+        Assert.Equal(3, place.GetComponentsInChildren<MeshRenderer>().Length);
+        Assert.Equal(3, GameObject.Find("TrailerOutline00").GetComponentsInChildren<MeshRenderer>().Length);
+        Assert.Equal(new Vector3(0.5f, 1f, 6f), place.transform.Find("CabinLeft").localScale);
         Vector3 arrow = outline.pointerArrow.transform.localPosition;
         EngineHost.RunSeconds(1f);
         Assert.NotEqual(arrow, outline.pointerArrow.transform.localPosition);
@@ -463,7 +467,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
         Assert.Null(GameObject.Find("MissionPoints"));
         Assert.Null(GameObject.Find("BusOnly"));
         Assert.NotNull(GameObject.Find("ParkedCar1"));
-        Assert.Equal("Sandbox", Program.Text("ModeName"));
+        Assert.Equal("FREE DRIVE", Program.Text("ModeName"));
 
         Program.Pedal(60f, () => Game.Vehicle.transform.position.z > 95f);
         Program.Pedal(0f, () => GameObject.Find("Gate") != null);

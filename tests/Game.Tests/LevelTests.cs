@@ -25,18 +25,6 @@ public class LevelTests : FreshGame
 
     static bool Open(string menu) { return MenuManager.Instance.GetMenu(menu).CurrentMenuState == MenuWindow.MenuState.Open; }
 
-    /// <summary>Loads the level's scenery and the game scene, as a mission button does.</summary>
-    static void Play(string level, GameDifficulty difficulty = GameDifficulty.Normal, GameMode mode = GameMode.Required)
-    {
-        Settings.LevelSettings settings = Settings.GameSettings.Instance.levelSettings;
-        settings.GameMode = mode;
-        settings.GameDifficulty = difficulty;
-        settings.LevelName = level;
-        EngineHost.Start("empty");
-        UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
-        EngineHost.RunFrames(5);
-    }
-
     static Vector2 OnScreen(string name)
     {
         return DragObserver.Instance.Cam.WorldToScreenPoint(GameObject.Find(name).transform.position);

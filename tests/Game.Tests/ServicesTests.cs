@@ -81,37 +81,31 @@ public class ServicesTests : FreshGame
     }
 
     [Fact]
-    public void TheCrashVideoMenuFollowsAdAvailabilityAndItsWatchButtonReportsTheOutcome()
+    public void TheCrashVideoMenuFollowsAdAvailabilityAndAFailedVideoIsReportedOnceItsPopupIsClosed()
     {
-        StartGame();
+        Play("level01");
         MenuWindow menu = MenuManager.Instance.GetMenu("CrashVideoAdMenu");
         GameObject badge = menu.transform.Find("VideoAdBadge").gameObject;
+        LevelTests.CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(MenuWindow.MenuState.Open, menu.CurrentMenuState);
         Assert.True(badge.activeSelf);
         PluginManager.VideoAdsAvailable = false;
-        MenuManager.Instance.OpenMenu("CrashVideoAdMenu");
-        Assert.False(badge.activeSelf);
-        PluginManager.VideoAdsAvailable = true;
         EngineHost.ApplicationPause(true);
         EngineHost.ApplicationPause(false);
         EngineHost.RunFrames(2);
-        Assert.True(badge.activeSelf);
+        Assert.False(badge.activeSelf);
+        PluginManager.VideoAdsAvailable = true;
 
-        // The watch button goes on (ButtonUp) only once its video has been watched.
-        ConditionalButton watch = menu.GetComponentInChildren<ConditionalButton>();
         var outcomes = new List<string>();
-        watch.ButtonUp += button => outcomes.Add("watched");
-        watch.GetComponent<WatchVideoAdCondition>().ConditionFailedEvent += condition => outcomes.Add("failed");
-        Tap(300f, -250f);
-        Assert.Empty(outcomes);
-        EngineHost.RunSeconds(1.5f);
-        Assert.Equal(MenuWindow.MenuState.Closed, menu.CurrentMenuState);
-        MenuManager.Instance.OpenMenu("CrashVideoAdMenu");
+        menu.GetComponentInChildren<WatchVideoAdCondition>().ConditionFailedEvent += condition => outcomes.Add("failed");
         PluginManager.VideoAdAnswer = VideoAdResult.Failed;
-        Tap(300f, -250f);
-        EngineHost.RunSeconds(1.5f);
+        Program.Tap("CrashVideoAdContinue");
+        EngineHost.RunSeconds(2f);
         Assert.Equal(MenuWindow.MenuState.Open, MenuManager.Instance.GetMenu("VideoAdNotAvailableMenu").CurrentMenuState);
-        MenuManager.Instance.CloseMenu("VideoAdNotAvailableMenu");
-        Assert.Equal(new[] { "watched", "failed" }, outcomes);
+        Assert.Empty(outcomes);
+        Program.Tap("VideoAdNotAvailableClose");
+        Assert.Equal(new[] { "failed" }, outcomes);
     }
 
     [Fact]

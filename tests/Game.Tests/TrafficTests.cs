@@ -266,7 +266,7 @@ public class TrafficTests : FreshGame
     [InlineData(false, 460f)]
     public void AStopSignRewardsAStopInItsZoneAndPenalisesDrivingThrough(bool stop, float points)
     {
-        Play("level12", () => Scenes.Add<ComfortPoints>("ComfortPoints").objectsToDisableOnCutScene = new GameObject[0]); // joined by the level issue
+        Play("level12");
         // The stop sign's zone is the last 10 m (z 130-140) of the lane after the main road.
         Program.Pedal(60f, () => Game.Vehicle.Velocity > 8f);
         if (stop)
@@ -303,8 +303,12 @@ public class TrafficTests : FreshGame
             seen.Add((Game.ElapsedTime, car.transform.position, walker.transform.position));
         }
 
-        // Held back to about 1.5 s: both are where they were at the time the rewind shows.
-        Program.Tap("RewindButton");
+        // A crash into the barrier behind, continued for a video, opens the rewind; held back to about 1.5 s, both
+        // are where they were at the time the rewind shows.
+        LevelTests.CrashIntoTheBarrierBehind();
+        EngineHost.RunSeconds(1f);
+        Program.Tap("CrashVideoAdContinue");
+        EngineHost.RunSeconds(1.5f);
         Vector3 back = GameObject.Find("RewindBack").transform.position;
         Program.Hold(back, TouchPhase.Began, () => true);
         Program.Hold(back, TouchPhase.Stationary, () => Game.ElapsedTime <= 1.5f);

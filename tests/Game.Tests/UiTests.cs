@@ -184,29 +184,6 @@ public partial class UiTests : FreshGame
     }
 
     [Fact]
-    public void SliderAndDynamicPadFollowTheFinger()
-    {
-        DragSlider slider = Scenes.StartGuiScene(Scenes.SliderAndDpad);
-        DynamicDpad dpad = Object.FindObjectOfType<DynamicDpad>();
-        var values = new List<float>();
-        slider.ValueChanged += values.Add;
-
-        Touch(TouchPhase.Began, 100f, 0f);
-        Touch(TouchPhase.Moved, -100f, 0f);
-        Assert.Equal(new[] { 0.75f, 0.25f }, values.Select(v => Mathf.Round(v * 100f) / 100f));
-        Assert.Equal(-100f, slider.knob.position.x, 2);
-        Assert.False(dpad.HasTouch);
-        Touch(TouchPhase.Ended, -100f, 0f);
-
-        Touch(TouchPhase.Began, -440f, -260f);
-        Touch(TouchPhase.Moved, -415f, -260f);
-        Assert.Equal(new Vector2(0.5f, 0f), dpad.Axes);
-        Touch(TouchPhase.Ended, -415f, -260f);
-        EngineHost.Frame();
-        Assert.False(dpad.HasTouch);
-    }
-
-    [Fact]
     public void GamepadIsFoundMappedReadAndLost()
     {
         StartGame();

@@ -164,26 +164,26 @@ public class VehicleAudioEffectsTests : FreshGame
     }
 
     [Fact]
-    public void ButtonSoundPlaysOnPressAndTheDimmerFadesWhileItsMenuIsOpen()
+    public void ButtonSoundPlaysOnPressAndTheDimmerFadesWhileAStorePopupIsOpen()
     {
-        BelsarioDimmer dimmer = Scenes.StartGuiScene(Scenes.DimmerAndButton);
+        StartGame();
+        BelsarioDimmer dimmer = Object.FindObjectOfType<BelsarioDimmer>();
         Renderer shade = dimmer.GetComponent<Renderer>();
         Assert.False(shade.enabled);
 
-        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(640f, 360f) });
-        EngineHost.Frame();
+        Program.Tap("PlayButton");
         AudioClip next = AudioClip.Create("next", 100, 1, 100, false);
         AudioManager.Instance.Play(next);
         Assert.Equal(next, AudioManager.Instance.GetComponents<AudioSource>()[2].clip);
 
-        MenuManager.Instance.OpenMenu("Settings", false);
-        EngineHost.RunSeconds(0.25f);
+        Program.Tap("PoliceCard");
+        EngineHost.RunSeconds(0.12f);
         Color half = dimmer.GetComponent<MeshFilter>().sharedMesh.colors[0];
         Assert.True(shade.enabled && half.a > 0.1f && half.a < 0.4f);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(new Color(0f, 0f, 0f, 0.5f), dimmer.GetComponent<MeshFilter>().sharedMesh.colors[3]);
 
-        MenuManager.Instance.CloseMenu("Settings", false);
+        Tap(150f, -100f);
         EngineHost.RunSeconds(1f);
         Assert.False(shade.enabled);
     }
