@@ -166,11 +166,7 @@ public static partial class Scenes
     /// <summary>A level's trigger (6 m wide) that starts the cars of the traffic group its level file gives when the vehicle drives in.</summary>
     static GameObject TrafficTrigger()
     {
-        BoxCollider box = Add<BoxCollider>("TrafficGroupTrigger");
-        box.isTrigger = true;
-        box.size = new Vector3(6f, 3f, 2f);
-        box.gameObject.AddComponent<TrafficGroupTrigger>();
-        return box.gameObject;
+        return Trigger("TrafficGroupTrigger", new Vector3(6f, 3f, 2f)).gameObject.AddComponent<TrafficGroupTrigger>().gameObject;
     }
 
     /// <summary>A car's icon on the minimap: placed by its direction and distance from the player.</summary>

@@ -409,10 +409,6 @@ public static partial class Scenes
 
     static GameObject Waypoint()
     {
-        BoxCollider box = Add<BoxCollider>("Waypoint");
-        box.isTrigger = true;
-        box.size = new Vector3(6f, 3f, 2f);
-        box.gameObject.AddComponent<Waypoint>();
-        return box.gameObject;
+        return Trigger("Waypoint", new Vector3(6f, 3f, 2f)).gameObject.AddComponent<Waypoint>().gameObject;
     }
 }

@@ -349,7 +349,7 @@ public class LevelTests : FreshGame
 
         // The back key opens the pause menu; PauseManager opens it when the app goes to the background.
         if (appToBackground) EngineHost.ApplicationPause(true);
-        else MenuManager.Instance.OpenMenu("PauseMenu");
+        else Press(KeyCode.Escape);
         float elapsed = Game.ElapsedTime;
         EngineHost.RunSeconds(2f);
         Assert.True(Open("PauseMenu"));
@@ -374,7 +374,7 @@ public class LevelTests : FreshGame
         Play("level01");
         Program.Pedal(60f, () => Game.ElapsedTime > 1f);
         Program.Lift();
-        MenuManager.Instance.OpenMenu("PauseMenu");
+        Press(KeyCode.Escape);
 
         Program.Tap("MenuButton");
         EngineHost.RunFrames(10);
