@@ -13,7 +13,7 @@ using Xunit;
 public class VehicleAudioEffectsTests : FreshGame
 {
     /// <summary>Sets the named input control, as its pedal or pad would.</summary>
-    public static void Pedal(string name, float value)
+    internal static void Pedal(string name, float value)
     {
         Object.FindObjectsOfType<InputControll>().First(c => c.name == name).Value = value;
     }
