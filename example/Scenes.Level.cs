@@ -218,12 +218,10 @@ public static partial class Scenes
     /// <summary>A menu window that slides up from below the screen in 0.3 s of real time; closed, it waits there.</summary>
     static MenuWindow SlidingWindow(string name)
     {
-        MenuWindow menu = Window(name);
-        GameObjectAnimation slide = menu.gameObject.AddComponent<GameObjectAnimation>();
+        MenuWindow menu = HidingWindow(name);
+        GameObjectAnimation slide = menu.GetComponent<GameObjectAnimation>();
         slide.animationTime = 0.3f;
-        slide.timeMode = AnimationContainers.TimeMode.RealTime;
-        slide.actionOnAwake = GameObjectAnimation.ActionOnAwake.Rewind;
-        slide.animationData = new[] { new AnimationData { isUsed = true, positionFrom = new Vector3(0f, -720f, 0f), positionTo = Vector3.zero } };
+        slide.animationData[0].positionFrom = new Vector3(0f, -720f, 0f);
         return menu;
     }
 
@@ -270,7 +268,7 @@ public static partial class Scenes
     /// </summary>
     static void Story()
     {
-        Transform menu = Window("StoryMenu").transform;
+        Transform menu = HidingWindow("StoryMenu").transform;
         StoryManager story = Add<StoryManager>("StoryManager", menu);
         story.lineWindows = new[] { LineWindow("LeftSpeaker", menu, -300f), LineWindow("RightSpeaker", menu, 300f) };
         story.skipLineButton = Gui<Button>("SkipLine", menu, 0f, 200f, 1000f, 160f);
@@ -278,7 +276,7 @@ public static partial class Scenes
         story.endScreenWaitTime = 1f;
         Gui<StorySkipButtonCommand>("SkipStory", menu, 560f, 300f, 120f, 80f).GetComponent<Button>().buttonAnimationType = Button.ButtonAnimationType.None;
         Add<StoryMissionDecription>("StoryMissionDescription");
-        CloseMenuMissionDescription close = Gui<CloseMenuMissionDescription>("CloseDescription", Window("MissionDescription").transform, 0f, -140f);
+        CloseMenuMissionDescription close = Gui<CloseMenuMissionDescription>("CloseDescription", HidingWindow("MissionDescription").transform, 0f, -140f);
         close.menuName = "MissionDescription";
         close.GetComponent<Button>().buttonAnimationType = Button.ButtonAnimationType.None;
     }

@@ -134,7 +134,7 @@ public static partial class Scenes
         Add<exSpriteBorder>("Frame", background).gameObject.AddComponent<StretchBorderToScreen>();
         Obj("ScreenArea", background, typeof(BoxCollider), typeof(StretchBoxColliderToScreen));
 
-        Credits credits = Add<Credits>("CreditsRoll", Window("Credits").transform);
+        Credits credits = Add<Credits>("CreditsRoll", HidingWindow("Credits").transform);
         credits.creditsSpeed = 100f;
         credits.hidingDistance = 20f;
         credits.parent = Obj("Lines", credits.transform).transform;

@@ -45,7 +45,7 @@ public static partial class Scenes
         AdvertIconPlacement icon = Add<AdvertIconPlacement>("AdvertIcon", Window("Play").transform);
         Shape(icon.gameObject, Vector3.zero, new Vector3(100f, 100f, 0f)).transform.localPosition = new Vector3(400f, 200f, 0f);
 
-        MenuWindow cloudInfo = Window("CloudInfo");
+        MenuWindow cloudInfo = HidingWindow("CloudInfo");
         cloudInfo.windowType = MenuWindowType.PopupWindow;
         Gui<SaveToCloudCommand>("SaveToCloudButton", cloudInfo.transform, 0f, -250f);
         Add<OpenCloudPopupAfterFirstPurchase>("CloudInfoAfterFirstPurchase");

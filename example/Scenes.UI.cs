@@ -21,18 +21,18 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A menu window that slides in from the right (x = 1280), in real time (also over a paused level), to where it
-    /// stands: in front of the menus that stay behind it.
+    /// A menu window that slides in from the right (x = 1280) in 0.5 s of real time (also over a paused level), to
+    /// where it stands: in front of the menus that stay behind it.
     /// </summary>
     static MenuWindow SlidingMenu(string name, MenuWindowType type)
     {
-        MenuWindow menu = Window(name);
+        MenuWindow menu = HidingWindow(name);
         menu.windowType = type;
         menu.transform.localPosition = Vector3.back;
-        GameObjectAnimation animation = Tween(menu.gameObject, new Vector3(1280f, 0f, 0f), Vector3.zero, 0.5f);
-        animation.animationData[0].positionToType = AnimationData.PositionType.CurrentPosition;
-        animation.actionOnAwake = GameObjectAnimation.ActionOnAwake.Rewind;
-        animation.timeMode = AnimationContainers.TimeMode.RealTime;
+        GameObjectAnimation animation = menu.GetComponent<GameObjectAnimation>();
+        animation.InitStartValues();
+        animation.animationTime = 0.5f;
+        animation.animationData[0].positionFrom = new Vector3(1280f, 0f, 0f);
         return menu;
     }
 }

@@ -121,6 +121,20 @@ public static partial class Scenes
         return menu;
     }
 
+    /// <summary>
+    /// A menu window with buttons. Closed, it waits behind the GUI camera, so they take no touch; opened, it comes to
+    /// its place at once (in 0.01 s of real time). The default menu starts open in its place.
+    /// </summary>
+    static MenuWindow HidingWindow(string name, bool isDefault = false)
+    {
+        MenuWindow menu = Window(name, isDefault);
+        GameObjectAnimation slide = Tween(menu.gameObject, new Vector3(0f, 0f, -1000f), Vector3.zero, 0.01f);
+        slide.animationData[0].positionToType = AnimationData.PositionType.CurrentPosition;
+        slide.actionOnAwake = isDefault ? GameObjectAnimation.ActionOnAwake.None : GameObjectAnimation.ActionOnAwake.Rewind;
+        slide.timeMode = AnimationContainers.TimeMode.RealTime;
+        return menu;
+    }
+
     /// <summary>The orthographic GUI camera: one unit is one pixel of the 1280x720 screen, the centre at 0,0.</summary>
     static Camera GuiCamera(bool main)
     {
@@ -271,7 +285,7 @@ public static partial class Scenes
     /// <summary>The pause menu, which pauses play while open: its resume button, and a button back to the main menu.</summary>
     static void PauseMenu()
     {
-        MenuWindow menu = Window("PauseMenu");
+        MenuWindow menu = HidingWindow("PauseMenu");
         menu.gameObject.AddComponent<GameplayPausingMenu>();
         Gui<CloseMenuCommand>("ResumeButton", menu.transform, 0f, 0f).menuName = "PauseMenu";
         Gui<LoadLevelCommand>("MenuButton", menu.transform, -250f, 0f).levelName = UnitySceneManager.MenuSceneName;

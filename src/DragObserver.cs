@@ -132,7 +132,8 @@ public class DragObserver : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The observer collider under the point that is nearest to the camera, or null.
+	/// The observer collider under the point that is nearest to the camera, or null. One behind the
+	/// camera is out of its view.
 	/// </summary>
 	ObserverCollider HitTest(Vector3 worldPosition) {
 		ObserverCollider hit = null;
@@ -141,7 +142,7 @@ public class DragObserver : MonoBehaviour {
 			if (!Contains(observerCollider, worldPosition))
 				continue;
 			float distance = Vector3.Dot(observerCollider.GetComponent<BoxCollider>().bounds.center - Cam.transform.position, Cam.transform.forward);
-			if (distance < hitDistance) {
+			if (distance >= 0f && distance < hitDistance) {
 				hit = observerCollider;
 				hitDistance = distance;
 			}

@@ -374,6 +374,11 @@ public class LevelTests : FreshGame
         Play("level01");
         Program.Pedal(60f, () => Game.ElapsedTime > 1f);
         Program.Lift();
+        // Closed, the pause menu takes no touch: a tap where its menu button stands leaves the level going on.
+        Vector3 menuButton = GameObject.Find("MenuButton").transform.localPosition;
+        Tap(menuButton.x, menuButton.y);
+        EngineHost.RunFrames(10);
+        Assert.Equal(GameState.Playing, Game.GameState);
         Press(KeyCode.Escape);
 
         Program.Tap("MenuButton");

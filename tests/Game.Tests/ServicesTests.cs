@@ -217,6 +217,7 @@ public class ServicesTests : FreshGame
         Assert.Equal(MenuWindow.MenuState.Closed, MenuManager.Instance.GetMenu("CloudInfo").CurrentMenuState);
 
         StoreManager.Instance.TryCurrencyPurchase(GameItemID.continue_level);
+        EngineHost.RunSeconds(0.1f);
         Assert.Equal(MenuWindow.MenuState.Open, MenuManager.Instance.GetMenu("CloudInfo").CurrentMenuState);
         string prefs = Path.Combine(Application.persistentDataPath, PlayerPrefs.FileName);
         Assert.DoesNotContain("WasCloudInfoDisplayed", File.ReadAllText(prefs));

@@ -41,6 +41,8 @@ public partial class UiTests : FreshGame
         Tap(150f, -200f);
         Assert.Equal(new[] { "down", "up" }, events);
 
+        // Back in the main menu, the disabled button still goes down but never up.
+        Press(KeyCode.Escape);
         events.Clear();
         button.enabled = false;
         Tap(0f, -200f);
