@@ -475,20 +475,17 @@ public static partial class Scenes
 
     /// <summary>
     /// The helicopter's pads: on the left half of the screen its cyclic, on the right half its throttle and tail
-    /// rotor, each drawn where the finger is. Their touch areas stand in front of the end screen, behind the other
-    /// HUD parts; the pads themselves do not turn.
+    /// rotor, each drawn where a finger lands on no HUD part; the pads themselves do not turn.
     /// </summary>
     static void HelicopterParts(Transform hud)
     {
-        DynamicDpad cyclic = Gui<DynamicDpad>("Cyclic", hud, -320f, 0f, 640f, 720f);
+        DynamicDpad cyclic = Add<DynamicDpad>("Cyclic", hud);
         cyclic.gameObject.AddComponent<CyclicController>().movementSpeed = 0f;
-        DynamicDpad throttle = Gui<DynamicDpad>("ThrottleTail", hud, 320f, 0f, 640f, 720f);
+        DynamicDpad throttle = Add<DynamicDpad>("ThrottleTail", hud);
         throttle.gameObject.AddComponent<ThrottleTailController>().movementSpeed = 0f;
         throttle.screenArea = new Rect(0.5f, 0f, 0.5f, 1f);
         foreach (DynamicDpad pad in new[] { cyclic, throttle })
         {
-            pad.gameObject.AddComponent<ObserverCollider>();
-            pad.transform.localPosition += Vector3.forward * 450f;
             ExampleDpadRendering drawing = pad.gameObject.AddComponent<ExampleDpadRendering>();
             drawing.dynamicDpad = pad;
             drawing.dpad = Add<exSprite>("Pad", pad.transform).gameObject;

@@ -273,9 +273,8 @@ public static partial class Scenes
         // PauseManager pauses for the pause menu first (at once when the app goes to the background).
         Add<PauseManager>("PauseManager");
         PauseMenu();
-        Window("EndGameMenu");
         Window("CongratulationsMenu");
-        EndScreen(hud);
+        EndScreen(HidingWindow("EndGameMenu").transform);
         Add<AddCurrencyRewardAtEndOfGame>("CurrencyReward");
         ParkingIndicator(hud);
         StarsBar(hud);
@@ -291,11 +290,12 @@ public static partial class Scenes
         Gui<LoadLevelCommand>("MenuButton", menu.transform, -250f, 0f).levelName = UnitySceneManager.MenuSceneName;
     }
 
-    static void EndScreen(Transform hud)
+    /// <summary>The end screen in its menu, which it opens at the end of the level.</summary>
+    static void EndScreen(Transform menu)
     {
-        // Behind the HUD: a touch anywhere else on the end screen reaches it.
-        EndScreen end = Gui<EndScreen>("EndScreen", hud, 0f, 0f, 1280f, 720f);
-        end.transform.localPosition = new Vector3(0f, 0f, 500f);
+        // Behind the HUD (the GUI camera stands at z -100): a touch anywhere else on the end screen reaches it.
+        EndScreen end = Gui<EndScreen>("EndScreen", menu, 0f, 0f, 1280f, 720f);
+        end.transform.localPosition = new Vector3(0f, 0f, 400f);
         end.gameObject.AddComponent<ObserverCollider>();
         Transform t = end.transform;
         end.timeFont = Font("Time", t);

@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// On-screen pad that appears where a finger lands inside screenArea (viewport units) on no GUI
-/// collider, or on the pad's own. Axes is the finger's offset from that point, in radius pixels,
-/// clamped to length 1.
+/// collider. Axes is the finger's offset from that point, in radius pixels, clamped to length 1.
 /// </summary>
 public class DynamicDpad : MonoBehaviour {
 	public Rect screenArea = new Rect(0f, 0f, 0.5f, 1f);
@@ -31,7 +30,7 @@ public class DynamicDpad : MonoBehaviour {
 		}
 		if (touch == null && touches != null) {
 			foreach (ObserverTouch candidate in touches) {
-				if (candidate != null && (candidate.touchCollider == null || candidate.touchCollider.gameObject == gameObject) && screenArea.Contains(new Vector2(candidate.position.x / Screen.width, candidate.position.y / Screen.height))) {
+				if (candidate != null && candidate.touchCollider == null && screenArea.Contains(new Vector2(candidate.position.x / Screen.width, candidate.position.y / Screen.height))) {
 					touch = candidate;
 					center = candidate.position;
 					break;

@@ -65,6 +65,15 @@ public class CameraTests : FreshGame
         Object.FindObjectOfType<ToggleView>().ChangeCamera(CamType.Outside, RelativeCameraPosition.Back);
         Assert.True(rig.camera.enabled && !cameras.CabCamera.enabled && !mirror.activeSelf);
         Assert.Equal(0f, rig.yawAngle);
+
+        // A drag over the free-look area leaves the preset for the Free position and orbits the vehicle.
+        foreach (var (phase, x) in new[] { (TouchPhase.Began, 0f), (TouchPhase.Moved, 50f), (TouchPhase.Moved, 100f), (TouchPhase.Ended, 100f) })
+        {
+            Input.SetTouches(new Touch { phase = phase, position = new Vector2(640f + x, 260f) });
+            EngineHost.Frame();
+        }
+        Assert.Equal(RelativeCameraPosition.Free, cameras.CurrentCameraPosition);
+        Assert.NotEqual(0f, rig.yawAngle);
     }
 
     [Fact]
