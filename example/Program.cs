@@ -57,10 +57,15 @@ public static class Program
         }
     }
 
-    /// <summary>A finger down and up on the object, at its place on the screen seen through the GUI camera.</summary>
+    /// <summary>
+    /// A finger down and up on the object, at its place on the screen seen through the GUI camera, once it stands in
+    /// front of the camera (a menu that opens comes there within a few frames).
+    /// </summary>
     public static void Tap(string name)
     {
-        Vector3 point = GameObject.Find(name).transform.position;
+        Transform target = GameObject.Find(name).transform;
+        for (int i = 0; i < 60 && target.position.z < DragObserver.Instance.Cam.transform.position.z; i++) EngineHost.Frame();
+        Vector3 point = target.position;
         Hold(point, TouchPhase.Began, () => true);
         Hold(point, TouchPhase.Ended, () => true);
     }

@@ -204,11 +204,11 @@ public static partial class Scenes
         GuiCamera(true);
         // The loading screen that brought the menu here closes once the menu starts.
         Add<CloseMenuAtStart>("CloseLoading").menuName = "Loading";
-        Transform main = Window("MainMenu", true).transform;
+        Transform main = HidingWindow("MainMenu", true).transform;
         Gui<OpenGameModeMenuOrSkipToLevelsMenu>("PlayButton", main, 0f, -200f).gameObject.AddComponent<ButtonSound>().sound = Sound.Button;
         GameModeMenu();
 
-        Transform levels = Window("Levels").transform;
+        Transform levels = HidingWindow("Levels").transform;
         Obj("Separators", levels);
         SlideList list = Gui<SlideList>("MissionList", levels, 0f, 0f, 1000f, 400f);
         list.visibleArea = new Vector2(1000f, 400f);

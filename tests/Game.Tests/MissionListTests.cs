@@ -53,6 +53,7 @@ public class MissionListTests : FreshGame, IDisposable
     {
         Menu();
         Program.Tap("PlayButton");
+        EngineHost.RunFrames(3);
         for (int i = 0; i < 5; i++) Swipe(400f, -800f);
     }
 
@@ -60,7 +61,12 @@ public class MissionListTests : FreshGame, IDisposable
     public void TheMissionListShowsEachMissionsResultsAndLockAndATapStartsTheMissionAsALevel()
     {
         Menu();
+        // Closed, the list takes no tap: one where its first mission stands leaves the main menu open.
+        Tap(0f, 0f);
+        EngineHost.RunFrames(3);
+        Assert.Equal("MainMenu", MenuManager.Instance.CurrentMenu.name);
         Program.Tap("PlayButton");
+        EngineHost.RunFrames(3);
         Assert.True(Open("Levels"));
 
         // One mission a page, in a row to the right.
@@ -92,6 +98,7 @@ public class MissionListTests : FreshGame, IDisposable
         // A swipe that starts on a mission moves the list and starts nothing.
         Menu();
         Program.Tap("PlayButton");
+        EngineHost.RunFrames(3);
         Swipe(0f, -800f);
         Assert.Equal("menu", Application.loadedLevelName);
         Assert.Equal(0f, GameObject.Find("level02").transform.position.x);
@@ -240,6 +247,7 @@ public class MissionListTests : FreshGame, IDisposable
     {
         Menu();
         Program.Tap("PlayButton");
+        EngineHost.RunFrames(3);
         for (int i = 0; i < 4; i++) Swipe(400f, -800f);
         Program.Tap("level05");
         EngineHost.RunFrames(5);

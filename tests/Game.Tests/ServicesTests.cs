@@ -142,6 +142,7 @@ public class ServicesTests : FreshGame
         Assert.Equal(1, AdvertIconManager.Instance.GetVariantIconCount(IconPlacementVariant.CommonSceneLevelsMenu));
 
         Program.Tap("PlayButton");
+        EngineHost.RunFrames(3);
 
         Assert.Equal(new[] { 140, 640 }, new[] { icon.PositionX, icon.PositionY });
     }

@@ -54,6 +54,7 @@ public partial class UiTests : FreshGame
     {
         StartGame();
         Program.Tap("PlayButton");
+        EngineHost.RunFrames(3);
         List<string> events = Record(GameObject.Find("level01").GetComponent<Button>());
 
         Drag(0f, 0f, 100f, 5);
@@ -115,7 +116,7 @@ public partial class UiTests : FreshGame
         Assert.Same(a, menus.CurrentMenu);
         Assert.Null(menus.CurrentPopupMenu);
         Assert.Equal(new object[] { MenuWindow.MenuState.Open, MenuWindow.MenuState.Closed, 0f, 1280f }, new object[] { a.CurrentMenuState, b.CurrentMenuState, a.transform.localPosition.x, b.transform.localPosition.x });
-        Assert.Equal(new[] { "close MainMenu", "closed MainMenu", "open GameMode", "opened GameMode", "close GameMode", "open Settings", "open StarsPopup",
+        Assert.Equal(new[] { "close MainMenu", "open GameMode", "closed MainMenu", "opened GameMode", "close GameMode", "open Settings", "open StarsPopup",
             "closed GameMode", "opened Settings", "opened StarsPopup", "close StarsPopup", "close Settings", "open GameMode", "closed StarsPopup", "closed Settings", "opened GameMode" }, log);
     }
 
@@ -164,6 +165,7 @@ public partial class UiTests : FreshGame
     {
         StartGame();
         Program.Tap("PlayButton");
+        EngineHost.RunFrames(3);
         SlideList list = GameObject.Find("MissionList").GetComponent<SlideList>();
         ListElement focus = null;
         list.FocusChange += element => focus = element;
