@@ -174,8 +174,14 @@ public static class PluginManager
         Debug.Log("[Analytics] " + eventName);
     }
 
+    /// <summary>An event without parameters (null) prints as LogEvent(eventName) does.</summary>
     public static void LogEvent(string eventName, Dictionary<string, string> parameters)
     {
+        if (parameters == null)
+        {
+            LogEvent(eventName);
+            return;
+        }
         Debug.Log("[Analytics] " + eventName + " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}");
     }
 
