@@ -67,6 +67,21 @@ public abstract class FreshGame : IDisposable
         StartGame(menuSkipDone: false);
     }
 
+    protected static GameManager Game { get { return GameManager.Instance; } }
+
+    /// <summary>The text of the level's message label.</summary>
+    protected static string Message { get { return GameObject.Find("MessageLabel").GetComponent<Label>().Text; } }
+
+    protected static bool Open(string menu) { return MenuManager.Instance.GetMenu(menu).CurrentMenuState == MenuWindow.MenuState.Open; }
+
+    /// <summary>Drives with the pedal lever until the condition holds, then brakes to a stop.</summary>
+    protected static void DriveAndStop(Func<bool> until)
+    {
+        Program.Pedal(60f, until);
+        Program.Pedal(-150f, () => Game.Vehicle.Velocity < 0.01f);
+        Program.Lift();
+    }
+
     /// <summary>Leaves the level: its objects are destroyed with OnDestroy, which undoes what they changed in the game's config.</summary>
     protected static void Leave()
     {

@@ -23,24 +23,10 @@ public class LevelFeatureTests : FreshGame, IDisposable
         base.Dispose();
     }
 
-    static GameManager Game { get { return GameManager.Instance; } }
-
     static T Find<T>(string name) where T : Component
     {
         return GameObject.Find(name).GetComponent<T>();
     }
-
-    static string Message { get { return GameObject.Find("MessageLabel").GetComponent<Label>().Text; } }
-
-    /// <summary>Drives until the condition holds, then brakes to a stop.</summary>
-    static void DriveAndStop(Func<bool> until)
-    {
-        Program.Pedal(60f, until);
-        Program.Pedal(-150f, () => Game.Vehicle.Velocity < 0.01f);
-        Program.Lift();
-    }
-
-    static bool Open(string menu) { return MenuManager.Instance.GetMenu(menu).CurrentMenuState == MenuWindow.MenuState.Open; }
 
     [Fact]
     public void HudShowsTheTimeLeftTheStarBarsAndTheBrakingMeter()

@@ -17,13 +17,7 @@ public class LevelTests : FreshGame
         Scenes.RegisterAll();
     }
 
-    static GameManager Game { get { return GameManager.Instance; } }
-
     static PreciseParkingFinish Finish { get { return (PreciseParkingFinish)Game.FinishMonitor; } }
-
-    static string Message { get { return GameObject.Find("MessageLabel").GetComponent<Label>().Text; } }
-
-    static bool Open(string menu) { return MenuManager.Instance.GetMenu(menu).CurrentMenuState == MenuWindow.MenuState.Open; }
 
     static Vector2 OnScreen(string name)
     {

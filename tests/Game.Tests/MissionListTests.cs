@@ -26,10 +26,6 @@ public class MissionListTests : FreshGame, IDisposable
         base.Dispose();
     }
 
-    static GameManager Game { get { return GameManager.Instance; } }
-
-    static bool Open(string menu) { return MenuManager.Instance.GetMenu(menu).CurrentMenuState == MenuWindow.MenuState.Open; }
-
     static string Label(Transform button, string name) { return button.Find(name).GetComponent<exSpriteFont>().text; }
 
     /// <summary>A finger swiped from x to x + dx along the middle of the screen, in steps, then let go and left to settle.</summary>

@@ -18,8 +18,6 @@ using Xunit;
 /// </summary>
 public class TrafficTests : FreshGame
 {
-    static GameManager Game { get { return GameManager.Instance; } }
-
     static Transform Player { get { return Game.Vehicle.transform; } }
 
     static List<TrafficCarBehaviour> Active { get { return TrafficManager.Instance.activeTrafficCars; } }
@@ -33,14 +31,6 @@ public class TrafficTests : FreshGame
     static TrafficLineGroup Lane(string guid)
     {
         return GameObject.Find(guid).GetComponent<TrafficLineGroup>();
-    }
-
-    /// <summary>Drives with the pedal lever until the condition holds, then brakes to a stop.</summary>
-    static void DriveAndStop(Func<bool> until)
-    {
-        Program.Pedal(60f, until);
-        Program.Pedal(-150f, () => Game.Vehicle.Velocity < 0.01f);
-        Program.Lift();
     }
 
     [Fact]
