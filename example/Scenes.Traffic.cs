@@ -196,14 +196,11 @@ public static partial class Scenes
         TrafficCarBehaviour behaviour = car.GetComponent<TrafficCarBehaviour>();
         behaviour.brakingCurve = new AnimationCurve(new Keyframe(3f, 0f), new Keyframe(33f, 15f));
         behaviour.crashLayer = 1 << VehicleLayer;
-        behaviour.wheelColliders = new List<WheelCollider>();
+        behaviour.wheelColliders = WheelColliders(car.transform);
         TrafficCarVisualUpdate visual = car.GetComponent<TrafficCarVisualUpdate>();
         visual.wheelTransforms = new List<Transform>();
-        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
+        foreach (WheelCollider wheel in behaviour.wheelColliders)
         {
-            WheelCollider wheel = Add<WheelCollider>("Wheel", car.transform);
-            wheel.transform.localPosition = p;
-            behaviour.wheelColliders.Add(wheel);
             visual.wheelTransforms.Add(Shape(Obj("WheelModel", car.transform), Vector3.zero, Vector3.one).transform);
         }
         TrafficCarAntiRollBar antiRoll = car.GetComponent<TrafficCarAntiRollBar>();

@@ -578,13 +578,7 @@ public static partial class Scenes
         rig.body = rig.GetComponent<Rigidbody>();
         rig.body.mass = 500f;
         rig.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
-        rig.wheelColliders = new System.Collections.Generic.List<WheelCollider>();
-        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
-        {
-            WheelCollider wheel = Add<WheelCollider>("Wheel", rig.transform);
-            wheel.transform.localPosition = p;
-            rig.wheelColliders.Add(wheel);
-        }
+        rig.wheelColliders = WheelColliders(rig.transform);
 
         SideScrollerCamera side = Add<SideScrollerCamera>("SideCamera");
         side.target = cube;

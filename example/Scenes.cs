@@ -114,6 +114,19 @@ public static partial class Scenes
         return component;
     }
 
+    /// <summary>The four wheel colliders of a 4 m car under it: front left, front right, back left, back right.</summary>
+    static System.Collections.Generic.List<WheelCollider> WheelColliders(Transform car)
+    {
+        var wheels = new System.Collections.Generic.List<WheelCollider>();
+        foreach (Vector3 p in new[] { new Vector3(-0.8f, 0.5f, 1.4f), new Vector3(0.8f, 0.5f, 1.4f), new Vector3(-0.8f, 0.5f, -1.4f), new Vector3(0.8f, 0.5f, -1.4f) })
+        {
+            WheelCollider wheel = Add<WheelCollider>("Wheel", car);
+            wheel.transform.localPosition = p;
+            wheels.Add(wheel);
+        }
+        return wheels;
+    }
+
     static MenuWindow Window(string name, bool isDefault = false)
     {
         MenuWindow menu = Add<MenuWindow>(name);
