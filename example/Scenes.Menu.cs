@@ -116,7 +116,8 @@ public static partial class Scenes
 
     /// <summary>
     /// The mission list's other parts: the cross-promotion icon, a card offering the police car for coins, the
-    /// square camera of the vehicle picture; and the menu's background stretched to the screen.
+    /// square camera of the vehicle picture; the menu's background stretched to the screen; and the credits, a popup
+    /// (over the settings that open it) whose lines roll while it is open.
     /// </summary>
     static void LevelsMenuExtras(Transform levels)
     {
@@ -134,7 +135,7 @@ public static partial class Scenes
         Add<exSpriteBorder>("Frame", background).gameObject.AddComponent<StretchBorderToScreen>();
         Obj("ScreenArea", background, typeof(BoxCollider), typeof(StretchBoxColliderToScreen));
 
-        Credits credits = Add<Credits>("CreditsRoll", HidingWindow("Credits").transform);
+        Credits credits = Add<Credits>("CreditsRoll", Popup("Credits"));
         credits.creditsSpeed = 100f;
         credits.hidingDistance = 20f;
         credits.parent = Obj("Lines", credits.transform).transform;

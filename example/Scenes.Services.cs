@@ -7,8 +7,8 @@ public static partial class Scenes
 {
     /// <summary>
     /// The screen dimmer that purchases and video ads put up (one layer per DimmLayer), the back and menu keys, the
-    /// settings menu: its close button in the top left corner, a selector of three states, and the social rewards on
-    /// a grid.
+    /// settings menu: its close button in the top left corner, a button that opens the credits, a selector of three
+    /// states, and the social rewards on a grid.
     /// </summary>
     public static void CommonServices()
     {
@@ -23,6 +23,7 @@ public static partial class Scenes
         close.placeByCollider = true;
         close.setLocalPosition = true;
         close.margin = new Vector2(10f, 10f);
+        Gui<OpenMenuCommand>("CreditsButton", settings, 0f, 200f).menuName = "Credits";
         EnablingStateControll selector = Gui<EnablingStateControll>("Selector", settings, 0f, -200f, 300f, 100f);
         selector.maxState = 2;
         selector.defaultState = 1;

@@ -131,9 +131,12 @@ public partial class UiTests
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(-76.8f, lines.localPosition.y, 2);
 
-        MenuManager.Instance.OpenMenu("Credits", false);
+        Press(KeyCode.Menu);
         EngineHost.RunSeconds(1f);
-        Assert.Equal(23.2f, lines.localPosition.y, 0);
+        Program.Tap("CreditsButton");
+        // The popup slides in for half a second, then the lines roll up 100 a second.
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(20f, lines.localPosition.y, 0);
         // The lowest line (at -40) leaves the top (76.8) when the roll reaches about 101.
         EngineHost.RunSeconds(2f);
         float stoppedAt = lines.localPosition.y;
@@ -142,7 +145,9 @@ public partial class UiTests
         Assert.InRange(stoppedAt, 100.8f, 102.6f);
         Assert.Equal(0f, GameObject.Find("Person").GetComponent<exSpriteFont>().topColor.a);
 
-        MenuManager.Instance.CloseMenu(MenuManager.Instance.GetMenu("Credits"), false);
+        Press(KeyCode.Escape);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal("Settings", MenuManager.Instance.CurrentMenu.name);
         Assert.Equal(-76.8f, lines.localPosition.y, 2);
     }
 
