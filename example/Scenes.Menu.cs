@@ -197,7 +197,10 @@ public static partial class Scenes
         return Obj("Price", parent, typeof(exSpriteFont), typeof(Label), typeof(DisplayIAPCurrencyCost)).GetComponent<DisplayIAPCurrencyCost>();
     }
 
-    /// <summary>The coin shop: a button for each coin pack, laid out on a grid, each bought with reward videos.</summary>
+    /// <summary>
+    /// The coin shop: a button for each coin pack, laid out on a grid, and above them one for each difficulty pack and
+    /// the deluxe pack; each bought with reward videos.
+    /// </summary>
     static void CoinShop()
     {
         Transform shop = Popup("Shop_Currency");
@@ -209,6 +212,13 @@ public static partial class Scenes
             ConditionalButton pack = GridButton<ConditionalButton>("Pack" + (i + 1), packs);
             pack.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
             pack.gameObject.AddComponent<IAPCondition>().itemID = ids[i];
+        }
+        Transform unlocks = Gui<PlaceChildrenOnGrid>("Unlocks", shop, 0f, 0f, 800f, 80f).transform;
+        foreach (IAPItemID id in new[] { IAPItemID.iap_level_Kids, IAPItemID.iap_level_Fun, IAPItemID.iap_level_Baby, IAPItemID.iap_deluxe })
+        {
+            ConditionalButton unlock = GridButton<ConditionalButton>(id.ToString(), unlocks);
+            unlock.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
+            unlock.gameObject.AddComponent<IAPCondition>().itemID = id;
         }
         Gui<CloseMenuCommand>("Close", shop, 0f, -200f).menuName = "Shop_Currency";
     }

@@ -149,8 +149,14 @@ public class MissionListTests : FreshGame, IDisposable
         // The kids' pack costs one reward video here.
         PlayerPrefs.SetInt("iap_level_Kids_adcounts", 1);
         Menu();
-        StoreManager.Instance.TryPurchuase(IAPItemID.iap_level_Kids);
-        EngineHost.RunSeconds(2f);
+        // Without a pack Play opens the mission list, whose police card, too dear, offers coins from the shop.
+        foreach (string button in new[] { "PlayButton", "PoliceCard", "BuyCoins", "iap_level_Kids", "Shop_Currency/Close" })
+        {
+            Program.Tap(button);
+            EngineHost.RunSeconds(2f);
+        }
+        Press(KeyCode.Escape);
+        EngineHost.RunSeconds(1f);
 
         Program.Tap("PlayButton");
         EngineHost.RunSeconds(1f);
