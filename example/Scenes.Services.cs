@@ -32,9 +32,9 @@ public static partial class Scenes
         PlaceBoundsObjectsOnGrid social = Add<PlaceBoundsObjectsOnGrid>("SocialRewards", settings);
         social.bounds = new Bounds(Vector3.zero, new Vector3(400f, 100f, 0f));
         social.boundsObjects = new[] { Quad("FacebookLike", social.transform, 0f, 0f, 180f, 80f).AddComponent<BoundsObject>(), Quad("TwitterFollow", social.transform, 0f, 0f, 180f, 80f).AddComponent<BoundsObject>() };
-        // Each hides its badge (its parent) when it wakes.
-        Add<ShowElementWithFacebookLiked>("LikeReward", Obj("Badge", social.boundsObjects[0].transform).transform);
-        Add<ShowElementWithTwitterFollowed>("FollowReward", Obj("Badge", social.boundsObjects[1].transform).transform);
+        // Each reward shows while the plugin offers it and the player has not yet liked or followed.
+        Add<ShowElementWithFacebookLiked>("LikeReward", social.boundsObjects[0].transform);
+        Add<ShowElementWithTwitterFollowed>("FollowReward", social.boundsObjects[1].transform);
     }
 
     /// <summary>

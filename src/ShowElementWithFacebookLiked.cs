@@ -7,7 +7,7 @@ public class ShowElementWithFacebookLiked : MonoBehaviour {
  
     private void Awake()
     {
-        transform.parent.gameObject.SetActive( false );
+        SetState();
     }    
  
     private void OnEnable()

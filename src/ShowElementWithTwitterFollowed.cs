@@ -7,7 +7,7 @@ public class ShowElementWithTwitterFollowed : MonoBehaviour {
  
     private void Awake()
     {
-        transform.parent.gameObject.SetActive( false );
+        SetState();
     }    
  
     private void OnEnable()

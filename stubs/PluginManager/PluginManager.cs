@@ -1,7 +1,8 @@
 // Stand-in for the publisher's platform plugin (PluginManager): start-up, remote config, purchases, offer
-// wall, video ads, analytics, leaderboards, native popups, rating and cross-promotion icons. It is ready one
-// frame after StartPluginManager; nothing is paid; remote parameters are empty and no function is switched on
-// (offer wall, leaderboards) nor rating offered unless the host or a test sets them; video ads are available and
+// wall, video ads, analytics, leaderboards, native popups, rating, social rewards and cross-promotion icons. It is
+// ready one frame after StartPluginManager; nothing is paid; remote parameters are empty and no function is switched
+// on (offer wall, leaderboards, social rewards) nor rating offered, nor is the game liked or followed, unless the
+// host or a test sets them; the rating dialog opens when the host or a test says; video ads are available and
 // end as watched after one second, fullscreen ads end after one second; analytics print a line; a popup
 // waits for AnswerPopup; no other app is installed. The public members at the end are for the host and tests.
 using System;
@@ -223,6 +224,10 @@ public static class PluginManager
 
     public static bool CanShowRateThisApp() { return RateThisAppAvailable; }
 
+    public static bool IsFacebookLiked() { return FacebookLiked; }
+
+    public static bool IsTwitterFollowed() { return TwitterFollowed; }
+
     public static void RegisterInteractiveIconPlace(int positionX, int positionY, int size) { }
 
     public static void UnregisterInteractiveIconPlace(int positionX, int positionY, float hideAnimationTime) { }
@@ -240,6 +245,12 @@ public static class PluginManager
         PopupButtons = null;
         Action<string> handler = PopupButtonClickEvent;
         if (handler != null) handler(button);
+    }
+
+    /// <summary>The plugin opens its rating dialog (on a device it does so by itself), which RateThisAppWasOpenEvent reports.</summary>
+    public static void OpenRateThisApp()
+    {
+        Raise(RateThisAppWasOpenEvent);
     }
 
     public static void SetRemoteParameter(string name, string value)
@@ -269,6 +280,11 @@ public static class PluginManager
     /// <summary>Whether the rating prompt may be shown, which CanShowRateThisApp reports.</summary>
     public static bool RateThisAppAvailable { get; set; }
 
+    /// <summary>Whether the player has liked the game's page and follows its account, which IsFacebookLiked and IsTwitterFollowed report.</summary>
+    public static bool FacebookLiked { get; set; }
+
+    public static bool TwitterFollowed { get; set; }
+
     /// <summary>App ids that CheckAppsInstalled reports as installed on the device.</summary>
     public static List<string> InstalledApps { get; } = new List<string>();
 
@@ -286,6 +302,8 @@ public static class PluginManager
         InReview = false;
         EnabledFunctionalities.Clear();
         RateThisAppAvailable = false;
+        FacebookLiked = false;
+        TwitterFollowed = false;
         OfferWallPoints = 0;
         InstalledApps.Clear();
         PluginManagerIsReadyEvent = null; RefreshConfigSuccessEvent = null; BackFromBackgroundEvent = null;

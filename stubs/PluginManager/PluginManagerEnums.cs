@@ -14,6 +14,8 @@ public enum PMFunctionality
 {
     Leaderboards,
     OfferWall,
+    FacebookBribe,
+    TwitterBribe,
 }
 
 /// <summary>How the stand-in ends a shown video ad (tests set PluginManager.VideoAdAnswer).</summary>

@@ -254,6 +254,22 @@ public class ServicesTests : FreshGame
     }
 
     [Fact]
+    public void TheSettingsShowTheSocialRewardsOnOfferAndTheRatingDialogOfThePluginIsLogged()
+    {
+        PluginManager.EnabledFunctionalities.UnionWith(new[] { PMFunctionality.FacebookBribe, PMFunctionality.TwitterBribe });
+        PluginManager.TwitterFollowed = true;
+        StartGame();
+        Press(KeyCode.Menu);
+        EngineHost.RunSeconds(1f);
+
+        // The like is still to earn; the follow is done.
+        Assert.NotNull(GameObject.Find("Settings/SocialRewards/FacebookLike/LikeReward"));
+        Assert.Null(GameObject.Find("Settings/SocialRewards/TwitterFollow/FollowReward"));
+        PluginManager.OpenRateThisApp();
+        Assert.Contains("[Analytics] MAIN_MENU_RATE_ME", Log.ToString());
+    }
+
+    [Fact]
     public void GraphicsQualityFollowsTheDeviceModelTheMemoryAndTheScreen()
     {
         SystemInfo.deviceModel = "iPad4,1";
