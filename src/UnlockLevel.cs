@@ -197,7 +197,7 @@ public class UnlockLevel : MonoBehaviour
 			int num = levelID - 1;
 			// The level name is set only when the index is in range and the level's state is no
 			// longer the zero state. Otherwise an empty level name is loaded.
-			if (num < levelList.Length && ParkingGame.Gameplay.GameManager.Instance.CurrentModeScoreData[num].LevelState != 0)
+			if (num < levelList.Length && LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, GameSettings.Instance.levelSettings.VehicleType)[num].LevelState != 0)
 			{
 				empty = levelList[levelID - 1];
 			}

@@ -10,9 +10,9 @@ using Xunit;
 /// <summary>The menu's mission list, its counters, locks and rewards, the game-mode menu; and going on to another mission from a level's end.</summary>
 public class MissionListTests : FreshGame, IDisposable
 {
-    public MissionListTests()
+    /// <summary>The truck's first mission was played to two stars.</summary>
+    static void FirstMissionPlayed()
     {
-        // The truck's first mission was played to two stars.
         List<LevelScoreData> scores = LevelScoreDataManager.Instance.LoadModeScores(GameMode.Required, GameDifficulty.Normal, VehicleType.Vehicle7);
         scores[0].StarCount = 2;
         scores[0].ScoreBest = 3000;
@@ -56,6 +56,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void TheMissionListShowsEachMissionsResultsAndLockAndATapStartsTheMissionAsALevel()
     {
+        FirstMissionPlayed();
         Menu();
         // Closed, the list takes no tap: one where its first mission stands leaves the main menu open.
         Tap(0f, 0f);
@@ -182,6 +183,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void CountersShowTheMissionsCompletedAndTheStarsEarnedOnEachDifficulty()
     {
+        FirstMissionPlayed();
         PluginManager.SetRemoteParameter("VIDEO_AD_CURRENCY_REWARD", "50");
         Menu();
 
