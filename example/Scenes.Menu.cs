@@ -164,7 +164,7 @@ public static partial class Scenes
     /// The coin prompts for a vehicle: with enough coins its name, picture and price and a button that buys it;
     /// without, its price and a button that buys the smallest coin pack that covers it; each with a close button.
     /// </summary>
-    static void CurrencyPrompts(string enoughName, string notEnoughName)
+    static ConditionalButton CurrencyPrompts(string enoughName, string notEnoughName)
     {
         CurrencyMenus menus = Add<CurrencyMenus>(enoughName.Replace("EnoughMenu", "Menus"));
 
@@ -189,6 +189,7 @@ public static partial class Scenes
         buyCoins.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
         menus.buyCoinsPackIAPCondition = buyCoins.gameObject.AddComponent<IAPCondition>();
         Gui<CloseMenuCommand>("Close", notEnough, 150f, -100f).menuName = notEnoughName;
+        return buyVehicle;
     }
 
     static DisplayIAPCurrencyCost Price(Transform parent)
@@ -228,20 +229,21 @@ public static partial class Scenes
 
     /// <summary>
     /// The end screen's buttons to go on: to the next mission (shown while it is unlocked) or, while it is locked, a
-    /// skip that offers to unlock it for a video; to the first mission of the vehicle on offer; and the coin prompt for
-    /// the next vehicle with its own popups.
+    /// skip that offers to unlock it for a video; and the coin prompt for the next vehicle with its own popups, whose
+    /// buy button starts the bought vehicle's first mission.
     /// </summary>
     static void NextMissionButtons()
     {
         Transform end = GameObject.Find("EndScreen").transform;
-        Gui<Button>("NextMission", end, 300f, -240f, 200f, 70f).gameObject.AddComponent<SkipButtonDisabler>().state = true;
         // In front of the end screen's own touch area.
+        LoadNewCarLevelCommand next = Gui<LoadNewCarLevelCommand>("NextMission", end, 300f, -240f, 200f, 70f);
+        next.transform.localPosition += Vector3.back * 10f;
+        next.loadNextLevel = true;
         SkipLevelCommand skip = Gui<SkipLevelCommand>("SkipMission", end, 300f, -240f, 200f, 70f);
         skip.transform.localPosition += Vector3.back * 10f;
         skip.gameObject.AddComponent<SkipButtonDisabler>().state = false;
-        Gui<LoadNewCarLevelCommand>("NewCarMission", end, 0f, -240f, 200f, 70f).transform.localPosition += Vector3.back * 10f;
         Gui<OpenCurrencyEndScreenMenu>("BuyNextVehicle", end, 300f, -320f, 200f, 70f).transform.localPosition += Vector3.back * 10f;
-        CurrencyPrompts(CurrencyMenus.EndScreenEnoughCurrencyMenuName, CurrencyMenus.EndScreenNotEnoughCurrencyMenuName);
+        CurrencyPrompts(CurrencyMenus.EndScreenEnoughCurrencyMenuName, CurrencyMenus.EndScreenNotEnoughCurrencyMenuName).gameObject.AddComponent<LoadNewCarLevelCommand>();
     }
 
     /// <summary>

@@ -22,6 +22,8 @@ public class LoadNewCarLevelCommand : LoadLevelCommand
 
     private string levelToLoad;
     private GameMode nextGameMode;
+    // The end screen's next-mission button loads the next mission instead of a new car's first.
+    public bool loadNextLevel;
 
     protected override void Awake()
     {
@@ -43,6 +45,13 @@ public class LoadNewCarLevelCommand : LoadLevelCommand
 
     protected override void HandlePressed(Button button)
     {
+        if (loadNextLevel)
+        {
+            GameSettings.Instance.levelSettings.GameMode = nextGameMode;
+            GameSettings.Instance.levelSettings.LevelName = levelToLoad;
+            base.HandlePressed(button);
+            return;
+        }
 #if GO11
         UnityEngine.Debug.LogError("CurrencyMenus.vehicleType " + CurrencyMenus.vehicleType);
 

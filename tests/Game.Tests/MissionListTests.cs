@@ -241,7 +241,7 @@ public class MissionListTests : FreshGame, IDisposable
     }
 
     [Fact]
-    public void AtTheEndTheNextMissionButtonsFollowItsLockAndTheSkipUnlocksALockedOneForAVideoAndStartsIt()
+    public void AFailedMissionsSkipUnlocksTheLockedNextOneForAVideoAndStartsIt()
     {
         Menu();
         Program.Tap("PlayButton");
@@ -251,7 +251,6 @@ public class MissionListTests : FreshGame, IDisposable
         EngineHost.RunFrames(5);
         EndRun(GameResult.Failed);
         Assert.Null(GameObject.Find("NextMission"));
-        Assert.Null(GameObject.Find("NewCarMission"));
 
         Program.Tap("SkipMission");
         EngineHost.RunSeconds(1f);
@@ -260,14 +259,23 @@ public class MissionListTests : FreshGame, IDisposable
         EngineHost.RunSeconds(5f);
         Assert.Equal(5, Game.LevelIndex);
         Assert.Equal(GameState.WaitingForPlayer, Game.GameState);
+    }
 
-        // Won, the next mission is open: both buttons show; the new car's button starts that car's first mission.
+    [Fact]
+    public void AfterAWinNextMissionStartsTheNextMissionAndTheVehicleOfferOnceBoughtStartsThatVehiclesFirst()
+    {
+        StoreManager.Instance.SetCurrencyCount(5000);
+        Play("level10");
         EndRun(GameResult.Success);
-        Assert.NotNull(GameObject.Find("NextMission"));
-        Assert.Null(GameObject.Find("SkipMission"));
-        CurrencyMenus.vehicleType = VehicleType.Vehicle5;
-        Program.Tap("NewCarMission");
+        Program.Tap("NextMission");
         EngineHost.RunFrames(5);
         Assert.Equal(10, Game.LevelIndex);
+
+        EndRun(GameResult.Success);
+        Program.Tap("BuyNextVehicle");
+        EngineHost.RunSeconds(1f);
+        Program.Tap("EndScreenCurrencyMenus/EndScreenCurrencyEnoughMenu/BuyVehicle");
+        EngineHost.RunFrames(10);
+        Assert.Equal(5, Game.LevelIndex);
     }
 }
