@@ -110,13 +110,24 @@ public class MissionListTests : FreshGame, IDisposable
         Assert.True(prompt.Find("VehicleImages/Vehicle6").gameObject.activeSelf);
         Assert.False(prompt.Find("VehicleImages/Vehicle7").gameObject.activeSelf);
 
+        // Closed, the prompt leaves the garage vehicle as it was.
+        Tap(150f, -100f);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(VehicleType.Vehicle7, Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
+        Tap(0f, 0f);
+        EngineHost.RunSeconds(1f);
+
         Tap(-150f, -100f);
         EngineHost.RunSeconds(1f);
         Assert.Equal(1200, StoreManager.Instance.CurrencyCount);
         Assert.True(StoreManager.Instance.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_1));
         Assert.Equal(VehicleType.Vehicle6, Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
-        Assert.Equal(LevelState.Unlocked, LevelScoreDataManager.Instance.LoadModeScores(GameMode.Required, GameDifficulty.Normal, VehicleType.Vehicle6)[5].LevelState);
         Assert.False(Open(CurrencyMenus.CommonEnoughCurrencyMenuName));
+        // The list shows the bought vehicle's missions open, and a tap starts the one in view.
+        Assert.Equal(new[] { LevelState.Unlocked, LevelState.Unlocked }, Array.ConvertAll(new[] { "level06", "level10" }, name => GameObject.Find(name).GetComponent<MissionButton>().State));
+        Tap(0f, 0f);
+        EngineHost.RunFrames(5);
+        Assert.Equal(5, Game.LevelIndex);
     }
 
     [Fact]

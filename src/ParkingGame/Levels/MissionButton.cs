@@ -277,6 +277,9 @@ namespace ParkingGame.Levels
             // level stores its name and loads before the base handling runs.
             if (state == LevelState.Locked)
             {
+                previousGarageVehicle = Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType;
+                CurrencyMenus.SpecificGarageVehicleBought += HandleSpecificGarageVehicleBought;
+                CurrencyMenus.NothingBought += HandleNothingBought;
                 CurrencyMenus.OpenCommon(vehicleType);
             }
             else
@@ -304,6 +307,7 @@ namespace ParkingGame.Levels
             CurrencyMenus.SpecificGarageVehicleBought -= HandleNothingBought;
             CurrencyMenus.NothingBought -= HandleNothingBought;
             previousGarageVehicle = (VehicleType)(-1);
+            LevelScoreDataManager.Instance.ClearScoresCache();
         }
 
         public void LoadLevel()

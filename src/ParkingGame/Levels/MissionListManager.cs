@@ -129,10 +129,11 @@ namespace ParkingGame.Levels
 
         private void SetCurrentElement()
         {
-            // The result is -1 when the current garage vehicle is not in VehicleTypesOrder.
+            // The garage vehicle's first mission, five to a vehicle; negative when the vehicle is
+            // not in VehicleTypesOrder.
             currentActiveElement = Array.IndexOf(
                 ShowCurrencyPopupAtEndScreen.VehicleTypesOrder,
-                Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
+                Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType) * 5;
         }
 
         #region MonoBehaviour messages Methods
