@@ -10,9 +10,9 @@ using Xunit;
 /// <summary>The menu's mission list, its counters, locks and rewards, the game-mode menu; and going on to another mission from a level's end.</summary>
 public class MissionListTests : FreshGame, IDisposable
 {
-    public MissionListTests()
+    /// <summary>The truck's first mission was played to two stars.</summary>
+    static void FirstMissionPlayed()
     {
-        // The truck's first mission was played to two stars.
         List<LevelScoreData> scores = LevelScoreDataManager.Instance.LoadModeScores(GameMode.Required, GameDifficulty.Normal, VehicleType.Vehicle7);
         scores[0].StarCount = 2;
         scores[0].ScoreBest = 3000;
@@ -56,6 +56,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void TheMissionListShowsEachMissionsResultsAndLockAndATapStartsTheMissionAsALevel()
     {
+        FirstMissionPlayed();
         Menu();
         // Closed, the list takes no tap: one where its first mission stands leaves the main menu open.
         Tap(0f, 0f);
@@ -109,13 +110,24 @@ public class MissionListTests : FreshGame, IDisposable
         Assert.True(prompt.Find("VehicleImages/Vehicle6").gameObject.activeSelf);
         Assert.False(prompt.Find("VehicleImages/Vehicle7").gameObject.activeSelf);
 
+        // Closed, the prompt leaves the garage vehicle as it was.
+        Tap(150f, -100f);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(VehicleType.Vehicle7, Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
+        Tap(0f, 0f);
+        EngineHost.RunSeconds(1f);
+
         Tap(-150f, -100f);
         EngineHost.RunSeconds(1f);
         Assert.Equal(1200, StoreManager.Instance.CurrencyCount);
         Assert.True(StoreManager.Instance.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_1));
         Assert.Equal(VehicleType.Vehicle6, Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType);
-        Assert.Equal(LevelState.Unlocked, LevelScoreDataManager.Instance.LoadModeScores(GameMode.Required, GameDifficulty.Normal, VehicleType.Vehicle6)[5].LevelState);
         Assert.False(Open(CurrencyMenus.CommonEnoughCurrencyMenuName));
+        // The list shows the bought vehicle's missions open, and a tap starts the one in view.
+        Assert.Equal(new[] { LevelState.Unlocked, LevelState.Unlocked }, Array.ConvertAll(new[] { "level06", "level10" }, name => GameObject.Find(name).GetComponent<MissionButton>().State));
+        Tap(0f, 0f);
+        EngineHost.RunFrames(5);
+        Assert.Equal(5, Game.LevelIndex);
     }
 
     [Fact]
@@ -188,6 +200,7 @@ public class MissionListTests : FreshGame, IDisposable
     [Fact]
     public void CountersShowTheMissionsCompletedAndTheStarsEarnedOnEachDifficulty()
     {
+        FirstMissionPlayed();
         PluginManager.SetRemoteParameter("VIDEO_AD_CURRENCY_REWARD", "50");
         Menu();
 
@@ -245,7 +258,7 @@ public class MissionListTests : FreshGame, IDisposable
     }
 
     [Fact]
-    public void AtTheEndTheNextMissionButtonsFollowItsLockAndTheSkipUnlocksALockedOneForAVideoAndStartsIt()
+    public void AFailedMissionsSkipUnlocksTheLockedNextOneForAVideoAndStartsIt()
     {
         Menu();
         Program.Tap("PlayButton");
@@ -255,7 +268,6 @@ public class MissionListTests : FreshGame, IDisposable
         EngineHost.RunFrames(5);
         EndRun(GameResult.Failed);
         Assert.Null(GameObject.Find("NextMission"));
-        Assert.Null(GameObject.Find("NewCarMission"));
 
         Program.Tap("SkipMission");
         EngineHost.RunSeconds(1f);
@@ -264,14 +276,23 @@ public class MissionListTests : FreshGame, IDisposable
         EngineHost.RunSeconds(5f);
         Assert.Equal(5, Game.LevelIndex);
         Assert.Equal(GameState.WaitingForPlayer, Game.GameState);
+    }
 
-        // Won, the next mission is open: both buttons show; the new car's button starts that car's first mission.
+    [Fact]
+    public void AfterAWinNextMissionStartsTheNextMissionAndTheVehicleOfferOnceBoughtStartsThatVehiclesFirst()
+    {
+        StoreManager.Instance.SetCurrencyCount(5000);
+        Play("level10");
         EndRun(GameResult.Success);
-        Assert.NotNull(GameObject.Find("NextMission"));
-        Assert.Null(GameObject.Find("SkipMission"));
-        CurrencyMenus.vehicleType = VehicleType.Vehicle5;
-        Program.Tap("NewCarMission");
+        Program.Tap("NextMission");
         EngineHost.RunFrames(5);
         Assert.Equal(10, Game.LevelIndex);
+
+        EndRun(GameResult.Success);
+        Program.Tap("BuyNextVehicle");
+        EngineHost.RunSeconds(1f);
+        Program.Tap("EndScreenCurrencyMenus/EndScreenCurrencyEnoughMenu/BuyVehicle");
+        EngineHost.RunFrames(10);
+        Assert.Equal(5, Game.LevelIndex);
     }
 }
