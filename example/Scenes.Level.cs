@@ -193,7 +193,9 @@ public static partial class Scenes
     {
         foreach (string when in new[] { "Crash", "Continue" })
         {
-            ContinueMenu(when + "VideoAdMenu").gameObject.AddComponent<WatchVideoAdCondition>().videosMenuName = when + "VideoAdMenu";
+            WatchVideoAdCondition watch = ContinueMenu(when + "VideoAdMenu").gameObject.AddComponent<WatchVideoAdCondition>();
+            watch.videosMenuName = when + "VideoAdMenu";
+            watch.closeMenuWhenFinished = false;
             ContinueMenu(when + "IAPMenu").gameObject.AddComponent<IAPCondition>().itemID = when == "Crash" ? IAPItemID.iap_unlimited_chances : IAPItemID.iap_more_time;
             ContinueMenu(when + "CurrencyMenu").gameObject.AddComponent<GameItemCondition>().itemID = GameItemID.continue_level;
         }
@@ -204,14 +206,19 @@ public static partial class Scenes
         items.itemCountDisplay = Obj("ContinueCount", items.transform, typeof(exSpriteFont), typeof(Label), typeof(DisplayItemCount)).GetComponent<DisplayItemCount>();
     }
 
-    /// <summary>A crash menu with its continue button (a conditional button, e.g. "CrashVideoAdContinue") and its end button ("CrashVideoAdEnd").</summary>
+    /// <summary>
+    /// A crash menu, a popup kept out of the menu history, with its continue button (a conditional button, e.g.
+    /// "CrashVideoAdContinue") and its end button ("CrashVideoAdEnd"), each of which also closes it.
+    /// </summary>
     static ConditionalButton ContinueMenu(string name)
     {
         MenuWindow menu = SlidingWindow(name);
+        menu.windowType = MenuWindowType.PopupWindow;
         ConditionalButton continueButton = Gui<ConditionalButton>(name.Replace("Menu", "Continue"), menu.transform, 250f, -230f);
         continueButton.conditionFullfiledAction = ConditionalButton.ConditionFullfiledAction.Immediate;
         continueButton.gameObject.AddComponent<FinishCrashHandlingCommand>().result = FinishCrashHandlingCommand.CrashHandlingResult.Continue;
         Gui<FinishCrashHandlingCommand>(name.Replace("Menu", "End"), menu.transform, -250f, -230f).result = FinishCrashHandlingCommand.CrashHandlingResult.EndGame;
+        foreach (Transform button in menu.transform) button.gameObject.AddComponent<CloseMenuCommand>().menuName = name;
         return continueButton;
     }
 

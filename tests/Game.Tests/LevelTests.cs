@@ -251,10 +251,12 @@ public class LevelTests : FreshGame
         Assert.True(CrashHandling.Instance.CrashProtectionActive());
     }
 
+    /// <summary>The offer is answered by its buttons, or declined by the back key (null).</summary>
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void RunningOutOfTimeOffersAContinueOrFailsTheLevel(bool watchVideo)
+    [InlineData("ContinueVideoAdContinue")]
+    [InlineData("ContinueVideoAdEnd")]
+    [InlineData(null)]
+    public void RunningOutOfTimeOffersAContinueOrFailsTheLevel(string answer)
     {
         Play("level01");
         Program.Pedal(60f, () => Game.IsGameStarted);
@@ -268,11 +270,19 @@ public class LevelTests : FreshGame
         Assert.True(Open("ContinueVideoAdMenu"));
         Assert.Equal(GameState.CheckingContinue, Game.GameState);
 
-        Program.Tap(watchVideo ? "ContinueVideoAdContinue" : "ContinueVideoAdEnd");
+        if (answer == null) Press(KeyCode.Escape);
+        else Program.Tap(answer);
         EngineHost.RunSeconds(3f);
 
-        Assert.Equal(watchVideo ? GameState.Playing : GameState.EndGameScreen, Game.GameState);
-        if (!watchVideo) Assert.Equal(GameResult.Failed, Game.GameResult);
+        Assert.False(Open("ContinueVideoAdMenu"));
+        bool watched = answer == "ContinueVideoAdContinue";
+        Assert.Equal(watched ? GameState.Playing : GameState.EndGameScreen, Game.GameState);
+        if (watched) return;
+        Assert.Equal(GameResult.Failed, Game.GameResult);
+        // The declined offer is out of the menu history: the end screen's back key goes to the menu.
+        Press(KeyCode.Escape);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal("menu", Application.loadedLevelName);
     }
 
     [Fact]
