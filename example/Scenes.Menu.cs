@@ -196,7 +196,7 @@ public static partial class Scenes
         return Obj("Price", parent, typeof(exSpriteFont), typeof(Label), typeof(DisplayIAPCurrencyCost)).GetComponent<DisplayIAPCurrencyCost>();
     }
 
-    /// <summary>The coin shop: a button for each coin pack, laid out on a grid, each bought with reward videos.</summary>
+    /// <summary>The coin shop: a button for each coin pack, laid out on a grid, each bought with reward videos; and a continue bought with coins.</summary>
     static void CoinShop()
     {
         Transform shop = Popup("Shop_Currency");
@@ -210,6 +210,7 @@ public static partial class Scenes
             pack.gameObject.AddComponent<IAPCondition>().itemID = ids[i];
         }
         Gui<CloseMenuCommand>("Close", shop, 0f, -200f).menuName = "Shop_Currency";
+        Gui<BuyGameItemCommand>("BuyContinue", shop, -300f, -200f).itemID = GameItemID.continue_level;
     }
 
     /// <summary>The popup that unlocks a mission for a video ad, or all of them; and the popups for a cancelled or missing video.</summary>

@@ -648,6 +648,10 @@ public class CrashHandling : MonoBehaviour
         {
             RemotePrefsAgent.SetInt(PrefNamesInt.UseAdPopupInterval.ToString(), 0);
         }
+        else if (currentMenuName == currencyMenuName || currentMenuName == continueCurrencyMenuName)
+        {
+            IAP.StoreManager.Instance.UseGameItem(IAP.GameItemID.continue_level);
+        }
     }
 
     public bool CrashProtectionActive()

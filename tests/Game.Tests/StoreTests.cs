@@ -55,6 +55,34 @@ public class StoreTests : FreshGame
     }
 
     [Fact]
+    public void CoinsWonInALevelBuyAContinueInTheCoinShopWhichTheTimeUpMenuSpendsAndCloses()
+    {
+        Play("level01");
+        Program.Park(3f, 0.5f);
+        EngineHost.RunSeconds(6f);
+        Press(KeyCode.Escape);
+        EngineHost.RunSeconds(2f);
+        Program.Tap("PlayButton");
+        Program.Tap("PoliceCard");
+        Program.Tap("CommonCurrencyMenus/CommonCurrencyNotEnoughMenu/BuyCoins");
+        Program.Tap("BuyContinue");
+        Assert.Equal(new[] { 0, 1 }, new[] { StoreManager.Instance.CurrencyCount, StoreManager.Instance.GetGameItemCount(GameItemID.continue_level) });
+
+        Program.Tap("Shop_Currency/Close");
+        Program.Tap("level01");
+        EngineHost.RunSeconds(2f);
+        Program.Pedal(60f, () => Game.IsGameStarted);
+        Program.Pedal(-150f, () => Game.Vehicle.Velocity < 0.01f);
+        Program.Lift();
+        EngineHost.RunSeconds(24f);
+        Program.Tap("ContinueCurrencyContinue");
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(GameState.Playing, Game.GameState);
+        Assert.False(Open("ContinueCurrencyMenu"));
+        Assert.Equal(0, StoreManager.Instance.GetGameItemCount(GameItemID.continue_level));
+    }
+
+    [Fact]
     public void AllLevelsBoughtWithVideosAreUnlockedOnceByANewVersionAndNothingCountsAsPaidForMoney()
     {
         StartGame();
