@@ -37,7 +37,7 @@ public class WatchVideoAdCondition : ButtonConditionAsync {
 		VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
 		MenuManager.Instance.CloseMenu(videosMenuName);
 		// The failure is reported only after the player closes the failure popup, not when the ad
-		// fails.
+		// fails; the video menu then reopens, as after a cancel.
 		MenuManager.Instance.MenuClose += HandleMenuClose;
 		MenuManager.Instance.OpenMenu(popupFailedName, true);
 	}
@@ -47,6 +47,7 @@ public class WatchVideoAdCondition : ButtonConditionAsync {
 		// the handler stays subscribed.
 		if(obj.name == popupFailedName) {
 			MenuManager.Instance.MenuClose -= HandleMenuClose;
+			MenuManager.Instance.OpenMenu(videosMenuName, true);
 			OnConditionFailedEvent();
 		}
 	}

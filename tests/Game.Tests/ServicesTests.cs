@@ -81,7 +81,7 @@ public class ServicesTests : FreshGame
     }
 
     [Fact]
-    public void TheCrashVideoMenuFollowsAdAvailabilityAndAFailedVideoIsReportedOnceItsPopupIsClosed()
+    public void TheCrashVideoMenuFollowsAdAvailabilityAndAFailedVideoIsReportedOnceItsPopupIsClosedAndTheMenuIsBack()
     {
         Play("level01");
         MenuWindow menu = MenuManager.Instance.GetMenu("CrashVideoAdMenu");
@@ -106,6 +106,10 @@ public class ServicesTests : FreshGame
         Assert.Empty(outcomes);
         Program.Tap("VideoAdNotAvailableClose");
         Assert.Equal(new[] { "failed" }, outcomes);
+        EngineHost.RunSeconds(1f);
+        Program.Tap("CrashVideoAdEnd");
+        EngineHost.RunSeconds(3f);
+        Assert.Equal(GameState.EndGameScreen, Game.GameState);
     }
 
     [Fact]
