@@ -200,7 +200,7 @@ public static partial class Scenes
 
     /// <summary>
     /// The coin shop: a button for each coin pack, laid out on a grid, and above them one for each difficulty pack and
-    /// the deluxe pack; each bought with reward videos.
+    /// the deluxe pack; each bought with reward videos; and a continue bought with coins.
     /// </summary>
     static void CoinShop()
     {
@@ -222,6 +222,7 @@ public static partial class Scenes
             unlock.gameObject.AddComponent<IAPCondition>().itemID = id;
         }
         Gui<CloseMenuCommand>("Close", shop, 0f, -200f).menuName = "Shop_Currency";
+        Gui<BuyGameItemCommand>("BuyContinue", shop, -300f, -200f).itemID = GameItemID.continue_level;
     }
 
     /// <summary>The popup that unlocks a mission for a video ad, or all of them; and the popups for a cancelled or missing video.</summary>
