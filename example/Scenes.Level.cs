@@ -163,11 +163,13 @@ public static partial class Scenes
 
     /// <summary>
     /// The follow levels' HUD: the distance bar (too far below 0.3, too close above 0.7) with the visibility and
-    /// distance timers; hidden in other levels.
+    /// distance timers; it waits behind the GUI camera, and comes in front while a follow level is played.
     /// </summary>
     static void FollowHud(Transform hud)
     {
         FollowIndicator indicator = Add<FollowIndicator>("FolowIndicator", hud);
+        indicator.gameObjectAnimation = Tween(indicator.gameObject, new Vector3(0f, 0f, -1000f), Vector3.zero, 0.3f);
+        indicator.gameObjectAnimation.actionOnAwake = GameObjectAnimation.ActionOnAwake.Rewind;
         indicator.roundProgressVisibility = Add<RoundProgress>("VisibilityTimer", indicator.transform);
         indicator.roundProgressDistance = Add<RoundProgress>("DistanceTimer", indicator.transform);
         BarProgress bar = Add<BarProgress>("DistanceBar", indicator.transform);

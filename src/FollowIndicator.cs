@@ -81,8 +81,8 @@ public class FollowIndicator : MonoBehaviour
 	
     #region initializations
     /// <summary>
-    /// Init runs once, on the first vehicle load; later loads go to HandleLevelLoaded only when
-    /// this is a follow level.
+    /// Init runs at each vehicle load until a follow level loads; later loads go to
+    /// HandleLevelLoaded.
     /// </summary>
     private void Awake()
     {
@@ -131,10 +131,8 @@ public class FollowIndicator : MonoBehaviour
 
     private void Init()
     {
-        GameManager.Instance.VehicleLoaded -= Init;
-
-        // In non-follow levels everything is hidden and no events are bound, so later vehicle
-        // loads are ignored.
+        // In non-follow levels everything is hidden and no events are bound, so a follow level
+        // loaded later in this scene still binds them.
         if (!(GameManager.Instance.FinishMonitor is FollowVehicleFinish))
         {
             HideVisibilityTimer();
@@ -143,6 +141,7 @@ public class FollowIndicator : MonoBehaviour
             return;
         }
 
+        GameManager.Instance.VehicleLoaded -= Init;
         GameManager.Instance.VehicleLoaded += HandleLevelLoaded;
 
         if (GhostManager.Instance != null)

@@ -269,12 +269,25 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void FollowingTheGhostShowsTheDistanceBarAndFailsWhenItIsTooFarTooLong()
     {
-        Play("level18");
+        // Reached by a skip from the failed drift level, whose scene it keeps; the bar waits behind the GUI camera there.
+        Play("level17");
+        Transform bar = GameObject.Find("DistanceBar").transform;
+        Func<bool> shown = () => bar.position.z >= DragObserver.Instance.Cam.transform.position.z;
+        LevelTests.CrashIntoTheBarrierBehind();
+        Assert.False(shown());
+        EngineHost.RunSeconds(1f);
+        Program.Tap("CrashVideoAdEnd");
+        EngineHost.RunSeconds(3f);
+        Program.Tap("SkipMission");
+        EngineHost.RunSeconds(1f);
+        Program.Tap("UnlockByVideo");
+        EngineHost.RunSeconds(3f);
+        Assert.Same(bar, GameObject.Find("DistanceBar").transform);
         Transform ghost = GameObject.Find("GhostManager").GetComponent<CyroRex.GhostManager>().ghost;
 
         // Driving through the start trigger sets the ghost off 20 ahead.
         DriveAndStop(() => ghost.gameObject.activeSelf);
-        Assert.True(FollowIndicator.Instance.IsEnabled);
+        Assert.True(shown());
         Assert.Equal(FollowIndicator.DistanceBracket.JustRight, FollowIndicator.Instance.distance);
         Assert.Null(GameObject.Find("DistanceTimer"));
 
