@@ -67,8 +67,8 @@ public static partial class Scenes
     /// The city's roads: one-way lanes of points 20 m apart, each allowing 30 km/h on its sign. The main road runs
     /// through the levels' start (the origin, heading +z) to z 80; after it the stop-sign lane (z 100-140) leads to a
     /// junction at z 150, from which lanes go west, north, and east through a crossing with lights at x 60. A lane far to
-    /// the south, away from the start; a no-entry sign at the east lane's end; a pavement beside the main road. Which
-    /// cars drive where is each level's own (its routes element).
+    /// the south, away from the start; a pavement beside the main road. Which cars drive where is each level's own (its
+    /// routes element); the signs that score the driving are the comfort levels' own (their road-signs element).
     /// </summary>
     public static void CityRoads()
     {
@@ -77,7 +77,6 @@ public static partial class Scenes
         TrafficLineGroup stop = Lane("Stop", new Vector3(0f, 0f, 100f), 0f, 3);
         stop.incomingSide = CrossroadSide.Bottom;
         stop.stopSign = true;
-        stop.stopSignObject = StopSign(new Vector3(0f, 0f, 130f)).gameObject;
         TrafficLineGroup west = Lane("West", new Vector3(-10f, 0f, 150f), 270f, 4);
         west.outgoingSide = CrossroadSide.Left;
         TrafficLineGroup north = Lane("North", new Vector3(0f, 0f, 160f), 0f, 6);
@@ -93,7 +92,6 @@ public static partial class Scenes
         Connect(stop, north, ParkingGame.Traffic_v2.Direction.Straight);
         Connect(stop, east, ParkingGame.Traffic_v2.Direction.Right);
         Connect(east, across, ParkingGame.Traffic_v2.Direction.Straight);
-        RoadSign<NoEntrySign>("NoEntrySign", new Vector3(140f, 0f, 150f), 270f);
         Lane("Far", new Vector3(40f, 0f, -110f), 180f, 7);
         Lane("Pavement", new Vector3(-7f, 0f, -30f), 0f, 4).pointType = PointType.Pavement;
     }
@@ -128,10 +126,16 @@ public static partial class Scenes
         from.nextGroups.Add(new GroupConnection { group = to, direction = direction, transitionLength = length });
     }
 
-    /// <summary>A stop sign facing +z.</summary>
-    static SignStop StopSign(Vector3 position)
+    /// <summary>
+    /// The city's signs that score comfort points (a level element of the comfort levels, placed at the city's origin):
+    /// the stop sign of the lane after the main road, and a no-entry sign at the east lane's end.
+    /// </summary>
+    static GameObject RoadSigns()
     {
-        return RoadSign<SignStop>("StopSign", position, 0f);
+        Transform signs = Obj("RoadSigns", null, typeof(ParkingGame.Levels.LevelElement)).transform;
+        RoadSign<SignStop>("StopSign", new Vector3(0f, 0f, 130f), 0f).transform.SetParent(signs, false);
+        RoadSign<NoEntrySign>("NoEntrySign", new Vector3(140f, 0f, 150f), 270f).transform.SetParent(signs, false);
+        return signs.gameObject;
     }
 
     /// <summary>

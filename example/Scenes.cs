@@ -68,6 +68,7 @@ public static partial class Scenes
         EngineHost.RegisterPrefab("Prefabs/Particles/waypoint", () => Obj("waypoint", null, typeof(WaypointVisual)));
         EngineHost.RegisterPrefab("Prefabs/Levels/TrafficRoutes", TrafficRoutes);
         EngineHost.RegisterPrefab("Prefabs/Levels/TrafficGroupTrigger", TrafficTrigger);
+        EngineHost.RegisterPrefab("Prefabs/Levels/RoadSigns", RoadSigns);
         EngineHost.RegisterPrefab("Prefabs/Levels/HintsTrigger", HintsTrigger);
         EngineHost.RegisterPrefab("Prefabs/Levels/Checkpoint", Checkpoint);
         EngineHost.RegisterPrefab("Prefabs/Levels/Seller", Seller);

@@ -270,6 +270,15 @@ public class TrafficTests : FreshGame
     }
 
     [Fact]
+    public void TheSignsScoreOnlyInTheComfortLevelsAndAreDrivenPastElsewhere()
+    {
+        Play("level20");
+        Program.Pedal(60f, () => Player.position.z > 145f);
+        Assert.DoesNotContain("Exception", Log.ToString());
+        Assert.Null(GameObject.Find("StopSign"));
+    }
+
+    [Fact]
     public void SpeedLimitSignsKeepTheirWidthOnTheirPostsAndTurnToTheDrivingCamera()
     {
         Play("level12");
