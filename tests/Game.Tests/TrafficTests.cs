@@ -220,6 +220,26 @@ public class TrafficTests : FreshGame
     }
 
     [Fact]
+    public void ATapOnTheMapFarFromAnyRoadLeavesTheRouteAsItWas()
+    {
+        Play("level12");
+        Program.Tap("MapButton");
+        Tap(15f, 75f);
+        EngineHost.Frame();
+        TrafficGPS gps = TrafficGPS.Instance;
+        TrafficLineGroup[] route = gps.path.ToArray();
+
+        // (-600, 330) on the map is (-1200, 0, 660), far from every lane; the arrows go on lighting the route ahead.
+        Tap(-600f, 330f);
+        DriveAndStop(() => Player.position.z > 50f);
+        Assert.DoesNotContain("Exception", Log.ToString());
+        Assert.Equal(route, gps.path);
+        Vector3[] lit = gps.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => r.transform.position).ToArray();
+        Assert.NotEmpty(lit);
+        Assert.All(lit, p => Assert.True(p.z > Player.position.z));
+    }
+
+    [Fact]
     public void TheMinimapFollowsThePlayerAndShowsTheTrafficCars()
     {
         Play("level20");

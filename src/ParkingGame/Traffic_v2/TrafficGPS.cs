@@ -356,6 +356,10 @@ namespace ParkingGame.Traffic_v2
 
 		public void SetTargetPoint(TrafficPointData point, Vector3 position)
 		{
+			// A target with no traffic point near it leaves the route as it was.
+			if (point == null)
+				return;
+
 			TargetPoint = point;
 
 			_currentTarget.groupId = -1;
