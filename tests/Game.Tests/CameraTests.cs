@@ -81,16 +81,17 @@ public class CameraTests : FreshGame
     {
         Transform boat = StartLevel("level31", GameMode.Required).transform;
         Assert.Equal(3000, GameObject.Find("Water").GetComponent<Renderer>().sharedMaterial.renderQueue);
+        // The view is chosen once under way: at the start the intro eases the camera back to the rear view.
+        Program.Pedal(60f, () => boat.position.z > 5f);
         Tap(-100f, 300f);
         Assert.Equal(RelativeCameraPosition.Center, CameraSettingsManager.Instance.CurrentCameraPosition);
 
-        boat.position = new Vector3(0f, 0f, 40f);
-        EngineHost.RunFrames(3);
+        // The boathouse's zone spans z 30 to 50.
+        Program.Pedal(60f, () => boat.position.z > 40f);
         Assert.Equal(new[] { 5f, 30f, 8f }, new[] { rig.pitchAngleMin, rig.pitchAngleMax, rig.distanceMax });
         Assert.Equal(RelativeCameraPosition.Back, CameraSettingsManager.Instance.CurrentCameraPosition);
 
-        boat.position = new Vector3(0f, 0f, 0f);
-        EngineHost.RunFrames(3);
+        DriveAndStop(() => boat.position.z > 60f);
         Assert.Equal(new[] { -2f, 90f, 25f }, new[] { rig.pitchAngleMin, rig.pitchAngleMax, rig.distanceMax });
         Assert.Equal(RelativeCameraPosition.Center, CameraSettingsManager.Instance.CurrentCameraPosition);
     }
