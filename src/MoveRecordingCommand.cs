@@ -106,10 +106,10 @@ public class MoveRecordingCommand : MonoBehaviour
         int dir = (int)direction;
         while (running)
         {
-            // Moves by speed times real time since lastTime, with dir the enum value used as sign.
-            // lastTime is not advanced inside the loop, so the step grows the longer the button is
-            // held. Example: moveSpeed 2, dir -1, 0.5 s held gives -1 second.
+            // Moves by speed times real time since the last step, with dir the enum value used as
+            // sign. Example: moveSpeed 2, dir -1, 0.5 s held gives -1 second.
             GameStateRecorder.Instance.SetTime(GameManager.Instance.ElapsedTime + moveSpeed * dir * (Time.realtimeSinceStartup - lastTime));
+            lastTime = Time.realtimeSinceStartup;
             if (dragSlider != null)
             {
                 float startTime = GameStateRecorder.Instance.recordingStartTime;

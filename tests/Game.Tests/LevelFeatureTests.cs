@@ -210,9 +210,13 @@ public class LevelFeatureTests : FreshGame, IDisposable
         // The icon fades in real time while the level stands paused.
         Assert.Equal(0.3f, Find<exSprite>("RewindIcon").color.a, 2);
 
-        // Held back to the start: the point is not visited any more, its 30 s are taken back and the car is at the start.
+        // Held, it scrubs back 2 s a second; held back to the start, the point is not visited any more, its 30 s are
+        // taken back and the car is at the start.
         Vector3 back = GameObject.Find("RewindBack").transform.position;
+        float before = Game.ElapsedTime, held = 0f;
         Program.Hold(back, TouchPhase.Began, () => true);
+        Program.Hold(back, TouchPhase.Stationary, () => (held += Time.unscaledDeltaTime) >= 0.5f);
+        Assert.InRange(before - Game.ElapsedTime, 0.9f, 1.1f);
         Program.Hold(back, TouchPhase.Stationary, () => Game.ElapsedTime <= 0f);
         Program.Hold(back, TouchPhase.Ended, () => true);
         Assert.Equal(0, PointsOfInterestManager.Instance.visitedPoints);
