@@ -210,9 +210,13 @@ public class LevelFeatureTests : FreshGame, IDisposable
         // The icon fades in real time while the level stands paused.
         Assert.Equal(0.3f, Find<exSprite>("RewindIcon").color.a, 2);
 
-        // Held back to the start: the point is not visited any more, its 30 s are taken back and the car is at the start.
+        // Held, it scrubs back 2 s a second; held back to the start, the point is not visited any more, its 30 s are
+        // taken back and the car is at the start.
         Vector3 back = GameObject.Find("RewindBack").transform.position;
+        float before = Game.ElapsedTime, held = 0f;
         Program.Hold(back, TouchPhase.Began, () => true);
+        Program.Hold(back, TouchPhase.Stationary, () => (held += Time.unscaledDeltaTime) >= 0.5f);
+        Assert.InRange(before - Game.ElapsedTime, 0.9f, 1.1f);
         Program.Hold(back, TouchPhase.Stationary, () => Game.ElapsedTime <= 0f);
         Program.Hold(back, TouchPhase.Ended, () => true);
         Assert.Equal(0, PointsOfInterestManager.Instance.visitedPoints);
@@ -269,12 +273,25 @@ public class LevelFeatureTests : FreshGame, IDisposable
     [Fact]
     public void FollowingTheGhostShowsTheDistanceBarAndFailsWhenItIsTooFarTooLong()
     {
-        Play("level18");
+        // Reached by a skip from the failed drift level, whose scene it keeps; the bar waits behind the GUI camera there.
+        Play("level17");
+        Transform bar = GameObject.Find("DistanceBar").transform;
+        Func<bool> shown = () => bar.position.z >= DragObserver.Instance.Cam.transform.position.z;
+        LevelTests.CrashIntoTheBarrierBehind();
+        Assert.False(shown());
+        EngineHost.RunSeconds(1f);
+        Program.Tap("CrashVideoAdEnd");
+        EngineHost.RunSeconds(3f);
+        Program.Tap("SkipMission");
+        EngineHost.RunSeconds(1f);
+        Program.Tap("UnlockByVideo");
+        EngineHost.RunSeconds(3f);
+        Assert.Same(bar, GameObject.Find("DistanceBar").transform);
         Transform ghost = GameObject.Find("GhostManager").GetComponent<CyroRex.GhostManager>().ghost;
 
         // Driving through the start trigger sets the ghost off 20 ahead.
         DriveAndStop(() => ghost.gameObject.activeSelf);
-        Assert.True(FollowIndicator.Instance.IsEnabled);
+        Assert.True(shown());
         Assert.Equal(FollowIndicator.DistanceBracket.JustRight, FollowIndicator.Instance.distance);
         Assert.Null(GameObject.Find("DistanceTimer"));
 
