@@ -194,7 +194,6 @@ namespace ParkingGame.Gameplay
 		{
 			instance = this;
 			CurrentModeScoreData = new List<LevelScoreData>();
-			LevelScoreDataManager.Instance.LevelUnlocked += HandleLevelUnlocked;
 			Raise(InstanceInit);
 		}
 
@@ -210,7 +209,6 @@ namespace ParkingGame.Gameplay
 			{
 				CrashHandling.Instance.ShouldGameEnd -= HandleShouldGameEnd;
 			}
-			LevelScoreDataManager.Instance.LevelUnlocked -= HandleLevelUnlocked;
 
 			// The scene that follows must not start frozen by a pause held here.
 			Time.timeScale = 1f;
@@ -420,13 +418,6 @@ namespace ParkingGame.Gameplay
 			}
 
 			return null;
-		}
-
-		/// <summary>A level unlocked while this one runs (a skip) is read from the saved scores, not the ones loaded with the level.</summary>
-		private void HandleLevelUnlocked(GameMode gameMode, GameDifficulty gameDifficulty, VehicleType vehicleType, int levelIndex)
-		{
-			global::Settings.LevelSettings loaded = global::Settings.GameSettings.Instance.loadedLevelSettings;
-			CurrentModeScoreData = LevelScoreDataManager.Instance.LoadModeScores(loaded.GameMode, loaded.GameDifficulty, loaded.VehicleType);
 		}
 
 		#endregion
