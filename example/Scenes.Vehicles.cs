@@ -253,10 +253,10 @@ public static partial class Scenes
         return boat.transform.parent.gameObject;
     }
 
-    /// <summary>The helicopter, flown by its controller; it hovers where it is left.</summary>
+    /// <summary>The helicopter, flown on the player's pads by its controller; it hovers where it is left.</summary>
     static GameObject Helicopter()
     {
-        GameObject helicopter = VehicleBody("Helicopter", new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 10f), 2500f, typeof(global::Vehicle), typeof(HeliController));
+        GameObject helicopter = VehicleBody("Helicopter", new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 10f), 2500f, typeof(global::Vehicle), typeof(TouchScreenHeliController));
         helicopter.GetComponent<Rigidbody>().useGravity = false;
         return helicopter.transform.parent.gameObject;
     }

@@ -43,6 +43,7 @@ public class PlayerInput : MonoBehaviour
 	public float HandBrake { get { return GetValue("HandBrake"); } }
 	public float CyclicUpDown { get { return GetValue("CyclicUpDown"); } }
 	public float CyclicLeftRight { get { return GetValue("CyclicLeftRight"); } }
+	public float TailRotor { get { return GetValue("TailRotor"); } }
 	public bool Engine { get { return GetValue("Engine") > 0f; } }
 
 	/// <summary>

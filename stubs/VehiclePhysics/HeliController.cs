@@ -1,9 +1,9 @@
 // Stand-in for the vehicle-physics asset's HeliController: the helicopter in play (Instance). Each physics step it
-// flies its Rigidbody from the input axes named like the helicopter's controls: "Throttle" climbs or sinks,
-// "CyclicUpDown" and "CyclicLeftRight" fly it forward and sideways, "TailRotor" turns it; released, it hovers.
+// flies its Rigidbody from the controls its subclass gives (GetInput): the throttle climbs or sinks, the cyclic's up/down
+// and left/right fly it forward and sideways, the tail rotor turns it; released, it hovers.
 using UnityEngine;
 
-public class HeliController : MonoBehaviour
+public abstract class HeliController : MonoBehaviour
 {
     public static HeliController Instance;
 
@@ -14,6 +14,8 @@ public class HeliController : MonoBehaviour
         Instance = this;
     }
 
+    protected abstract void GetInput(out float throttle, out float cyclicUpDown, out float cyclicLeftRight, out float tailRotor);
+
     void FixedUpdate()
     {
         Rigidbody body = GetComponent<Rigidbody>();
@@ -21,10 +23,12 @@ public class HeliController : MonoBehaviour
         {
             return;
         }
+        float throttle, cyclicUpDown, cyclicLeftRight, tailRotor;
+        GetInput(out throttle, out cyclicUpDown, out cyclicLeftRight, out tailRotor);
         Vector3 forward = Vector3.ProjectOnPlane(transform.forward, Vector3.up).normalized;
         Vector3 right = Vector3.Cross(Vector3.up, forward);
-        Vector3 target = (forward * Input.GetAxis("CyclicUpDown") + right * Input.GetAxis("CyclicLeftRight")) * Speed + Vector3.up * (Input.GetAxis("Throttle") * ClimbSpeed);
+        Vector3 target = (forward * cyclicUpDown + right * cyclicLeftRight) * Speed + Vector3.up * (throttle * ClimbSpeed);
         body.velocity = Vector3.MoveTowards(body.velocity, target, Response * Time.fixedDeltaTime);
-        body.angularVelocity = Vector3.up * (Input.GetAxis("TailRotor") * TurnSpeed);
+        body.angularVelocity = Vector3.up * (tailRotor * TurnSpeed);
     }
 }

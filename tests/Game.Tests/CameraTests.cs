@@ -140,13 +140,9 @@ public class CameraTests : FreshGame
     }
 
     [Fact]
-    public void MapCameraFollowsTheVehicleOnTheAirfieldAndTheSideCameraTheDemoCubeCar()
+    public void SideCameraFollowsTheDemoCubeCar()
     {
-        StartLevel("level36", GameMode.Required);
-        GameManager.Instance.Vehicle.transform.position = new Vector3(7f, 0.5f, 9f);
-        EngineHost.Frame();
-        Assert.Equal(new Vector3(7f, 50f, 9f), GameObject.Find("MapCamera").transform.position);
-
+        Scenes.RegisterAll();
         EngineHost.Start("demo");
         GameObject.Find("CubeCar").transform.position = new Vector3(5f, 0f, 0f);
         EngineHost.Frame();
@@ -167,18 +163,17 @@ public class CameraTests : FreshGame
         Transform helicopter = GameManager.Instance.Vehicle.transform;
         Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = new Vector2(200f, 200f) }, new Touch { fingerId = 1, phase = TouchPhase.Began, position = new Vector2(1000f, 200f) });
         EngineHost.Frame();
-        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(240f, 230f) }, new Touch { fingerId = 1, phase = TouchPhase.Moved, position = new Vector2(1000f, 250f) });
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(240f, 230f) }, new Touch { fingerId = 1, phase = TouchPhase.Moved, position = new Vector2(1040f, 230f) });
         EngineHost.RunFrames(3);
         Assert.Equal(0.8f, PlayerInput.Instance.CyclicLeftRight, 3);
         Assert.Equal(0.6f, PlayerInput.Instance.CyclicUpDown, 3);
-        Assert.Equal(1f, PlayerInput.Instance.Throttle);
+        Assert.Equal(new[] { 1f, 1f }, new[] { PlayerInput.Instance.Throttle, PlayerInput.Instance.TailRotor });
         Assert.True(GameObject.Find("Cyclic").GetComponent<ExampleDpadRendering>().dpadKnob.activeSelf);
 
-        Input.SetAxis("Throttle", 1f);
-        Input.SetAxis("CyclicUpDown", 1f);
         EngineHost.RunSeconds(3f);
-        Assert.True(helicopter.position.y > 5f && helicopter.position.z > 10f);
+        Assert.True(helicopter.position.y > 5f && new Vector2(helicopter.position.x, helicopter.position.z).magnitude > 10f && helicopter.eulerAngles.y > 90f);
         Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
+        Assert.Equal(new Vector3(helicopter.position.x, 50f, helicopter.position.z), GameObject.Find("MapCamera").transform.position);
     }
 
     [Fact]
