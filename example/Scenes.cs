@@ -76,7 +76,7 @@ public static partial class Scenes
         LevelElements();
     }
 
-    /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles.</summary>
+    /// <summary>The project's layer table; in its physics settings the GUI's touch boxes do not touch vehicles or the planes' wheels.</summary>
     public static void Layers()
     {
         EngineHost.SetLayerName(VehicleLayer, "Vehicle");
@@ -85,6 +85,7 @@ public static partial class Scenes
         EngineHost.SetLayerName(11, "GUIInvisible");
         EngineHost.SetLayerName(12, "Camera");
         Physics.IgnoreLayerCollision(VehicleLayer, GuiLayer);
+        Physics.IgnoreLayerCollision(WheelsLayer, GuiLayer);
     }
 
     // ---- helpers ----

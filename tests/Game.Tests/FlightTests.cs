@@ -12,6 +12,37 @@ public class FlightTests : FreshGame
         return Object.FindObjectsOfType<MessageLabel>().Select(l => l.GetComponent<exSpriteFont>().text).ToArray();
     }
 
+    static float Number(string font)
+    {
+        return float.Parse(Program.Text(font).Split(' ')[1]);
+    }
+
+    static Vector2 OnScreen(string name)
+    {
+        return DragObserver.Instance.Cam.WorldToScreenPoint(GameObject.Find(name).transform.position);
+    }
+
+    /// <summary>
+    /// Two fingers on the HUD, frame by frame until the condition holds (at most a minute): one on the pedal lever pushed
+    /// up by the pixels given, one on the stick, put down on its centre (held there a frame) and held off it by stick()
+    /// (down pulls the nose up).
+    /// </summary>
+    static void Fly(float throttle, System.Func<Vector2> stick, System.Func<bool> until)
+    {
+        Vector2 lever = OnScreen("ThrottleLever") + Vector2.up * throttle, joystick = OnScreen("FlightJoystick");
+        TouchPhase[] phases = Input.touchCount == 0 ? new[] { TouchPhase.Began, TouchPhase.Stationary } : new TouchPhase[0];
+        foreach (TouchPhase phase in phases)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = lever }, new Touch { fingerId = 1, phase = phase, position = joystick });
+            EngineHost.Frame();
+        }
+        for (int i = 0; i < 3600 && !until(); i++)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = lever }, new Touch { fingerId = 1, phase = TouchPhase.Moved, position = joystick + stick() });
+            EngineHost.Frame();
+        }
+    }
+
     /// <summary>A finger put down on the screen point and held there for a frame.</summary>
     static void Press(Vector2 at)
     {
@@ -22,9 +53,9 @@ public class FlightTests : FreshGame
     }
 
     [Fact]
-    public void PlaneStartsInTheAirFliesTheCheckpointAndWinsOnTouchingDown()
+    public void PlaneStartsInTheAirFliesTheCheckpointsAndWinsOnTouchingDown()
     {
-        Play("level46");
+        Play("level49");
         FlightManager flight = FlightManager.Instance;
         EngineHost.RunSeconds(1.5f);
         FlightSimulator plane = flight.flightSim;
@@ -34,16 +65,14 @@ public class FlightTests : FreshGame
 
         EngineHost.RunSeconds(1.5f);
         Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
-        EngineHost.RunSeconds(2.5f);
-        Assert.True(WaypointManager.Instance.VisitedAll);
+        // The lever a little over half way up holds the plane's height through the checkpoints.
+        Program.Pedal(90f, () => WaypointManager.Instance.VisitedAll);
         Transform chase = Object.FindObjectOfType<FlightCamera>().transform;
         Assert.InRange(plane.transform.position.z - chase.position.z, 8f, 14f);
 
-        plane.transform.position = new Vector3(0f, -0.01f, 100f);
-        plane.transform.rotation = Quaternion.identity;
-        EngineHost.RunSeconds(3f);
+        // Back at rest, too slow to hold its height, it sinks onto the runway on its wheels.
+        Program.Pedal(0f, () => GameManager.Instance.GameState == GameState.EndGameScreen);
         Assert.Equal(GameResult.Success, GameManager.Instance.GameResult);
-        Assert.Equal(GameState.EndGameScreen, GameManager.Instance.GameState);
     }
 
     [Fact]
@@ -91,50 +120,51 @@ public class FlightTests : FreshGame
     }
 
     [Fact]
-    public void CasualPlaneRaisesItsGearAtTheFirstCheckpointLowersItForLandingAndBrakes()
+    public void CasualPlaneTakesOffRaisesItsGearLowersItForLandingBrakesAndTaxisIntoItsPlace()
     {
-        Play("level41");
-        FlyScript plane = FlyScript.Instance;
+        Play("level44");
         GameObject gear = GameObject.Find("FrontGear");
         Assert.Null(FlightManager.Instance);
-        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
-        EngineHost.RunSeconds(1f);
-        Assert.Matches("SPEED: [1-9]", GameObject.Find("_PPSpeedIndicator").GetComponent<exSpriteFont>().text);
-        Assert.Equal("ALTITUDE: 0", GameObject.Find("_PPAltitudeIndicator").GetComponent<exSpriteFont>().text);
+        Fly(150f, () => Vector2.zero, () => Number("_PPSpeedIndicator") > 120f);
         Assert.True(Object.FindObjectOfType<ConcordeEngineSmog>().smog.isPlaying);
-        for (int i = 0; i < 600 && WaypointManager.Instance.ActiveWaypointIndex == 0; i++) EngineHost.Frame();
-        Assert.False(gear.activeSelf);
+        Fly(150f, () => Vector2.down * 30f, () => Number("_PPAltitudeIndicator") > 10f);
 
-        for (int i = 0; i < 600 && !WaypointManager.Instance.VisitedAll; i++) EngineHost.Frame();
+        // Idle, the stick keeping ALTITUDE about 12: through the first checkpoint and the last, on the approach.
+        System.Func<Vector2> hold = () => Vector2.up * (Number("_PPAltitudeIndicator") > 14f ? 10f : Number("_PPAltitudeIndicator") < 10f ? -10f : 0f);
+        Fly(0f, hold, () => WaypointManager.Instance.ActiveWaypointIndex > 0);
+        Assert.False(gear.activeSelf);
+        Fly(0f, hold, () => WaypointManager.Instance.VisitedAll);
         Assert.True(gear.activeSelf);
         Assert.Contains("LANDING", Messages());
-        VehicleAudioEffectsTests.Pedal("Throttle", 0f);
-        EngineHost.RunFrames(2);
-        BreakButton brake = BreakButton.Instance;
-        Assert.True(brake.gameObject.activeSelf);
-        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(1040f, 160f) });
+
+        // The nose a little down onto the runway, both fingers off, and the brake button that shows on landing.
+        Fly(0f, () => Vector2.up * 5f, () => BreakButton.Instance.gameObject.activeSelf);
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = OnScreen("ThrottleLever") }, new Touch { fingerId = 1, phase = TouchPhase.Ended, position = OnScreen("FlightJoystick") });
         EngineHost.Frame();
-        Assert.False(brake.gameObject.activeSelf);
-        EngineHost.RunSeconds(5f);
-        Assert.Equal(Vector3.zero, plane.GetComponent<Rigidbody>().velocity);
+        Program.Tap("BreakButton");
+
+        // Stopped short of its place, it taxis in on short pushes of the lever.
+        for (int i = 0; i < 10 && GameManager.Instance.GameState == GameState.Playing; i++)
+        {
+            for (int f = 0; f < 600 && GameManager.Instance.Vehicle.Velocity > 0.01f; f++) EngineHost.Frame();
+            Program.Pedal(30f, () => GameManager.Instance.Vehicle.Velocity > 2f);
+            Program.Lift();
+        }
+        EngineHost.RunSeconds(2f);
+        Assert.Equal(GameResult.Success, GameManager.Instance.GameResult);
     }
 
     [Fact]
     public void CasualPlaneTrailsItsWingsOnlyInAHighFastBank()
     {
         Play("level41");
-        FlyScript plane = FlyScript.Instance;
-        ParticleEmitter trails = plane.GetComponentInChildren<ParticleEmitter>();
-        Vector2 stick = new Vector2(640f - 450f, 360f - 200f);
-        Press(stick);
-        Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = stick + new Vector2(45f, 0f) });
-        EngineHost.RunFrames(30);
+        ParticleEmitter trails = FlyScript.Instance.GetComponentInChildren<ParticleEmitter>();
+        Fly(150f, () => Vector2.right * 45f, () => Number("_PPSpeedIndicator") > 120f);
         Assert.Equal(1f, PlayerInput.Instance.CyclicLeftRight, 1);
         Assert.False(trails.enabled);
 
-        plane.transform.position = new Vector3(0f, 200f, 0f);
-        plane.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 150f);
-        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
+        Fly(150f, () => Vector2.down * 30f, () => Number("_PPAltitudeIndicator") > 150f);
+        Fly(150f, () => Vector2.right * 45f, () => PlayerInput.Instance.CyclicLeftRight > 0.9f);
         EngineHost.RunFrames(2);
         Assert.True(trails.enabled);
     }
