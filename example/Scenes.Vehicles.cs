@@ -283,14 +283,16 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The pro plane: its origin at the wheels' bottom; a 20 t body without gravity, three wheels on the wheels'
-    /// layer, the altitude ray point, the visual model with an elevator and the propeller sound.
+    /// The pro plane: its origin at the wheels' bottom; a 20 t body without gravity whose turns die down within a few
+    /// steps once the stick is let go, three wheels on the wheels' layer, the altitude ray point, the visual model
+    /// with an elevator and the propeller sound.
     /// </summary>
     static GameObject ProPlane()
     {
         GameObject plane = VehicleBody("ProPlane", new Vector3(0f, 1.5f, 0f), new Vector3(10f, 2f, 8f), 20000f, typeof(AudioSource), typeof(FlightSimulator));
         Rigidbody body = plane.GetComponent<Rigidbody>();
         body.drag = 0.5f;
+        body.angularDrag = 20f;
         body.useGravity = false;
         foreach (Vector3 p in new[] { new Vector3(-2f, 0.2f, -1f), new Vector3(2f, 0.2f, -1f), new Vector3(0f, 0.2f, 3f) })
         {

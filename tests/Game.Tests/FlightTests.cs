@@ -70,8 +70,12 @@ public class FlightTests : FreshGame
         Transform chase = Object.FindObjectOfType<FlightCamera>().transform;
         Assert.InRange(plane.transform.position.z - chase.position.z, 8f, 14f);
 
-        // Back at rest, too slow to hold its height, it sinks onto the runway on its wheels.
-        Program.Pedal(0f, () => GameManager.Instance.GameState == GameState.EndGameScreen);
+        // The lever at rest, the nose dipped on the stick and brought level: too slow to hold its height, it sinks
+        // onto the runway on its wheels.
+        Program.Lift();
+        Fly(0f, () => Vector2.up * 6f, () => plane.transform.eulerAngles.x > 5f);
+        Fly(0f, () => Vector2.down * 6f, () => plane.transform.eulerAngles.x < 1f);
+        Fly(0f, () => Vector2.zero, () => GameManager.Instance.GameState == GameState.EndGameScreen);
         Assert.Equal(GameResult.Success, GameManager.Instance.GameResult);
     }
 
