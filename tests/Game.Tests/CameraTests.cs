@@ -27,18 +27,16 @@ public class CameraTests : FreshGame
     public void ChaseCameraFollowsTheVehicleAndLooksAheadOfItFromAbove()
     {
         Transform car = StartLevel().transform;
-        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(2f);
-        VehicleAudioEffectsTests.Pedal("Throttle", 0f);
-        VehicleAudioEffectsTests.Pedal("Brakes", 1f);
+        Program.Pedal(-150f, () => true);
         EngineHost.RunSeconds(3f);
         Assert.True(car.position.z > 5f);
         Assert.Equal(10f, Vector3.Distance(rig.transform.position, car.position), 1);
         Assert.True(rig.transform.position.z < car.position.z - 8f);
 
         rig.pitchAngle = 89f;
-        VehicleAudioEffectsTests.Pedal("Brakes", 0f);
-        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(2f);
         Vector3 ahead = rig.transform.position - car.position;
         Assert.NotEqual(Vector3.zero, rig.targetOffset);
@@ -106,9 +104,10 @@ public class CameraTests : FreshGame
         Assert.Equal(new[] { 0f, 20f, 10f }, Round(rig.yawAngle, rig.pitchAngle, rig.distance));
         Assert.True(Object.FindObjectsOfType<SwitchButton>().Single(b => b.name == "Back").State);
 
-        VehicleAudioEffectsTests.Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(1f);
         Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
+        Program.Lift();
         Tap(-400f, 300f);
         EngineHost.RunFrames(2);
         Assert.Equal(RelativeCameraPosition.Front, CameraSettingsManager.Instance.CurrentCameraPosition);
@@ -141,12 +140,13 @@ public class CameraTests : FreshGame
     }
 
     [Fact]
-    public void MapCameraFollowsTheVehicleOnTheAirfieldAndTheSideCameraTheDemoCubeCar()
+    public void MapCameraFollowsThePlaneOnTheAirstripAndTheSideCameraTheDemoCubeCar()
     {
-        StartLevel("level36", GameMode.Required);
-        GameManager.Instance.Vehicle.transform.position = new Vector3(7f, 0.5f, 9f);
-        EngineHost.Frame();
-        Assert.Equal(new Vector3(7f, 50f, 9f), GameObject.Find("MapCamera").transform.position);
+        Transform plane = StartLevel("level41", GameMode.Required).transform;
+        Program.Pedal(150f, () => true);
+        EngineHost.RunSeconds(2f);
+        Assert.True(plane.position.z > 10f);
+        Assert.Equal(new Vector3(plane.position.x, 50f, plane.position.z), GameObject.Find("MapCamera").transform.position);
 
         EngineHost.Start("demo");
         GameObject.Find("CubeCar").transform.position = new Vector3(5f, 0f, 0f);

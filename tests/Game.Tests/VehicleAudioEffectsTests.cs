@@ -42,9 +42,10 @@ public class VehicleAudioEffectsTests : FreshGame
     {
         Play("level19");
         Vehicle car = GameManager.Instance.Vehicle;
-        Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(2f);
         Assert.True(car.transform.position.z > 3f && car.DrivingDirection > 0f);
+        Program.Lift();
 
         Drivetrain engine = car.GetComponent<Drivetrain>();
         CarSportMode sport = car.GetComponent<CarSportMode>();
@@ -63,7 +64,7 @@ public class VehicleAudioEffectsTests : FreshGame
         ParticleSystem exhaust = car.GetComponentInChildren<ExhaustParticleController>().particle;
         Assert.Equal(14f * 1000f / 5500f * 1.2f, exhaust.emissionRate, 2);
 
-        Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunFrames(2);
         Assert.True(exhaust.emissionRate > 7f);
         for (int i = 0; i < 600 && !car.GetComponentsInChildren<ParticleSystem>().Any(p => p.name.StartsWith("Spark") && p.isPlaying); i++) EngineHost.Frame();
@@ -97,7 +98,7 @@ public class VehicleAudioEffectsTests : FreshGame
     {
         Play("level26");
         Vehicle bike = GameManager.Instance.Vehicle;
-        Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(3f);
         Assert.True(bike.transform.position.z > 3f);
         Animator rider = Object.FindObjectOfType<BikeBiker>().GetComponent<Animator>();
@@ -113,7 +114,7 @@ public class VehicleAudioEffectsTests : FreshGame
         boat.ManualReverse = true;
         Assert.Equal(0.5f, BoatController.Instance.steerSensivity);
         Assert.True(BoatController.Instance.autoReverse);
-        Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(3f);
         Assert.True(boat.transform.position.z > 3f && Mathf.Abs(boat.transform.position.y) < 0.01f);
         Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
@@ -132,7 +133,7 @@ public class VehicleAudioEffectsTests : FreshGame
         Vehicle truck = GameManager.Instance.Vehicle;
         Trailer trailer = GameManager.Instance.Trailer;
         Vector3 start = trailer.transform.position;
-        Pedal("Throttle", 1f);
+        Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(3f);
         Assert.True(truck.transform.position.z > 3f);
         Vector3 hitch = truck.transform.TransformPoint(new Vector3(0f, 0f, -3.5f));
