@@ -22,13 +22,13 @@ public static partial class Scenes
 
     /// <summary>
     /// A menu window that slides in from the right (x = 1280) in 0.5 s of real time (also over a paused level), to
-    /// where it stands: in front of the menus that stay behind it.
+    /// where it stands: in front of the menus that stay behind it, a popup also in front of their grids' buttons.
     /// </summary>
     static MenuWindow SlidingMenu(string name, MenuWindowType type)
     {
         MenuWindow menu = HidingWindow(name);
         menu.windowType = type;
-        menu.transform.localPosition = Vector3.back;
+        menu.transform.localPosition = type == MenuWindowType.PopupWindow ? 2f * Vector3.back : Vector3.back;
         GameObjectAnimation animation = menu.GetComponent<GameObjectAnimation>();
         animation.InitStartValues();
         animation.animationTime = 0.5f;

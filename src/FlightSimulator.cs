@@ -890,7 +890,7 @@ public class FlightSimulator : Vehicle
 		{
 
 			ManageAirplaneVisual (false);
-			base.OnCollisionEnter (coll);
+			OnVehicleCollision (coll);
 
 		}
 	}

@@ -102,6 +102,26 @@ public class FlightTests : FreshGame
     }
 
     [Fact]
+    public void NoseFirstIntoTheRunwayIsACrashThatOpensTheCrashMenuAndAContinueFliesAgain()
+    {
+        Play("level49");
+        EngineHost.RunSeconds(3f);
+        FlightSimulator plane = FlightManager.Instance.flightSim;
+        Fly(0f, () => Vector2.up * 60f, () => !plane.airplaneVisualModel.activeSelf);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(GameState.CheckingContinue, GameManager.Instance.GameState);
+        Assert.True(Open("CrashVideoAdMenu"));
+
+        Program.Tap("CrashVideoAdContinue");
+        EngineHost.RunSeconds(1.5f);
+        Program.Tap("RewindResume");
+        EngineHost.RunSeconds(2.5f);
+        Assert.True(plane.airplaneVisualModel.activeSelf);
+        Assert.Equal(50f, plane.transform.position.y, 0);
+        Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
+    }
+
+    [Fact]
     public void JoystickSetsPitchAndRollWhileTouchedAndMovesTheElevator()
     {
         Play("level46");

@@ -179,6 +179,9 @@ public class MissionListTests : FreshGame, IDisposable
         Assert.Equal(GameDifficulty.Normal, Settings.GameSettings.Instance.levelSettings.GameDifficulty);
         Program.Tap("CloseStars");
         EngineHost.RunSeconds(1f);
+        Assert.Null(MenuManager.Instance.CurrentPopupMenu);
+        Assert.Equal("GameMode", MenuManager.Instance.CurrentMenu.name);
+        Assert.Equal(GameDifficulty.Normal, Settings.GameSettings.Instance.levelSettings.GameDifficulty);
 
         Program.Tap("Mode2Kids");
         EngineHost.RunSeconds(1f);
