@@ -262,13 +262,14 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The casual plane (2 t, resting on its wheels) with its body's collider marked as the part that may touch the
-    /// runway, its landing gear, wing trails, engine smog and the explosion it leaves on a crash.
+    /// The casual plane (1 t, resting on its wheels; its drag slows it below the landing speed of 170 with the lever at
+    /// rest) with its body's collider marked as the part that may touch the runway, its landing gear, wing trails,
+    /// engine smog and the explosion it leaves on a crash; its contacts go through the landing rule.
     /// </summary>
     static GameObject CasualPlane()
     {
-        GameObject plane = VehicleBody("CasualPlane", new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 8f), 2000f, typeof(global::Vehicle));
-        plane.GetComponent<Rigidbody>().drag = 1f;
+        GameObject plane = VehicleBody("CasualPlane", new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 8f), 1000f, typeof(global::CasualPlane));
+        plane.GetComponent<Rigidbody>().drag = 4f;
         plane.GetComponentInChildren<BoxCollider>().gameObject.AddComponent<AirPlaneDestroyCollider>().colliderType = AirDestroyColliderType.Back;
         LandingGearAnimation gear = Add<LandingGearAnimation>("LandingGear", plane.transform);
         gear.landingGears = new[] { Obj("FrontGear", gear.transform), Obj("MainGear", gear.transform) };

@@ -141,10 +141,14 @@ public class FlightTests : FreshGame
         Assert.True(gear.activeSelf);
         Assert.Contains("LANDING", Messages());
 
-        // The nose a little down onto the runway, both fingers off, and the brake button that shows on landing.
+        // The nose a little down onto the runway below the landing speed, both fingers off, a roll on towards its place
+        // and the brake button that shows on landing.
         Fly(0f, () => Vector2.up * 5f, () => BreakButton.Instance.gameObject.activeSelf);
+        Assert.True(Number("_PPSpeedIndicator") < 170f);
         Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = OnScreen("ThrottleLever") }, new Touch { fingerId = 1, phase = TouchPhase.Ended, position = OnScreen("FlightJoystick") });
         EngineHost.Frame();
+        float place = Object.FindObjectOfType<VehicleVisualPlacement>().transform.position.z;
+        for (int i = 0; i < 600 && GameManager.Instance.Vehicle.transform.position.z < place - 30f; i++) EngineHost.Frame();
         Program.Tap("BreakButton");
 
         // Stopped short of its place, it taxis in on short pushes of the lever.
@@ -156,6 +160,25 @@ public class FlightTests : FreshGame
         }
         EngineHost.RunSeconds(2f);
         Assert.Equal(GameResult.Success, GameManager.Instance.GameResult);
+    }
+
+    [Fact]
+    public void CasualPlaneTouchingDownTooFastExplodesThereAndOnTheEasiestDifficultyFliesOn()
+    {
+        Play("level41", GameDifficulty.Baby);
+        GameObject plane = FlyScript.Instance.gameObject;
+        Transform explosion = GameObject.Find("Explosion").transform;
+        Fly(150f, () => Vector2.zero, () => Number("_PPSpeedIndicator") > 120f);
+        Fly(150f, () => Vector2.down * 30f, () => Number("_PPAltitudeIndicator") > 5f);
+
+        // The lever held up and the nose pushed down onto the runway: the explosion is left where it touched down, the
+        // crash is handled (another go), and the plane, shown again, climbs away.
+        Fly(150f, () => Vector2.up * 30f, () => explosion.position.z > 0f);
+        Assert.True(Number("_PPSpeedIndicator") > 170f);
+        Assert.Contains("再试一次！", Messages());
+        Assert.True(plane.activeSelf && CrashHandling.Instance.CrashProtectionActive());
+        Fly(150f, () => Vector2.down * 30f, () => Number("_PPAltitudeIndicator") > 10f);
+        Assert.Equal(GameState.Playing, GameManager.Instance.GameState);
     }
 
     [Fact]
