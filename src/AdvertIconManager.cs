@@ -210,7 +210,6 @@ public class AdvertIconManager
 
 	void TryShowIconsOnClosePopup()
 	{
-		bool hidedIcons = false;
 		foreach (IconPlacementVariant iconPlacementVatiant in System.Enum.GetValues(typeof(IconPlacementVariant)))
 		{
 			bool variantActivated;
@@ -218,7 +217,6 @@ public class AdvertIconManager
 			{
 				if (variantActivated && iconPlacements.ContainsKey(iconPlacementVatiant))
 				{
-					hidedIcons = true;
 					// Only the last popup to close restores icons.
 					if (hidePopupCounter == 1)
 					{
@@ -227,9 +225,9 @@ public class AdvertIconManager
 				}
 			}
 		}
-		// Decrements when an active variant with placements exists or the counter is positive,
-		// keeping it balanced with TryHideIconsOnOpenPopup.
-		if (hidedIcons || hidePopupCounter > 0)
+		// Decrements only when the counter is positive, keeping it balanced with
+		// TryHideIconsOnOpenPopup.
+		if (hidePopupCounter > 0)
 		{
 			hidePopupCounter--;
 		}
