@@ -491,15 +491,16 @@ public class AnalogBarController : MonoBehaviour
         // Clamps to -1..1 so bar scales never exceed full length; negative fills red, positive
         // green.
         value = Mathf.Clamp(value, -1, 1);
+        int axis = type == AnalogBarControllerType.horizontal ? 0 : 1;
         if (value < 0)
         {
-            barRedTargetScale.y = -value;
-            barGreenTargetScale.y = 0;
+            barRedTargetScale[axis] = -value;
+            barGreenTargetScale[axis] = 0;
         }
         else
         {
-            barRedTargetScale.y = 0;
-            barGreenTargetScale.y = value;
+            barRedTargetScale[axis] = 0;
+            barGreenTargetScale[axis] = value;
         }
         barRedParent.localScale = barRedTargetScale;
         barGreenParent.localScale = barGreenTargetScale;
