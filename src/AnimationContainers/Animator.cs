@@ -301,11 +301,10 @@ namespace AnimationContainers
         {
             var time = Time.time;
             var delta = Time.time - time;
-            // eulerAngles returns each axis in 0..360, and the change is taken per axis without
-            // wrapping. For example, going from 350 to 10 gives -340, so the object turns almost a
-            // full circle instead of 20 degrees.
+            // eulerAngles returns each axis in 0..360, so the change is wrapped per axis to the
+            // shortest signed angle. For example, going from 350 to 10 gives 20 rather than -340.
             var startRotation = transform.localRotation.eulerAngles;
-            var change = rotation - startRotation;
+            var change = new Vector3(Mathf.DeltaAngle(startRotation.x, rotation.x), Mathf.DeltaAngle(startRotation.y, rotation.y), Mathf.DeltaAngle(startRotation.z, rotation.z));
 
             do
             {
