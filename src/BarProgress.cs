@@ -119,16 +119,22 @@ public class BarProgress : MonoBehaviour
 					{
 						currentZone = i - 1;
 						currentColor = colorZones[i - 1].color;
-						zone = i;
-						OnZoneChanged(zone);
+						if (zone != i)
+						{
+							zone = i;
+							OnZoneChanged(zone);
+						}
 						break;
 					}
 					if (i == colorZones.Length - 1)
 					{
 						currentZone = i;
 						currentColor = colorZones[i].color;
-						zone = i + 1;
-						OnZoneChanged(zone);
+						if (zone != i + 1)
+						{
+							zone = i + 1;
+							OnZoneChanged(zone);
+						}
 						break;
 					}
 				}
@@ -144,6 +150,13 @@ public class BarProgress : MonoBehaviour
 						zone = num2 + 1;
 						OnZoneChanged(zone);
 						break;
+					}
+					if (num2 == 0 && progress < colorZones[0].changeValue)
+					{
+						currentZone = 0;
+						currentColor = defaultColor;
+						zone = 0;
+						OnZoneChanged(zone);
 					}
 				}
 			}
