@@ -52,14 +52,14 @@ public class Boat : Vehicle
     {
         get
         {
-            // Maps straight to the controller's autoReverse with no null check, unlike
+            // Maps to the inverse of the controller's autoReverse with no null check, unlike
             // SteeringSensitivity.
-            return this.BoatController.autoReverse;
+            return !this.BoatController.autoReverse;
         }
 
         set
         {
-            this.BoatController.autoReverse = value;
+            this.BoatController.autoReverse = !value;
         }
     }
 }

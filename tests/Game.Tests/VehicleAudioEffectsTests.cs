@@ -113,7 +113,7 @@ public class VehicleAudioEffectsTests : FreshGame
         boat.SteeringSensitivity = 0.5f;
         boat.ManualReverse = true;
         Assert.Equal(0.5f, BoatController.Instance.steerSensivity);
-        Assert.True(BoatController.Instance.autoReverse);
+        Assert.False(BoatController.Instance.autoReverse);
         Program.Pedal(150f, () => true);
         EngineHost.RunSeconds(3f);
         Assert.True(boat.transform.position.z > 3f && Mathf.Abs(boat.transform.position.y) < 0.01f);
