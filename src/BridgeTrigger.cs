@@ -18,8 +18,8 @@ public class BridgeTrigger : MonoBehaviour {
 	
 	private void OnTriggerEnter (Collider otherCollider) {
 		// Colliders whose grandparent is named "Trailer" are ignored, so only the cab drives the
-		// crane; a collider without two parent levels would throw here.
-		if (otherCollider.transform.parent.transform.parent.name.Equals("Trailer"))
+		// crane.
+		if (otherCollider.transform.parent != null && otherCollider.transform.parent.parent != null && otherCollider.transform.parent.transform.parent.name.Equals("Trailer"))
 			return;
 		
 		// Lowering only starts from idle, so a second entry while the crane is moving does not
@@ -31,13 +31,16 @@ public class BridgeTrigger : MonoBehaviour {
 	}
 	
 	private void OnTriggerExit (Collider otherCollider) {
-		if (otherCollider.transform.parent.transform.parent.name.Equals("Trailer"))
+		if (otherCollider.transform.parent != null && otherCollider.transform.parent.parent != null && otherCollider.transform.parent.transform.parent.name.Equals("Trailer"))
 			return;
 		
-		// While "down" is still playing the exit is ignored, so the crane is never sent up halfway
-		// through lowering.
+		// While "down" is still playing, "up" and "idle" are queued after it, so the crane is never
+		// sent up halfway through lowering.
 		if (!craneAnim.IsPlaying("down")) {								
 			craneAnim.Play("up");
+			craneAnim.PlayQueued("idle");
+		} else {
+			craneAnim.PlayQueued("up");
 			craneAnim.PlayQueued("idle");
 		}
 		
