@@ -219,6 +219,7 @@ public class CarCameras : MonoBehaviour {
 		{
 			// This stops every coroutine on this component.
 			StopAllCoroutines();
+			isAnimatingLookFrom = false;
 		}
 		if (!isAnimatingLookAt)
 		{
@@ -229,8 +230,10 @@ public class CarCameras : MonoBehaviour {
 
 	public void StartLookFromAnimation()
 	{
-		if(isAnimatingLookAt)
+		if(isAnimatingLookAt) {
 			StopAllCoroutines();
+			isAnimatingLookAt = false;
+		}
 		if(!isAnimatingLookFrom) {
 			isAnimatingLookFrom = true;
 			StartCoroutine(AnimateLookFrom());
