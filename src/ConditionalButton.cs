@@ -146,9 +146,8 @@ public class ConditionalButton : Button {
 		int id = Array.IndexOf(buttonConditions, buttonCondition);
 		switch(logicMerger) {
 			case ConditionLogicMerger.AND:
-				// Moves on to the next conditions only when the reporting entry is not
-				// asynchronous.
-				if(id < buttonConditions.Length - 1 && !(buttonConditions[id] is ButtonConditionAsync)) {
+				// Moves on to the next conditions, if any remain after the reporting entry.
+				if(id < buttonConditions.Length - 1) {
 					isActionAvailable = TryFullfill(id + 1);
 				}
 				else {
