@@ -541,7 +541,7 @@ public class CrashHandling : MonoBehaviour
     {
         // Requires at least one continue_level item and the currency popup not being disabled
         // remotely.
-        return (!PluginManagerUtil.GetRemoteParamBool(RemoteParamName.DISABLE_CURRENCY_CRASH_POPUP) && MenuManager.Instance.GetMenu(currencyMenuName) != null 
+        return (!PluginManagerUtil.GetRemoteParamBool(RemoteParamName.DISABLE_CURRENCY_CRASH_POPUP) && MenuManager.Instance.GetMenu(continueCurrencyMenuName) != null 
             && IAP.StoreManager.Instance.GetGameItemCount(IAP.GameItemID.continue_level) > 0);
     }
 
