@@ -8,7 +8,7 @@ namespace CyroRex
 		void OnTriggerEnter(Collider otherCollider)
 		{		
 			// Colliders whose grandparent is named "Trailer" never start the ghost.
-			if (otherCollider.transform.parent.transform.parent.name.Equals ("Trailer"))
+			if (otherCollider.transform.parent != null && otherCollider.transform.parent.parent != null && otherCollider.transform.parent.transform.parent.name.Equals ("Trailer"))
 				return;
 
 			// Only colliders on the "Vehicle" layer trigger playback.
