@@ -874,8 +874,8 @@ public class FlightSimulator : Vehicle
 		bool explode = false;
 		foreach(ContactPoint contactPoint in coll.contacts)
 		{
-			// Each contact must be a wheel on a landing area at or below maxLandingSpeed. Only the
-			// last contact decides the outcome, so one bad final contact explodes the plane.
+			// Each contact must be a wheel on a landing area at or below maxLandingSpeed. Any bad
+			// contact stops the check and explodes the plane.
 			if(isWheelTouchingTheGround(contactPoint) && speedRelativeToMax <= maxLandingSpeed )
 			{
 				numOfWheelsOnLand++;
@@ -884,6 +884,7 @@ public class FlightSimulator : Vehicle
 			else
 			{
 				explode = true;
+				break;
 			}
 		}
 		if(explode)
