@@ -147,6 +147,10 @@ public class FlyScript : MonoBehaviour
 
     void HandleWaypointVisited(Waypoint obj, bool obj2)
     {
+        if (WaypointManager.Instance.ActiveWaypoint != null)
+        {
+            targetWaypoint = WaypointManager.Instance.ActiveWaypoint.transform;
+        }
         // Gear goes up at the first waypoint and comes down at the last one.
         if(obj.index == 0)
         {
@@ -549,8 +553,7 @@ public class FlyScript : MonoBehaviour
     #region CONTROL AIRPLANE
 
     /// <summary>
-    /// Each contact overwrites the result, so only the last contact decides whether the plane
-    /// explodes.
+    /// The first fatal contact ends the check, so the plane explodes if any contact is fatal.
     /// </summary>
     private bool canAirPlaneCrash(Collision collision)
     {
@@ -559,7 +562,7 @@ public class FlyScript : MonoBehaviour
         {
             bool expload = false;
 
-            for (int i = 0; i < length; i++)
+            for (int i = 0; i < length && !expload; i++)
             {
                 GameObject a = collision.contacts[i].thisCollider.gameObject;
                 GameObject b = collision.collider.gameObject;
