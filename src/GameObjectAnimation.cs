@@ -282,9 +282,9 @@ public class GameObjectAnimation : MonoBehaviour {
 				switch (wrapMode){
 				case AnimationWrapMode.Loop:
 					currentGameTime = GameTime;
-					// Rewind rebuilds the containers and sets them to time zero; it also forces
-					// isReversed to false, so a reversed run that loops continues forward.
-					Rewind();
+					// SetStartPosition rebuilds the containers and sets them to time zero; it keeps
+					// the current isReversed flag, so a reversed run that loops stays reversed.
+					SetStartPosition();
 					animationFinished = false;
 					break;
 				case AnimationWrapMode.PingPong:
