@@ -96,6 +96,7 @@ public class GuiTranslateObject : MonoBehaviour
 		if(awaked)
 		{
 			showPos	+= del;
+			showPosLocal	+= del;
 			hidePos	+= del;
 		}
 		transform.Translate(del);
