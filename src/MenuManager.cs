@@ -128,7 +128,11 @@ public class MenuManager
     /// <param name="menu">Menu.</param>
     public void RemoveElement(MenuWindow menu)
     {
-        menus.Remove(menu.name);
+        MenuWindow registered;
+        if (menus.TryGetValue(menu.name, out registered) && ReferenceEquals(registered, menu))
+        {
+            menus.Remove(menu.name);
+        }
         menuCycle.Remove(menu);
         openPopups.Remove(menu);
         OnMenuUnRegistered(menu);
