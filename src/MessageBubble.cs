@@ -47,8 +47,8 @@ public class MessageBubble : MonoBehaviour {
         // Waits for the slide-in to finish before the display duration starts counting.
         yield return new WaitForSeconds(duration + offscreenAnimation.animationTime);
 
-        // Playing the offscreen animation again here is what slides the bubble back out.
-        offscreenAnimation.Play();
+        // Playing the offscreen animation in reverse here is what slides the bubble back out.
+        offscreenAnimation.PlayReverse();
 
         idleAnimation.Stop();
     }
