@@ -159,8 +159,9 @@ public class MoveRecordingCommand : MonoBehaviour
             }
             else
             {
-                // Leaving here skips the camera, audio and clip restoration below.
-                yield break;
+                // Leaving here still runs the camera, audio and clip restoration below.
+                running = false;
+                break;
             }
             
             yield return null;
