@@ -26,9 +26,9 @@ namespace ParkingGame
         {
             if (Collider != null && Road.Instance != null)
             {
-                // Uses radius/2 as the lift above the road, scaled by localScale.y. Example:
-                // radius 1, scale 1, centre 0, road 0, which gives y=0.5.
-                return Road.Instance.transform.position.y + ((collider.radius / 2f) * transform.localScale.y) - collider.center.y;
+                // Uses the radius as the lift above the road, scaled by localScale.y. Example:
+                // radius 1, scale 1, centre 0, road 0, which gives y=1.
+                return Road.Instance.transform.position.y + (collider.radius * transform.localScale.y) - collider.center.y;
             }
             return transform.position.y;
         }
