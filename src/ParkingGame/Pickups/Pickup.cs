@@ -11,20 +11,21 @@ namespace ParkingGame.Pickups {
 		public PickupAnimationController	pickupAnimController;
 
 		private int vehicleLayer;
+		private bool pickedUp;
 
 		protected override void Awake() {
 			base.Awake();
 
 			vehicleLayer = LayerMask.NameToLayer( "Vehicle" );
 
-			// Only an auto-found controller gets the finish handler; one assigned in the inspector
-			// never hides this object.
+			// Use the controller assigned in the inspector, or find one in the children, and
+			// listen for its finish so this object gets hidden.
 			if (pickupAnimController == null) {
 				pickupAnimController = GetComponentInChildren<PickupAnimationController>();
+			}
 
-				if (pickupAnimController != null) {
-					pickupAnimController.PickupAnimationFinished += HandlePickupAnimationFinished;
-				}
+			if (pickupAnimController != null) {
+				pickupAnimController.PickupAnimationFinished += HandlePickupAnimationFinished;
 			}
 		}
 
@@ -47,10 +48,11 @@ namespace ParkingGame.Pickups {
 		}
 
 		/// <summary>
-		/// Fires on every entry, so one item can report several pickups before it is deactivated.
+		/// Fires on every entry; only the first one reports a pickup until the item is deactivated.
 		/// </summary>
 		private void OnTriggerEnter( Collider collider ) {
-			if ( collider.gameObject.layer == vehicleLayer) {
+			if ( collider.gameObject.layer == vehicleLayer && !pickedUp) {
+				pickedUp = true;
 				HandlePickedUp();
 			}
 		}
@@ -65,6 +67,7 @@ namespace ParkingGame.Pickups {
 		}
 
 		protected virtual void HandlePickupAnimationFinished() {
+			pickedUp = false;
 			gameObject.SetActive( false );
 		}
 
