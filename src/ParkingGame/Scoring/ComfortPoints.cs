@@ -182,6 +182,8 @@ namespace ParkingGame.Scoring
             SeatbeltBonusGranted = false;
             HeadLights = false;
             HeadLightsBonusGranted = false;
+            Wipers = false;
+            WipersBonusGranted = false;
             _lastCrashTime = 0;
         }
 
