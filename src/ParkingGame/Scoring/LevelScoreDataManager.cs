@@ -110,8 +110,8 @@ namespace ParkingGame.Scoring
 			ScoresData modeScores;
 			ScoreCacheKey key = new ScoreCacheKey( gameMode, gameDifficulty );
 
-			// Applies scores only to cached data. On a cache miss, modeScores stays null and is
-			// passed to the save as it is.
+			// Applies scores to cached data. On a cache miss, the data is loaded first and the
+			// scores are applied to it.
 			if( scoresCache.TryGetValue( key, out modeScores ) )
 			{
 				ScoreRules.ApplyScores( vehicleType, scoreList, ref modeScores );
@@ -119,6 +119,8 @@ namespace ParkingGame.Scoring
 			else
 			{
 				Debug.Log( "<<<<>>>> NOT FOUND IN CACHE" );
+				modeScores = LoadModeScoresRaw( gameMode, gameDifficulty );
+				ScoreRules.ApplyScores( vehicleType, scoreList, ref modeScores );
 			}
 
 			SaveModeScores( modeScores, gameMode, gameDifficulty );
@@ -156,12 +158,12 @@ namespace ParkingGame.Scoring
 			}
 
 			// Skipped when the mode has no levels. An unlock count larger than the level count
-			// would index past the end of the list.
+			// stops at the end of the list.
 			if( data.Count > 0 )
 			{
 				foreach( VehicleType vehicleType in Enum.GetValues( typeof( VehicleType ) ) )
 				{
-					for( int i = 0; i < levelUnlockCount; i++ )
+					for( int i = 0; i < levelUnlockCount && i < data.Count; i++ )
 					{
 						LevelScoreData levelScoreData = new LevelScoreData();
 						levelScoreData.LevelState = LevelState.Unlocked;
