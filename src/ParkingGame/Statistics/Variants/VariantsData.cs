@@ -61,8 +61,8 @@ namespace ParkingGame.Statistics.Variants
 
         public void RandomVariant()
         {
-            // Random.Range with ints excludes max, so this always sets 0.
-            SetVariant(Random.Range(0, 1));
+            // Random.Range with ints excludes max, so this sets 0 or 1.
+            SetVariant(Random.Range(0, 2));
         }
         public void RandomVariant(int min, int max)
         {
