@@ -219,7 +219,7 @@ namespace ParkingGame.Story
                 // The following code looks for HighQuality textures if the device screen resolution is big enough.
                 if (Mathf.Min(Screen.width, Screen.height) > 768 || Mathf.Max(Screen.width, Screen.height) > 1024)
                 {
-                    if (!string.IsNullOrEmpty(storyLevelElement.storyData.backgroundTexturePath)) 
+                    if (storyLevelElement.storyData != null && !string.IsNullOrEmpty(storyLevelElement.storyData.backgroundTexturePath)) 
                     {
                         winTex = Resources.Load(storyLevelElement.storyData.backgroundTexturePath) as Texture;
                     }
@@ -228,7 +228,7 @@ namespace ParkingGame.Story
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(storyLevelElement.storyData.backgroundTexturePath))
+                    if (storyLevelElement.storyData != null && !string.IsNullOrEmpty(storyLevelElement.storyData.backgroundTexturePath))
                     {
                         winTex = Resources.Load(storyLevelElement.storyData.backgroundTexturePath + "_LQ") as Texture;
                     }
@@ -426,7 +426,10 @@ namespace ParkingGame.Story
             currentDialogIndex = 0;
             currentWindow = null;
             
-            PlayLinesAt(currentDialogIndex);
+            if(!PlayLinesAt(currentDialogIndex))
+            {
+                HandleDialogFinished();
+            }
         }
         
         /// <summary>
