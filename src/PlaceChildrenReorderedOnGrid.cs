@@ -52,7 +52,7 @@ public class PlaceChildrenReorderedOnGrid : MonoBehaviour
         BoundsObject [] boundsObjects = GetComponentsInChildren<BoundsObject>().Where(x => x != boundsObject).OrderBy(x => x.name).ToArray();
 
         //get the current order from the remote
-        int [] remoteNewOrder = PluginManagerUtil.GetRemoteParamIntArray(RemoteParamName.GAME_MODE_BUTTONS_ORDER);
+        int [] remoteNewOrder = PluginManagerUtil.GetRemoteParamIntArray(remoteOrderKey);
 
         // Remote values are 1-based positions into the name-sorted list; out-of-range and repeated
         // entries are dropped.
