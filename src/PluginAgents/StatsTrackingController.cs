@@ -465,8 +465,9 @@ namespace PluginAgents
                 Debug.Log("Curr lvl Data = " + currentLevelData.levelName + ", " + currentLevelData.gameMode);
                 if(currentLevelData.levelName != GameSettings.Instance.levelSettings.LevelName ||
                     currentLevelData.gameMode != GameSettings.Instance.levelSettings.GameMode) {
+                    if(!currentLevelData.wasFinished) {
                     //send fail finish data (we lost)
-                    var eventName = ActivityEvent.TRIES_FINISHED_LEVEL;
+                    var eventName = ActivityEvent.TRIES_SKIPPED_LEVEL;
                     var parameters = new Dictionary<string, string>();
                     parameters.Add("LevelIndex", (GameManager.Instance.LevelIndex + 1).ToString());
                     // Here the tries count is restarts + 1, while on completion it is the plain
@@ -474,6 +475,7 @@ namespace PluginAgents
                     parameters.Add("triesCount", (currentLevelData.restartCounter + 1).ToString());
                     LogEvent(eventName, parameters);
                     LogLevelFailProgress();
+                    }
                 }
                 else {
                     //game manager was reinitialized.
