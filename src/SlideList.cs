@@ -895,6 +895,7 @@ public class SlideList : StoringMonoBehaviour
         desiredPosition[intAlignment] = currentPosition[intAlignment] = 0;
         elements.Clear();
         elementData.Clear();
+        SetMovementBlock();
         MoveElements();
         OnListCleared();
     }
