@@ -58,7 +58,9 @@ public class StaticHumanAnimatorController : LevelElement
     }
     public void setProperAnimation()
     {
-        // Only sets the chosen bool true and clears none. A type without a case sets nothing.
+        // Clears every animation bool, then sets the chosen one true. A type without a case sets none true.
+        foreach (string name in new[] { "default", "cheering", "waving", "phone", "sitting", "talking", "selling", "dodge", "walk", "run" })
+            setBool(name, false);
         switch (animationType)
         {
             case humanAnimationType.none:
