@@ -44,7 +44,7 @@ public class StretchBoxColliderToScreen : MonoBehaviour
 		float screenWorldWidth = ParkingGame.Util.ScreenWorldWidth(cam);
 		float screenWorldHeigth = cam.orthographicSize * 2f;
 		// Axes turned off keep their current collider size.
-		Vector2 size = boxCollider.size;
+		Vector3 size = boxCollider.size;
 		if (axisX)
 		{
 			size.x = screenWorldWidth - margin.x * 2f;
