@@ -122,7 +122,7 @@ public class TranslatePosition : MonoBehaviour
 
 			//Direction selection works in the inverted direction versus the one provided by the world target position, therefore
 			//the X axis must be equally Inverted as Y in order to be properly placed
-				targetPosition.x = -targetPosition.x;
+				targetPosition.x = Screen.width - targetPosition.x;
 		}
 
 		//force the icon to be on the screen
