@@ -303,6 +303,25 @@ public class LevelFeatureTests : FreshGame, IDisposable
     }
 
     [Fact]
+    public void FollowingTheGhostTooCloseTooLongFailsToo()
+    {
+        Play("level18");
+        Transform ghost = GameObject.Find("GhostManager").GetComponent<CyroRex.GhostManager>().ghost;
+        Program.Pedal(60f, () => ghost.gameObject.activeSelf);
+
+        // Kept about 8 m behind it (too close is under 12): farther, the pedal pushed up to 8 m/s; nearer, braked to 5.
+        Func<float> gap = () => Vector3.Distance(ghost.position, Game.Vehicle.transform.position);
+        for (int i = 0; i < 900 && Game.GameState == GameState.Playing; i++)
+        {
+            Program.Pedal(gap() > 8f ? (Game.Vehicle.Velocity < 8f ? 60f : 0f) : (Game.Vehicle.Velocity > 5f ? -150f : 0f), () => true);
+        }
+        Assert.Equal(FollowIndicator.DistanceBracket.TooClose, FollowIndicator.Instance.distance);
+        EngineHost.RunSeconds(3f);
+        Assert.Equal(GameState.EndGameScreen, Game.GameState);
+        Assert.Equal(GameResult.Failed, Game.GameResult);
+    }
+
+    [Fact]
     public void TheParkingPlaceHasAFrameAnArrowAndAnAreaShownOnceTheCourseIsDone()
     {
         Play("level02");
