@@ -508,5 +508,7 @@ public class LevelFeatureTests : FreshGame, IDisposable
         EngineHost.RunSeconds(3f);
         Assert.Equal(GameResult.Success, Game.GameResult);
         Assert.Equal(2, Game.Score.finalScore);
+        // Left while it was still lowering, the crane goes up after it and back to idle.
+        Assert.True(Find<Animation>("DzwigAnim").IsPlaying("idle"));
     }
 }
