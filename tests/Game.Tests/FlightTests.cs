@@ -157,6 +157,9 @@ public class FlightTests : FreshGame
         System.Func<Vector2> hold = () => Vector2.up * (Number("_PPAltitudeIndicator") > 14f ? 10f : Number("_PPAltitudeIndicator") < 10f ? -10f : 0f);
         Fly(0f, hold, () => WaypointManager.Instance.ActiveWaypointIndex > 0);
         Assert.False(gear.activeSelf);
+        // Past the first checkpoint the waypoint arrow points on to the next one, ahead.
+        Fly(0f, hold, () => FlyScript.Instance.transform.position.z > 300f);
+        Assert.True(GameObject.Find("ArrowPP").transform.forward.z > 0.9f);
         Fly(0f, hold, () => WaypointManager.Instance.VisitedAll);
         Assert.True(gear.activeSelf);
         Assert.Contains("LANDING", Messages());
