@@ -245,6 +245,7 @@ public class VehicleAudioEffectsTests : FreshGame
         Assert.Equal((int)StaticCharacter.CharacterMode.Selling, Object.FindObjectOfType<StaticCharacter>().GetComponent<Animator>().GetInteger("Mode"));
         StaticHumanAnimatorController human = Object.FindObjectOfType<StaticHumanAnimatorController>();
         Assert.True(human.humanAnimator.GetBool("waving"));
+        Assert.False(human.humanAnimator.GetBool("default"));
         Assert.Contains(human, LevelElementManager.Instance.Elements);
     }
 
