@@ -87,8 +87,8 @@ public class MissionCountForAllGameModes : MonoBehaviour
 
 	private void Refresh()
 	{
-		int num = 0;
-		int num2 = 0;
+		int completedCount = 0;
+		int missionCount = 0;
 		foreach (KeyValuePair<GameMode, GameModeConfig> modeConfig in GameConfigDataManager.Instance.Config.ModeConfigs)
 		{
 			if (modeConfig.Key != GameMode.Sandbox)
@@ -99,19 +99,19 @@ public class MissionCountForAllGameModes : MonoBehaviour
 				{
 					foreach (LevelScoreData item in list)
 					{
-						num2++;
+						missionCount++;
 						// A mission counts as completed only when its state is not the zero state
 						// and it has at least one star.
 						if (item.LevelState != 0 && item.StarCount > 0)
 						{
-							num++;
+							completedCount++;
 						}
 					}
 				}
 			}
 		}
 		// For 12 completed of 40 and the appendix " MISSIONS" the text reads "12/40 MISSIONS".
-		title.text = (num + "/" + num2 + titleAppendix);
+		title.text = (completedCount + "/" + missionCount + titleAppendix);
 		title.Commit();
 	}
 }
