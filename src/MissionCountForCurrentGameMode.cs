@@ -114,14 +114,14 @@ public class MissionCountForCurrentGameMode : MonoBehaviour
 		gameDifficulty = GameSettings.Instance.levelSettings.GameDifficulty;
 		vehicleType = GameSettings.Instance.levelSettings.VehicleType;
 		modeScores = LevelScoreDataManager.Instance.LoadModeScores(gameMode, gameDifficulty, vehicleType);
-		int num = 0;
+		int completedCount = 0;
 		// LoadModeScores must not return null here, unlike the all-modes count, which checks for
 		// it.
 		foreach (LevelScoreData modeScore in modeScores)
 		{
 			if (modeScore.LevelState != 0 && modeScore.StarCount > 0)
 			{
-				num++;
+				completedCount++;
 			}
 		}
 		// The image is switched only when the vehicle changes. A vehicle without an image leaves
@@ -141,7 +141,7 @@ public class MissionCountForCurrentGameMode : MonoBehaviour
 				value.SetActive(value: true);
 			}
 		}
-		title.text = (num + "/" + modeScores.Count + titleAppendix);
+		title.text = (completedCount + "/" + modeScores.Count + titleAppendix);
 		title.Commit();
 	}
 }
