@@ -53,7 +53,7 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
 		GameSettings.Instance.levelSettings.GameModeChanged += HandleGameModeChanged;
 		GameSettings.Instance.levelSettings.GameDifficultyChanged += HandleGameDifficultyChanged;
 		StoreManager.Instance.InAppPurchuaseSuccess += HandleInAppPurchuaseSuccess;
-		LevelScoreDataManager.Instance.ScoreReloadHandler += LevelStoreDataManagerCahnged;
+		LevelScoreDataManager.Instance.ScoreReloadHandler += HandleScoresReloaded;
 	}
 
 	public void SetGarageVehicle(VehicleType vt)
@@ -83,22 +83,22 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
 	{
 		totalLevels = 0;
 		passedLevels = 0;
-		LevelScoreData[] array = LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, vehicleType).ToArray();
-		var array2 = ParkingGame.GameConfiguration.GameConfigDataManager.Instance.Config.ModeConfigs[GameSettings.Instance.levelSettings.GameMode].LevelsConfig.ToArray();
+		LevelScoreData[] scores = LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, vehicleType).ToArray();
+		var levelConfigs = ParkingGame.GameConfiguration.GameConfigDataManager.Instance.Config.ModeConfigs[GameSettings.Instance.levelSettings.GameMode].LevelsConfig.ToArray();
 		// Config levels are sorted by key with string order so position i lines up with score
 		// index i. Keys such as "10" sort before "2".
-		Array.Sort(array2, delegate(KeyValuePair<string, ModeLevelConfig> x, KeyValuePair<string, ModeLevelConfig> y)
+		Array.Sort(levelConfigs, delegate(KeyValuePair<string, ModeLevelConfig> x, KeyValuePair<string, ModeLevelConfig> y)
 		{
 			return x.Key.CompareTo(y.Key);
 		});
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < levelConfigs.Length; i++)
 		{
-			if (array2[i].Value.VehicleType == vehicleType)
+			if (levelConfigs[i].Value.VehicleType == vehicleType)
 			{
 				totalLevels++;
 				// Score entries are read by the config position, so the score list must be at
 				// least as long as the mode's config.
-				if (array[i].LevelState != 0 && array[i].StarCount > 0)
+				if (scores[i].LevelState != 0 && scores[i].StarCount > 0)
 				{
 					passedLevels++;
 				}
@@ -106,7 +106,7 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
 		}
 	}
 
-	private void LevelStoreDataManagerCahnged()
+	private void HandleScoresReloaded()
 	{
 		IAPItemID IAPItemId;
 		bool flag = IAPStoreData.vehiclesToIAPsMap.TryGetValue(vehicleType, out IAPItemId);
@@ -150,7 +150,7 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		LevelScoreDataManager.Instance.ScoreReloadHandler -= LevelStoreDataManagerCahnged;
+		LevelScoreDataManager.Instance.ScoreReloadHandler -= HandleScoresReloaded;
 		StoreManager.Instance.InAppPurchuaseSuccess -= HandleInAppPurchuaseSuccess;
 		GameSettings.Instance.levelSettings.GameDifficultyChanged -= HandleGameDifficultyChanged;
 		GameSettings.Instance.levelSettings.GameModeChanged -= HandleGameModeChanged;
