@@ -63,13 +63,13 @@ public class BarProgress : MonoBehaviour
 
 	public void InitColorZones()
 	{
-		int num = (int)alignment;
+		int axis = (int)alignment;
 		Vector3 localScale = bar.transform.localScale;
 		// The full length is measured at scale 1 to place the indicators, and the scale is then
 		// reset to 0.
-		localScale[num] = 1f;
+		localScale[axis] = 1f;
 		bar.transform.localScale = localScale;
-		Vector3 a = bar.transform.rotation * ParkingGame.Util.CalculateObjectBounds(bar.gameObject).size;
+		Vector3 barSize = bar.transform.rotation * ParkingGame.Util.CalculateObjectBounds(bar.gameObject).size;
 		for (int i = 0; i < colorZones.Length; i++)
 		{
 			// Thresholds at exactly 0 or 1 get no indicator. Other zones need an indicator set.
@@ -79,21 +79,21 @@ public class BarProgress : MonoBehaviour
 				Vector3 localPosition = colorZones[i].zoneIndicator.transform.localPosition;
 				// Threshold 0.25 on a bar 8 units long puts the indicator 2 units from the bar's
 				// origin.
-				localPosition[num] = bar.transform.localPosition[num] + a[num] * colorZones[i].changeValue;
+				localPosition[axis] = bar.transform.localPosition[axis] + barSize[axis] * colorZones[i].changeValue;
 				colorZones[i].zoneIndicator.transform.localPosition = localPosition;
 			}
 		}
-		localScale[num] = 0f;
+		localScale[axis] = 0f;
 		bar.transform.localScale = localScale;
 	}
 
 	private void SetBarGraphics()
 	{
-		int num = (int)alignment;
+		int axis = (int)alignment;
 		Vector3 localScale = bar.transform.localScale;
 		// Each call moves the scale only part of the way toward progress, so this must be called
 		// every frame for the bar to finish growing.
-		localScale[num] = Mathf.Lerp(localScale[num], progress, Time.deltaTime * 5f);
+		localScale[axis] = Mathf.Lerp(localScale[axis], progress, Time.deltaTime * 5f);
 		bar.localScale = localScale;
 		if (barSprite != null && colorZones.Length > 0)
 		{
@@ -141,17 +141,17 @@ public class BarProgress : MonoBehaviour
 			}
 			else if (currentZone > 0 && progress < colorZones[currentZone].changeValue)
 			{
-				for (int num2 = currentZone - 1; num2 >= 0; num2--)
+				for (int zoneIndex = currentZone - 1; zoneIndex >= 0; zoneIndex--)
 				{
-					if (progress > colorZones[num2].changeValue)
+					if (progress > colorZones[zoneIndex].changeValue)
 					{
-						currentZone = num2;
-						currentColor = colorZones[num2].color;
-						zone = num2 + 1;
+						currentZone = zoneIndex;
+						currentColor = colorZones[zoneIndex].color;
+						zone = zoneIndex + 1;
 						OnZoneChanged(zone);
 						break;
 					}
-					if (num2 == 0 && progress < colorZones[0].changeValue)
+					if (zoneIndex == 0 && progress < colorZones[0].changeValue)
 					{
 						currentZone = 0;
 						currentColor = defaultColor;
