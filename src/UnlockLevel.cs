@@ -192,17 +192,17 @@ public class UnlockLevel : MonoBehaviour
 		yield return null;
 		if (autoLoadAfterUnlock)
 		{
-			string empty = string.Empty;
+			string levelName = string.Empty;
 			string[] levelList = LevelDataManager.Instance.GetLevelList(GameSettings.Instance.levelSettings.GameMode);
-			int num = levelID - 1;
+			int levelIndex = levelID - 1;
 			// The level name is set only when the index is in range and the level's state is no
 			// longer the zero state. Otherwise an empty level name is loaded.
-			if (num < levelList.Length && LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, GameSettings.Instance.levelSettings.VehicleType)[num].LevelState != 0)
+			if (levelIndex < levelList.Length && LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, GameSettings.Instance.levelSettings.VehicleType)[levelIndex].LevelState != 0)
 			{
-				empty = levelList[levelID - 1];
+				levelName = levelList[levelID - 1];
 			}
 			GameSettings.Instance.levelSettings.GameplayType = GameplayType.SinglePlayer;
-			GameSettings.Instance.levelSettings.LevelName = empty;
+			GameSettings.Instance.levelSettings.LevelName = levelName;
 			LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
 		}
 	}
