@@ -13,11 +13,10 @@ public class OpenCloudPopupAfterFirstPurchase : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		int num = RemotePrefsAgent.GetInt(PrefNamesInt.WasCloudInfoDisplayed.ToString());
-		bool flag = false;
-		flag = PluginManager.IsInReview();
+		int cloudInfoShown = RemotePrefsAgent.GetInt(PrefNamesInt.WasCloudInfoDisplayed.ToString());
+		bool inReview = PluginManager.IsInReview();
 		// Taken before subscribing so the first drop is measured against the current balance.
-		if (num == 0 && flag)
+		if (cloudInfoShown == 0 && inReview)
 		{
 			lastCurrencyCount = StoreManager.Instance.CurrencyCount;
 			StoreManager.Instance.CurrencyCountChanged += HandleCurrencyCountChanged;
