@@ -11,7 +11,7 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
     private int startStarCount = 0;
     private int endStarCount = 0;
     private int rewardValue = 0;
-    private object tmp = null;
+    private object rewardParameter = null;
     private GameMode gameMode;
     private GameDifficulty gameDifficulty;
     private VehicleType vehicleType;
@@ -79,9 +79,9 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
     private void HandleGameStarted()
     {
         GetLevelParams();
-        // The boxed reward value stays in tmp; HandleGameFinished only pays out when it is
+        // The boxed reward value stays in rewardParameter; HandleGameFinished only pays out when it is
         // non-null, and CalculateRewardValue unboxes it as an int.
-        if (GameConfigDataManager.Instance.Config.TryGetCustomParameter(gameMode,levelName, "reward", out tmp))
+        if (GameConfigDataManager.Instance.Config.TryGetCustomParameter(gameMode,levelName, "reward", out rewardParameter))
         {
             if (notEarnedGoldYetObject != null)
             {
@@ -107,7 +107,7 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
     
     private void HandleGameFinished()
     {
-        if (tmp != null)
+        if (rewardParameter != null)
         {
             var reward = CalculateRewardValue();
             if (reward > 0)
@@ -173,12 +173,12 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
         {
             // The configured reward is split into quarters, one per newly earned star. Example:
             // reward 100, start 1, end 3 gives 50 here plus 25 below.
-            value = (int)((int)tmp*((endStarCount - startStarCount)*fourthStarValue));
+            value = (int)((int)rewardParameter*((endStarCount - startStarCount)*fourthStarValue));
             if (endStarCount == 3)
             {
                 // Reaching three stars adds a fourth quarter, so going from zero to three stars
                 // pays the full configured reward.
-                value += (int)((int)tmp*fourthStarValue);
+                value += (int)((int)rewardParameter*fourthStarValue);
             }
 
             return value;
