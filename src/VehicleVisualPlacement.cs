@@ -166,16 +166,16 @@ public class VehicleVisualPlacement : MonoBehaviour {
 
 	private GameObject CreateOutline(Bounds bounds) {
 		if (frame != null) {
-			FrameVisual framet = (FrameVisual)Instantiate(frame);
-			framet.transform.localRotation = Quaternion.identity;
+			FrameVisual frameVisual = (FrameVisual)Instantiate(frame);
+			frameVisual.transform.localRotation = Quaternion.identity;
 			// The frame is drawn 10% larger than the vehicle's total bounds.
-			framet.Size = bounds.size * 1.1f;
-			framet.name = "OutlineFrame";
-			framet.transform.localPosition = Vector3.zero;
-			framet.transform.position = this.transform.position;
-			framet.transform.rotation = this.transform.rotation;
-			framet.transform.parent = this.transform;
-			return framet.gameObject;
+			frameVisual.Size = bounds.size * 1.1f;
+			frameVisual.name = "OutlineFrame";
+			frameVisual.transform.localPosition = Vector3.zero;
+			frameVisual.transform.position = this.transform.position;
+			frameVisual.transform.rotation = this.transform.rotation;
+			frameVisual.transform.parent = this.transform;
+			return frameVisual.gameObject;
 		}
 		return null;
 	}
