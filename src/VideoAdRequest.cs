@@ -241,17 +241,17 @@ public class VideoAdRequest
 		}
 		// The plugin state is refreshed only when the device allows video ads and is online;
 		// otherwise the cached value is ANDed with a false flag anyway.
-		bool flag = !Performance.DevicePerformance.Instance.IsFunctionalityDisabledOnDevice(Performance.PerformanceFunctionality.VIDEO_ADS) && Application.internetReachability != NetworkReachability.NotReachable;
-		if (flag)
+		bool available = !Performance.DevicePerformance.Instance.IsFunctionalityDisabledOnDevice(Performance.PerformanceFunctionality.VIDEO_ADS) && Application.internetReachability != NetworkReachability.NotReachable;
+		if (available)
 		{
 			UpdatePluginManagerState(videoAdVariant);
 		}
 		bool value;
 		// A variant never queried from the plugin reads as false here.
 		lastPluginManagerAdAvailable.TryGetValue(videoAdVariant, out value);
-		flag &= value;
-		SignalAvailabilityChange(flag, videoAdVariant);
-		return flag;
+		available &= value;
+		SignalAvailabilityChange(available, videoAdVariant);
+		return available;
 	}
 
 	private void UpdatePluginManagerState(VideoAdVariant videoAdVariant)
