@@ -18,7 +18,6 @@ public class MoveCameraTargetCommand : MonoBehaviour
 
     private float lastTime;
     private Vector3 tmpPosition;
-    private Vector3 tmp = Vector3.zero;
 
     /// <summary>
     /// Button events are wired whether or not the app is initialized or online; only the object's
