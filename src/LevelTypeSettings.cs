@@ -20,8 +20,8 @@ public class LevelTypeSettings : ScriptableObject
 	)
 	{
 		// Pads to two digits: 7 gives "level07", 12 gives "level12", and -3 gives "level0-3".
-		string levelNameQ = "level" + (levelNumber <= 9 ? "0" + levelNumber.ToString() : levelNumber.ToString());
-		return GetLevelType(levelNameQ);
+		string levelName = "level" + (levelNumber <= 9 ? "0" + levelNumber.ToString() : levelNumber.ToString());
+		return GetLevelType(levelName);
 	}
 	
 	public LevelType GetLevelType
@@ -45,8 +45,8 @@ public class LevelTypeSettings : ScriptableObject
 		int 		levelNumber
 	)
 	{
-		string levelNameQ = "level" + (levelNumber <= 9 ? "0" + levelNumber.ToString() : levelNumber.ToString());
-		return GetLevelTypeInt(levelNameQ);
+		string levelName = "level" + (levelNumber <= 9 ? "0" + levelNumber.ToString() : levelNumber.ToString());
+		return GetLevelTypeInt(levelName);
 	}
 	
 	public int GetLevelTypeInt
