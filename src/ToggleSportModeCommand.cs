@@ -24,12 +24,12 @@ public class ToggleSportModeCommand : SwitchButtonCommand
 		button.State = false;
 	}
 
-	protected override void HandleButtonStateChange (bool obj, SwitchButton button)
+	protected override void HandleButtonStateChange (bool state, SwitchButton button)
 	{
-		base.HandleButtonStateChange (obj, button);
+		base.HandleButtonStateChange (state, button);
 
 		CarSportMode sportMode = GameManager.Instance.Vehicle != null ? GameManager.Instance.Vehicle.GetComponent<CarSportMode> () : null;
-		if (sportMode != null && sportMode.sportMode != obj) {
+		if (sportMode != null && sportMode.sportMode != state) {
 			sportMode.ChangeMode ();
 		}
 	}
