@@ -25,13 +25,13 @@ public class ToggleSirenCommand : SwitchButtonCommand
 		button.State = false;
 	}
 
-	protected override void HandleButtonStateChange (bool obj, SwitchButton button)
+	protected override void HandleButtonStateChange (bool state, SwitchButton button)
 	{
-		base.HandleButtonStateChange (obj, button);
+		base.HandleButtonStateChange (state, button);
 
 		// The siren is optional in a scene, so a missing one leaves the button working but silent.
 		if (Siren.Instance != null) {
-			if (obj) {
+			if (state) {
 				Siren.Instance.Play ();
 			} else {
 				Siren.Instance.Stop ();
