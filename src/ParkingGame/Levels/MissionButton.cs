@@ -417,7 +417,7 @@ namespace ParkingGame.Levels
         {
             // isMenuShow hides the OnGUI captions while a currency menu is open. Opening "Levels"
             // clears it, and closing "Levels" sets it.
-            if (menuWindow.name == "CommonCurrencyEnoughMenu" || menuWindow.name == "CommonCurrencyNotEnoughMenu")
+            if (menuWindow.name == CurrencyMenus.CommonEnoughCurrencyMenuName || menuWindow.name == CurrencyMenus.CommonNotEnoughCurrencyMenuName)
             {
                 isMenuShow = true;
             }
@@ -431,7 +431,7 @@ namespace ParkingGame.Levels
 
         private void HandleMenuClose(MenuWindow menuWindow)
         {
-            if (menuWindow.name == "CommonCurrencyEnoughMenu" || menuWindow.name == "CommonCurrencyNotEnoughMenu")
+            if (menuWindow.name == CurrencyMenus.CommonEnoughCurrencyMenuName || menuWindow.name == CurrencyMenus.CommonNotEnoughCurrencyMenuName)
             {
                 isMenuShow = false;
             }
