@@ -179,8 +179,7 @@ public class ProgressBarSteady : MonoBehaviour {
 		{
 			StopAllCoroutines();
 			starAnimation.Stop();
-			// Halves the stored animation time on every level load, so repeated loads keep
-			// shortening it.
+			// Moves the star animation to half its time; animationTime itself stays unchanged.
 			starAnimation.SetAnimationTime(starAnimation.animationTime * 0.5f);
 			// Frame 1 marks the star as still available; frame 0 is set when it is lost.
 			star.SetFrame(star.defaultAnimation.name, 1);
