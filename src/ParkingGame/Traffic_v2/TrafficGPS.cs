@@ -152,26 +152,26 @@ namespace ParkingGame.Traffic_v2
 					if (_targetGroup != null && value != null)
 					{
 						_startGroup = value;
-						var d = GetPathToTarget(value);
+						var bestPath = GetPathToTarget(value);
 
 						if (useTrafficPoints)
 						{
-							var c = d != null ? d.AStarCost : float.PositiveInfinity;
-							var p = d;
+							var bestCost = bestPath != null ? bestPath.AStarCost : float.PositiveInfinity;
+							var node = bestPath;
 							var first = true;
-							while (p != null)
+							while (node != null)
 							{
 								// The parent chain can close on itself; stopping when the walk
 								// returns to the starting group keeps this loop finite.
-								if (!first && p == d) break;
+								if (!first && node == bestPath) break;
 
 								// AStarParent is moved into FinalAStarParent and cleared straight
 								// away, because the next GetPathToTarget call for a side line
 								// overwrites AStarParent on shared groups. ReconstructPath then
 								// reads only FinalAStarParent.
-								p.FinalAStarParent = p.AStarParent;
-								p.AStarParent = null;
-								p = p.FinalAStarParent;
+								node.FinalAStarParent = node.AStarParent;
+								node.AStarParent = null;
+								node = node.FinalAStarParent;
 								first = false;
 							}
 						
@@ -184,20 +184,20 @@ namespace ParkingGame.Traffic_v2
 								// reached from this side line, so the null check comes before the
 								// cost is compared.
 								var pl = GetPathToTarget(value.SideLines[i], 1);
-								if (pl != null && c > pl.AStarCost)
+								if (pl != null && bestCost > pl.AStarCost)
 								{
-									c = pl.AStarCost;
-									p = pl;
-									d = pl;
+									bestCost = pl.AStarCost;
+									node = pl;
+									bestPath = pl;
 
 									first = true;
-									while (p != null)
+									while (node != null)
 									{
-										if (!first && p == d) break;
+										if (!first && node == bestPath) break;
 
-										p.FinalAStarParent = p.AStarParent;
-										p.AStarParent = null;
-										p = p.FinalAStarParent;
+										node.FinalAStarParent = node.AStarParent;
+										node.AStarParent = null;
+										node = node.FinalAStarParent;
 										first = false;
 									}
 								
@@ -206,9 +206,9 @@ namespace ParkingGame.Traffic_v2
 							}
 						}
 						
-						if (d != null)
+						if (bestPath != null)
 						{
-							ReconstructPath(d);
+							ReconstructPath(bestPath);
 							return;
 						}
 						else
@@ -984,9 +984,9 @@ namespace ParkingGame.Traffic_v2
 				}
 			}
 			
-			// The last group has no onward connection. Direction value 2 stands for it, and its
+			// The last group has no onward connection. Direction.Straight stands for it, and its
 			// length is the part of the group up to the target point.
-			pathDirections.Add(2);
+			pathDirections.Add((int)Direction.Straight);
 			pathLenghts.Add(0);
 
 			for (int i = 1; i < path[path.Count - 1].points.Count; i++)
@@ -1099,7 +1099,7 @@ namespace ParkingGame.Traffic_v2
 			var index = 0;
 			// The highlighted arrow is saved before rebuilding. If an arrow at the same point,
 			// group and time appears again, the highlight moves to it.
-			var d = pathArrowsPositions[_currentHighlightArrow];
+			var highlightedArrow = pathArrowsPositions[_currentHighlightArrow];
 			
 			if (_currentHighlightArrow - 1 >= 0)
 				pathArrowsPositions[_currentHighlightArrow - 1].state = ArrowState.Default;
@@ -1109,7 +1109,7 @@ namespace ParkingGame.Traffic_v2
 			if (_currentHighlightArrow + 1 < pathArrowsPositions.Length)
 				pathArrowsPositions[_currentHighlightArrow + 1].state = ArrowState.Default;
 
-			bool b = false;
+			bool highlightMoved = false;
 			bool nextStep = false;
 			_currentPathArrowCount = 0;
 			for (int i = 0; i < pathArrowsPositions.Length; i++)
@@ -1163,10 +1163,10 @@ namespace ParkingGame.Traffic_v2
 				pathArrowsPositions[i].groupId = PathPoints[index].groupId;
 
 				
-				if (!b  && 
-				    d.pointId == pathArrowsPositions[i].pointId && 
-				    d.groupId == pathArrowsPositions[i].groupId && 
-				    d.time == pathArrowsPositions[i].time)
+				if (!highlightMoved  && 
+				    highlightedArrow.pointId == pathArrowsPositions[i].pointId && 
+				    highlightedArrow.groupId == pathArrowsPositions[i].groupId && 
+				    highlightedArrow.time == pathArrowsPositions[i].time)
 				{
 					if (i - 1 >= 0) 
 						pathArrowsPositions[i - 1].state = ArrowState.Midlight;
@@ -1177,7 +1177,7 @@ namespace ParkingGame.Traffic_v2
 						pathArrowsPositions[i + 1].state = ArrowState.MidlightAfter;
 					
 					_currentHighlightArrow = i;
-					b = true;
+					highlightMoved = true;
 				}
 
 				var direction = Direction.Straight;
