@@ -48,23 +48,23 @@ namespace ParkingGame.Traffic_v2
 			// Each quad between two vertex pairs uses two triangles; pair k is vertices 2k and
 			// 2k+1.
 			var triangles = new int[(chunkCount - 1) * 6];
-			var j = 0;
-			var l = 0;
+			var triangleIndex = 0;
+			var vertexIndex = 0;
 			for (var i = 0; i < chunkCount - 1; i++)
 			{
 				for (var c = 0; c < 1; c++)
 				{
-					triangles[j] = l + 0;
-					triangles[j + 3] = triangles[j + 2] = l + 1;
-					triangles[j + 4] = triangles[j + 1] = l + 2;
-					triangles[j + 5] = l + 2 + 1;
-					j += 6;
-					// With the extra increment below, l moves by 2 per segment, starting at the
+					triangles[triangleIndex] = vertexIndex + 0;
+					triangles[triangleIndex + 3] = triangles[triangleIndex + 2] = vertexIndex + 1;
+					triangles[triangleIndex + 4] = triangles[triangleIndex + 1] = vertexIndex + 2;
+					triangles[triangleIndex + 5] = vertexIndex + 2 + 1;
+					triangleIndex += 6;
+					// With the extra increment below, vertexIndex moves by 2 per segment, starting at the
 					// next pair.
-					l++;
+					vertexIndex++;
 				}
 
-				l++;
+				vertexIndex++;
 			}
 
 			var uv = new Vector2[_vericles.Length];
@@ -108,11 +108,11 @@ namespace ParkingGame.Traffic_v2
 				dirPos = TrafficGPS.Instance.pathPointsPositions[0] - TrafficGPS.Instance.pathPointsPositions[1];
 				currentPathDir = dirPos.normalized;
 				var perpendicular = Vector3.Cross(currentPathDir, Vector3.up);
-				var i1 = 0;
-				_vericles[i1] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[0] - perpendicular * roadWidth) : TrafficGPS.Instance.pathPointsPositions[0] - perpendicular * roadWidth;
-				_vericles[i1 + 1] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[0] + perpendicular * roadWidth) : TrafficGPS.Instance.pathPointsPositions[0] + perpendicular * roadWidth;
+				var vertexIndex = 0;
+				_vericles[vertexIndex] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[0] - perpendicular * roadWidth) : TrafficGPS.Instance.pathPointsPositions[0] - perpendicular * roadWidth;
+				_vericles[vertexIndex + 1] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[0] + perpendicular * roadWidth) : TrafficGPS.Instance.pathPointsPositions[0] + perpendicular * roadWidth;
 				for (var i = 0;
-					i < TrafficGPS.Instance.pathPointsPositions.Count - 1 && i1 < 2 * chunkCount - 1;
+					i < TrafficGPS.Instance.pathPointsPositions.Count - 1 && vertexIndex < 2 * chunkCount - 1;
 					i++)
 				{
 					dirPos = TrafficGPS.Instance.pathPointsPositions[i] - TrafficGPS.Instance.pathPointsPositions[i + 1];
@@ -143,19 +143,19 @@ namespace ParkingGame.Traffic_v2
 					// Widens the joint by 1/sin of half the angle to keep the strip width even.
 					// With straight segments the angle is 180 and sin(90) is 1, so width stays 3.
 					var roadSize = roadWidth / Mathf.Sin(tmpAngle);
-					i1 += 2;
-					if (i1 + 1 < _vericles.Length)
+					vertexIndex += 2;
+					if (vertexIndex + 1 < _vericles.Length)
 					{
-						_vericles[i1] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[i + 1] - perpendicular * roadSize) : TrafficGPS.Instance.pathPointsPositions[i + 1] - perpendicular * roadSize;
-						_vericles[i1 + 1] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[i + 1] + perpendicular * roadSize) : TrafficGPS.Instance.pathPointsPositions[i + 1] + perpendicular * roadSize;
+						_vericles[vertexIndex] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[i + 1] - perpendicular * roadSize) : TrafficGPS.Instance.pathPointsPositions[i + 1] - perpendicular * roadSize;
+						_vericles[vertexIndex + 1] = isMap ? TransformPosition(TrafficGPS.Instance.pathPointsPositions[i + 1] + perpendicular * roadSize) : TrafficGPS.Instance.pathPointsPositions[i + 1] + perpendicular * roadSize;
 					}
 				}
 
 				// collapse the unused vertices onto the last pair
-				for (var i = i1 + 2; i < 2 * chunkCount; i += 2)
+				for (var i = vertexIndex + 2; i < 2 * chunkCount; i += 2)
 				{
-					_vericles[i] = _vericles[i1];
-					_vericles[i + 1] = _vericles[i1 + 1];
+					_vericles[i] = _vericles[vertexIndex];
+					_vericles[i + 1] = _vericles[vertexIndex + 1];
 				}
 			}
 
