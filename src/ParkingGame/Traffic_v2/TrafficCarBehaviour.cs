@@ -471,9 +471,9 @@ namespace ParkingGame.Traffic_v2 {
             float segmentLength = 0;
 
             int firstPointIndex = 0;
-            bool flag = true;
+            bool keepWalking = true;
 
-            while (_currentLookAheadDistance < LookAheadDistance && flag) {
+            while (_currentLookAheadDistance < LookAheadDistance && keepWalking) {
                 if (Route.Count == firstPointIndex + 1) {
                     if (RouteWrapper.HasNextPoint()) {
                         Route.Add(RouteWrapper.GetNextPoint());
@@ -513,7 +513,7 @@ namespace ParkingGame.Traffic_v2 {
                             float delta = 1 - (_currentLookAheadDistance + segmentLength - LookAheadDistance) / segmentLength;
                             LookAheadPosition = Vector3.Lerp(startPos, Route[firstPointIndex + 1].cachedGlobalPosition, delta);
                             _currentLookAheadDistance += delta * segmentLength;
-                            flag = false;
+                            keepWalking = false;
                         }
                     } else {
                         Vector3 lastPos;
@@ -555,7 +555,7 @@ namespace ParkingGame.Traffic_v2 {
                             LookAheadPosition = nextPos;
                             lastPos = nextPos;
                             if (_currentLookAheadDistance >= LookAheadDistance) {
-                                flag = false;
+                                keepWalking = false;
                                 break;
                             }
                         }
@@ -585,8 +585,8 @@ namespace ParkingGame.Traffic_v2 {
             float currentDistance = 0;
             float maxDistance = Mathf.Min(maxSteeringPathDistance, LookAheadDistance);
             float segmentLength;
-            bool flag = true;
-            for (int i = 0; i < Route.Count - 1 && flag; i++) {
+            bool keepWalking = true;
+            for (int i = 0; i < Route.Count - 1 && keepWalking; i++) {
                 Vector3 startPos = i != 0 ? Route[i].cachedGlobalPosition : _pathPosition;
                 if (Route[i+1].transitionType == TransitionType.Straight) {
                     segmentLength = Vector3.Distance(startPos, Route[i+1].cachedGlobalPosition);
@@ -634,7 +634,7 @@ namespace ParkingGame.Traffic_v2 {
                         _steeringPathPosition = nextPos;
                         lastPos = nextPos;
                         if (currentDistance >= maxDistance) {
-                            flag = false;
+                            keepWalking = false;
                             break;
                         }
                     }
