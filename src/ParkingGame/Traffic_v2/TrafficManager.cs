@@ -669,9 +669,9 @@ namespace ParkingGame.Traffic_v2 {
 			} else {
 				currentCamToCheck = CameraSettingsManager.Instance.CarCamera.camera;
 			}
-			var pozEnCam = currentCamToCheck.WorldToViewportPoint(pos);
+			var viewportPoint = currentCamToCheck.WorldToViewportPoint(pos);
 			// Viewport coordinates strictly between 0 and 1 on both axes count as in view.
-			return (pozEnCam.x > 0 && pozEnCam.x < 1 && pozEnCam.y > 0 && pozEnCam.y < 1);
+			return (viewportPoint.x > 0 && viewportPoint.x < 1 && viewportPoint.y > 0 && viewportPoint.y < 1);
 		}
 
 		public void UpdateVehicleStatus(TrafficCarBehaviour car, bool active) {
