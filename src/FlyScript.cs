@@ -99,11 +99,11 @@ public class FlyScript : MonoBehaviour
         arrowPP = GameObject.Find("ArrowPP");
         gameState = AirPlaneState.onLandSpeedUp;
 
-        GameObject sI = GameObject.Find("_PPSpeedIndicator");
-        speedIndicator = sI.GetComponent<exSpriteFont>();
+        GameObject speedIndicatorObject = GameObject.Find("_PPSpeedIndicator");
+        speedIndicator = speedIndicatorObject.GetComponent<exSpriteFont>();
 
-        GameObject aI = GameObject.Find("_PPAltitudeIndicator");
-        altitudeIndicator = aI.GetComponent<exSpriteFont>();
+        GameObject altitudeIndicatorObject = GameObject.Find("_PPAltitudeIndicator");
+        altitudeIndicator = altitudeIndicatorObject.GetComponent<exSpriteFont>();
 
         WaypointManager.Instance.WaypointVisited += HandleWaypointVisited;
 
@@ -145,18 +145,18 @@ public class FlyScript : MonoBehaviour
 
     }
 
-    void HandleWaypointVisited(Waypoint obj, bool obj2)
+    void HandleWaypointVisited(Waypoint waypoint, bool obj2)
     {
         if (WaypointManager.Instance.ActiveWaypoint != null)
         {
             targetWaypoint = WaypointManager.Instance.ActiveWaypoint.transform;
         }
         // Gear goes up at the first waypoint and comes down at the last one.
-        if(obj.index == 0)
+        if(waypoint.index == 0)
         {
             LandingGearAnimation.ShowHideLandingGear(LandingGearState.isHide);
         }
-        else if(obj.index == WaypointManager.Instance.Count-1)
+        else if(waypoint.index == WaypointManager.Instance.Count-1)
         {
             LandingGearAnimation.ShowHideLandingGear(LandingGearState.isShow);
             MessageDisplayManager.Instance.DisplayMessage("LANDING", MessageStyle.Warning);
@@ -564,22 +564,22 @@ public class FlyScript : MonoBehaviour
 
             for (int i = 0; i < length && !expload; i++)
             {
-                GameObject a = collision.contacts[i].thisCollider.gameObject;
-                GameObject b = collision.collider.gameObject;
+                GameObject planePart = collision.contacts[i].thisCollider.gameObject;
+                GameObject other = collision.collider.gameObject;
 
-                if (a.GetComponent<AirPlaneDestroyCollider>() != null)
+                if (planePart.GetComponent<AirPlaneDestroyCollider>() != null)
                 {
                     // Only the Back collider may touch the road safely, and only below 170; every
                     // other collider part, or a collider without the marker component, explodes.
-                    if (a.GetComponent<AirPlaneDestroyCollider>().colliderType == AirDestroyColliderType.Back)
+                    if (planePart.GetComponent<AirPlaneDestroyCollider>().colliderType == AirDestroyColliderType.Back)
                     {
                         //collide with others
-                        if (b.layer != roadLayer)
+                        if (other.layer != roadLayer)
                         {
                             expload  = true;
                         }
                         //collide other but slowly
-                        else if (b.layer == roadLayer && speedAirPlane < 170)
+                        else if (other.layer == roadLayer && speedAirPlane < 170)
                         {
                             expload = false;
                         }
@@ -628,14 +628,14 @@ public class FlyScript : MonoBehaviour
     /// </summary>
     public static bool CanAirPlaneCrash(Collision collision)
     {
-        bool c = Instance.canAirPlaneCrash(collision);
+        bool crashed = Instance.canAirPlaneCrash(collision);
 
-        if(c)
+        if(crashed)
         {
             Instance.ExploseionAiplane();
         }
 
-        return c;
+        return crashed;
     }
 
     void ExploseionAiplane()
