@@ -55,7 +55,7 @@ public class FlightCamera : CarCameras
 
 
 			//camera vectors
-			Vector3 vector = new Vector3 (0, 0, -currentDistance_flight);
+			Vector3 behindOffset = new Vector3 (0, 0, -currentDistance_flight);
 
 			//computing rotation
 			rotation_flight = Quaternion.Slerp (myTransform.rotation, GetTargetRotation, dt * rotationDampening);
@@ -65,7 +65,7 @@ public class FlightCamera : CarCameras
 			SetOffsetCam ();
 
 			//computing position
-			positionJ = rotation_flight * vector + (target.position + offsetCamera);
+			positionJ = rotation_flight * behindOffset + (target.position + offsetCamera);
 
 			myTransform.rotation = rotation_flight;
 			myTransform.position = positionJ;
