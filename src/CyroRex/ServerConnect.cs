@@ -93,14 +93,14 @@ namespace CyroRex
 				System.DateTime.Now.ToString () + "_" + fileName + fileExtension, _mimeType);
 
 			// send the request
-			WWW wwww = new WWW (URL, form);
-			yield return wwww;
-			if (wwww.error == null) {
-				Debug.Log (wwww.text);
-				OnDataUploaded (wwww.text);
+			WWW upload = new WWW (URL, form);
+			yield return upload;
+			if (upload.error == null) {
+				Debug.Log (upload.text);
+				OnDataUploaded (upload.text);
 			} else {
-				Debug.Log ("Error during upload: " + wwww.error);
-				OnConnectionFailed (wwww.error);
+				Debug.Log ("Error during upload: " + upload.error);
+				OnConnectionFailed (upload.error);
 			}
 		}
 
