@@ -46,7 +46,7 @@ namespace GameStateRecording
 
 				wrapper.InitRoute(state.routePoint);
 				wrapper.currentGroupOnPath = state.groupOnPath;
-				wrapper.nextCrossroadDirection = state.crossroadDirection;
+				wrapper.nextConnectionIndex = state.crossroadDirection;
 				wrapper.lastCrossing = state.crossing;
 				agent.Route.Clear();
 				agent.Route.AddRange(state.route);
@@ -79,7 +79,7 @@ namespace GameStateRecording
 				state.route = agent.Route.ToArray();
 				state.routePoint = agent.RouteWrapper.GetCurrentPoint();
 				state.groupOnPath = agent.RouteWrapper.currentGroupOnPath;
-				state.crossroadDirection = agent.RouteWrapper.nextCrossroadDirection;
+				state.crossroadDirection = agent.RouteWrapper.nextConnectionIndex;
 				state.lastDecisionIndex = agent.LastDecisionIndex;
 				state.turnDirection = agent.CarTurnDirection;
 				state.braking = agent.Braking;

@@ -23,7 +23,7 @@ namespace ParkingGame.Traffic_v2
         /// <summary>
         /// -1 means no turn chosen at a crossroad; reset on leaving one.
         /// </summary>
-        public int nextCrossroadDirection = -1;
+        public int nextConnectionIndex = -1;
         #endregion
 
         #region unity methods
@@ -67,7 +67,7 @@ namespace ParkingGame.Traffic_v2
             // Acts only for the crossing this car last entered and only while the car is on it, so
             // a stale or repeated call is ignored.
             if (lastCrossing != null && lastCrossing == crossing && car.OnCrossroad) {
-                nextCrossroadDirection = -1;
+                nextConnectionIndex = -1;
                 car.CarTurnDirection = Direction.None;
                 // Direction is reset before leaving so the car does not keep a turn after the
                 // crossing.

@@ -76,9 +76,9 @@ namespace ParkingGame.Traffic_v2
             }
 
             // Если нет следующей точки, но есть следующая группа
-            if (HasNextGroup() && nextCrossroadDirection >= 0)
+            if (HasNextGroup() && nextConnectionIndex >= 0)
             {
-                GroupConnection lastConnection = currentGroup.NextGroups[nextCrossroadDirection];
+                GroupConnection lastConnection = currentGroup.NextGroups[nextConnectionIndex];
                 Vector3 oldGroupPosition = currentGroup.transform.position;
                 TrafficCrossing oldCrossing = currentGroup.crossing;
 
@@ -87,9 +87,9 @@ namespace ParkingGame.Traffic_v2
                 currentGroup = GetNextGroup();
                 currentGroupObject = currentGroup.gameObject;
                 currentGroup.ObjectsOnGroup++;
-                // Resetting the direction to -1 makes HasGreenLight pick a new turn at the next
+                // Resetting the index to -1 makes HasGreenLight pick a new turn at the next
                 // crossing.
-                nextCrossroadDirection = -1;
+                nextConnectionIndex = -1;
                 currentGroupOnPath++;
                 _currentPointID = 0;
 
@@ -122,7 +122,7 @@ namespace ParkingGame.Traffic_v2
 
         public TrafficLineGroup GetNextGroup()
         {
-            return currentGroup != null && nextCrossroadDirection != -1 && currentGroup.NextGroups.Count > nextCrossroadDirection ? currentGroup.NextGroups[nextCrossroadDirection].group : null;
+            return currentGroup != null && nextConnectionIndex != -1 && currentGroup.NextGroups.Count > nextConnectionIndex ? currentGroup.NextGroups[nextConnectionIndex].group : null;
         }
 
         public TrafficLineGroup GetCurrentGroup()
@@ -155,7 +155,7 @@ namespace ParkingGame.Traffic_v2
 
         public override bool HasGreenLight()
         {
-            if (nextCrossroadDirection == -1)
+            if (nextConnectionIndex == -1)
                 car.GetCrossRoadDirection(GetNextGroups());
 
             // On the first check after entering a stop-sign group the car stops and starts its
@@ -189,14 +189,14 @@ namespace ParkingGame.Traffic_v2
             {
                 // Least busy pick: any branch with fewer than 10 cars beats the start value. Ties
                 // pass to the later branch at a 50% chance each time. If every branch holds 10 or
-                // more cars and no tie wins, the direction is left unchanged.
+                // more cars and no tie wins, the index is left unchanged.
                 int minObjects = 10;
 
                 for (int i = 0; i < list.Count; i++)
                 {
                     if (list[i].group.ObjectsOnGroup < minObjects || (list[i].group.ObjectsOnGroup == minObjects && Random.Range(0,2) == 0))
                     {
-                        nextCrossroadDirection = i;
+                        nextConnectionIndex = i;
                         minObjects = list[i].group.ObjectsOnGroup;
                     }
                 }
@@ -206,16 +206,16 @@ namespace ParkingGame.Traffic_v2
                 for (int i = 0; i < list.Count; i++)
                 {
                     // A fixed route takes the branch that matches its next listed group. With no
-                    // match, the direction stays as it was.
+                    // match, the index stays as it was.
                     if (list[i].group == _startingTrafficRoute.groups[currentGroupOnPath + 1])
                     {
-                        nextCrossroadDirection = i;
+                        nextConnectionIndex = i;
                         break;
                     }
                 }
             }
 
-            return nextCrossroadDirection;
+            return nextConnectionIndex;
         }
 
         public void OnGroupTriggered(int id)
@@ -232,7 +232,7 @@ namespace ParkingGame.Traffic_v2
 
         public override void OnDisableVehicle()
         {
-            nextCrossroadDirection = -1;
+            nextConnectionIndex = -1;
             // Unsubscribes from the event added in SetTriggeredStartEvent, so a disabled car no
             // longer reacts to group triggers.
             TrafficManager.Instance.GroupTriggered -= OnGroupTriggered;

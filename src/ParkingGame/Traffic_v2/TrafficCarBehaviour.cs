@@ -418,7 +418,7 @@ namespace ParkingGame.Traffic_v2 {
         /// after a rewind can reuse them.
         /// </summary>
         public void GetCrossRoadDirection(List<GroupConnection> list) {
-            if (RouteWrapper.nextCrossroadDirection != -1 || list == null || list.Count == 0) {
+            if (RouteWrapper.nextConnectionIndex != -1 || list == null || list.Count == 0) {
                 return;
             }
 
@@ -426,19 +426,19 @@ namespace ParkingGame.Traffic_v2 {
                 _decisionsOnCrossRoad.Add(RouteWrapper.GetNextCrossroadDirection(list));
                 LastDecisionIndex = _decisionsOnCrossRoad.Count;
             } else {
-                RouteWrapper.nextCrossroadDirection = _decisionsOnCrossRoad[LastDecisionIndex];
+                RouteWrapper.nextConnectionIndex = _decisionsOnCrossRoad[LastDecisionIndex];
                 LastDecisionIndex += 1;
             }
 
             // An out-of-range or unset choice falls back to the first connection.
-            if (list.Count <= RouteWrapper.nextCrossroadDirection || RouteWrapper.nextCrossroadDirection == -1) {
+            if (list.Count <= RouteWrapper.nextConnectionIndex || RouteWrapper.nextConnectionIndex == -1) {
                 if (list.Count == 0) {
                     return;
                 }
-                RouteWrapper.nextCrossroadDirection = 0;
+                RouteWrapper.nextConnectionIndex = 0;
             }
 
-            CarTurnDirection = RouteWrapper.GetCrossroadDirection(list[RouteWrapper.nextCrossroadDirection].group.outgoingSide);
+            CarTurnDirection = RouteWrapper.GetCrossroadDirection(list[RouteWrapper.nextConnectionIndex].group.outgoingSide);
         }
 
         /// <summary>
