@@ -46,7 +46,7 @@ namespace ParkingGame.Traffic_v2
             return false;
         }
 
-        public virtual int GetNextCrossroadDirection(List<GroupConnection> list) {
+        public virtual int GetNextConnectionIndex(List<GroupConnection> list) {
             return 0;
         }
 

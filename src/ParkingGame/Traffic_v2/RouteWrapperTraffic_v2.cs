@@ -183,7 +183,7 @@ namespace ParkingGame.Traffic_v2
             return currentGroup.crossing.IsCrossroadFree(currentGroup, car);
         }
 
-        public override int GetNextCrossroadDirection(List<GroupConnection> list)
+        public override int GetNextConnectionIndex(List<GroupConnection> list)
         {
             if (_startingTrafficRoute.RouteType == TrafficRouteEnums.RouteType.Random)
             {

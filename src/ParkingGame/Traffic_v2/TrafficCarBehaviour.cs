@@ -423,7 +423,7 @@ namespace ParkingGame.Traffic_v2 {
             }
 
             if (_decisionsOnCrossRoad.Count <= LastDecisionIndex) {
-                _decisionsOnCrossRoad.Add(RouteWrapper.GetNextCrossroadDirection(list));
+                _decisionsOnCrossRoad.Add(RouteWrapper.GetNextConnectionIndex(list));
                 LastDecisionIndex = _decisionsOnCrossRoad.Count;
             } else {
                 RouteWrapper.nextConnectionIndex = _decisionsOnCrossRoad[LastDecisionIndex];
