@@ -38,11 +38,10 @@ public class BridgeTrigger : MonoBehaviour {
 		// sent up halfway through lowering.
 		if (!craneAnim.IsPlaying("down")) {								
 			craneAnim.Play("up");
-			craneAnim.PlayQueued("idle");
 		} else {
 			craneAnim.PlayQueued("up");
-			craneAnim.PlayQueued("idle");
 		}
+		craneAnim.PlayQueued("idle");
 		
 	}
 }

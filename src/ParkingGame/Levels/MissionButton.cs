@@ -48,6 +48,20 @@ namespace ParkingGame.Levels
             stateParent = new GameObject[3];
         }
 
+        protected override void Start()
+        {
+            base.Start();
+            guiStyle = new GUIStyle();
+            guiStyle.normal.textColor = Color.white;
+            // The font scales with screen width from 6 at 320 px; at 640 px the size is 12.
+            guiStyle.fontSize = (int)(6f * Screen.width / 320f);
+            guiStyle.fontStyle = FontStyle.Bold;
+            guiStyle.alignment = TextAnchor.MiddleCenter;
+            // These handlers are removed again in OnDestroy.
+            MenuManager.Instance.MenuOpen += HandleMenuOpen;
+            MenuManager.Instance.MenuClose += HandleMenuClose;
+        }
+
         #region Properties
 
         public LevelState State
@@ -363,19 +377,6 @@ namespace ParkingGame.Levels
         
         void OnGUI()
         {
-            if (guiStyle == null)
-            {
-                guiStyle = new GUIStyle();
-                guiStyle.normal.textColor = Color.white;
-                // The font scales with screen width from 6 at 320 px; at 640 px the size is 12.
-                guiStyle.fontSize = (int)(6f * Screen.width / 320f);
-                guiStyle.fontStyle = FontStyle.Bold;
-                guiStyle.alignment = TextAnchor.MiddleCenter;
-                // These handlers are removed again in OnDestroy.
-                MenuManager.Instance.MenuOpen += HandleMenuOpen;
-                MenuManager.Instance.MenuClose += HandleMenuClose;
-            }
-
             if (label == null)
             {
                 label = stateParent[0].GetComponentInChildren<exSpriteFont>(true).transform;
