@@ -76,6 +76,8 @@ public class EndScreen : MonoBehaviour
 			GameManager.Instance.GameFinished += HandleGameFinished;
 			GameManager.Instance.GameRestart += HandleGameRestart;
 			GameManager.Instance.LevelLoaded += HandleLevelLoaded;
+			PluginManager.GetWorldRankSucesfullEvent += HandlePluginManagerGetWorldRankSucesfullEvent;
+			PluginManager.GetWorldRankFailEvent += HandleWorldRankFailed;
 			
 			if (failSign!=null) {
 				// The original colour is kept because AnimateFail sets the sign's alpha to 0, so
@@ -92,6 +94,8 @@ public class EndScreen : MonoBehaviour
 			GameManager.Instance.GameRestart -= HandleGameRestart;
 			GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
 		}
+		PluginManager.GetWorldRankSucesfullEvent -= HandlePluginManagerGetWorldRankSucesfullEvent;
+		PluginManager.GetWorldRankFailEvent -= HandleWorldRankFailed;
 	}
 	
 	//---------------------------------------------------------------------------------------------------

@@ -1,10 +1,10 @@
 // Stand-in for the publisher's platform plugin (PluginManager): start-up, remote config, purchases, offer
 // wall, video ads, analytics, leaderboards, native popups, rating, social rewards and cross-promotion icons. It is
 // ready one frame after StartPluginManager; nothing is paid; remote parameters are empty and no function is switched
-// on (offer wall, leaderboards, social rewards) nor rating offered, nor is the game liked or followed, unless the
-// host or a test sets them; the rating dialog opens when the host or a test says; video ads are available and
-// end as watched after one second, fullscreen ads end after one second; analytics print a line; a popup
-// waits for AnswerPopup; no other app is installed. The public members at the end are for the host and tests.
+// on (offer wall, leaderboards, social rewards) nor rating offered, nor is the game liked or followed, nor a world
+// rank known, unless the host or a test sets them; the rating dialog opens when the host or a test says; video ads
+// are available and end as watched after one second, fullscreen ads end after one second; analytics print a line;
+// a popup waits for AnswerPopup; no other app is installed. The public members at the end are for the host and tests.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -192,7 +192,24 @@ public static class PluginManager
 
     public static void ShowLeaderboards() { }
 
-    public static void GetWorldRank(string leaderboardID) { }
+    public static event Action<string> GetWorldRankSucesfullEvent;
+    public static event Action GetWorldRankFailEvent;
+
+    /// <summary>Answers on the next frame with WorldRank, or fails when the host or a test has set none.</summary>
+    public static void GetWorldRank(string leaderboardID)
+    {
+        string rank = WorldRank;
+        PluginManagerDriver.Answer(0f, () =>
+        {
+            if (rank == null)
+            {
+                Raise(GetWorldRankFailEvent);
+                return;
+            }
+            Action<string> handler = GetWorldRankSucesfullEvent;
+            if (handler != null) handler(rank);
+        });
+    }
 
     public static void SetGameState(PMGameState gameState) { }
 
@@ -285,6 +302,9 @@ public static class PluginManager
 
     public static bool TwitterFollowed { get; set; }
 
+    /// <summary>The player's rank on the leaderboards, which GetWorldRank reports; null, it fails.</summary>
+    public static string WorldRank { get; set; }
+
     /// <summary>App ids that CheckAppsInstalled reports as installed on the device.</summary>
     public static List<string> InstalledApps { get; } = new List<string>();
 
@@ -306,6 +326,7 @@ public static class PluginManager
         TwitterFollowed = false;
         OfferWallPoints = 0;
         InstalledApps.Clear();
+        WorldRank = null;
         PluginManagerIsReadyEvent = null; RefreshConfigSuccessEvent = null; BackFromBackgroundEvent = null;
         PluginManagerMakePauseEvent = null; InitInappsSuccessfullEvent = null; InitInappsFailEvent = null;
         PurchaseInappFailEvent = null; RestoreInappsSuccessfullEvent = null; RestoreInappsFailEvent = null;
@@ -314,6 +335,7 @@ public static class PluginManager
         EndOfAdEvent = null; AdFailEvent = null;
         PopupButtonClickEvent = null; RateThisAppWasOpenEvent = null; RateThisAppSuccessEvent = null;
         RateThisAppFailEvent = null; CheckAppsInstalledEvent = null;
+        GetWorldRankSucesfullEvent = null; GetWorldRankFailEvent = null;
     }
 
     private static void Raise(Action handler)

@@ -313,6 +313,7 @@ public class LevelTests : FreshGame
     [InlineData(false)]
     public void EndScreenShowsTheResultTimesAndStars(bool success)
     {
+        PluginManager.WorldRank = "42";
         Play("level01");
 
         if (success)
@@ -335,6 +336,8 @@ public class LevelTests : FreshGame
         Assert.Equal(success, end.elementsSuccess.activeSelf);
         Assert.Equal(!success, end.failSign.gameObject.activeSelf);
         Assert.Equal(success ? 3 : 0, Array.FindAll(new[] { end.stars.star1, end.stars.star2, end.stars.star3 }, star => star.activeSelf).Length);
+        // Only a success asks the leaderboards for the player's rank.
+        Assert.Equal(success ? "42" : "N/A", end.worldRank.text);
         if (success)
         {
             Assert.Equal(TextUtils.TimeFormater(Game.Score.ScoredTime), end.timeFont.text);
