@@ -101,9 +101,8 @@ namespace PluginAgents
             for (int i = 0; i < dataList.Count; i++)
             {
                 // Picks the first level that is not locked and that uses the vehicle type
-                // currently chosen in the garage. gmConfig is dereferenced here even when the
-                // lookup above failed.
-                if (gmConfig.LevelsConfig.TryGetValue(levelNames[i], out modeLevelConfig) && dataList[i].LevelState != LevelState.Locked
+                // currently chosen in the garage; a mode with no config picks none.
+                if (gmConfig != null && gmConfig.LevelsConfig.TryGetValue(levelNames[i], out modeLevelConfig) && dataList[i].LevelState != LevelState.Locked
                     && modeLevelConfig.VehicleType == GarageConfigDataManager.Instance.Config.CurrentVehicleType)
                 {
                     firstAvailableLevelName = levelNames[i];
@@ -111,7 +110,7 @@ namespace PluginAgents
                 }
             }
 
-            // When no level matches, the loading menu stays open and no scene is loaded.
+            // When no level matches, no scene is loaded and the loading menu closes again.
             if (!string.IsNullOrEmpty(firstAvailableLevelName))
             {
                 GameSettings.Instance.levelSettings.LevelName = firstAvailableLevelName;
@@ -121,6 +120,8 @@ namespace PluginAgents
                 GameSettings.Instance.levelSettings.GameplayType = GameplayType.SinglePlayer;
                 UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
             }
+            else
+                MenuManager.Instance.CloseMenu("Loading", false);
             yield return new WaitForEndOfFrame();
         }
 

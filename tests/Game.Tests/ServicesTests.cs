@@ -50,6 +50,8 @@ public class ServicesTests : FreshGame
         EngineHost.RunFrames(10);
 
         Assert.Equal("menu", Application.loadedLevelName);
+        Assert.False(Open("Loading"));
+        Assert.True(Open("MainMenu"));
         Assert.Equal(1, PlayerPrefs.GetInt("WasMenuSkipped"));
     }
 
