@@ -286,8 +286,8 @@ public class GameStateRecorder : MonoBehaviour
             }
             else
             {
-                SetTime(recordingEndTime);
                 State = RecorderState.Rewinding;
+                SetTime(recordingEndTime);
             }
         }
         else
@@ -325,17 +325,16 @@ public class GameStateRecorder : MonoBehaviour
         float realTimeAtStart = Time.realtimeSinceStartup;
         float elapsedTime = 0;
         // Uses real time because the level is paused during rewind. The last lerp step may stop
-        // short of the target, so SetTime below lands exactly on it; State is still ForcingRewind
-        // there, so that call has no effect and the target depends on the lerp's last frame.
+        // short of the target, so SetTime below, once the state is Rewinding, lands exactly on it.
         while (elapsedTime < forceRewindAnimationDuration)
         {
             SetTimeInternal(Mathf.Lerp(recordingTimeFrom, recordingTimeTo, elapsedTime / forceRewindAnimationDuration));
             elapsedTime = Time.realtimeSinceStartup - realTimeAtStart;
             yield return null;
         }
-        SetTime(recordingTimeTo);
-        
         State = RecorderState.Rewinding;
+        
+        SetTime(recordingTimeTo);
     }
 
     public bool RunInLowPerformanceMode()
