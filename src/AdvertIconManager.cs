@@ -418,7 +418,8 @@ public class AdvertIconManager
 
 	/// <summary>
 	/// Width/height at or above 1.7277777 takes the wide branch, so 1920×1080 (1.78) goes there.
-	/// 1024×768 (1.33) falls through to Aspect_4x3.
+	/// There a ratio at least 4/3 of that threshold (2520×1080, 2.33) is Aspect_21x9, and narrower
+	/// is Aspect_16x9. 1024×768 (1.33) falls through to Aspect_4x3.
 	/// </summary>
 	public bool ScreenVariantMatch(AdIconScreenVariant iconScreenVariant)
 	{
@@ -432,7 +433,7 @@ public class AdvertIconManager
 		if ((float)PlacementManager.ScreenWidth / PlacementManager.ScreenHeight >= motorMadnessScreenMinRatio)
 		{
 			const float normalAspectRatio = 4f / 3f;
-			if ((float)PlacementManager.ScreenWidth / PlacementManager.ScreenWidth >= normalAspectRatio)
+			if ((float)PlacementManager.ScreenWidth / PlacementManager.ScreenHeight / motorMadnessScreenMinRatio >= normalAspectRatio)
 			{
 				return iconScreenVariant == AdIconScreenVariant.Aspect_21x9;
 			}
