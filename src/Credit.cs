@@ -39,9 +39,9 @@ public class Credit : MonoBehaviour
         people[i] = Instantiate(person); //Creates new person
         people[i].text = data.people[i]; //Edits text to become name of person
         people[i].ForceUpdateMesh(people[i].meshFilter.sharedMesh);
-        // Each name sits one title half-height plus its own half-height plus lineSpacing below the
-        // title, measured from the title each time rather than from the previous name.
-        people[i].transform.position = title.transform.position + (title.GetComponent<Renderer>().bounds.extents.y + people[i].GetComponent<Renderer>().bounds.extents.y + lineSpacing) * -Vector3.up;
+        // Each name sits the line above's half-height plus its own half-height plus lineSpacing
+        // below the line above (the title for the first name), so the names form a list.
+        people[i].transform.position = Lines[i].transform.position + (Lines[i].GetComponent<Renderer>().bounds.extents.y + people[i].GetComponent<Renderer>().bounds.extents.y + lineSpacing) * -Vector3.up;
         Lines.Add(people[i]);
       }
     }
