@@ -93,26 +93,23 @@ namespace ParkingGame.Statistics.Variants
 
         public void SaveVariant()
         {
-            // The key includes the current Variant, so reading back needs Variant to already hold
-            // the same value.
-            PlayerPrefs.SetInt(ExperimentName + Variant, Variant);
+            PlayerPrefs.SetInt(ExperimentName, Variant);
         }
 
         public void SaveVariant(SceneType type)
         {
-            PlayerPrefs.SetInt(ExperimentName+type+ Variant, Variant);
+            PlayerPrefs.SetInt(ExperimentName+type, Variant);
         }
 
         public void LoadVariant()
         {
-            // Looks up a key built from the current Variant, so this returns a stored value only
-            // when Variant already equals it; otherwise 0.
-            Variant = PlayerPrefs.GetInt(ExperimentName + Variant);
+            // 0 when nothing was saved for this experiment.
+            Variant = PlayerPrefs.GetInt(ExperimentName);
         }
 
         public void LoadVariant(SceneType type)
         {
-            Variant = PlayerPrefs.GetInt(ExperimentName + type + Variant);
+            Variant = PlayerPrefs.GetInt(ExperimentName + type);
         }
 
     }
