@@ -226,7 +226,9 @@ public class PointsManager : MonoBehaviour
     public void FinishLevel()
     {
         enabled = false;
-        EndDrift();
+        // Only a drift still running is banked; an ended or cancelled one is settled already.
+        if (drift)
+            EndDrift();
         UpdateDisplayedTxts();
     }
 
