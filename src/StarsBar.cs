@@ -38,8 +38,6 @@ public class StarsBar : MonoBehaviour
 
     public StarsBar()
     {
-        // Scales with screen width: 7 at 320 px, 28 at 1280 px.
-        guiStyle.fontSize = (int) (7f*Screen.width/320f);
         guiStyle.normal.textColor = Color.white;
         guiStyle.fontStyle = FontStyle.Bold;
         guiStyle.alignment = TextAnchor.MiddleCenter;
@@ -47,6 +45,9 @@ public class StarsBar : MonoBehaviour
 
     private void Awake()
     {
+        // Scales with screen width: 7 at 320 px, 28 at 1280 px. The screen may not be read in a
+        // constructor.
+        guiStyle.fontSize = (int) (7f*Screen.width/320f);
         GameManager.Instance.VehicleLoaded += LevelLoaded;
 
         // The label is hidden and replaced by the OnGUI text once Loading closes.
