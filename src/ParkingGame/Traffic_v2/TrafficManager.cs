@@ -359,9 +359,10 @@ namespace ParkingGame.Traffic_v2 {
 		}
 
 		private TrafficCarBehaviour SpawnVehicle(TrafficVehicleType type, SpawnPoint point, TrafficCarBehaviour vehicle = null) {
-			// Returns null when the active cap is reached, the type has no pool, no idle instance
-			// is available and none was passed in, or the point or its route data is unusable.
-			if (activeTrafficCars.Count >= maxActiveCars || !_vehiclesInstances.ContainsKey((int)type) ||
+			// Returns null when the active cap is reached (a car passed in is active already and
+			// is not counted against it), the type has no pool, no idle instance is available and
+			// none was passed in, or the point or its route data is unusable.
+			if (vehicle == null && activeTrafficCars.Count >= maxActiveCars || !_vehiclesInstances.ContainsKey((int)type) ||
 				(vehicle == null && _vehiclesInstances[(int)type].Count == 0 || (point == null || trafficRoute.routes[point.RouteId] == null || trafficRoute.routes[point.RouteId].groups.Count == 0 || trafficRoute.routes[point.RouteId].groups[0].points.Count <= point.PointId))) {
 				return null;
 			}
