@@ -474,9 +474,9 @@ namespace ParkingGame.Traffic_v2
 			if (drawPath)
 			{
 				GetPathArrowPositions();
-
-				IsUpdating = false;
 			}
+
+			IsUpdating = false;
 
 			if (useMap)
 			{
