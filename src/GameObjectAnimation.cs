@@ -52,6 +52,8 @@ public class GameObjectAnimation : MonoBehaviour {
 
 
 	private bool	isReversed;
+	//| Play speed of the running pass; PingPong negates it on the way back			|
+	private float	runSpeed;
 
 	//| Current animation time offset (equals play position)
 	public float	CurrentTime { get; private set; }
@@ -128,6 +130,7 @@ public class GameObjectAnimation : MonoBehaviour {
 	
 	public void Play(float startTime){
 		isReversed = false;
+		runSpeed = Speed;
 		StartAnimationCoroutine(startTime);
 	}
 
@@ -137,6 +140,7 @@ public class GameObjectAnimation : MonoBehaviour {
 
 	public void PlayReverse(float startTime){
 		isReversed = true;
+		runSpeed = Speed;
 		StartAnimationCoroutine(startTime);
 	}
 
@@ -185,9 +189,10 @@ public class GameObjectAnimation : MonoBehaviour {
 	public void UnPause() {
 		if (IsPaused) {
 			IsPaused = false;
-			// Resuming restarts the coroutine at CurrentTime, so startDelay is waited again and a
-			// reversed pass restarts its countdown from there.
-			StartAnimationCoroutine(CurrentTime);
+			// Resuming restarts the coroutine at CurrentTime, in the direction of the paused pass,
+			// so startDelay is waited again. A countdown pass takes the elapsed time that gives
+			// CurrentTime as its start offset.
+			StartAnimationCoroutine(runSpeed < 0 ? (CurrentTime - animationTime) / runSpeed : CurrentTime);
 		}
 	}
 	
@@ -231,11 +236,11 @@ public class GameObjectAnimation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Coroutine that drives one play run; it snapshots Speed once, so changing Speed mid-run has
-	/// no effect until the next Play or UnPause.
+	/// Coroutine that drives one play run; it takes the speed Play snapshotted from Speed, so
+	/// changing Speed mid-run has no effect until the next Play.
 	/// </summary>
 	private IEnumerator<object> AnimationPlayer(float startTime){
-		float speed = Speed;
+		float speed = runSpeed;
 		
 		// save current game time
 		float currentGameTime = GameTime;
@@ -291,7 +296,7 @@ public class GameObjectAnimation : MonoBehaviour {
 					currentGameTime = GameTime;
 					// PingPong flips direction by negating the snapshotted speed, so the next
 					// cycle uses the countdown formula.
-					speed = -speed;
+					speed = runSpeed = -speed;
 					animationFinished = false;
 					break;
 				}
